@@ -1,0 +1,266 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Menu dialog opened from the adventure map. The chosen entry is stored in mSelectItem and handed
+/// to the closed callback only after the close animation finishes.
+/// </summary>
+public class AdvMenuDialog : DialogBase
+{
+	public enum SELECT_MENU
+	{
+		NONE = -1,
+		NOTICE,
+		HELP,
+		MAP
+	}
+
+	public delegate void OnDialogClosed(SELECT_MENU i);
+
+	private SELECT_MENU mSelectItem;
+
+	private DIALOG_SIZE mDialogSize;
+
+	private string mTitle;
+
+	private string mDescription;
+
+	private OnDialogClosed mCallback;
+
+	private UISprite mCheatTimeBack;
+
+	private bool mCheatflag;
+
+	private bool mOptionChanged;
+
+	public override void Start()
+	{
+		base.Start();
+	}
+
+	public override void BuildDialog()
+	{
+		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
+		UIFont atlasFont = GameMain.LoadFont();
+		mDialogSize = DIALOG_SIZE.MEDIUM;
+		mTitle = Localization.Get("AdvMode_Other00");
+		InitDialogFrame(mDialogSize);
+		InitDialogTitle(mTitle);
+		// The buttons are laid out left to right, three per row, with 140 units between columns
+		// and 130 between rows, starting at (-150, 70). The fourth button (BGM) wraps to (-150,
+		// -60).
+		int num = 0;
+		int num2 = 0;
+		float num3 = -150f;
+		float num4 = 70f;
+		float num5 = 140f;
+		float num6 = -130f;
+		float num7 = num3 + num5 * (float)num;
+		float num8 = num4 + num6 * (float)num2;
+		UIButton uIButton = Util.CreateJellyImageButton("ButtonNotice", base.gameObject, image);
+		Util.SetImageButtonInfo(uIButton, "button_information", "button_information", "button_information", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.AddImageButtonMessage(uIButton, this, "OnNoticePushed", UIButtonMessage.Trigger.OnClick);
+		// The column counter resets after every third button. This advances the row so each new
+		// button is placed at the next free grid cell.
+		num++;
+		if (num % 3 == 0)
+		{
+			num = 0;
+			num2++;
+		}
+		// When notices are hidden, the notice button still takes its grid slot so the other
+		// buttons stay where they are. Only its input is turned off.
+		if (InformationManager.Instance.Adv_Hide)
+		{
+			JellyImageButton component = uIButton.gameObject.GetComponent<JellyImageButton>();
+			if (component != null)
+			{
+				component.SetButtonEnable(false);
+			}
+			BoxCollider component2 = uIButton.gameObject.GetComponent<BoxCollider>();
+			if (component2 != null)
+			{
+				component2.enabled = false;
+			}
+		}
+		num7 = num3 + num5 * (float)num;
+		num8 = num4 + num6 * (float)num2;
+		uIButton = Util.CreateJellyImageButton("ButtonHelp", base.gameObject, image);
+		Util.SetImageButtonInfo(uIButton, "button_help", "button_help", "button_help", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.AddImageButtonMessage(uIButton, this, "OnHelpPushed", UIButtonMessage.Trigger.OnClick);
+		num++;
+		if (num % 3 == 0)
+		{
+			num = 0;
+			num2++;
+		}
+		num7 = num3 + num5 * (float)num;
+		num8 = num4 + num6 * (float)num2;
+		uIButton = Util.CreateJellyImageButton("ButtonMap", base.gameObject, image);
+		Util.SetImageButtonInfo(uIButton, "button_exit", "button_exit", "button_exit", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.AddImageButtonMessage(uIButton, this, "OnMapPushed", UIButtonMessage.Trigger.OnClick);
+		num++;
+		if (num % 3 == 0)
+		{
+			num = 0;
+			num2++;
+		}
+		string text = string.Empty;
+		num7 = num3 + num5 * (float)num;
+		num8 = num4 + num6 * (float)num2;
+		// The icon is chosen from the saved option so the button shows the current audio state
+		// when it opens.
+		text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
+		uIButton = Util.CreateJellyImageButton("ButtonBGM", base.gameObject, image);
+		Util.SetImageButtonInfo(uIButton, text, text, text, mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.AddImageButtonMessage(uIButton, this, "OnBgmPushed", UIButtonMessage.Trigger.OnClick);
+		num++;
+		if (num % 3 == 0)
+		{
+			num = 0;
+			num2++;
+		}
+		string text2 = string.Empty;
+		num7 = num3 + num5 * (float)num;
+		num8 = num4 + num6 * (float)num2;
+		text2 = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
+		uIButton = Util.CreateJellyImageButton("ButtonSE", base.gameObject, image);
+		Util.SetImageButtonInfo(uIButton, text2, text2, text2, mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.AddImageButtonMessage(uIButton, this, "OnSePushed", UIButtonMessage.Trigger.OnClick);
+		num++;
+		if (num % 3 == 0)
+		{
+			num = 0;
+			num2++;
+		}
+		CreateCancelButton("OnCancelPushed");
+	}
+
+	public void OnHelpPushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			mGame.PlaySe("SE_POSITIVE", -1);
+			mSelectItem = SELECT_MENU.HELP;
+			// The options are saved only when a toggle changed them. Closing first does not lose
+			// mSelectItem, because the callback reads it later in OnCloseFinished.
+			Close();
+			if (mOptionChanged)
+			{
+				mGame.SaveOptions();
+			}
+		}
+	}
+
+	public void OnMapPushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			// The map, notice and cancel paths remove mCheatTimeBack before closing.
+			if (mCheatTimeBack != null)
+			{
+				UnityEngine.Object.Destroy(mCheatTimeBack.gameObject);
+				mCheatTimeBack = null;
+			}
+			mGame.PlaySe("SE_POSITIVE", -1);
+			mSelectItem = SELECT_MENU.MAP;
+			Close();
+		}
+	}
+
+	public void OnNoticePushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			if (mCheatTimeBack != null)
+			{
+				UnityEngine.Object.Destroy(mCheatTimeBack.gameObject);
+				mCheatTimeBack = null;
+			}
+			mGame.PlaySe("SE_POSITIVE", -1);
+			mSelectItem = SELECT_MENU.NOTICE;
+			Close();
+		}
+	}
+
+	/// <summary>
+	/// The toggle is applied right away. Saving waits until close, and mOptionChanged records that
+	/// a save is due.
+	/// </summary>
+	public void OnBgmPushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			mGame.ToggleBGM();
+			mOptionChanged = true;
+			mGame.PlaySe("SE_POSITIVE", -1);
+			string text = string.Empty;
+			text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
+			// The sprite is refreshed after the toggle so the icon matches the new option value.
+			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
+		}
+	}
+
+	public void OnSePushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			mGame.ToggleSE();
+			mOptionChanged = true;
+			mGame.PlaySe("SE_POSITIVE", -1);
+			string text = string.Empty;
+			text = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
+			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
+		}
+	}
+
+	/// <summary>
+	/// The hardware back key behaves like the cancel button and reports NONE.
+	/// </summary>
+	public override void OnBackKeyPress()
+	{
+		OnCancelPushed(null);
+	}
+
+	public void OnCancelPushed(GameObject go)
+	{
+		if (!GetBusy())
+		{
+			if (mCheatTimeBack != null)
+			{
+				UnityEngine.Object.Destroy(mCheatTimeBack.gameObject);
+				mCheatTimeBack = null;
+			}
+			mSelectItem = SELECT_MENU.NONE;
+			mGame.PlaySe("SE_NEGATIVE", -1);
+			Close();
+			if (mOptionChanged)
+			{
+				mGame.SaveOptions();
+			}
+		}
+	}
+
+	public override void OnOpenFinished()
+	{
+		base.OnOpenFinished();
+	}
+
+	/// <summary>
+	/// The callback has to run before the object is destroyed, because it receives mSelectItem from
+	/// this instance.
+	/// </summary>
+	public override void OnCloseFinished()
+	{
+		if (mCallback != null)
+		{
+			mCallback(mSelectItem);
+		}
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	public void SetClosedCallback(OnDialogClosed callback)
+	{
+		mCallback = callback;
+	}
+}
