@@ -6,7 +6,7 @@ using UnityEngine;
 /// Drives one party character on the battle screen. It holds display, gauge, shake and attack-scale
 /// data, and turns the skill effect type into a skill action state.
 /// </summary>
-public class AdvCharacterInstance : AdvCharacterBaseInstance
+public partial class AdvCharacterInstance : AdvCharacterBaseInstance
 {
 	private const float AttackRippleScale = 2.625f;
 	

@@ -1,0 +1,14 @@
+// Stand-in for NGUI: UISpriteData. Written from the game's callers; one sprite's place in an
+// atlas.
+public class UISpriteData
+{
+	public string name = "Sprite";
+	public int x = 0;
+	public int y = 0;
+	public int width = 0;
+	public int height = 0;
+	public int paddingLeft = 0;
+	public int paddingRight = 0;
+	public int paddingTop = 0;
+	public int paddingBottom = 0;
+}

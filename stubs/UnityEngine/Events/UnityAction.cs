@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine: UnityAction and its generic forms. Written from the game's callers; callbacks of UnityEvent.
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+}

@@ -1,0 +1,91 @@
+// Stand-in for the Unity engine: Resources. Written from the game's callers; loads assets from the folder
+// EngineHost.ResourcesFolder.
+//  - TextAsset: path + .bytes/.txt/.json/no extension; null when missing.
+//  - Texture2D/Texture: path + .png/.jpg; a missing one is a blank 1x1 placeholder.
+//  - GameObject: no prefab files exist here. A missing prefab is a blank placeholder object (not in the scene) named
+//    after the path, because ResourceManager instantiates what it gets at once and then looks for components on the
+//    copy (GetComponent gives null, AddComponent works). Returning null would make Instantiate fail instead.
+//  - A component type: a placeholder object holding that component. A ScriptableObject type: a new instance of it.
+//    Other engine asset types with a plain constructor (AudioClip, Material ...): a blank one.
+//  - Load(path) with no type: a file that exists (text, image); null when nothing is found.
+// The same path and type give the same asset object each time.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+
+		static readonly string[] TextExt = { ".bytes", ".txt", ".json", "" };
+		static readonly string[] ImageExt = { ".png", ".jpg" };
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			string key = systemTypeInstance.FullName + "|" + path;
+			Object cached;
+			if (sCache.TryGetValue(key, out cached) && cached != null) return cached;
+			Object o = LoadNew(path, systemTypeInstance);
+			if (o != null)
+			{
+				if (string.IsNullOrEmpty(o.name)) o.name = Path.GetFileName(path);
+				sCache[key] = o;
+			}
+			return o;
+		}
+
+		static string FindFile(string path, string[] exts)
+		{
+			string b = Path.Combine(EngineHost.ResourcesFolder, path);
+			foreach (string e in exts)
+			{
+				if (File.Exists(b + e)) return b + e;
+			}
+			return null;
+		}
+
+		static Object LoadNew(string path, Type type)
+		{
+			string name = Path.GetFileName(path);
+			if (type.IsAssignableFrom(typeof(Texture2D)))
+			{
+				string img = FindFile(path, ImageExt);
+				if (img != null)
+				{
+					Texture2D t = new Texture2D(1, 1);
+					t.LoadImage(File.ReadAllBytes(img));
+					return t;
+				}
+			}
+			if (type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				string f = FindFile(path, TextExt);
+				if (f != null) return new TextAsset(File.ReadAllBytes(f));
+				if (type == typeof(TextAsset)) return null;
+			}
+			if (type == typeof(Object)) return null;
+
+			// Placeholders for what is missing.
+			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1);
+			if (type == typeof(GameObject)) return new GameObject(name, true);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (type.IsAbstract) return null;
+				GameObject go = new GameObject(name, true);
+				return typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+			if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null) return (Object)Activator.CreateInstance(type);
+			return null;
+		}
+
+		// Nothing to free; the loaded assets stay cached. Done at once.
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+	}
+}
