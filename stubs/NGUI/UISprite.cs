@@ -26,12 +26,12 @@ public class UISprite : UIBasicSprite
 		return mAtlas.GetSprite(mSpriteName);
 	}
 
-	// Takes the size of the atlas entry
+	// Takes the size of the atlas entry (a blank entry of size 0 leaves the size as it is)
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
 		UISpriteData sd = GetAtlasSprite();
-		if (sd != null && (type == Type.Simple || type == Type.Filled))
+		if (sd != null && sd.width > 0 && sd.height > 0 && (type == Type.Simple || type == Type.Filled))
 			SetDimensions(sd.width, sd.height);
 	}
 }

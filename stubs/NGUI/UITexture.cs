@@ -12,11 +12,11 @@ public class UITexture : UIBasicSprite
 		set { mTexture = value; }
 	}
 
-	// Takes the size of the texture
+	// Takes the size of the texture (an empty one leaves the size as it is)
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
-		if (mTexture != null && (type == Type.Simple || type == Type.Filled))
+		if (mTexture != null && mTexture.width > 0 && mTexture.height > 0 && (type == Type.Simple || type == Type.Filled))
 			SetDimensions(mTexture.width, mTexture.height);
 	}
 }

@@ -42,7 +42,7 @@ public class UIWrapContent : MonoBehaviour
 		get { return mScroll == null || mScroll.movement != UIScrollView.Movement.Vertical; }
 	}
 
-	// Puts the children (by name) one itemSize apart: rightwards, or downwards when vertical
+	// Puts the children (in child order) one itemSize apart: rightwards, or downwards when vertical
 	public void SortBasedOnScrollMovement()
 	{
 		mScroll = NGUITools.FindInParents<UIScrollView>(gameObject);
@@ -50,7 +50,6 @@ public class UIWrapContent : MonoBehaviour
 		mChildren.Clear();
 		Transform t = transform;
 		for (int i = 0; i < t.childCount; i++) mChildren.Add(t.GetChild(i));
-		mChildren.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		for (int i = 0; i < mChildren.Count; i++)
 		{
 			Transform c = mChildren[i];
