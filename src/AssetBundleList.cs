@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CALLEMEX.Assets;
 using Ionic.Zip;
 using System.Linq;
 

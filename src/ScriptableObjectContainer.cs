@@ -1,0 +1,10 @@
+using UnityEngine;
+
+//--------------------------------------------------------------
+/*!
+	@brief	ScriptableObjectを持たせるprefabのコンポーネント
+*/
+//--------------------------------------------------------------
+public class ScriptableObjectContainer : MonoBehaviour
+{
+}
