@@ -24,7 +24,7 @@ public static class Program
 		CreateScene();
 		if (Console.IsInputRedirected && Console.In.Peek() < 0)
 		{
-			EngineHost.RunFrames(DEFAULT_FRAMES);
+			Frames(DEFAULT_FRAMES);
 			return 0;
 		}
 		string line;
@@ -36,7 +36,7 @@ public static class Program
 			switch (parts[0])
 			{
 			case "wait":
-				EngineHost.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 1);
+				Frames(parts.Length > 1 ? int.Parse(parts[1]) : 1);
 				break;
 			case "tap":
 				Tap(parts.Length > 1 ? parts[1] : string.Empty);
@@ -57,8 +57,50 @@ public static class Program
 	// what the missing scene would hold: the root objects of the game
 	static void CreateScene()
 	{
+		// the game-server stand-in on loopback; the client reads its base URL from the setting
+		GameServer server = new GameServer();
+		server.Start(FreePort());
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
+
+		// the UI root, its camera and the anchor the screens and dialogs go under
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = root.transform;
+		Camera cam = camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		GameObject anchor = new GameObject("Anchor");
+		anchor.transform.parent = camera.transform;
+		anchor.AddComponent<UIAnchor>().uiCamera = cam;
+
+		// the object holding GameMain and GameStateManager
+		GameObject game = new GameObject("GameStateManager");
+		game.AddComponent<GameMain>();
+		game.AddComponent<GameStateManager>();
 	}
 
+	// frames with a short real pause each, so the game server's answers (real HTTP) arrive
+	// in about the frames they would on a device
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			EngineHost.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+	}
+
+	static int FreePort()
+	{
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	// a finger on the screen: the mouse goes down and up (what Input reports), and the touched
+	// object gets its NGUI events
 	static void Tap(string path)
 	{
 		GameObject go = GameObject.Find(path);
@@ -67,6 +109,9 @@ public static class Program
 			Console.WriteLine("tap: no active object " + path);
 			return;
 		}
+		EngineHost.SetMouse(Vector3.zero, true);
+		EngineHost.RunFrame();
+		EngineHost.SetMouse(Vector3.zero, false);
 		UICamera.Tap(go);
 		EngineHost.RunFrame();
 	}

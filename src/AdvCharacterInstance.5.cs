@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DeviceSaveData;
 
 public partial class AdvCharacterInstance : AdvCharacterBaseInstance
 {

@@ -135,7 +135,7 @@ public class AdvDamageUtil
 		float _srcatk, Element.ELEMENT _srcelement
 		, float _srcper
 		, Element.ELEMENT _tgelement, float _tgdef
-		, bool a_isEnemyAttack
+		, bool a_isEnemyAttack = false
 		)
 	{
 		// This overload passes 0 as the defence difference. That argument is not read in the

@@ -16,12 +16,14 @@ public class AgeGateDialog : DialogBase
 		CANCEL,
 	}
 
-	private void Start()
+	public override void Start()
 	{
+		base.Start();
 	}
 
-	private void Update()
+	public override void Update()
 	{
+		base.Update();
 	}
 
 	public override void BuildDialog()

@@ -9,7 +9,11 @@ public class ConfirmDialog : DialogBase
     public enum SELECT_ITEM
     {
         POSITIVE,
-        NEGATIVE
+        NEGATIVE,
+        // 「はい」は肯定のボタン
+        YES = POSITIVE,
+        // 「OK」も肯定のボタン
+        OK = POSITIVE
     }
 
     public enum CONFIRM_DIALOG_STYLE

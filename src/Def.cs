@@ -23,6 +23,13 @@ public class Def
 	//--------------------------------------------------------------
 	public static readonly Color DEFAULT_MESSAGE_COLOR = new Color(0.309803933f, 0.266666681f, 0.0313725508f, 1f);
 	public static readonly Color DEFAULT_DIALOG_TITLE_COLOR = new Color(155 / 255f, 153 / 255f, 93 / 255f, 1f);
+	// アドベンチャーの文字の色 / マップのジェムの数の色
+	public static readonly Color DEFAULT_ADV_MESSAGE_COLOR = new Color(1f, 1f, 1f, 1f);
+	public static readonly Color DEFAULT_MAP_GEM_COLOR = new Color(1f, 1f, 1f, 1f);
+	// お知らせをもう一度出すまでの時間(時)
+	public const int RENOTIFICATION = 4;
+	// 暗転の板の Z
+	public const float FADE_BASE_Z = -50f;
 
 	//--------------------------------------------------------------
 	/*!
@@ -243,4 +250,255 @@ public class Def
 		NORMAL = 0,
 		FOOT_STAMP,
 	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		アドベンチャー: ダンジョンの難易度(0 = 標準)
+	*/
+	//--------------------------------------------------------------
+	public enum AdvDungeonDifficulty : byte
+	{
+		NORMAL = 0,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		アドベンチャー: ステージの HP 回復の既定値(ステージデータが 0 の時に使う)
+					回復量、ボーナスの頻度、ボーナスの数
+	*/
+	//--------------------------------------------------------------
+	public const int ADV_ADDHP_AMOUNT = 10;
+	public const int ADV_ADDHP_BONUS_FREQ = 3;
+	public const int ADV_ADDHP_BONUS_NUM = 1;
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		アドベンチャー: 武器のパラメータ(DataFixedEquip.Params の添字)
+	*/
+	//--------------------------------------------------------------
+	public enum EQUIP_PARAM : byte
+	{
+		HP = 0,
+		ATK,
+		DEF,
+		RECOVER,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		1フレームの秒数(TARGET_FRAMERATE から)
+	*/
+	//--------------------------------------------------------------
+	public const float TG_FRAME_TIME = 1f / TARGET_FRAMERATE;
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		チュートリアルの番号(NONE = 無し)
+	*/
+	//--------------------------------------------------------------
+	public enum TUTORIAL_INDEX
+	{
+		NONE = -1,
+		STARTUP_7000 = 0,
+		MAP_LEVEL1,
+		LEVEL7_2,
+		MAP_LEVEL9_1_2,
+		MAP_LEVEL9_2,
+		MAP_LEVEL9_3,
+		MAP_LEVEL9_5,
+		MAP_LEVEL9_6,
+		MAP_LEVEL9_7,
+		MAP_LEVEL31_0,
+		MAP_LEVEL31_2,
+		FRIEND_HELP_0,
+		ADV_INITIAL_HOME_2_1,
+		ADV_INITIAL_PUZZLE_2_2,
+		ADV_INITIAL_PUZZLE_2_3,
+		ADV_GASHA_1_0,
+		ADV_GASHA_1_1,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		アドベンチャーパズル画面の配置(縦画面 1136 基準)
+					盤の起点の高さ、盤の枠の大きさ、キャラと敵の並びの位置
+	*/
+	//--------------------------------------------------------------
+	public const float ADVPUZZLE_PORTRAIT_ORIGN_Y = 0f;
+	public static readonly Vector2 PUZZLE_PORTRAIT_FRAME_SIZE = new Vector2(600f, 600f);
+	public static readonly Vector3 ADVPUZZLE_CHAR_OFFSETPOS_PR = Vector3.zero;
+	public static readonly Vector3 ADVPUZZLE_ENEMY_OFFSETPOS_PR = Vector3.zero;
+	public static readonly Vector3 ADVPUZZLE_ENEMY_OFFSETPOS_LS = Vector3.zero;
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		特別なタイルが出てくる条件
+	*/
+	//--------------------------------------------------------------
+	public enum UNLOCK_TYPE
+	{
+		NONE = 0,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		イベントの種類
+	*/
+	//--------------------------------------------------------------
+	public enum EVENT_TYPE
+	{
+		SM_NONE = 0,
+		STANDARD,
+		SM_RALLY,
+		SM_STAR,
+		SM_RALLY2,
+		SM_BINGO,
+		SM_LABYRINTH,
+	}
+
+	// イベントのシリーズか
+	public static bool IsEventSeries(SERIES a_series)
+	{
+		return a_series == SERIES.SM_EV || a_series == SERIES.SM_EV_EX;
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		ステージ番号(メイン * 100 + サブ。Level / 100 が表示レベル)
+	*/
+	//--------------------------------------------------------------
+	public const int STAGE_NO_SUB_DIGIT = 100;
+	// イベントのステージ番号(イベント番号 * EVENT_STAGE_NO_DIGIT + ステージ番号)
+	public const int EVENT_STAGE_NO_DIGIT = 100000;
+
+	public static int GetStageNo(int a_main, int a_sub)
+	{
+		return a_main * STAGE_NO_SUB_DIGIT + a_sub;
+	}
+
+	public static void SplitStageNo(int a_stageNo, out int a_main, out int a_sub)
+	{
+		a_main = a_stageNo / STAGE_NO_SUB_DIGIT;
+		a_sub = a_stageNo % STAGE_NO_SUB_DIGIT;
+	}
+
+	// イベントのステージ番号をイベント(コース)番号、メイン、サブに分ける
+	public static void SplitEventStageNo(int a_stageNo, out short a_eventNo, out int a_main, out int a_sub)
+	{
+		a_eventNo = (short)(a_stageNo / EVENT_STAGE_NO_DIGIT);
+		SplitStageNo(a_stageNo % EVENT_STAGE_NO_DIGIT, out a_main, out a_sub);
+	}
+
+	// イベントでないステージ番号の最大(これより大きい番号はイベント番号を持つ)
+	public const int MaxStageNo = EVENT_STAGE_NO_DIGIT - 1;
+
+	// メインステージだけの番号
+	public static int GetStageNo(int a_main)
+	{
+		return GetStageNo(a_main, 0);
+	}
+
+	// コース(イベント)付きのステージ番号
+	public static int GetStageNo(int a_course, int a_main, int a_sub)
+	{
+		return a_course * EVENT_STAGE_NO_DIGIT + GetStageNo(a_main, a_sub);
+	}
+
+	// マップのルート上の順番(メイン + サブ / 100)。a_isSub はサブの鎖のノードか(順番の値は同じ)
+	public static float GetRouteOrder(float a_main, float a_sub, bool a_isSub)
+	{
+		return a_main + a_sub / STAGE_NO_SUB_DIGIT;
+	}
+
+	// ルートの順番からステージ番号へ(3.01 → 301)
+	public static int GetStageNoByRouteOrder(float a_order)
+	{
+		int main = (int)a_order;
+		int sub = (int)System.Math.Round((a_order - main) * STAGE_NO_SUB_DIGIT);
+		return GetStageNo(main, sub);
+	}
+
+	// マップ 1 ページの高さと、マップの物の奥行き(小さいほど手前)
+	public const float MAP_DISPLAY_HEIGHT = 1136f;
+	public const float MAP_BASE_Z = 10f;
+	public const float MAP_LINE_Z = 9f;
+	public const float MAP_ENTITY_Z = 8f;
+	public const float MAP_SIGN_Z = 7.5f;
+	public const float MAP_SILHOUETTE_Z = 7f;
+	public const float MAP_MOVABLE_Z = 6f;
+	public const float MAP_BUTTON_Z = 5f;
+	public const float MAP_LENSFLARE_Z = 4f;
+	public const float MAP_END_Z = 3f;
+
+	// シリーズのリソース名の接頭辞
+	public static readonly System.Collections.Generic.Dictionary<SERIES, string> SeriesPrefix = new System.Collections.Generic.Dictionary<SERIES, string>
+	{
+		{ SERIES.SM_FIRST, "SM" },
+		{ SERIES.SM_R, "SMR" },
+		{ SERIES.SM_S, "SMS" },
+		{ SERIES.SM_SS, "SMSS" },
+		{ SERIES.SM_STARS, "SMSTARS" },
+		{ SERIES.SM_GF00, "GF00" },
+		{ SERIES.SM_EV, "EV" },
+		{ SERIES.SM_EV_EX, "EVEX" },
+		{ SERIES.SM_ALL, "ALL" },
+	};
+
+	// リソース名に使うシリーズの文字列(イベントはイベント番号付き: EV12)
+	public static string GetSeriesString(SERIES a_series, int a_eventID)
+	{
+		if (IsEventSeries(a_series))
+		{
+			return SeriesPrefix[a_series] + a_eventID;
+		}
+		return SeriesPrefix[a_series];
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		盤の向き。DIR_OFS は上から右回りの8方向(偶数が上右下左、奇数が斜め)
+	*/
+	//--------------------------------------------------------------
+	public enum DIR
+	{
+		NONE = -1,
+		UP = 0,
+		UP_RIGHT,
+		RIGHT,
+		DOWN_RIGHT,
+		DOWN,
+		DOWN_LEFT,
+		LEFT,
+		UP_LEFT,
+	}
+
+	public static readonly IntVector2[] DIR_OFS = new IntVector2[]
+	{
+		new IntVector2(0, 1),
+		new IntVector2(1, 1),
+		new IntVector2(1, 0),
+		new IntVector2(1, -1),
+		new IntVector2(0, -1),
+		new IntVector2(-1, -1),
+		new IntVector2(-1, 0),
+		new IntVector2(-1, 1),
+	};
+
+	// 盤のタイルの間隔(横、縦)
+	public const float TILE_PITCH_H = 76f;
+	public const float TILE_PITCH_V = 76f;
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		パートナーのアイコンのレベル表示(レベルが添字。Max は最大レベルに達した時)
+	*/
+	//--------------------------------------------------------------
+	public static readonly string[] CharacterIconLevelImageTbl = new string[]
+	{
+		"null", "icon_lv01", "icon_lv02", "icon_lv03", "icon_lv04", "icon_lv05", "icon_lv06", "icon_lv07", "icon_lv08", "icon_lv09", "icon_lv10",
+	};
+	public static readonly string[] CharacterIconLevelMaxImageTbl = new string[]
+	{
+		"null", "icon_lvmax01", "icon_lvmax02", "icon_lvmax03", "icon_lvmax04", "icon_lvmax05", "icon_lvmax06", "icon_lvmax07", "icon_lvmax08", "icon_lvmax09", "icon_lvmax10",
+	};
 }

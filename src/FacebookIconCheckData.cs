@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 
 /// <summary>
 /// Plain holder; fields stay zero or null until a caller assigns them.

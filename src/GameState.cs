@@ -7,6 +7,7 @@ using UnityEngine;
 	@brief	画面(ゲームステート)の基底。GameStateManager が作り、
 			Start で LoadGameState を、Unload で UnloadGameState をコルーチンで走らせる。
 			派生クラスはそれぞれの終わりで LoadGameStateFinished / UnloadGameStateFinished を呼ぶ。
+			画面の物は UI のアンカーの下の mRoot に置き、画面を暗くするグレースクリーンを持つ。
 */
 //------------------------------------------------------------------------------
 public class GameState : MonoBehaviour
@@ -17,13 +18,34 @@ public class GameState : MonoBehaviour
 	public string mGameStateKey = string.Empty;
 	public string mNextGameStateKey = string.Empty;
 
+	// この画面の UI を置く所(UI のアンカーの下)
+	public GameObject mRoot;
+
 	private bool mLoadFinished = false;
 	private bool mUnloadFinished = false;
+
+	// 画面を暗くするグレースクリーン(GrayOut で作り、GrayIn で透明になったら消す)
+	public int GrayScreenSortOrder = 90;
+	private UIPanel mGrayScreenPanel = null;
+	private UISprite mGrayScreen = null;
+	private float mGrayScreenAlpha = 0.0f;
+	// 新しい GrayIn / GrayOut が始まると前のものは止まる
+	private int mGrayRunNo = 0;
 
 	public virtual void Start()
 	{
 		mGame = SingletonMonoBehaviour<GameMain>.Instance;
+		mRoot = Util.CreateGameObject(gameObject.name + "Root", mGame.mAnchor.gameObject);
 		StartCoroutine(LoadGameState());
+	}
+
+	protected virtual void OnDestroy()
+	{
+		if (mRoot != null)
+		{
+			Destroy(mRoot);
+			mRoot = null;
+		}
 	}
 
 	public virtual void Update()
@@ -40,6 +62,15 @@ public class GameState : MonoBehaviour
 	{
 		LoadGameStateFinished();
 		yield break;
+	}
+
+	// どの画面も使う資源(HUD のアトラスとフォント)を読む
+	public IEnumerator LoadCommonResources()
+	{
+		ResourceManager.LoadImage("HUD");
+		yield return null;
+		GameMain.LoadFont();
+		yield return null;
 	}
 
 	public virtual IEnumerator UnloadGameState()
@@ -66,6 +97,78 @@ public class GameState : MonoBehaviour
 	public bool isUnloadFinished()
 	{
 		return mUnloadFinished;
+	}
+
+	//--------------------------------------------------------------
+	/**
+		@brief	グレースクリーンを濃くする(a_sec 秒で a_alpha まで)
+	*/
+	//--------------------------------------------------------------
+	public IEnumerator GrayOut(float a_alpha = 0.5f, Color a_col = default(Color), float a_sec = 0.2f)
+	{
+		if (mGrayScreen == null)
+		{
+			mGrayScreenPanel = Util.CreateGameObject("GrayScreenPanel", mRoot).AddComponent<UIPanel>();
+			mGrayScreenPanel.sortingOrder = GrayScreenSortOrder;
+			mGrayScreen = Util.CreateSprite("GrayScreen", mGrayScreenPanel.gameObject, ResourceManager.LoadImage("FADE").Image);
+			Util.SetSpriteInfo(mGrayScreen, "bg_white", 90, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
+			mGrayScreen.type = UIBasicSprite.Type.Sliced;
+			mGrayScreen.SetDimensions(1704, 1704);
+			mGrayScreenAlpha = 0.0f;
+		}
+		mGrayScreen.color = new Color(a_col.r, a_col.g, a_col.b, mGrayScreenAlpha);
+		yield return StartCoroutine(GrayFade(a_alpha, a_sec, false));
+	}
+
+	//--------------------------------------------------------------
+	/**
+		@brief	グレースクリーンを薄くする(a_sec 秒で a_alpha まで。0 なら消す)
+	*/
+	//--------------------------------------------------------------
+	public IEnumerator GrayIn(float a_sec = 0.2f, float a_alpha = 0.0f)
+	{
+		if (mGrayScreen == null)
+		{
+			yield break;
+		}
+		yield return StartCoroutine(GrayFade(a_alpha, a_sec, a_alpha <= 0.0f));
+	}
+
+	// グレースクリーンをすぐにその濃さにする
+	public void GrayOutForce(float a_alpha)
+	{
+		mGrayRunNo++;
+		if (mGrayScreen != null)
+		{
+			mGrayScreenAlpha = a_alpha;
+			Color col = mGrayScreen.color;
+			mGrayScreen.color = new Color(col.r, col.g, col.b, a_alpha);
+		}
+	}
+
+	private IEnumerator GrayFade(float a_target, float a_sec, bool a_destroy)
+	{
+		int runNo = ++mGrayRunNo;
+		float start = mGrayScreenAlpha;
+		float t = 0.0f;
+		while (t < 1.0f)
+		{
+			t = (a_sec > 0.0f) ? Mathf.Min(1.0f, t + Time.deltaTime / a_sec) : 1.0f;
+			mGrayScreenAlpha = start + (a_target - start) * Mathf.Sin(t * 90.0f * Mathf.Deg2Rad);
+			Color col = mGrayScreen.color;
+			mGrayScreen.color = new Color(col.r, col.g, col.b, mGrayScreenAlpha);
+			yield return null;
+			if (runNo != mGrayRunNo || mGrayScreen == null)
+			{
+				yield break;
+			}
+		}
+		if (a_destroy)
+		{
+			Destroy(mGrayScreenPanel.gameObject);
+			mGrayScreenPanel = null;
+			mGrayScreen = null;
+		}
 	}
 
 	// 画面の向きが変わった時に呼ばれる

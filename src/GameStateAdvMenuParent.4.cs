@@ -438,7 +438,7 @@ public partial class GameStateAdvMenuParent : GameState
 	private void OnServerTimeCheckErrorDialogClosed(ConnectCommonErrorDialog.SELECT_ITEM i, int state)
 	{
 		SetStartGrayIn();
-		UpdateServerTimePhase = Constants.UpdateServerTimeState.SendCheck;
+		UpdateServerTimePhase = (int)Constants.UpdateServerTimeState.SendCheck;
 	}
 	private void OnConnectErrorRetry(int a_state)
 	{
@@ -449,7 +449,7 @@ public partial class GameStateAdvMenuParent : GameState
 	private void OnServerTimeCheckConnectErrorRetry(int a_state)
 	{
 		SetStartGrayIn();
-		UpdateServerTimePhase = (Constants.UpdateServerTimeState)a_state;
+		UpdateServerTimePhase = (int)(Constants.UpdateServerTimeState)a_state;
 	}
 	
 	/// <summary>

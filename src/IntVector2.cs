@@ -14,4 +14,7 @@ public struct IntVector2
 		x = a_x;
 		y = a_y;
 	}
+
+	public static bool operator ==(IntVector2 a, IntVector2 b) { return a.x == b.x && a.y == b.y; }
+	public static bool operator !=(IntVector2 a, IntVector2 b) { return !(a == b); }
 }

@@ -70,6 +70,18 @@ public class JALTAROImage
 		return new Vector4(sd.paddingLeft, sd.paddingTop, sd.paddingRight, sd.paddingBottom);
 	}
 
+	/**	UV の枠(スライス)の幅 (x:左, y:下, z:右, w:上)	*/
+	public Vector4 GetBorder(string a_name)
+	{
+		UISpriteData sd = GetSprite(a_name);
+		Texture tex = Texture;
+		if (sd == null || tex == null || tex.width == 0 || tex.height == 0)
+		{
+			return Vector4.zero;
+		}
+		return new Vector4((float)sd.borderLeft / tex.width, (float)sd.borderBottom / tex.height, (float)sd.borderRight / tex.width, (float)sd.borderTop / tex.height);
+	}
+
 	private UISpriteData GetSprite(string a_name)
 	{
 		return Atlas != null ? Atlas.GetSprite(a_name) : null;

@@ -11,4 +11,85 @@ public class JALTAROUnity
 	{
 		return UnityEngine.Application.persistentDataPath;
 	}
+
+	/**	一時ファイルの置き場所(消えてもよいもの)	*/
+	public static string getTempPath()
+	{
+		return UnityEngine.Application.temporaryCachePath;
+	}
+
+	/**	端末の LINE / SMS / Twitter アプリに文面や画像を渡す。この端末にアプリは無いので false	*/
+	public static bool invokeLINEWithMessage(string title, string message, string imageURL)
+	{
+		return false;
+	}
+
+	public static bool invokeLINEWithImage(string title, string message, string imageURL)
+	{
+		return false;
+	}
+
+	public static bool invokeSMSWithMessage(string title, string message, string imageURL)
+	{
+		return false;
+	}
+
+	public static bool invokeTwitterWithMessage(string title, string message, string imageURL)
+	{
+		return false;
+	}
+
+	/**	足りない権限のビット(1: 保存、2: 電話、4: 位置)。この端末に権限の確認は無いので 0	*/
+	public static int checkPermission()
+	{
+		return 0;
+	}
+
+	/**	「今後表示しない」を選ばれた権限のビット。権限の確認が無いので 0	*/
+	public static int shouldShowRequestPermissionRationale()
+	{
+		return 0;
+	}
+
+	/**	権限を求め、結果 {"result":true|false} を a_objectName の a_method に送る。確認が無いので許可を送る	*/
+	public static void requestPermission(string a_objectName, string a_method)
+	{
+		UnityEngine.GameObject go = UnityEngine.GameObject.Find(a_objectName);
+		if (go != null)
+		{
+			go.SendMessage(a_method, "{\"result\":true}", UnityEngine.SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	/**	アプリの設定画面を開く。この端末に設定画面は無い	*/
+	public static void openApplicationDetailsSettings()
+	{
+	}
+
+	/**	画像を写真のアルバムに保存し、結果(空なら成功)を a_target の a_method に送る。この端末にアルバムは無いので false(送らない)	*/
+	public static bool writeToPhotoAlbumAsync(string a_path, UnityEngine.GameObject a_target, string a_method)
+	{
+		return false;
+	}
+
+	/**	写真の保存の権限を確かめ、結果 "true"|"false" を a_target の a_method に送る。この端末にアルバムが無いので "false" を送る	*/
+	public static void checkPermissionPhoto(UnityEngine.GameObject a_target, string a_method)
+	{
+		if (a_target != null)
+		{
+			a_target.SendMessage(a_method, "false", UnityEngine.SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	/**	プッシュ通知のデバイストークン。通知のサービスが無いので null	*/
+	public static string getRemoteNotificationToken()
+	{
+		return null;
+	}
+
+	/**	広告情報を取りに行く(結果は a_target の OnAcquireAdvertisingInfo)。広告のサービスが無いので false	*/
+	public static bool getAdvertisingInfoAsync(UnityEngine.GameObject a_target)
+	{
+		return false;
+	}
 }

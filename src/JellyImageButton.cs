@@ -27,4 +27,32 @@ public class JellyImageButton : MonoBehaviour
 		}
 		mPressed = isPressed;
 	}
+
+	// 押せる状態か。押せない時は灰色にする(クリックは届くので、受ける側が IsEnable を見る)
+	private bool mEnable = true;
+
+	public void SetButtonEnable(bool a_enable)
+	{
+		mEnable = a_enable;
+		UISprite sprite = GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.color = a_enable ? Color.white : Color.gray;
+		}
+	}
+
+	public bool IsEnable()
+	{
+		return mEnable;
+	}
+
+	// 離している時の大きさ(縦横同じ倍率)
+	public void SetBaseScale(float a_scale)
+	{
+		mReleasedScale = new Vector3(a_scale, a_scale, 1f);
+		if (!mPressed)
+		{
+			transform.localScale = mReleasedScale;
+		}
+	}
 }

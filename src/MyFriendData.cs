@@ -22,6 +22,18 @@ public class MyFriendData : SMJsonData
 	public int Series { get; set; }
 	public int IconID { get; set; }
 	public int IconLevel { get; set; }
+	// シリーズごとの到達レベル
+	public System.Collections.Generic.List<PlayStageParam> PlayStage { get; set; }
+	// SNS の名前
+	public string FbName { get; set; }
+	public string GcName { get; set; }
+	public string GpName { get; set; }
+
+	/**	値を写した複製(PlayStage は同じリスト)	*/
+	public MyFriendData Clone()
+	{
+		return (MyFriendData)MemberwiseClone();
+	}
 
 	/**	SMJsonDataConverterのキー	*/
 	public override string GetName()

@@ -7,6 +7,8 @@
 
 public class PlayerClearData : SMJsonData
 {
+	/**	ステージ番号	*/
+	public int StageNo { get; set; }
 	public int GotStars { get; set; }
 	public int HightScore { get; set; }
 

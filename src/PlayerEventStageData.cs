@@ -65,13 +65,13 @@ public class PlayerEventStageData : PlayerStageData, System.ICloneable {
         return	this.MemberwiseClone() as PlayerEventStageData;
     }
 
-    public override void SerializeToBinary(JALTARO.JALTAROBinaryWriter data) {
+    public override void SerializeToBinary(JALTAROBinaryWriter data) {
         base.SerializeToBinary( data );
         // The two event fields follow the base fields, and the reader expects exactly this order.
         data.WriteInt( this.EventID );
         data.WriteShort( this.CourseID );
     }
-    public override void DeserializeFromBinary(JALTARO.JALTAROBinaryReader data, int reqVersion) {
+    public override void DeserializeFromBinary(JALTAROBinaryReader data, int reqVersion) {
         base.DeserializeFromBinary( data, reqVersion );
         this.EventID		= data.ReadInt();
         this.CourseID		= data.ReadShort();

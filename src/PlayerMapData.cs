@@ -7,7 +7,7 @@
 
 using System.Collections.Generic;
 
-public class PlayerMapData : SMJsonData
+public partial class PlayerMapData : SMJsonData
 {
 	public PlayerMapData()
 	{

@@ -127,6 +127,63 @@ public class ResourceDownloadManager
 		return false;
 	}
 
+	// 端末にあるダウンロード済みファイルの一覧(種類毎のファイルリストの名前)
+	private List<string> mLocalDLFiles = new List<string>();
+
+	// 全種類のファイルリストがハッシュと一致するか
+	public bool DLFilelistHashCheck()
+	{
+		bool ok = true;
+		foreach (KIND kind in Enum.GetValues(typeof(KIND)))
+		{
+			ok &= DLFilelistHashCheck(kind);
+		}
+		return ok;
+	}
+
+	// 一覧の全ファイルがファイルリストの MD5 と一致するか(a_all: 失敗の後も全部調べる)
+	public bool CheckDLFileIntegrity(bool a_log, bool a_all)
+	{
+		bool ok = true;
+		foreach (string name in mLocalDLFiles)
+		{
+			ok &= CheckDLFileIntegrity(getKindWithFileName(name), name, a_log);
+			if (!ok && !a_all)
+			{
+				break;
+			}
+		}
+		return ok;
+	}
+
+	// 種類毎のファイルリストから一覧を作る(a_hashCheck: ハッシュの合わないリストは使わない)
+	public void LoadLocalDLData(bool a_hashCheck)
+	{
+		mLocalDLFiles.Clear();
+		foreach (KIND kind in Enum.GetValues(typeof(KIND)))
+		{
+			string listPath = getResourceDLPath(kind) + FILELIST_NAME;
+			if (!File.Exists(listPath) || (a_hashCheck && !DLFilelistHashCheck(kind)))
+			{
+				continue;
+			}
+			foreach (string line in File.ReadAllLines(listPath))
+			{
+				string[] cols = line.Split(' ');
+				if (cols.Length >= 2)
+				{
+					mLocalDLFiles.Add(cols[0]);
+				}
+			}
+		}
+	}
+
+	// ダウンロード済みのアセットバンドルの一覧を資源の管理に読ませる
+	public void LoadDownloadFiles()
+	{
+		ResourceManager.LoadAssetBundleList();
+	}
+
 	// 拡張子付きで.bytesでないファイルは.bytesを付けて置かれている
 	private static string GetDLFilePath(string a_fileName)
 	{

@@ -5,7 +5,7 @@
  */
 //---------------------------------------------------------------------------
 
-public class SMStageDataImpl
+public class SMStageDataImpl : ISMStageData
 {
 	public SMStageDataImpl()
 	{
@@ -22,6 +22,41 @@ public class SMStageDataImpl
 	{
 		if (GridData == null) {
 			GridData = new SMGridData(0, 0);
+		}
+	}
+
+	/**	シリーズ、ステージ番号、イベント番号	*/
+	public Def.SERIES Series { get; set; }
+	public int StageNumber { get; set; }
+	public short EventID { get; set; }
+	/**	クリア条件と星1つ、2つ、3つのスコア	*/
+	public Def.STAGE_WIN_CONDITION WinType { get; set; }
+	public int BronzeScore { get; set; }
+	public int SilverScore { get; set; }
+	public int GoldScore { get; set; }
+	/**	消す床の数、制限時間(秒)、ボスの番号	*/
+	public int Paper0 { get; set; }
+	public int Paper1 { get; set; }
+	public int Paper2 { get; set; }
+	public int LimitTimeSec { get; set; }
+	public int BossID { get; set; }
+	/**	集めるタイルの種類	*/
+	public Def.TILE_KIND[] NormaKinds { get; set; } = new Def.TILE_KIND[0];
+
+	public Def.TILE_KIND[] GetNormaKindArray()
+	{
+		return NormaKinds;
+	}
+
+	/**	表示用のステージ番号(サブが 0 ならメインだけ、ほかは "メイン-サブ")	*/
+	public string DisplayStageNumber
+	{
+		get
+		{
+			int main;
+			int sub;
+			Def.SplitStageNo(StageNumber % Def.EVENT_STAGE_NO_DIGIT, out main, out sub);
+			return sub == 0 ? string.Empty + main : main + "-" + sub;
 		}
 	}
 

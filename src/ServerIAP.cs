@@ -5,7 +5,6 @@ using System.Net;
 using System.Threading;
 using System.Collections.Generic;
 using UnityEngine;
-using MiniJSON;
 using System.Linq;
 
 /**

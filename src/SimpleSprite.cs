@@ -32,6 +32,18 @@ public class SimpleSprite : MonoBehaviour
 		get { return transform.localScale; }
 		set { transform.localScale = value; }
 	}
+	public float _ypos
+	{
+		get { return transform.localPosition.y; }
+		set { Vector3 pos = transform.localPosition; pos.y = value; transform.localPosition = pos; }
+	}
+
+	// 頂点カラー(SetColor と同じ)
+	public Color Color
+	{
+		get { return mColor; }
+		set { SetColor(value); }
+	}
 
 	public JALTAROImage Atlas
 	{

@@ -69,6 +69,21 @@ public class SimpleTexture : MonoBehaviour
 	}
 
 	/// <summary>
+	/// アトラスの1スプライトを表示する設定。a_make が true ならすぐにメッシュを作る
+	/// </summary>
+	public void Init(JALTAROImage a_atlas, string a_spriteName, PIVOT a_pivot, bool a_make)
+	{
+		Vector2 offset = a_atlas.GetOffset(a_spriteName);
+		Vector2 size = a_atlas.GetSize(a_spriteName);
+		Init(a_atlas.Texture, a_atlas.GetPixelSize(a_spriteName), new Rect(offset.x, offset.y, size.x, size.y));
+		mPivot = a_pivot;
+		if (a_make)
+		{
+			SetTexture();
+		}
+	}
+
+	/// <summary>
 	/// メッシュとマテリアルを作り直してテクスチャを張る
 	/// </summary>
 	protected virtual void SetTexture()

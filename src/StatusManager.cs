@@ -23,6 +23,12 @@ public class StatusManager<T>
 		mChanged = true;
 	}
 
+	// a_changed: 最初の状態に入った最初のフレームを IsChanged で知らせるか
+	public StatusManager(T aStatus, bool aChanged) : this(aStatus)
+	{
+		mChanged = aChanged;
+	}
+
 	public T GetStatus()
 	{
 		return mStatus;

@@ -55,6 +55,89 @@ public class Util
 		return new Vector2(width, height);
 	}
 
+	// UIRoot の座標の長さを画面のピクセルに直す(横・縦)
+	public static float ToDevX(float x)
+	{
+		Vector2 sc = LogScreenSize();
+		return (sc.x > 0f) ? x * Screen.width / sc.x : x;
+	}
+	public static float ToDevY(float y)
+	{
+		Vector2 sc = LogScreenSize();
+		return (sc.y > 0f) ? y * Screen.height / sc.y : y;
+	}
+
+	// UIRoot の座標で見た画面の長辺
+	public static float LogLongSideScreenSize()
+	{
+		Vector2 sc = LogScreenSize();
+		return Mathf.Max(sc.x, sc.y);
+	}
+
+	// parent の子に、画面の side に付くアンカーを作る
+	public static UIAnchor CreateAnchorWithChild(string name, GameObject parent, UIAnchor.Side side, Camera camera)
+	{
+		UIAnchor anchor = CreateGameObject(name, parent).AddComponent<UIAnchor>();
+		anchor.side = side;
+		anchor.uiCamera = camera;
+		return anchor;
+	}
+
+	//--------------------------------------------------------------
+	// 三角関数で動かす角度(度)。AddDegree で進め、Sin で値を得る
+	//--------------------------------------------------------------
+	public class TriFunc
+	{
+		// 最大の角度に着いた時: 止まる / 始めの角度に戻る
+		public enum MAXFUNC
+		{
+			STOP = 0,
+			LOOP,
+		}
+
+		public float degree;
+		public float startDegree;
+		public float maxDegree;
+		public MAXFUNC maxFunc;
+
+		public TriFunc(float a_start, float a_max, MAXFUNC a_func)
+		{
+			degree = a_start;
+			startDegree = a_start;
+			maxDegree = a_max;
+			maxFunc = a_func;
+		}
+
+		// 角度を進める。最大の角度に着いたら true
+		public bool AddDegree(float a_deg)
+		{
+			degree += a_deg;
+			if (degree < maxDegree)
+			{
+				return false;
+			}
+			if (maxFunc == MAXFUNC.LOOP && maxDegree > startDegree)
+			{
+				degree = startDegree + (degree - maxDegree);
+			}
+			else
+			{
+				degree = maxDegree;
+			}
+			return true;
+		}
+
+		public float Sin()
+		{
+			return Mathf.Sin(degree * Mathf.Deg2Rad);
+		}
+	}
+
+	public static TriFunc CreateTriFunc(float a_start, float a_max, TriFunc.MAXFUNC a_func)
+	{
+		return new TriFunc(a_start, a_max, a_func);
+	}
+
 	//--------------------------------------------------------------
 	// GameObject
 	//--------------------------------------------------------------
@@ -137,6 +220,12 @@ public class Util
 		label.transform.localScale = Vector3.one;
 	}
 
+	// 文字の設定(真ん中揃え)
+	public static void SetLabelInfo(UILabel label, string text, int depth, Vector3 pos, int fontSize, int width, int height)
+	{
+		SetLabelInfo(label, text, depth, pos, fontSize, width, height, UIWidget.Pivot.Center);
+	}
+
 	public static void SetLabelText(UILabel label, string text)
 	{
 		label.text = (text != null) ? text : string.Empty;
@@ -205,6 +294,103 @@ public class Util
 		button.transform.localPosition = pos;
 	}
 
+	// SetImageButtonInfo と同じだが、絵を size の大きさ(幅・高さ)に引き伸ばし、当たり判定もその大きさにする
+	public static void SetImageButtonInfoScale(UIButton button, string normal, string hover, string pressed, int depth, Vector3 pos, Vector3 size)
+	{
+		SetImageButtonInfo(button, normal, hover, pressed, depth, pos, Vector3.one);
+		UISprite sprite = button.GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.SetDimensions((int)size.x, (int)size.y);
+			BoxCollider coll = button.GetComponent<BoxCollider>();
+			if (coll != null)
+			{
+				coll.size = new Vector3(size.x, size.y, 1f);
+			}
+		}
+	}
+
+	// ボタンの絵(通常・ホバー・押下)だけを変える(位置と当たり判定はそのまま)
+	public static void SetImageButtonGraphic(UIButton button, string normal, string hover, string pressed)
+	{
+		button.normalSprite = normal;
+		button.hoverSprite = hover;
+		button.pressedSprite = pressed;
+		UISprite sprite = button.GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.spriteName = normal;
+		}
+	}
+
+	// ボタンの色(通常・ホバー・押下・無効のすべて)を変える
+	public static void SetImageButtonColor(UIButton button, Color color)
+	{
+		button.defaultColor = color;
+		button.hover = color;
+		button.pressed = color;
+		button.disabledColor = color;
+		UISprite sprite = button.GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.color = color;
+		}
+	}
+
+	//--------------------------------------------------------------
+	// 入力欄
+	//--------------------------------------------------------------
+	// 文字の入力欄(背景のスプライト、文字のラベル、当たり判定)
+	public static UIInput CreateInput(string name, GameObject parent)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		go.AddComponent<UISprite>();
+		go.AddComponent<BoxCollider>();
+		UIInput input = go.AddComponent<UIInput>();
+		input.label = CreateGameObject("Label", go).AddComponent<UILabel>();
+		return input;
+	}
+
+	// 入力欄の文字(フォント、大きさ、文字数の上限)と背景(width x height)、位置、空の時に出す文字を設定する。
+	// labelOffsetX は欄の中の文字の横のずれ
+	public static void SetInputInfo(UIInput input, UIFont font, int fontSize, int characterLimit, JALTAROImage atlas, string spriteName, int depth, Vector3 pos, Vector3 scale, int width, int height, UIWidget.Pivot pivot, int labelOffsetX, string defaultText)
+	{
+		UISprite sprite = input.GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.atlas = (atlas != null) ? atlas.Atlas : null;
+			sprite.spriteName = spriteName;
+			sprite.type = UIBasicSprite.Type.Sliced;
+			sprite.depth = depth;
+			sprite.pivot = pivot;
+			sprite.SetDimensions(width, height);
+		}
+		BoxCollider coll = input.GetComponent<BoxCollider>();
+		if (coll != null)
+		{
+			coll.center = Vector3.zero;
+			coll.size = new Vector3(width, height, 1f);
+		}
+		if (input.label != null)
+		{
+			SetLabelInfo(input.label, string.Empty, depth + 1, new Vector3(labelOffsetX, 0f, 0f), fontSize, 0, 0, pivot);
+			input.label.bitmapFont = font;
+			input.label.color = Def.DEFAULT_MESSAGE_COLOR;
+		}
+		input.characterLimit = characterLimit;
+		input.defaultText = defaultText;
+		input.transform.localPosition = pos;
+		input.transform.localScale = scale;
+	}
+
+	// 入力欄の種類、キーボード、受け付ける文字
+	public static void SetInputType(UIInput input, UIInput.InputType inputType, UIInput.KeyboardType keyboardType, UIInput.Validation validation)
+	{
+		input.inputType = inputType;
+		input.keyboardType = keyboardType;
+		input.validation = validation;
+	}
+
 	// ボタンが trigger で target の functionName を呼ぶようにする(呼び先を追加)
 	public static UIButtonMessage AddImageButtonMessage(UIButton button, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
 	{
@@ -270,6 +456,77 @@ public class Util
 		GameObject go = CreateGameObject(name, parent);
 		OneShotAnime anime = go.AddComponent<OneShotAnime>();
 		anime.Init(animeKey, pos, scale, 0f, 0f, cpi, atlas, autoDestroy, null);
+		return anime;
+	}
+
+	// 1回再生のアニメ(終わっても破棄しない)
+	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, CHANGE_PART_INFO[] cpi, JALTAROImage atlas)
+	{
+		return CreateOneShotAnime(name, animeKey, parent, pos, scale, cpi, atlas, false);
+	}
+
+	// 1回再生のアニメを回転と開始の遅れを付けて作る(終わると破棄する)
+	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		OneShotAnime anime = go.AddComponent<OneShotAnime>();
+		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, true, null);
+		return anime;
+	}
+
+	// 1回再生のアニメを回転・遅れ・破棄の有無・終了時コールバックを付けて作る
+	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, bool autoDestroy, SsSprite.AnimationCallback callback)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		OneShotAnime anime = go.AddComponent<OneShotAnime>();
+		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, autoDestroy, callback);
+		return anime;
+	}
+
+	// 繰り返し再生のアニメを破棄の有無・コールバックを付けて作る
+	public static LoopAnime CreateLoopAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, bool autoDestroy, SsSprite.AnimationCallback callback)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		LoopAnime anime = go.AddComponent<LoopAnime>();
+		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, autoDestroy, callback);
+		return anime;
+	}
+
+	// 繰り返し再生の SpriteStudio アニメを UI の部品として parent の下に作る
+	public static UISsSprite CreateUISsSprite(string name, GameObject parent, string animeKey, Vector3 pos, Vector3 scale, int depth)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		go.transform.localPosition = pos;
+		go.transform.localScale = scale;
+		UISsSprite sprite = go.AddComponent<UISsSprite>();
+		sprite.depth = depth;
+		ResSsAnimation res = ResourceManager.LoadSsAnimation(animeKey);
+		if (res != null)
+		{
+			sprite.Animation = res.SsAnime;
+		}
+		sprite.PlayCount = 0;
+		sprite.Play();
+		return sprite;
+	}
+
+	// メッシュで描く一枚絵を parent の下に作る
+	public static SimpleSprite CreateSimpleSprite(string name, GameObject parent, JALTAROImage atlas, string spriteName, UIWidget.Pivot pivot, Vector3 pos, Vector3 scale)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		go.transform.localPosition = pos;
+		go.transform.localScale = scale;
+		SimpleSprite sprite = go.AddComponent<SimpleSprite>();
+		sprite.Init(atlas, spriteName, pivot);
+		return sprite;
+	}
+
+	// 繰り返し再生のアニメを parent の下に作る
+	public static LoopAnime CreateLoopAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		LoopAnime anime = go.AddComponent<LoopAnime>();
+		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, false, null);
 		return anime;
 	}
 

@@ -11,4 +11,8 @@ public class UISpriteData
 	public int paddingRight = 0;
 	public int paddingTop = 0;
 	public int paddingBottom = 0;
+	public int borderLeft = 0;
+	public int borderRight = 0;
+	public int borderTop = 0;
+	public int borderBottom = 0;
 }

@@ -39,6 +39,23 @@ namespace UnityEngine
 			for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
 		}
 
+		public Color[] GetPixels()
+		{
+			Color32[] p = Pixels;
+			Color[] c = new Color[p.Length];
+			for (int i = 0; i < p.Length; i++) c[i] = p[i];
+			return c;
+		}
+
+		// New size; the pixels are cleared.
+		public bool Resize(int width, int height)
+		{
+			_width = Math.Max(0, width);
+			_height = Math.Max(0, height);
+			mPixels = null;
+			return true;
+		}
+
 		// Nothing to upload.
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }

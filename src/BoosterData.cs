@@ -1,0 +1,17 @@
+//---------------------------------------------------------------------------
+/**
+ *	@file	BoosterData.cs
+ *	@brief	ブースターの表(GameMain.mBoosterData、添字は Def.BOOSTER_KIND)
+ */
+//---------------------------------------------------------------------------
+public class BoosterData
+{
+	/**	名前(Localization のキー)	*/
+	public string name;
+	/**	購入画面のアイコン名	*/
+	public string iconBuy;
+	/**	使っていない時のアイコン名	*/
+	public string iconNameOff;
+	/**	おすすめの説明(Localization のキー)	*/
+	public string recommendMessage;
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+/**
+	@file	EventAccessory.cs
+	@brief	イベントマップのアクセサリ
+*/
+//------------------------------------------------------------------------------
+public class EventAccessory : MapAccessory
+{
+}

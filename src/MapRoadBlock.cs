@@ -1,0 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+/**
+	@file	MapRoadBlock.cs
+	@brief	マップ上のロードブロック
+*/
+//------------------------------------------------------------------------------
+public class MapRoadBlock : MapEntity
+{
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+/**
+	@file	SMEventBG.cs
+	@brief	イベントマップの背景
+*/
+//------------------------------------------------------------------------------
+public class SMEventBG : SMMapBG
+{
+}

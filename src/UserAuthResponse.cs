@@ -1,0 +1,14 @@
+//------------------------------------------------------------------------------
+/**
+	@file	UserAuthResponse.cs
+	@brief	ユーザー認証(GameMain.Network_UserAuth)の答え
+*/
+//------------------------------------------------------------------------------
+public class UserAuthResponse
+{
+	public int code;		// サーバーの答えのコード(Server.ErrorCode)
+	public int uuid;
+	public int hiveid;
+	public string searchid;
+	public int is_transfered;	// 1 ならデータがほかの端末へ引き継がれた
+}

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Friends, SNS login, invitation, screenshot and induction dialogs, opened under the UI anchor as
+// DialogBase dialogs are. The device has no SNS account (signed out).
+[Collection("Engine")]
+public class SocialTests : IDisposable
+{
+	private readonly GameMain mGame;
+	private readonly string mDir;
+
+	public SocialTests()
+	{
+		EngineHost.Reset();
+		mDir = Path.Combine(Path.GetTempPath(), "social_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(mDir);
+		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		// The scene's "Network" object holds the SNS services and the network base.
+		GameObject network = new GameObject("Network");
+		network.AddComponent<SocialManager>();
+		network.AddComponent<Network>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		for (int i = 0; i < 3; i++)
+		{
+			CompanionData c = new CompanionData();
+			c.index = i;
+			c.iconName = "icon_chara0" + i;
+			mGame.mCompanionData.Add(c);
+		}
+		EngineHost.RunFrame();
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
+	}
+
+	private static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	private static void RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end)
+		{
+			EngineHost.RunFrame();
+			Thread.Sleep(5);
+		}
+		Assert.True(done());
+	}
+
+	private T Open<T>(string a_name) where T : DialogBase
+	{
+		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
+	}
+
+	private static List<string> Labels(GameObject a_root, string a_name)
+	{
+		return a_root.GetComponentsInChildren<UILabel>().Where(l => l.name == a_name).Select(l => l.text).ToList();
+	}
+
+	private bool AnchorShows(string a_text)
+	{
+		return mGame.mAnchor.GetComponentsInChildren<UILabel>().Any(l => l.text == a_text);
+	}
+
+	private MyFriend AddFriend(int a_uuid, string a_name, long a_visit, int a_icon)
+	{
+		MyFriend f = new MyFriend();
+		f.Data.UUID = a_uuid;
+		f.Data.Name = a_name;
+		f.Data.UpdateTimeEpoch = a_visit;
+		f.Data.IconID = a_icon;
+		mGame.mPlayer.Friends[a_uuid] = f;
+		return f;
+	}
+
+	// The friend list shows the player's friends newest visit first, each with its companion icon.
+	[Fact]
+	public void FriendListDialogListsNewestVisitFirstWithCompanionIcons()
+	{
+		AddFriend(1, "Old", 100, 1);
+		AddFriend(2, "New", 300, 2);
+		AddFriend(3, "Mid", 200, 0);
+
+		FriendListDialog dialog = Open<FriendListDialog>("FriendListDialog");
+		EngineHost.RunFrames(60);
+
+		Assert.Equal(new[] { "New", "Mid", "Old" }, Labels(dialog.gameObject, "UserName"));
+		List<string> icons = dialog.GetComponentsInChildren<UISprite>().Where(s => s.name == "FriendIcon").Select(s => s.spriteName).ToList();
+		Assert.Equal(new[] { "icon_chara02", "icon_chara00", "icon_chara01" }, icons);
+	}
+
+	// REMOVE in the confirm dialog sends Server.RemoveFriend: when the server answers, the row and
+	// the friend go and the player data is saved; when the server cannot be reached, the friend
+	// stays and the network error is shown.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RemovingAFriendAsksTheServerAndKeepsTheFriendOnFailure(bool a_serverUp)
+	{
+		GameServer server = new GameServer();
+		GameServer.User me = new GameServer.User { UUID = 500, HiveId = 500 };
+		me.Friends.Add(501);
+		server.Users[500] = me;
+		server.Users[501] = new GameServer.User { UUID = 501, HiveId = 501, NickName = "Pal" };
+		server.Start(FreePort());
+		try
+		{
+			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, a_serverUp ? server.BaseUrl : "http://127.0.0.1:" + FreePort() + "/");
+			mGame.mPlayer.Data.UUID = 500;
+			mGame.mPlayer.Data.HiveId = 500;
+			mGame.InitNetwork();
+			AddFriend(501, "Pal", 100, 0);
+
+			FriendListDialog dialog = Open<FriendListDialog>("FriendListDialog");
+			EngineHost.RunFrames(60);
+			UICamera.Tap(dialog.GetComponentsInChildren<UIButton>().First(b => b.name == "RemoveButton").gameObject);
+			EngineHost.RunFrames(60);
+			RemoveFriendConfirmDialog confirm = mGame.mAnchor.GetComponentInChildren<RemoveFriendConfirmDialog>();
+			Assert.Equal(new[] { "Pal" }, Labels(confirm.gameObject, "userNameDesk"));
+			UICamera.Tap(confirm.transform.Find("RemoveButton").gameObject);
+
+			string title = Localization.Get(a_serverUp ? "Reary_DestroyAF_Title" : "Gift_Error_Title");
+			RunUntil(() => AnchorShows(title));
+			string saved = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
+			if (a_serverUp)
+			{
+				Assert.Empty(mGame.mPlayer.Friends);
+				Assert.Empty(Labels(dialog.gameObject, "UserName"));
+				Assert.Empty(me.Friends);
+				Assert.True(File.Exists(saved));
+			}
+			else
+			{
+				Assert.True(mGame.mPlayer.Friends.ContainsKey(501));
+				Assert.Equal(new[] { "Pal" }, Labels(dialog.gameObject, "UserName"));
+				Assert.False(File.Exists(saved));
+			}
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The in-game choice puts back the last companion icon; the Facebook choice on a signed-out
+	// device tries to log in and shows the login error.
+	[Fact]
+	public void IconSettingDialogInGameChoiceAndFacebookLoginError()
+	{
+		mGame.mPlayer.Data.LastUsedIcon = 2;
+		mGame.mPlayer.Data.PlayerIcon = 10001;
+		IconSettingDialog dialog = Open<IconSettingDialog>("IconSettingDialog");
+		EngineHost.RunFrames(60);
+
+		UICamera.Tap(dialog.transform.Find("FaceBookButton").gameObject);
+		EngineHost.RunFrames(10);
+		Assert.True(AnchorShows(Localization.Get("SNS_Login_Error_Title")));
+		Assert.Equal(10001, mGame.mPlayer.Data.PlayerIcon);
+		Assert.False(SocialManager.Instance[SNS.Facebook].IsLogined());
+
+		dialog.GetComponentInChildren<ConfirmDialog>().Close();
+		EngineHost.RunFrames(60);
+		UICamera.Tap(dialog.transform.Find("NameChangeButton").gameObject);
+		EngineHost.RunFrames(60);
+		Assert.Equal(2, mGame.mPlayer.Data.PlayerIcon);
+		Assert.True(dialog == null);
+	}
+
+	// The screenshot dialog shows the image at Path and a button per SNS that can upload it; an
+	// upload that fails shows the screenshot error.
+	[Fact]
+	public void ScreenShotDialogShowsTheImageAndTheUploadError()
+	{
+		Texture2D shot = new Texture2D(90, 160);
+		string path = Path.Combine(mDir, "shot.png");
+		File.WriteAllBytes(path, shot.EncodeToPNG());
+
+		ScreenShotDialog dialog = Util.CreateGameObject("ScreenShotDialog", mGame.mAnchor.gameObject).AddComponent<ScreenShotDialog>();
+		dialog.Path = path;
+		EngineHost.RunFrames(60);
+
+		Texture tex = dialog.transform.Find("ScreenShot").GetComponent<UITexture>().mainTexture;
+		Assert.Equal(90, tex.width);
+		Assert.Equal(160, tex.height);
+		Assert.NotNull(dialog.transform.Find("FacebookButton"));
+		Assert.NotNull(dialog.transform.Find("InstagramButton"));
+		Assert.Null(dialog.transform.Find("GameCenterButton"));
+
+		UICamera.Tap(dialog.transform.Find("InstagramButton").gameObject);
+		EngineHost.RunFrames(10);
+		Assert.True(AnchorShows(Localization.Get("ScreenShot_Error_Title")));
+	}
+
+	// Inviting through Facebook on a signed-out device tries to log in and shows the invite error.
+	[Fact]
+	public void InviteDialogOnSignedOutDeviceShowsTheInviteError()
+	{
+		InviteDialog dialog = Open<InviteDialog>("InviteDialog");
+		EngineHost.RunFrames(60);
+
+		UICamera.Tap(dialog.transform.Find("FacebookButton").gameObject);
+		EngineHost.RunFrames(10);
+		Assert.True(AnchorShows(Localization.Get("Invite_Error_Title")));
+		Assert.False(SocialManager.Instance[SNS.Facebook].IsLogined());
+	}
+
+	// The login button of both induction dialogs calls the login callback the opener gave.
+	[Fact]
+	public void InductionDialogsCallTheirLoginCallback()
+	{
+		int facebook = 0;
+		int ranking = 0;
+		FacebookInductionDialog fb = Open<FacebookInductionDialog>("FacebookInductionDialog");
+		fb.Init(() => facebook++, null);
+		RankingInductionDialog rk = Open<RankingInductionDialog>("RankingInductionDialog");
+		rk.Init(() => ranking++, null, RankingInductionDialog.TYPE.LUXURY);
+		EngineHost.RunFrames(60);
+
+		UICamera.Tap(fb.transform.Find("FacebookButton").gameObject);
+		UICamera.Tap(rk.transform.Find("FacebookButton").gameObject);
+		EngineHost.RunFrames(2);
+		Assert.Equal(1, facebook);
+		Assert.Equal(1, ranking);
+	}
+}

@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class StageDialogTests
+{
+	private readonly GameMain mGame;
+
+	public StageDialogTests()
+	{
+		EngineHost.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "stage_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		// The stage being played, and the tables the dialogs read.
+		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.SCORE, BronzeScore = 1000, SilverScore = 5000, GoldScore = 20000 };
+		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
+		{
+			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "icon_" + kind, recommendMessage = "Tip" + kind });
+		}
+	}
+
+	private static GameObject Find(GameObject a_root, string a_name)
+	{
+		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
+		{
+			if (child.name == a_name)
+			{
+				return child.gameObject;
+			}
+		}
+		return null;
+	}
+
+	private PuzzleManager MakePuzzleManager(int a_score)
+	{
+		PuzzleManager manager = new GameObject("PuzzleManager").AddComponent<PuzzleManager>();
+		manager.mScore = a_score;
+		manager.mFieldWidth = 3;
+		manager.mFieldHeight = 3;
+		return manager;
+	}
+
+	// The lost stage's score is shown; retry with a life reports RETRY, the map button NO.
+	[Theory]
+	[InlineData("ButtonRetry", FinishDialog.SELECT_ITEM.RETRY)]
+	[InlineData("ButtonNo", FinishDialog.SELECT_ITEM.NO)]
+	public void FinishDialogShowsTheScoreAndReportsTheChoice(string button, FinishDialog.SELECT_ITEM expected)
+	{
+		MakePuzzleManager(12345);
+		mGame.mPlayer.AddLifeCount(1);
+		FinishDialog dialog = Util.CreateGameObject("FinishDialog", mGame.mAnchor.gameObject).AddComponent<FinishDialog>();
+		int calls = 0;
+		FinishDialog.SELECT_ITEM got = (FinishDialog.SELECT_ITEM)(-1);
+		dialog.SetClosedCallback(i => { calls++; got = i; });
+		EngineHost.RunFrames(30);
+		Assert.Equal(12345, Find(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
+
+		UICamera.Tap(Find(dialog.gameObject, button));
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+		Assert.Equal(expected, got);
+	}
+
+	// With no lives, retry opens the heart dialog and waits; once it closes the dialog answers again.
+	[Fact]
+	public void FinishDialogOpensBuyHeartDialogOnRetryWithNoLives()
+	{
+		MakePuzzleManager(10);
+		FinishDialog dialog = Util.CreateGameObject("FinishDialog", mGame.mAnchor.gameObject).AddComponent<FinishDialog>();
+		int calls = 0;
+		dialog.SetClosedCallback(i => calls++);
+		EngineHost.RunFrames(30);
+
+		UICamera.Tap(Find(dialog.gameObject, "ButtonRetry"));
+		EngineHost.RunFrames(30);
+		BuyHeartDialog heart = mGame.mAnchor.GetComponentInChildren<BuyHeartDialog>();
+		Assert.NotNull(heart);
+		Assert.Equal(1, heart.Place);
+		// While the heart dialog is open, the map button is refused.
+		UICamera.Tap(Find(dialog.gameObject, "ButtonNo"));
+		EngineHost.RunFrames(30);
+		Assert.Equal(0, calls);
+
+		UICamera.Tap(Find(heart.gameObject, "ButtonCancel"));
+		EngineHost.RunFrames(60);
+		Assert.True(heart == null);
+		UICamera.Tap(Find(dialog.gameObject, "ButtonNo"));
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+	}
+
+	// The partner list shows one icon per partner (question mark when not owned); a tap reports its number.
+	[Fact]
+	public void StageCharaDialogListsThePartnersAndReturnsTheChosenOne()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			mGame.mCompanionData.Add(new CompanionData { index = i, iconName = "icon_chara" + i, maxLevel = 5 });
+		}
+		mGame.mPlayer.Data.CompanionLevel[2] = 1;
+		StageCharaDialog dialog = Util.CreateGameObject("StageCharaDialog", mGame.mAnchor.gameObject).AddComponent<StageCharaDialog>();
+		int calls = 0;
+		dialog.SetClosedCallback(i => calls++);
+		EngineHost.RunFrames(30);
+
+		Assert.Equal("icon_chara_question", Find(dialog.gameObject, "Icon_0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_chara2", Find(dialog.gameObject, "Icon_2").GetComponent<UISprite>().spriteName);
+		UICamera.Tap(Find(dialog.gameObject, "Icon_2"));
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+		Assert.Equal(2, dialog.SelectedPartnerNo);
+	}
+
+	// Floor tiles alternate in a checkerboard, an edge takes the sprite of its floor side (or the
+	// diagonal corner), and a route tile turns toward its open sides; all show once updated.
+	[Fact]
+	public void PuzzleBackGroundsDrawsFloorEdgeAndRouteTiles()
+	{
+		string[] names = { "puzzle_grid1", "puzzle_grid2", "edge_N", "edge_corner_NW", "footstamp_grid01" };
+		UIAtlas uiAtlas = new GameObject("Atlas").AddComponent<UIAtlas>();
+		uiAtlas.spriteMaterial = new Material(GameMain.DefaultShader);
+		uiAtlas.spriteMaterial.mainTexture = new Texture2D(16 * names.Length, 16);
+		for (int i = 0; i < names.Length; i++)
+		{
+			uiAtlas.spriteList.Add(new UISpriteData { name = names[i], x = 16 * i, width = 16, height = 16 });
+		}
+		Def.TILE_KIND E = Def.TILE_KIND.EDGE, N = Def.TILE_KIND.NORMAL, R = Def.TILE_KIND.DIANA_ROUTE;
+		// [row, column]; row 1 is above row 0.
+		PuzzleAttributeInfo[,] grid = new PuzzleAttributeInfo[3, 3];
+		Def.TILE_KIND[] row0 = { E, E, E }, row1 = { N, N, R };
+		for (int c = 0; c < 3; c++)
+		{
+			grid[0, c] = new PuzzleAttributeInfo { kind = row0[c] };
+			grid[1, c] = new PuzzleAttributeInfo { kind = row1[c] };
+		}
+		PuzzleBackGrounds bg = PuzzleBackGrounds.Make(mGame.mAnchor.gameObject, mGame, MakePuzzleManager(0), new BIJNGUIImage(uiAtlas), grid, Vector3.zero);
+		Mesh mesh = bg.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(6 * 4, mesh.vertices.Length);
+		Assert.Equal(new Color32(0, 0, 0, 0), mesh.colors32[0]);
+
+		EngineHost.RunFrame();
+		// Floor and route first, then the edges: the sprite index is the quad's smallest u / 0.2.
+		string[] expected = { "puzzle_grid2", "puzzle_grid1", "footstamp_grid01", "edge_N", "edge_N", "edge_corner_NW" };
+		for (int q = 0; q < expected.Length; q++)
+		{
+			float u = Mathf.Min(Mathf.Min(mesh.uv[q * 4].x, mesh.uv[q * 4 + 1].x), Mathf.Min(mesh.uv[q * 4 + 2].x, mesh.uv[q * 4 + 3].x));
+			Assert.Equal(expected[q], names[Mathf.RoundToInt(u / 0.2f)]);
+			Assert.Equal(new Color32(255, 255, 255, 255), mesh.colors32[q * 4]);
+		}
+		// The route's open sides are south and west, so its sprite is turned 180 degrees.
+		Assert.True(mesh.uv[2 * 4].x > mesh.uv[2 * 4 + 1].x);
+		// Quads sit at the board coordinates: column 0 of a 3-wide board is one pitch left.
+		Assert.Equal(-Def.TILE_PITCH_H - (Def.TILE_PITCH_H + 0.5f) / 2f, mesh.vertices[0].x, 3);
+	}
+
+	// A collected tile flies from its start to the target, calls back once with its kind and goes;
+	// a present box stays at the goal under the stay parent.
+	[Theory]
+	[InlineData(Def.TILE_KIND.COLOR1, false)]
+	[InlineData(Def.TILE_KIND.PRESENTBOX3, true)]
+	public void CollectPresentFliesTheTileToItsTarget(Def.TILE_KIND kind, bool stays)
+	{
+		for (int i = 0; i <= (int)Def.TILE_KIND.TALISMAN2_2; i++)
+		{
+			mGame.mTileData.Add(new TileData { DropImageNames = new string[][] { new string[] { "tile" + i } } });
+		}
+		GameObject stayParent = Util.CreateGameObject("Goal", mGame.mAnchor.gameObject);
+		CollectPresent present = Util.CreateGameObject("Present", mGame.mAnchor.gameObject).AddComponent<CollectPresent>();
+		int calls = 0;
+		present.SetFinishedCallback(k => { calls++; Assert.Equal(kind, k); });
+		present.Init(new Vector3(0f, 0f, 0f), new Vector3(300f, 200f, 0f), new PuzzleTile { Kind = kind }, false, false, 0f, stayParent);
+		Assert.Equal("tile" + (int)kind, present.GetComponentInChildren<UISprite>().spriteName);
+
+		EngineHost.RunFrames(20);
+		Assert.Equal(0, calls);
+		Assert.InRange(present.transform.localPosition.x, 1f, 299f);
+		EngineHost.RunFrames(40);
+		Assert.Equal(1, calls);
+		if (stays)
+		{
+			Assert.True(present != null);
+			Assert.Same(stayParent.transform, present.transform.parent);
+		}
+		else
+		{
+			Assert.True(present == null);
+		}
+	}
+
+	// A combo above 1 shows the title and its digits and swells; when the combo ends they hide after 1.5 s.
+	[Fact]
+	public void ComboEffectShowsTheComboAndHidesItWhenFinished()
+	{
+		ComboEffect effect = Util.CreateGameObject("ComboEffect", mGame.mAnchor.gameObject).AddComponent<ComboEffect>();
+		EngineHost.RunFrame();
+		effect.OnCombo(12);
+		Assert.True(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+		Assert.True(Find(effect.gameObject, "Num1").GetComponent<UISprite>().enabled);
+		Assert.False(Find(effect.gameObject, "Num2").GetComponent<UISprite>().enabled);
+		EngineHost.RunFrames(5);
+		Assert.True(effect.transform.localScale.x > 1f);
+		EngineHost.RunFrames(30);
+		Assert.Equal(1f, effect.transform.localScale.x, 3);
+
+		effect.OnComboFinished();
+		EngineHost.RunFrames(60);
+		Assert.True(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+		EngineHost.RunFrames(40);
+		Assert.False(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+	}
+
+	// The number steps by 10 while more than 10 away, then by 1, and lands on the target.
+	[Fact]
+	public void SDUpDownDialogStepsTheNumberToItsTarget()
+	{
+		SDUpDownDialog dialog = SDUpDownDialog.Make(mGame.mAnchor.gameObject, Vector3.zero, 35, 12);
+		EngineHost.RunFrames(2);
+		Assert.Equal("25", dialog.mLabel.text);
+		EngineHost.RunFrames(30);
+		Assert.Equal("15", dialog.mLabel.text);
+		EngineHost.RunFrames(200);
+		Assert.Equal("12", dialog.mLabel.text);
+		Assert.True(dialog.endAnimed);
+	}
+}
