@@ -258,7 +258,7 @@ public class AdvGachaResultDialog : DialogBase
 
             }
 
-            icon.SetCallbacks(null, OnClick_Icon, null);
+            icon.SetCallbacks(null, OnClick_Icon, null, null);
             icon.mKind = AdvIconInstance.KIND.IN_CHARS_WINDOW;
             mCharacterIcons.Add(icon);
 

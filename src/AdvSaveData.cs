@@ -33,12 +33,20 @@ public class AdvSaveData
 	/**	持っているキャラクターの ID(UpdateMyCharaDict が作る、小さい順)	*/
 	public List<int> mMyCharaIDs = new List<int>();
 	/**	受け取った報酬(報酬の表の ID)	*/
-	public List<int> AdvGotRewardList = new List<int>();
+	public List<long> AdvGotRewardList = new List<long>();
 	/**	最後に見たお知らせの数と見た時刻	*/
 	public int LastEventInfoID;
 	public System.DateTime LastEventInfoDisplayTime = DateTimeUtil.UnitLocalTimeEpoch;
 	/**	最後にステージを遊んだ時刻(メダルの回復の起点)	*/
 	public System.DateTime LastPlayTime = DateTimeUtil.UnitLocalTimeEpoch;
+	/**	ポイントイベントの挑戦の案内を最後に閉じた時刻と、イベントごとの説明を見たか(イベントの id で引く)	*/
+	public System.DateTime LastPGETryInfoDisplayTime = DateTimeUtil.UnitLocalTimeEpoch;
+	public Dictionary<short, AdvEventShowInfo> mAdvEventShowInfoSaveDict = new Dictionary<short, AdvEventShowInfo>();
+	/**	最後に遊んだシリーズとレベル	*/
+	public Def.SERIES LastPlaySeries;
+	public int LastPlayLevel;
+	/**	アドベンチャーへの案内(LeadToADVDialog)を閉じた回数	*/
+	public int GuideDialogDispCount;
 
 	/**	持っているキャラクターの ID の表を作り直す	*/
 	public void UpdateMyCharaDict()

@@ -14,4 +14,7 @@ public class BoosterData
 	public string iconNameOff;
 	/**	おすすめの説明(Localization のキー)	*/
 	public string recommendMessage;
+	/**	使う時の説明、使えない時の説明(Localization のキー)	*/
+	public string useMessage;
+	public string useNgMessage;
 }

@@ -105,7 +105,7 @@ public class BoosterMessageDialog : DialogBase
 		else if (o == ScreenOrientation.LandscapeLeft || o == ScreenOrientation.LandscapeRight)
 		{
 			// Height and width are passed swapped, matching the rotated screen in landscape.
-			Vector2 vector = UIChildAnchor.CalculateLocalPos((float)this.mGame.mRoot.manualHeight, (float)this.mGame.mRoot.manualWidth, UIAnchor.Side.Bottom, o);
+			Vector2 vector = UIChildAnchor.CalculateLocalPos(this.mGame.mRoot.manualHeight, this.mGame.mRoot.manualWidth, UIAnchor.Side.Bottom, o);
 			base.gameObject.transform.localPosition = new Vector3(-360f, vector.y + 76f, 0f);
 		}
 	}

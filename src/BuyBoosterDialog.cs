@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using SMVarious;
-using UI;
 using UIButtonType = Util.BUTTON_TYPE;
 
 public class BuyBoosterDialog : DialogBase

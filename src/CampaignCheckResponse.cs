@@ -10,4 +10,5 @@ public class CampaignCheckResponse
 {
 	public int code;	// サーバーの答えのコード(Server.ErrorCode)
 	public List<int> campaigns;	// 今受けられるキャンペーンの番号
+	public List<CampaignData> campaign_data;	// そのセールの中身
 }

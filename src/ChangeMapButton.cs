@@ -10,4 +10,20 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 public class ChangeMapButton : MapEntity
 {
+	public delegate void OnPushed(ChangeMapButton a_button);
+
+	protected OnPushed mPushedCallback;
+
+	public void SetPushedCallback(OnPushed a_callback)
+	{
+		mPushedCallback = a_callback;
+	}
+
+	public void Pushed()
+	{
+		if (mPushedCallback != null)
+		{
+			mPushedCallback(this);
+		}
+	}
 }

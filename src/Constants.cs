@@ -18,6 +18,10 @@ public class Constants
 	public const int SAFE_MAX_CHARACTER_SKILLLEVEL = 10;
 	// 1ウェーブの敵の最大数
 	public const int MAX_ENEMY_NUM = 5;
+	// パートナーの最大レベル(Def.CompanionXPTable の段数)
+	public const int MAX_CHARA_LEVEL = 5;
+	// マップに出すおすすめのプレイヤーの数
+	public const int DISPLAY_RANDOM_FRIEND_MAX = 5;
 
 	// 端末に保存するファイル(JALTARODataBinaryReader.GetBasePath() の下)
 	public const string AUTHKEY_FILE = "authkey.bin";
@@ -40,5 +44,16 @@ public class Constants
 	// 起動時に呼ぶ。設定値はすべてこのクラスの定数で、読む物は無い
 	public static void Load()
 	{
+	}
+
+	// パートナー
+	public class Partner
+	{
+		// モーションの分類(CompanionData.motionType)
+		public enum MOTIONTYPE
+		{
+			NORMAL = 0,
+			PAIR,
+		}
 	}
 }

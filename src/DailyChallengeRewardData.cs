@@ -1,7 +1,4 @@
 using UnityEngine;
-using JALTARO;
-using Reintroduction;
-using LoungeAPI;
 
 #region ' DailyChallengeReward '
 /// <summary>

@@ -34,6 +34,12 @@ public class DateTimeUtil
 		return aToLocal ? utc.ToLocalTime() : utc;
 	}
 
+	public static DateTime UnixTimeStampToDateTime(double aTime, bool aToLocal)
+	{
+		DateTime utc = UnixEpoch.AddSeconds(aTime);
+		return aToLocal ? utc.ToLocalTime() : utc;
+	}
+
 	// ローカル時刻を時差の変換なしに数えた秒(UnitLocalTimeEpoch からの秒)
 	public static long LoacalDateTimeToUnixTimeStamp(DateTime dt)
 	{

@@ -9,6 +9,15 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 public class Def
 {
+	/**	ハート無制限の状態 (PlayerData.mMugenHeart の値。3 以上は無制限中)	*/
+	public static class MUGEN_HEART_STATUS
+	{
+		public const int NONE = 0;
+		public const int TIME_OVER = 1;
+		public const int TIME_OVER_PUZZLE = 2;
+		public const int LAST_CHECK = 3;
+	}
+
 	//--------------------------------------------------------------
 	/*!
 		@brief		フレームレート(フレーム単位の値を秒に直す基準)
@@ -30,6 +39,22 @@ public class Def
 	public const int RENOTIFICATION = 4;
 	// 暗転の板の Z
 	public const float FADE_BASE_Z = -50f;
+
+	// パズルの動きの値(デバッグダイアログの MOVABLE_PARAM ページで実行中に変えられる)
+	public static float GRAVITY = 2000f;					// 落ちる加速度
+	public static float FALL_INIT_SPEED_RATIO = 0.5f;		// 落ち始めの速さの割合
+	public static float SWAP_SPEED = 640f;					// 入れ替えの速さ
+	public static float SWAPRET_SPEED = 640f;				// 入れ替えを戻す速さ
+	public static float GATHER_CHECK_WAIT_TIMER = 0.1f;		// そろいを調べるまでの待ち(秒)
+	public static float FALL_SPEED_MAX = -2000f;			// 落ちる速さの上限(下向きで負)
+	public static float BOMB_B_STAY_TIME = 1.0f;			// ボムBが残る時間(秒)
+	public static float WAVE_BOMB_SECOND_CROSS_TIME = 0.5f;	// ウェーブボムの二度目の十字までの時間(秒)
+	public static float EXPLOSION_SCALE_RANDOM = 0.2f;		// 爆発演出の大きさのランダム幅
+	public static float EXPLOSION_DELAY_RANDOM = 0.1f;		// 爆発演出の遅れのランダム幅(秒)
+	// 色ごとのタイルの出やすさ(0-100。デバッグダイアログの PUZZLE ページで変えられる)
+	public static int[] TILE_GENERATE_RATIO = new int[] { 100, 100, 100, 100, 100, 100 };
+	// パートナーのレベルごとに要る経験値(添え字 = レベル - 1)
+	public static readonly int[] CompanionXPTable = new int[] { 0, 100, 300, 600, 1000 };
 
 	//--------------------------------------------------------------
 	/*!
@@ -156,6 +181,9 @@ public class Def
 		{ BOOSTER_KIND.MUGEN_HEART60, 60 * 60 },
 	};
 
+	// ショップの商品の番号 → ハート無制限の種類(ハート無制限の商品だけ)
+	public static readonly Dictionary<int, BOOSTER_KIND> MugenHeartIdToKindData = new Dictionary<int, BOOSTER_KIND>();
+
 	//--------------------------------------------------------------
 	/*!
 		@brief		ステージのクリア条件
@@ -176,6 +204,39 @@ public class Def
 		STARGET,
 		TALISMAN,
 		TIMER,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		ステージの負け条件(手数か時間)と、負けた理由
+	*/
+	//--------------------------------------------------------------
+	public enum STAGE_LOSE_CONDITION
+	{
+		NUM_MOVES = 0,
+		TIME,
+	}
+
+	public enum STAGE_LOSE_REASON
+	{
+		NO_MORE_MOVES = 0,
+		TIME_UP,
+	}
+
+	//--------------------------------------------------------------
+	/*!
+		@brief		コンティニューで手数・時間と一緒にもらえる道具
+	*/
+	//--------------------------------------------------------------
+	public enum CONTINUE_ADDITIONALITEM
+	{
+		NONE = 0,
+		SKILL_CHARGE,
+		SELECT_ONE,
+		WAVE_BOMB,
+		RAINBOW,
+		TAP_BOMB,
+		COLOR_CRUSH,
 	}
 
 	//--------------------------------------------------------------
@@ -256,6 +317,19 @@ public class Def
 		@brief		アドベンチャー: ダンジョンの難易度(0 = 標準)
 	*/
 	//--------------------------------------------------------------
+	// アドベンチャー: ダンジョンの種類(AdvDungeonData.eventType)
+	public enum AdvDungeonCategory
+	{
+		CATEGORY_NORMAL = 0,
+		CATEGORY_EVENT = 3,
+	}
+
+	// アドベンチャー: 報酬の種類(AdvRewardListData.Category)
+	public enum AdvReward
+	{
+		CHARACTER = 24,
+	}
+
 	public enum AdvDungeonDifficulty : byte
 	{
 		NORMAL = 0,
@@ -389,6 +463,13 @@ public class Def
 		SplitStageNo(a_stageNo % EVENT_STAGE_NO_DIGIT, out a_main, out a_sub);
 	}
 
+	// サーバーへ送るイベントのステージ番号(イベント番号 * SERVER_EVENT_STAGE_NO_DIGIT + コース付きのステージ番号)
+	public const int SERVER_EVENT_STAGE_NO_DIGIT = 10000000;
+	public static int GetStageNoForServer(int a_eventID, int a_stageNo)
+	{
+		return a_eventID * SERVER_EVENT_STAGE_NO_DIGIT + a_stageNo;
+	}
+
 	// イベントでないステージ番号の最大(これより大きい番号はイベント番号を持つ)
 	public const int MaxStageNo = EVENT_STAGE_NO_DIGIT - 1;
 
@@ -501,4 +582,25 @@ public class Def
 	{
 		"null", "icon_lvmax01", "icon_lvmax02", "icon_lvmax03", "icon_lvmax04", "icon_lvmax05", "icon_lvmax06", "icon_lvmax07", "icon_lvmax08", "icon_lvmax09", "icon_lvmax10",
 	};
+	// パートナーの大きな表示のレベルの画像(添字はレベル)と最大レベルの時の画像
+	public static readonly string[] CharacterViewLevelImageTbl = new string[]
+	{
+		"null", "lv_1_2", "lv_2_2", "lv_3_2", "lv_4_2", "lv_5_2", "lv_6_2", "lv_7_2", "lv_8_2", "lv_9_2", "lv_10_2",
+	};
+	public static readonly string[] CharacterViewLevelMaxImageTbl = new string[]
+	{
+		"null", "lv_1_max", "lv_2_max", "lv_3_max", "lv_4_max", "lv_5_max", "lv_6_max", "lv_7_max", "lv_8_max", "lv_9_max", "lv_10_max",
+	};
+
+	// パートナーを助けるアイテム(ITEM_CATEGORY.CONSUME の番号)
+	public enum SURPPORT_ITEM
+	{
+		GROWTH = (int)CONSUME_ID.GROWUP,
+	}
+
+	// パズル画面の奥行き: 背景、HUD
+	public const float PUZZLE_BG_Z = 20f;
+	public const float HUD_Z = -10f;
+	// 盤のタイルの表示の倍率
+	public const float TILE_SCALE = 1.0f;
 }

@@ -632,6 +632,7 @@ public class DialogBase : MonoBehaviour
 		MEDIUM,
 		LARGE,
 		XLARGE,
+		XLARGE_M,
 	}
 	
 	public enum DIALOG_STYLE
@@ -703,6 +704,7 @@ public class DialogBase : MonoBehaviour
 		case DIALOG_SIZE.LARGE:
 			height = 600;
 			break;
+		case DIALOG_SIZE.XLARGE_M:
 		case DIALOG_SIZE.XLARGE:
 			height = 900;
 			break;
@@ -823,6 +825,7 @@ public class DialogBase : MonoBehaviour
 		case DIALOG_SIZE.LARGE:
 			height = 600;
 			break;
+		case DIALOG_SIZE.XLARGE_M:
 		case DIALOG_SIZE.XLARGE:
 			height = 900;
 			break;
@@ -871,6 +874,7 @@ public class DialogBase : MonoBehaviour
 			coll.center = new Vector3(0f, 12.5f, 0f);
 			coll.size  = new Vector3(700f, 625f, 1f);
 			break;
+		case DIALOG_SIZE.XLARGE_M:
 		case DIALOG_SIZE.XLARGE:
 			mDialogFrame.width = width;
 			mDialogFrame.height = height;

@@ -5,9 +5,15 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	EventAccessory.cs
-	@brief	イベントマップのアクセサリ
+	@brief	イベントマップのアクセサリ(コース付き)
 */
 //------------------------------------------------------------------------------
 public class EventAccessory : MapAccessory
 {
+	protected short mCourseID;
+
+	public void SetCourseID(short a_courseID)
+	{
+		mCourseID = a_courseID;
+	}
 }

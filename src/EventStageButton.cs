@@ -5,9 +5,15 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	EventStageButton.cs
-	@brief	イベントマップのステージボタン
+	@brief	イベントマップのステージボタン(コース付き)
 */
 //------------------------------------------------------------------------------
 public class EventStageButton : MapStageButton
 {
+	protected short mCourseID;
+
+	public void SetCourseID(short a_courseID)
+	{
+		mCourseID = a_courseID;
+	}
 }

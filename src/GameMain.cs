@@ -686,6 +686,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		{
 			GameObject go = new GameObject("Network");
 			go.AddComponent<Network>();
+			// SNS の係も同じオブジェクトに付く(SocialManager.Instance が "Network" から探す)
+			go.AddComponent<SocialManager>();
 		}
 		SyncNetworkUser();
 	}
@@ -978,6 +980,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			{
 				CampaignCheckResponse res = ParseResponse<CampaignCheckResponse>(a_json);
 				mCampaignIDs = res.campaigns != null ? res.campaigns : new System.Collections.Generic.List<int>();
+				SetCampaignData(res.campaign_data);
 			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{

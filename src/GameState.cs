@@ -146,6 +146,32 @@ public class GameState : MonoBehaviour
 		}
 	}
 
+	// グレースクリーンを a_parent の下へ移して並び順を a_sortOrder にする(別のカメラの物の後ろに置く時)。
+	// a_create なら無い時に半分の濃さで作る。RestoreGrayScreenParent で元の所と並び順に戻す
+	public void SetParentGrayScreen(Transform a_parent, int a_sortOrder, bool a_create)
+	{
+		if (mGrayScreen == null && a_create)
+		{
+			StartCoroutine(GrayOut(0.5f, Color.black, 0.0f));
+		}
+		if (mGrayScreenPanel == null)
+		{
+			return;
+		}
+		mGrayScreenPanel.transform.parent = a_parent;
+		mGrayScreenPanel.sortingOrder = a_sortOrder;
+	}
+
+	public void RestoreGrayScreenParent()
+	{
+		if (mGrayScreenPanel == null)
+		{
+			return;
+		}
+		mGrayScreenPanel.transform.parent = mRoot.transform;
+		mGrayScreenPanel.sortingOrder = GrayScreenSortOrder;
+	}
+
 	private IEnumerator GrayFade(float a_target, float a_sec, bool a_destroy)
 	{
 		int runNo = ++mGrayRunNo;
@@ -169,6 +195,13 @@ public class GameState : MonoBehaviour
 			mGrayScreenPanel = null;
 			mGrayScreen = null;
 		}
+	}
+
+	// カメラのシャッターの白いフラッシュ(すぐに白くして薄くする)
+	public IEnumerator CameraFlash()
+	{
+		yield return StartCoroutine(GrayOut(1.0f, Color.white, 0.0f));
+		yield return StartCoroutine(GrayIn(0.3f));
 	}
 
 	// 画面の向きが変わった時に呼ばれる

@@ -311,12 +311,18 @@ public partial class GameStateAdvMenuParent : GameState
 			}
 			break;
 		case MODE.DUNGEON:
-			// SubGameStateAdvDungeon (別の issue で入る) はここで作る
-			mSubGameState = CreatePlainSubGameState("SubGameStateAdvDungeon", "AdvMode_Play00");
+			{
+				SubGameStateAdvDungeon sub = Util.CreateGameObject("SubGameStateAdvDungeon", base.gameObject).AddComponent<SubGameStateAdvDungeon>();
+				sub.Init(this, mRoot, depth);
+				mSubGameState = sub;
+			}
 			break;
 		case MODE.GACHA_MENU:
-			// SubGameStateAdvGachaMenu (別の issue で入る) はここで作る
-			mSubGameState = CreatePlainSubGameState("SubGameStateAdvGachaMenu", "AdvMode_Gacha00");
+			{
+				SubGameStateAdvGachaMenu sub = Util.CreateGameObject("SubGameStateAdvGachaMenu", base.gameObject).AddComponent<SubGameStateAdvGachaMenu>();
+				sub.Init(this, mRoot, depth);
+				mSubGameState = sub;
+			}
 			break;
 		case MODE.OTHER:
 			mSubGameState = CreatePlainSubGameState("SubGameStateAdvOther", "AdvMode_Other00");
@@ -339,6 +345,17 @@ public partial class GameStateAdvMenuParent : GameState
 			break;
 		}
 		return true;
+	}
+
+	//------------------------------------------------------------------------------
+	/**
+		@brief	ダンジョン画面がステージを選んで終わった: 画面を消した後 PLAY でそのステージを始める
+	*/
+	//------------------------------------------------------------------------------
+	public void SetPlayStage(AdvStageData a_stage)
+	{
+		mSelectStageData = a_stage;
+		mNextState = STATE.PLAY;
 	}
 
 	//------------------------------------------------------------------------------

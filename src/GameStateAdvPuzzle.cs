@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +11,10 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 public class GameStateAdvPuzzle : GameState
 {
-	public GameObject mRoot;
+	// 味方と敵の描く順
+	private const int CHARACTER_DEPTH = 10;
+	private const int ENEMY_DEPTH = 10;
+
 	// カットインなどを映すカメラ
 	public Camera mSubCamera;
 
@@ -25,4 +29,28 @@ public class GameStateAdvPuzzle : GameState
 
 	// フィーバー中か
 	public bool IsFeverMode { get; set; }
+
+	/**
+	 *	画面を読む: パズルの進行を置き、このステージのパーティ(AdvSaveData の使うパーティ)を全快で並べ、
+	 *	最初のウェーブ(StartAdvStage が用意した mCurrentWaveDataList)の敵を置く
+	 */
+	public override IEnumerator LoadGameState()
+	{
+		mPuzzleManager = Util.CreateGameObject("AdvPuzzleManager", mRoot).AddComponent<AdvPuzzleManager>();
+		mPuzzleManager.mGameStatePuzzle = this;
+		mCharacterManager = AdvCharacterManager.Make(mRoot, "AdvCharacterManager", this, CHARACTER_DEPTH);
+		mCharacterManager.StageStartCharacters();
+		mCharacterManager.SetCharacters();
+		mEnemyManager = AdvEnemyManager.Make(mRoot, "AdvEnemyManager", this, ENEMY_DEPTH);
+		mEnemyManager.SetEnemys();
+		LoadGameStateFinished();
+		yield break;
+	}
+
+	// このステージで倒した敵から手に入れたドロップ(報酬 ID)。ギブアップすると失う
+	private List<int> mDropItems = new List<int>();
+	public List<int> GetDropItems
+	{
+		get { return mDropItems; }
+	}
 }

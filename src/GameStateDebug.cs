@@ -6,4 +6,11 @@
 //------------------------------------------------------------------------------
 public class GameStateDebug : GameState
 {
+	// 読み込みの終わりにデバッグダイアログを開く
+	public override System.Collections.IEnumerator LoadGameState()
+	{
+		Util.CreateGameObject("DebugDialog", mRoot).AddComponent<DebugDialog>();
+		LoadGameStateFinished();
+		yield break;
+	}
 }

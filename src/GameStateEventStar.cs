@@ -1,9 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateEventStar.cs
-	@brief	イベント(スター)の画面。画面の中身はまだなく、GameState のとおり読み込みを終えるだけ
+	@brief	イベント(スター)の画面。今のコースの SMEventStarPage を作り、カメラの近くの部品を置く
 */
 //------------------------------------------------------------------------------
-public class GameStateEventStar : GameState
+public class GameStateEventStar : GameStateSMMapBase
 {
+	protected SMEventStarPage mPage;
+
+	public SMEventStarPage Page
+	{
+		get { return mPage; }
+	}
+
+	protected override IEnumerator CreatePage()
+	{
+		mPage = Util.CreateGameObject("EventStarPage", MapPageRoot).AddComponent<SMEventStarPage>();
+		mPage.SetGameState(this);
+		yield return StartCoroutine(mPage.Init(Def.SERIES.SM_EV, CurrentEventID, CurrentCourseID, GetPlayableMaxLevel(),
+			OnLevelPushed, OnAccessoryPushed, OnRoadBlockPushed, OnStrayUserPushed, OnChangeMapPushed, mEventPageData));
+		yield return StartCoroutine(mPage.ActiveObjectInCamera(0.0f));
+	}
 }

@@ -303,7 +303,7 @@ public class GetSPStampDialog : DialogBase {
       Util.SetLabelInfo(uiLabel, Localization.Get("Xtext"), this.mBaseDepth + 3, new Vector3(-15.5f, -22f, 0.0f), 20, 0, 0, UIWidget.Pivot.Center);
       uiLabel.color = new Color(0.4823529f, 0.4352941f, 0.1294118f, 1f);
       NumberImageString numberImageString = Util.CreateGameObject("Number", uiLabel.gameObject).AddComponent<NumberImageString>();
-      numberImageString.Init(2, gotIdByNum, this.mBaseDepth + 3, 0.53f, UIWidget.Pivot.Center, false, atlas, false, (System.Action) null);
+      numberImageString.Init(2, gotIdByNum, this.mBaseDepth + 3, 0.53f, UIWidget.Pivot.Center, false, atlas, false, null);
       numberImageString.transform.localPosition = new Vector3(25f, 1.4f, 0.0f);
       numberImageString.SetPitch(30f);
     }

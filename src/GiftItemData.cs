@@ -5,7 +5,7 @@
  */
 //---------------------------------------------------------------------------
 
-public class GiftItemData : SMJsonData
+public class GiftItemData : SMJsonData, IGiftItem
 {
 	public int FromID { get; set; }
 	public string Fbid { get; set; }

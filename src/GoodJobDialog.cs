@@ -476,6 +476,8 @@ public class GoodJobDialog : DialogBase
 
 	private AccessoryData mData;
 
+	private GameMain tq { get { return this.mGame; } } // tq は mGame の書き違い
+
 	private JALTAROImage atlas = ResourceManager.LoadImage("HUD").Image;
 
 	/// <summary>

@@ -23,6 +23,8 @@ public interface ISMStageData
 	int Paper1 { get; }
 	int Paper2 { get; }
 	int LimitTimeSec { get; }
+	// 負け条件(制限時間があれば時間、無ければ手数)
+	Def.STAGE_LOSE_CONDITION LoseType { get; }
 	int BossID { get; }
 	// 集めるタイルの種類
 	Def.TILE_KIND[] GetNormaKindArray();

@@ -70,6 +70,18 @@ public class JALTAROImage
 		return new Vector4(sd.paddingLeft, sd.paddingTop, sd.paddingRight, sd.paddingBottom);
 	}
 
+	/**	UV のパディング(テクスチャの幅と高さに対する割合。x:左, y:上, z:右, w:下)	*/
+	public Vector4 GetPadding(string a_name)
+	{
+		UISpriteData sd = GetSprite(a_name);
+		Texture tex = Texture;
+		if (sd == null || tex == null || tex.width == 0 || tex.height == 0)
+		{
+			return Vector4.zero;
+		}
+		return new Vector4((float)sd.paddingLeft / tex.width, (float)sd.paddingTop / tex.height, (float)sd.paddingRight / tex.width, (float)sd.paddingBottom / tex.height);
+	}
+
 	/**	UV の枠(スライス)の幅 (x:左, y:下, z:右, w:上)	*/
 	public Vector4 GetBorder(string a_name)
 	{

@@ -92,4 +92,96 @@ public class JALTAROUnity
 	{
 		return false;
 	}
+
+	//--- 端末の診断(デバッグモニター) ---
+	private static int sDiagnosticSampling = 0;
+	private static string sClipboard = string.Empty;
+
+	/**	診断の値を a_sampling ミリ秒ごとに取り始める(この端末では値を読む時に取る)	*/
+	public static void registerDiagnostic(int a_sampling)
+	{
+		sDiagnosticSampling = a_sampling;
+	}
+
+	public static void unregisterDiagnostic()
+	{
+		sDiagnosticSampling = 0;
+	}
+
+	/**	使っているメモリ(MB)	*/
+	public static float getUsedMemory()
+	{
+		return System.Diagnostics.Process.GetCurrentProcess().WorkingSet64 / (1024f * 1024f);
+	}
+
+	/**	電池の残り(0-1)。この端末に電池は無いので 1	*/
+	public static float getBatteryPower()
+	{
+		return 1.0f;
+	}
+
+	/**	つながっている網(0: 無し、1: 2G、2: 3G、3: 4G、4: LTE、5: WiFi)。この端末は携帯網を持たないので、網があれば 5	*/
+	public static int getSignalType()
+	{
+		return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? 5 : 0;
+	}
+
+	/**	電波の強さ(0-1)。網があれば 1	*/
+	public static float getSignalStrength()
+	{
+		return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? 1.0f : 0.0f;
+	}
+
+	public static bool is64bitPlatform()
+	{
+		return System.Environment.Is64BitProcess;
+	}
+
+	public static bool is32bitPlatform()
+	{
+		return !System.Environment.Is64BitProcess;
+	}
+
+	/**	a_path のある所の空き容量(バイト)	*/
+	public static long getFreeDiskSpace(string a_path)
+	{
+		return new System.IO.DriveInfo(System.IO.Path.GetPathRoot(System.IO.Path.GetFullPath(a_path))).AvailableFreeSpace;
+	}
+
+	/**	アプリをわざと落とす(a_kind は落とし方。この端末ではどちらもすぐ終える)	*/
+	public static void crash(int a_kind)
+	{
+		System.Environment.FailFast("JALTAROUnity.crash(" + a_kind + ")");
+	}
+
+	/**	クリップボード(この端末ではアプリの中だけのもの)	*/
+	public static void setClipboardText(string a_text)
+	{
+		sClipboard = a_text != null ? a_text : string.Empty;
+	}
+
+	public static string getClipboardText()
+	{
+		return sClipboard;
+	}
+
+	/**	画面の回転に対応しているか。この端末は回らないので false	*/
+	public static bool isAvailableRotation()
+	{
+		return false;
+	}
+
+	/**	MAC アドレス(動いている網の最初のもの。無ければ空)	*/
+	public static string getMacAddress()
+	{
+		foreach (System.Net.NetworkInformation.NetworkInterface nic in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+		{
+			if (nic.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up
+				&& nic.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback)
+			{
+				return nic.GetPhysicalAddress().ToString();
+			}
+		}
+		return string.Empty;
+	}
 }

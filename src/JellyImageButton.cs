@@ -41,6 +41,11 @@ public class JellyImageButton : MonoBehaviour
 		}
 	}
 
+	public void SetEnable(bool a_enable)
+	{
+		SetButtonEnable(a_enable);
+	}
+
 	public bool IsEnable()
 	{
 		return mEnable;

@@ -368,7 +368,7 @@ public class MapEntity : ScSpriteObject
 	/// 表示の色を変更する
 	/// </summary>
 	/// <param name="col">適用する色</param>
-	public void SetColor(Color col)
+	public virtual void SetColor(Color col)
 	{
 
 		// スプライトが利用できなければ何もしない

@@ -26,4 +26,10 @@ public class Marketing : SingletonMonoBehaviour<Marketing>
 	{
 		Debug.Log("Marketing event " + a_label);
 	}
+
+	// イベントを番号で送る
+	public void PartytrackSendEvent(int a_label)
+	{
+		PartytrackSendEvent(a_label.ToString());
+	}
 }

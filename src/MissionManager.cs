@@ -18,5 +18,101 @@ public class MissionManager
 	{
 		UnityEngine.TextAsset asset = UnityEngine.Resources.Load<UnityEngine.TextAsset>(MISSION_DATA_PATH);
 		mMissionData = (asset != null) ? asset.bytes : null;
+		mMissionInfo = null;
+	}
+
+	// 読んだミッション(キーは番号)。表の行は: 数、行ごとに 番号, 種類, 名前, 段の数, 段ごとに (長さ, 報酬)
+	private static Dictionary<int, MissionInfo> mMissionInfo = null;
+
+	private static Dictionary<int, MissionInfo> MissionInfos
+	{
+		get
+		{
+			if (mMissionInfo == null)
+			{
+				mMissionInfo = new Dictionary<int, MissionInfo>();
+				if (mMissionData != null)
+				{
+					using (JALTAROMemoryBinaryReader reader = new JALTAROMemoryBinaryReader(mMissionData))
+					{
+						int count = reader.ReadInt();
+						for (int i = 0; i < count; i++)
+						{
+							MissionInfo.MissionData data = new MissionInfo.MissionData();
+							data.mID = reader.ReadInt();
+							data.mType = reader.ReadInt();
+							data.mName = reader.ReadUTF(false);
+							data.mMaxStep = reader.ReadInt();
+							data.mStepSize = new int[data.mMaxStep];
+							data.mReward = new int[data.mMaxStep];
+							for (int j = 0; j < data.mMaxStep; j++)
+							{
+								data.mStepSize[j] = reader.ReadInt();
+								data.mReward[j] = reader.ReadInt();
+							}
+							mMissionInfo[data.mID] = new MissionInfo { mData = data };
+						}
+					}
+				}
+			}
+			return mMissionInfo;
+		}
+	}
+
+	/**	種類 a_type のミッションを a_num 進める(今回増えた分に足す)	*/
+	public static void UpdateMission(Mission.TYPE a_type, int a_num)
+	{
+		foreach (MissionInfo info in MissionInfos.Values)
+		{
+			if (info.mData.mType == (int)a_type)
+			{
+				info.mAddValue += a_num;
+			}
+		}
+	}
+
+	/**	番号 a_id のミッション。無ければ null	*/
+	public static MissionInfo GetMissionInfo(int a_id)
+	{
+		MissionInfo info;
+		return MissionInfos.TryGetValue(a_id, out info) ? info : null;
+	}
+
+	//------------------------------------------------------------------------------
+	/**
+		@brief	a_info の今回の進みを段ごとに分けた、ゲージ演出の段の一覧。
+				0 番は今回の前の値がある段。全段を終えていれば最後の段が一つだけ入る
+	*/
+	//------------------------------------------------------------------------------
+	public static List<ShowGuageInfo> GetShowGuageInfo(MissionInfo a_info)
+	{
+		List<ShowGuageInfo> list = new List<ShowGuageInfo>();
+		MissionInfo.MissionData data = a_info.mData;
+		int value = a_info.mValue;
+		int add = a_info.mAddValue;
+		for (int step = 0; step < data.mMaxStep; step++)
+		{
+			int size = data.mStepSize[step];
+			// この段より前で終わった分は飛ばす
+			if (value >= size && step < data.mMaxStep - 1)
+			{
+				value -= size;
+				continue;
+			}
+			ShowGuageInfo info = new ShowGuageInfo();
+			info.mStep = step + 1;
+			info.mGuageSize = size;
+			info.mCurrentValue = System.Math.Min(value, size);
+			info.mChangeValue = System.Math.Min(add, size - info.mCurrentValue);
+			info.mReward = data.mReward[step];
+			list.Add(info);
+			add -= info.mChangeValue;
+			value = 0;
+			if (add <= 0)
+			{
+				break;
+			}
+		}
+		return list;
 	}
 }

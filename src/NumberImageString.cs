@@ -39,15 +39,15 @@ public class NumberImageString : MonoBehaviour
 	/// <param name="useJelly">桁が変わる時に弾ませるか</param>
 	/// <param name="atlas">アトラス</param>
 	/// <param name="zeroPadding">上位桁の0も表示するか</param>
-	/// <param name="numTbl">0から9の画像名。nullなら既定</param>
-	public void Init(int keta, int num, int depth, float scale, UIWidget.Pivot pivot, bool useJelly, JALTAROImage atlas, bool zeroPadding = false, string[] numTbl = null)
+	/// <param name="numTbl">0から9の画像名(並べて渡してもよい)。null か空なら既定</param>
+	public void Init(int keta, int num, int depth, float scale, UIWidget.Pivot pivot, bool useJelly, JALTAROImage atlas, bool zeroPadding = false, params string[] numTbl)
 	{
 		mKeta = keta;
 		mScale = scale;
 		mPivot = pivot;
 		mUseJelly = useJelly;
 		mZeroPadding = zeroPadding;
-		mNumTbl = (numTbl != null) ? numTbl : DefaultNumTbl;
+		mNumTbl = (numTbl != null && numTbl.Length > 0) ? numTbl : DefaultNumTbl;
 
 		mNum = new UISprite[keta];
 		mJelly = new EffectNumSprite[keta];

@@ -6,12 +6,12 @@ using System.Collections.Generic;
  *	@brief	プレイヤー。保存データ（PlayerData、AdvSaveData）を持ち、値を引く窓口
  */
 //---------------------------------------------------------------------------
-public class Player
+public partial class Player
 {
-	/**	ハート無制限の状態	*/
-	public enum MUGENHEART_STATUS
+	/**	ハート無制限の状態 (PlayerData.mMugenHeart の値。3 以上は無制限中、Def.MUGEN_HEART_STATUS)	*/
+	public static class MUGENHEART_STATUS
 	{
-		NONE = 0,
+		public const int NONE = 0;
 	}
 
 	/**	ステージ、ラインの開放状態(NOOPEN はまだ開けられない)	*/

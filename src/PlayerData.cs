@@ -6,7 +6,7 @@ using System.Collections.Generic;
  *	@brief	プレイヤーの保存データ（SMJsonDataConverter のキーは "PlayerData"）
  */
 //---------------------------------------------------------------------------
-public class PlayerData : SMJsonData
+public partial class PlayerData : SMJsonData
 {
 	/**	保存形式のバージョン（JsonExtension.SaveToJson が書く）	*/
 	public short Version { get; set; }
@@ -40,7 +40,7 @@ public class PlayerData : SMJsonData
 	public Dictionary<int, GDPRAcceptInfo> GDPRAcceptDict { get; set; } = new Dictionary<int, GDPRAcceptInfo>();
 
 	/**	ハート無制限の状態（3 以上で使用中）	*/
-	public Player.MUGENHEART_STATUS mMugenHeart;
+	public int mMugenHeart;
 	/**	使用中のハート無制限の有効時間（秒、Def.MugenHeartLimitTimeData の値）	*/
 	public int mUseMugenHeartSetTime;
 	/**	起動回数	*/

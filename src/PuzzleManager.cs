@@ -11,6 +11,8 @@ public class PuzzleManager : MonoBehaviour, IPuzzleManager
 {
 	/**	今のスコア	*/
 	public int mScore;
+	/**	残りの手数	*/
+	public int mMoves;
 	/**	盤の列数、行数	*/
 	public int mFieldWidth;
 	public int mFieldHeight;

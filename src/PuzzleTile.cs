@@ -10,4 +10,6 @@ public class PuzzleTile
 	public Def.TILE_KIND Kind { get; set; }
 	/**	タイルの形	*/
 	public Def.TILE_FORM Form { get; set; }
+	/**	種類の表示の表	*/
+	public TileData Data { get; set; }
 }

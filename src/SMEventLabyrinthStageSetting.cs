@@ -11,7 +11,8 @@ public class SMEventLabyrinthStageSetting : SMMapPageSettingBase
 	public short mStageNo = 0;
 	public short mSubNo = 0;
 	public short mCourseNo = 0;
-	public int BoxKind = 0;
+	/**	宝箱の種類(バイナリでは int)	*/
+	public short BoxKind = 0;
 	public int ItemAmount = 0;
 	public int Difficulty = 0;
 
@@ -32,7 +33,7 @@ public class SMEventLabyrinthStageSetting : SMMapPageSettingBase
 		mStageNo = a_reader.ReadShort();
 		mSubNo = a_reader.ReadShort();
 		mCourseNo = a_reader.ReadShort();
-		BoxKind = a_reader.ReadInt();
+		BoxKind = (short)a_reader.ReadInt();
 		ItemAmount = a_reader.ReadInt();
 		Difficulty = a_reader.ReadInt();
 	}

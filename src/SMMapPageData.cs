@@ -17,7 +17,7 @@ public class SMMapPageData
 	public int MaxSubStageNum = 0;
 
 	public SortedDictionary<int, SMMapSetting> MapDataList = new SortedDictionary<int, SMMapSetting>();
-	public SortedDictionary<int, SMRoadBlockSetting> RoadBlockDataList = new SortedDictionary<int, SMRoadBlockSetting>();
+	public SortedDictionary<string, SMRoadBlockSetting> RoadBlockDataList = new SortedDictionary<string, SMRoadBlockSetting>();
 	public SortedDictionary<string, SMChapterSetting> ChapterDataList = new SortedDictionary<string, SMChapterSetting>();
 	public SortedDictionary<string, SMMapStageSetting> MapStageDataList = new SortedDictionary<string, SMMapStageSetting>();
 	public List<SMDailyEventSetting> DailyEventDataList = new List<SMDailyEventSetting>();
@@ -114,10 +114,10 @@ public class SMMapPageData
 		return null;
 	}
 
-	// コースのメインステージにあるロードブロック
-	public SMRoadBlockSetting GetRoadBlockInCourse(int a_main, int a_course)
+	// コースのロードブロック全部
+	public List<SMRoadBlockSetting> GetRoadBlockInCourse(int a_course)
 	{
-		return GetRoadBlock(a_main, 0, a_course);
+		return RoadBlockDataList.Values.Where((SMRoadBlockSetting x) => x.mCourseNo == a_course).ToList();
 	}
 
 	public void AddMapData(SMMapSetting a_data)
@@ -127,7 +127,7 @@ public class SMMapPageData
 
 	public void AddRoadBlockData(SMRoadBlockSetting a_data)
 	{
-		RoadBlockDataList[a_data.RoadBlockID] = a_data;
+		RoadBlockDataList[MakeKey(a_data.mStageNo, a_data.mSubNo, a_data.mCourseNo)] = a_data;
 	}
 
 	public void AddChapterData(SMChapterSetting a_data)

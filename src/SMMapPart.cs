@@ -96,6 +96,13 @@ public class SMMapPart : MonoBehaviour
 		mIsAvailable = a_isAvailable;
 	}
 
+	// マップ切り替えボタンの無いマップの初期化(背景あり)
+	public void Init(Def.SERIES a_series, int a_index, Vector3 a_mapScale,
+		MapAccessory.OnPushed a_accessoryCB, MapRoadBlock.OnPushed a_roadblockCB, MapSNSIcon.OnPushed a_snsCB, bool a_isAvailable)
+	{
+		Init(a_series, a_index, a_mapScale, a_accessoryCB, a_roadblockCB, a_snsCB, null, a_isAvailable, true);
+	}
+
 	protected virtual void Update()
 	{
 	}
@@ -251,7 +258,7 @@ public class SMMapPart : MonoBehaviour
 	public MapEntity CreateMapEntity(int counter, string animeName, JALTAROImage atlas, Vector3 pos, Vector3 scale)
 	{
 		MapEntity entity = Util.CreateGameObject("Entity" + counter, gameObject).AddComponent<MapEntity>();
-		entity.Init(counter, animeName, atlas, pos.x, pos.y, scale);
+		entity.Init(counter, animeName, atlas, pos.x, pos.y, pos.z, scale);
 		return entity;
 	}
 
@@ -261,7 +268,7 @@ public class SMMapPart : MonoBehaviour
 	public MapEntity CreateEpisodeSilhouette(int counter, string animeName, JALTAROImage atlas, Vector3 pos, Vector3 scale, string a_key)
 	{
 		MapEntity entity = Util.CreateGameObject("Silhouette_" + a_key, gameObject).AddComponent<MapEntity>();
-		entity.Init(counter, animeName, atlas, pos.x, pos.y, scale);
+		entity.Init(counter, animeName, atlas, pos.x, pos.y, pos.z, scale);
 		return entity;
 	}
 
@@ -271,7 +278,7 @@ public class SMMapPart : MonoBehaviour
 	public MapMask CreateMask(int counter, string animeName, JALTAROImage atlas, Vector3 pos, Vector3 scale, bool a_isLock)
 	{
 		MapMask mask = Util.CreateGameObject("Mask" + counter, gameObject).AddComponent<MapMask>();
-		mask.Init(counter, animeName, atlas, pos.x, pos.y, scale, mMapIndex, mSeries, a_isLock, GetMaskAnimeKey(mSeries, mMapIndex));
+		mask.Init(counter, animeName, atlas, pos.x, pos.y, scale, mMapIndex, GetMaskAnimeKey(mSeries, mMapIndex), a_isLock);
 		return mask;
 	}
 

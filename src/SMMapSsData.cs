@@ -468,7 +468,7 @@ public class SMMapSsData
 		return route;
 	}
 
-	public List<SMMapRoute<float>.RouteNode> GetStages(int a_currentStage, int a_lastStage, bool a_include)
+	public List<SMMapRoute<float>.RouteNode> GetStages(int a_currentStage, int a_lastStage, bool a_include = false)
 	{
 		List<SMMapRoute<float>.RouteNode> Collection = new List<SMMapRoute<float>.RouteNode>();
 		

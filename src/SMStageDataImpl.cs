@@ -40,6 +40,11 @@ public class SMStageDataImpl : ISMStageData
 	public int Paper2 { get; set; }
 	public int LimitTimeSec { get; set; }
 	public int BossID { get; set; }
+	/**	負け条件(制限時間があれば時間、無ければ手数)	*/
+	public Def.STAGE_LOSE_CONDITION LoseType
+	{
+		get { return LimitTimeSec > 0 ? Def.STAGE_LOSE_CONDITION.TIME : Def.STAGE_LOSE_CONDITION.NUM_MOVES; }
+	}
 	/**	集めるタイルの種類	*/
 	public Def.TILE_KIND[] NormaKinds { get; set; } = new Def.TILE_KIND[0];
 

@@ -21,6 +21,11 @@ public class ScSpriteObject : MonoBehaviour
 		get { return transform.localEulerAngles; }
 		set { transform.localEulerAngles = value; }
 	}
+	public float _zrot
+	{
+		get { return transform.localEulerAngles.z; }
+		set { Vector3 r = transform.localEulerAngles; r.z = value; transform.localEulerAngles = r; }
+	}
 	public Vector3 _scl
 	{
 		get { return transform.localScale; }

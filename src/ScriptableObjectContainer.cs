@@ -7,4 +7,6 @@ using UnityEngine;
 //--------------------------------------------------------------
 public class ScriptableObjectContainer : MonoBehaviour
 {
+	// 持たせた ScriptableObject
+	public System.Collections.Generic.List<ScriptableObject> mObjects = new System.Collections.Generic.List<ScriptableObject>();
 }

@@ -59,6 +59,9 @@ public class Server
 		SEND_DEVICE_TOKEN,
 		SEND_CRAM,
 		GET_SNS_FRIEND_DATA,
+		DEBUG_TERMINAL,
+		GET_WALLPAPER,
+		ADV_QUEST_START,
 	}
 
 	//--- 通信の区切り(状態の通信済みフラグの添え字) ---
@@ -73,6 +76,8 @@ public class Server
 	public static bool ManualConnecting { get; set; }
 
 	public static event Action<int, int, string> GetFriendsEvent;
+	// 壁紙の URL の答え(result, code, url)
+	public static event Action<int, int, string> GetWallPaperEvent;
 	public static event Action<int, int> RemoveFriendEvent;
 	public static event Action<int, int, string> GetSNSFriendDataEvent;
 
@@ -151,6 +156,29 @@ public class Server
 				handler(result, code, json);
 			});
 		}
+	}
+
+	//--------------------------------------------------------------
+	// 壁紙
+	//--------------------------------------------------------------
+	// 番号(3桁)の壁紙の URL を取る。答えは GetWallPaperEvent(result, code, url。無ければ null)
+	public static bool GetWallPaper(string a_serial)
+	{
+		Dictionary<string, object> param = new Dictionary<string, object>();
+		param["serial"] = a_serial;
+		return Request(EventType.GET_WALLPAPER, "wallpaper/get", param, delegate(int a_result, int a_code, string a_json)
+		{
+			string url = null;
+			Dictionary<string, object> answer = a_json != null ? MiniJSON.jsonDecode(a_json, false) as Dictionary<string, object> : null;
+			if (answer != null && answer.ContainsKey("url") && answer["url"] != null)
+			{
+				url = answer["url"].ToString();
+			}
+			if (GetWallPaperEvent != null)
+			{
+				GetWallPaperEvent(a_result, a_code, url);
+			}
+		});
 	}
 
 	//--------------------------------------------------------------

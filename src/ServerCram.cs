@@ -52,10 +52,58 @@ public class ServerCram
 			"category", a_category, "kind", a_kind, "method", a_method, "place", a_place, "adv_last_stage", a_advLastStage, "adv_max_stamina", a_advMaxStamina);
 	}
 
+	// ショップでジェムを使って道具を買った(a_kind は ShopItemDetail.ItemKind)
+	public static bool GetBoostInShop(int a_shopItemId, int a_kind, int a_num, int a_gem, int a_place)
+	{
+		return Send("get_boost_in_shop", "shop_item", a_shopItemId, "kind", a_kind, "num", a_num, "gem", a_gem, "place", a_place);
+	}
+
+	// ジェムのセールの案内を閉じた(a_endType 1: ショップへ、0: 閉じた)
+	public static bool GemGuidanceDialog(int a_groupID, int a_iapID, int a_startOfferTime, int a_showCount, int a_endType)
+	{
+		return Send("gem_guidance_dialog", "group", a_groupID, "iapid", a_iapID, "start_offer_time", a_startOfferTime, "show_count", a_showCount, "end_type", a_endType);
+	}
+
 	// アーケードのイベントの挑戦ダイアログを閉じた(a_msec は開いていた時間)
 	public static bool ArcadeEventChallengeDialogPoint(int a_eventID, int a_dungeonID, int a_advSeries, int a_advLevel, int a_state, int a_msec, int a_advLastStage, int a_advMaxStamina)
 	{
 		return Send("arcade_event_challenge_dialog", "event", a_eventID, "dungeon", a_dungeonID, "adv_series", a_advSeries, "adv_lvl", a_advLevel,
 			"state", a_state, "msec", a_msec, "adv_last_stage", a_advLastStage, "adv_max_stamina", a_advMaxStamina);
+	}
+
+	// ポイントイベントの次のコースが開いた(開始回数、合計ポイント、解放ボーナス回数)
+	public static bool ArcadeEventCourseUnlockPoint(int a_eventID, int a_courseID, int a_courseStartCount, int a_point, int a_courseBonusCount, int a_advLastStage, int a_advMaxStamina)
+	{
+		return Send("arcade_event_course_unlock", "event", a_eventID, "course", a_courseID, "course_start_count", a_courseStartCount, "point", a_point,
+			"course_bonus_count", a_courseBonusCount, "adv_last_stage", a_advLastStage, "adv_max_stamina", a_advMaxStamina);
+	}
+
+	// パートナーを手に入れた・レベルが上がった(a_levelList はパートナーごとのレベルを 36 進の 1 文字ずつ並べたもの)
+	public static bool CharacterLevelUP(int a_charaID, int a_series, int a_level, int a_advSeries, int a_advLevel, int a_message, int a_charaLevel, string a_levelList, int a_place)
+	{
+		return Send("character_level_up", "chara", a_charaID, "series", a_series, "lvl", a_level, "adv_series", a_advSeries, "adv_lvl", a_advLevel,
+			"message", a_message, "chara_lvl", a_charaLevel, "chara_lvl_list", a_levelList, "place", a_place);
+	}
+
+	// 案内のダイアログを閉じた(a_endType 1: 案内先へ、0: 閉じた)
+	public static bool GuidanceDialog(int a_series, int a_level, int a_advSeries, int a_advLevel, int a_kind, int a_id, int a_place, int a_endType, int a_count)
+	{
+		return Send("guidance_dialog", "series", a_series, "lvl", a_level, "adv_series", a_advSeries, "adv_lvl", a_advLevel,
+			"kind", a_kind, "id", a_id, "place", a_place, "end_type", a_endType, "count", a_count);
+	}
+	// ラビリンスのステージに負けてコンティニューの案内を閉じた(a_result は 1 ならあきらめた・スキップ、0 ならコンティニュー)
+	public static bool LabyrinthEventBuyContinue(int a_stage, int a_eventID, int a_acquireJewel, int a_count, int a_jewelGetChance, int a_result, int a_jewelAmount)
+	{
+		return Send("labyrinth_event_buy_continue", "stage", a_stage, "event_id", a_eventID, "acquire_jewel", a_acquireJewel, "count", a_count,
+			"jewelget_chance", a_jewelGetChance, "result", a_result, "jewel_amount", a_jewelAmount);
+	}
+
+	// ラビリンスのステージの結果(宝石の内訳とダブルアップチャンス)
+	public static bool EventLabyrinthResult(int a_stage, int a_eventID, int a_total, int a_inPuzzle, int a_courseBonus, int a_doubleUpChance, int a_firstClear,
+		int a_jewelPossession, int a_doubleUpChanceRemain, int a_doubleUpChanceSelect, int a_jewelMagnification, float a_doubleUpRatio, int a_doubleUpChanceHave)
+	{
+		return Send("event_labyrinth_result", "stage", a_stage, "event_id", a_eventID, "total", a_total, "in_puzzle", a_inPuzzle, "course_bonus", a_courseBonus,
+			"double_up_chance", a_doubleUpChance, "first_clear", a_firstClear, "jewel_possession", a_jewelPossession, "double_up_remain", a_doubleUpChanceRemain,
+			"double_up_select", a_doubleUpChanceSelect, "jewel_magnification", a_jewelMagnification, "double_up_ratio", a_doubleUpRatio, "double_up_have", a_doubleUpChanceHave);
 	}
 }

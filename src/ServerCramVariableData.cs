@@ -35,6 +35,13 @@ public class ServerCramVariableData
 	public Dictionary<int, PurchaseCampaignInfo> PurchaseCampaign { get; set; }
 	// 課金したことがあるか
 	public bool mPurchased { get; set; }
+	//--- ラビリンスのイベントごとの記録(イベント番号 → 記録) ---
+	public class LabyrinthInfo
+	{
+		// 持っているダブルアップチャンスの数
+		public int DoubleUpChanceCount { get; set; }
+	}
+	public Dictionary<int, LabyrinthInfo> Labyrinth { get; set; } = new Dictionary<int, LabyrinthInfo>();
 
 	public static string FilePath
 	{

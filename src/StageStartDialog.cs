@@ -582,7 +582,7 @@ public class StageStartDialog : DialogBase
 		// Same clear-then-act order as OnGiveupConfirmClosed, for the image confirm used by the
 		// heart-cost give-up.
 		this.mConfirmImageDialog = null;
-		if (item == ConfirmImageDialog.SELECT_ITEM.YES)
+		if (item == ConfirmImageDialog.SELECT_ITEM.POSITIVE)
 		{
 			this.mGame.PlaySe("VOICE_027", 2, 1f, 0f);
 			this.mSelectItem = StageStartDialog.SELECT_ITEM.GIVEUP;
@@ -597,7 +597,7 @@ public class StageStartDialog : DialogBase
 	public void OnRetryConfirmClosed(ConfirmImageDialog.SELECT_ITEM item)
 	{
 		this.mConfirmImageDialog = null;
-		if (item == ConfirmImageDialog.SELECT_ITEM.YES)
+		if (item == ConfirmImageDialog.SELECT_ITEM.POSITIVE)
 		{
 			this.mGame.PlaySe("VOICE_026", 2, 1f, 0f);
 			this.mSelectItem = StageStartDialog.SELECT_ITEM.RETRY;

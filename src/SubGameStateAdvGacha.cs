@@ -19,6 +19,13 @@ public class SubGameStateAdvGacha : AdvSubGameState
 		public const int MAIN = 16777216;
 	}
 
+	// ガシャで出たキャラクター一人の結果(新しく入手した、合成に回った)
+	public class ResultInfo
+	{
+		public bool newflag;
+		public bool mixflag;
+	}
+
 	// 持っているジェムの数
 	private UILabel mGemNumLabel;
 

@@ -127,6 +127,102 @@ public class TutorialManager
 		mArrow = arrow.gameObject;
 	}
 
+	// 説明の一部を指す矢印(指している矢印とは別に残る)
+	private UnityEngine.GameObject mPointArrow;
+
+	/// <summary>
+	/// 説明の一部 a_target を指す矢印を出す。引数は SetTutorialArrow と同じ
+	/// </summary>
+	public void SetTutorialPoint1Arrow(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, bool a_flip, int a_offset, Def.DIR a_dir)
+	{
+		UnityEngine.GameObject arrow = mArrow;
+		mArrow = null;
+		SetTutorialArrow(a_parent, a_target, a_flip, a_offset, a_dir);
+		DeleteTutorialPointArrow();
+		mPointArrow = mArrow;
+		mArrow = arrow;
+	}
+
+	public void DeleteTutorialPointArrow()
+	{
+		if (mPointArrow != null)
+		{
+			UnityEngine.Object.Destroy(mPointArrow);
+			mPointArrow = null;
+		}
+	}
+
+	// 指している矢印と指をずらす
+	public void SetTutorialArrowOffset(float a_x, float a_y)
+	{
+		UnityEngine.Vector3 ofs = new UnityEngine.Vector3(a_x, a_y, 0f);
+		if (mArrow != null)
+		{
+			mArrow.transform.localPosition += ofs;
+		}
+		if (mFinger != null)
+		{
+			mFinger.transform.localPosition += ofs;
+		}
+	}
+
+	// 説明だけを出す(閉じた時の呼び先なし)
+	public void TutorialStart(Def.TUTORIAL_INDEX a_index, UnityEngine.GameObject a_parent)
+	{
+		TutorialStart(a_index, a_parent, null, null);
+	}
+
+	// 指している指と、チュートリアル中に押せるボタン(空ならどれも押せる)
+	private UnityEngine.GameObject mFinger;
+	private System.Collections.Generic.List<UnityEngine.GameObject> mAllowedButtons = new System.Collections.Generic.List<UnityEngine.GameObject>();
+
+	/// <summary>
+	/// a_target を指す指を a_parent の下に出す。a_offset は a_dir の向きに離す距離(NONE なら上)
+	/// </summary>
+	public void SetTutorialFinger(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, Def.DIR a_dir, int a_offset)
+	{
+		DeleteTutorialFinger();
+		UISprite finger = Util.CreateSprite("TutorialFinger", a_parent, ResourceManager.LoadImage("HUD").Image);
+		IntVector2 ofs = a_dir == Def.DIR.NONE ? Def.DIR_OFS[(int)Def.DIR.UP] : Def.DIR_OFS[(int)a_dir];
+		UnityEngine.Vector3 pos = a_parent.transform.InverseTransformPoint(a_target.transform.position) + new UnityEngine.Vector3(ofs.x * a_offset, ofs.y * a_offset, 0f);
+		Util.SetSpriteInfo(finger, "tutorial_finger", 100, pos, UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
+		mFinger = finger.gameObject;
+	}
+
+	public void DeleteTutorialFinger()
+	{
+		if (mFinger != null)
+		{
+			UnityEngine.Object.Destroy(mFinger);
+			mFinger = null;
+		}
+		mAllowedButtons.Clear();
+	}
+
+	public void AddAllowedButton(UnityEngine.GameObject a_button)
+	{
+		mAllowedButtons.Add(a_button);
+	}
+
+	// チュートリアル中にこのボタンを押してよいか(チュートリアル中でない、または押せるボタンに入っている)
+	public bool IsAllowed(UnityEngine.GameObject a_button)
+	{
+		return !mPlaying || mAllowedButtons.Count == 0 || mAllowedButtons.Contains(a_button);
+	}
+
+	// 説明のダイアログを見かけ上閉じているか(開いたまま次の操作を待つ間)
+	private bool mMessageFakeClosed = false;
+
+	public bool IsMessageFakeClosed()
+	{
+		return mMessageFakeClosed;
+	}
+
+	public void MessageFakeOpen()
+	{
+		mMessageFakeClosed = false;
+	}
+
 	private void RemoveTutorialArrow()
 	{
 		if (mArrow != null)

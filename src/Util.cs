@@ -180,8 +180,30 @@ public class Util
 		SetSpriteInfo(sprite, spriteName, depth, pos, scale, false);
 	}
 
+	// a_size があればその大きさにする(null なら画像の大きさ)
+	public static void SetSpriteInfo(UISprite sprite, string spriteName, int depth, Vector3 pos, Vector3 scale, bool flip, UIWidget.Pivot pivot, Vector2? a_size)
+	{
+		SetSpriteInfo(sprite, spriteName, depth, pos, scale, flip, pivot);
+		if (a_size.HasValue)
+		{
+			SetSpriteSize(sprite, (int)a_size.Value.x, (int)a_size.Value.y);
+		}
+	}
+
+	public static void SetSpriteSize(UISprite sprite, int width, int height)
+	{
+		sprite.SetDimensions(width, height);
+	}
+
+	// 絵の大きさを変える(flip なら左右反転)
+	public static void SetSpriteScale(UISprite sprite, Vector3 scale, bool flip)
+	{
+		sprite.flip = flip ? UIBasicSprite.Flip.Horizontally : UIBasicSprite.Flip.Nothing;
+		sprite.transform.localScale = scale;
+	}
+
 	// 絵を替えて画像の大きさに合わせる
-	public static void SetSpriteImageName(UISprite sprite, string spriteName, Vector3 scale, bool flip)
+	public static void SetSpriteImageName(UISprite sprite, string spriteName, Vector3 scale, bool flip = false)
 	{
 		sprite.spriteName = spriteName;
 		sprite.flip = flip ? UIBasicSprite.Flip.Horizontally : UIBasicSprite.Flip.Nothing;
@@ -226,9 +248,22 @@ public class Util
 		SetLabelInfo(label, text, depth, pos, fontSize, width, height, UIWidget.Pivot.Center);
 	}
 
+	// 文字の設定(真ん中揃え、大きさは文字に合わせる)
+	public static void SetLabelInfo(UILabel label, string text, int depth, Vector3 pos, int fontSize)
+	{
+		SetLabelInfo(label, text, depth, pos, fontSize, 0, 0, UIWidget.Pivot.Center);
+	}
+
 	public static void SetLabelText(UILabel label, string text)
 	{
 		label.text = (text != null) ? text : string.Empty;
+	}
+
+	// 大きさを決め、はみ出す文字は縮めて収める
+	public static void SetLabeShrinkContent(UILabel label, int width, int height)
+	{
+		label.overflowMethod = UILabel.Overflow.ShrinkContent;
+		label.SetDimensions(width, height);
 	}
 
 	public static void SetLabelColor(UILabel label, Color color)
@@ -337,6 +372,19 @@ public class Util
 		}
 	}
 
+	// ボタンの絵(通常・ホバー・押下)だけを差し替える(深度・位置・大きさはそのまま)
+	public static void SetImageButtonGpathic(UIButton button, string normal, string hover, string pressed)
+	{
+		button.normalSprite = normal;
+		button.hoverSprite = hover;
+		button.pressedSprite = pressed;
+		UISprite sprite = button.GetComponent<UISprite>();
+		if (sprite != null)
+		{
+			sprite.spriteName = normal;
+		}
+	}
+
 	//--------------------------------------------------------------
 	// 入力欄
 	//--------------------------------------------------------------
@@ -395,6 +443,31 @@ public class Util
 	public static UIButtonMessage AddImageButtonMessage(UIButton button, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
 	{
 		UIButtonMessage message = button.gameObject.AddComponent<UIButtonMessage>();
+		message.target = target.gameObject;
+		message.functionName = functionName;
+		message.trigger = trigger;
+		return message;
+	}
+
+	// テクスチャのボタン(テクスチャ、当たり判定、ボタン、押すと縮む)。大きさはテクスチャの大きさ
+	public static UITexture CreateJellyTextureButton(string name, GameObject parent, Texture2D texture)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		UITexture tex = go.AddComponent<UITexture>();
+		tex.mainTexture = texture;
+		tex.MakePixelPerfect();
+		BoxCollider collider = go.AddComponent<BoxCollider>();
+		collider.size = new Vector3(tex.width, tex.height, 1f);
+		UIButton button = go.AddComponent<UIButton>();
+		button.tweenTarget = go;
+		go.AddComponent<JellyTextureButton>();
+		return tex;
+	}
+
+	// テクスチャのボタンが trigger で target の functionName を呼ぶようにする
+	public static UIButtonMessage SetTextureButtonCallback(UITexture texture, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
+	{
+		UIButtonMessage message = texture.gameObject.AddComponent<UIButtonMessage>();
 		message.target = target.gameObject;
 		message.functionName = functionName;
 		message.trigger = trigger;
@@ -474,6 +547,12 @@ public class Util
 		return anime;
 	}
 
+	// 1回再生のアニメを回転・遅れ・破棄の有無を付けて作る
+	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, bool autoDestroy)
+	{
+		return CreateOneShotAnime(name, animeKey, parent, pos, scale, rotZ, delay, autoDestroy, null);
+	}
+
 	// 1回再生のアニメを回転・遅れ・破棄の有無・終了時コールバックを付けて作る
 	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, bool autoDestroy, SsSprite.AnimationCallback callback)
 	{
@@ -481,6 +560,21 @@ public class Util
 		OneShotAnime anime = go.AddComponent<OneShotAnime>();
 		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, autoDestroy, callback);
 		return anime;
+	}
+
+	// 1回再生のアニメを回転・遅れ・部品の差し替え・破棄の有無・終了時コールバックを付けて作る
+	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, CHANGE_PART_INFO[] cpi, JALTAROImage atlas, bool autoDestroy, SsSprite.AnimationCallback callback)
+	{
+		GameObject go = CreateGameObject(name, parent);
+		OneShotAnime anime = go.AddComponent<OneShotAnime>();
+		anime.Init(animeKey, pos, scale, rotZ, delay, cpi, atlas, autoDestroy, callback);
+		return anime;
+	}
+
+	// 値に倍率と割合を掛けて(端数は切り捨て)、足し分を足す。例: 40 に 1.5 倍と 2 を掛けて 120
+	public static int CalcBonusToInt(int a_value, float a_magnification, float a_ratio, int a_additional)
+	{
+		return (int)((double)a_value * a_magnification * a_ratio + 0.0001) + a_additional;
 	}
 
 	// 繰り返し再生のアニメを破棄の有無・コールバックを付けて作る

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
@@ -70,5 +71,38 @@ public class EventMapTests
 		Assert.IsType<PlayerEventClearData>(backMap.GetClearData(100));
 		Assert.True(back.CourseCompleteFlag[1]);
 		Assert.True(back.HasShownDemo(4));
+	}
+
+	// エンジンと GameMain を用意する(リソースは出力の Data/Resources)
+	private static GameMain StartGame()
+	{
+		EngineHost.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "eventmap_" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(System.AppContext.BaseDirectory, "Data", "Resources");
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		return new GameObject("GameMain").AddComponent<GameMain>();
+	}
+
+	[Fact]
+	public void ShippedEventData_DeserializesRallyRally2AndStar()
+	{
+		GameMain game = StartGame();
+		Def.EVENT_TYPE[] types = { Def.EVENT_TYPE.SM_RALLY, Def.EVENT_TYPE.SM_RALLY2, Def.EVENT_TYPE.SM_STAR };
+		for (int id = 1; id <= 3; id++)
+		{
+			SMEventPageData data = game.LoadEventPageData(id);
+			Assert.Equal(id, data.EventID);
+			Assert.Equal(types[id - 1], data.EventSetting.EventType);
+			Assert.Equal(new List<int> { 100, 200, 300, 400 }, data.GetMapStageNo(0));
+			SMEventRoadBlockSetting rb = data.GetRoadBlock(3, 0, 0) as SMEventRoadBlockSetting;
+			Assert.Equal(id * 100 + 1, rb.UnlockAccessoryID());
+			Assert.Equal(12, data.GetCourseTotalStars(0, 3));
+			Assert.Equal(3, data.EventRewardList.Count);
+		}
+		Assert.Null(game.LoadEventPageData(99));
 	}
 }

@@ -23,9 +23,10 @@ def table(name, rows, write):
     open(os.path.join(OUT, name), 'wb').write(bytes(w.b))
 
 # AdvDungeonData: index, name, difficulty, dungeonId, unlockdungeon, eventId, eventType, eventName
+# (index, name, unlockdungeon): dungeon 2 opens when dungeon 1 is cleared, dungeon 3 after dungeon 2
 def dungeon(w, r):
-    w.int(r[0]); w.utf(r[1]); w.byte(0); w.short(r[0]); w.int(0); w.short(0); w.short(0); w.utf('')
-table('AdvDungeonData.bin', [(1, 'Dungeon 1')], dungeon)
+    w.int(r[0]); w.utf(r[1]); w.byte(0); w.short(r[0]); w.int(r[2]); w.short(0); w.short(0); w.utf('')
+table('AdvDungeonData.bin', [(1, 'Dungeon 1', 0), (2, 'Dungeon 2', 1), (3, 'Dungeon 3', 2)], dungeon)
 
 # waves: (kind, level, stageIndex, [(enemy, scale%, atk, spatk)])
 WAVES = [(0, 0, 1, [(1, 100, 0, 0), (2, 100, 0, 0)]),

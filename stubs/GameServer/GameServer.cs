@@ -295,6 +295,9 @@ public class GameServer
 				ans["points"] = list;
 				return ans;
 			}
+		case "adv/quest/start":
+			// クエスト開始の知らせは受けるだけ
+			return ans;
 		case "map/support/check":
 			ans["supports"] = new List<Dictionary<string, object>>();
 			return ans;
@@ -396,8 +399,14 @@ public class GameServer
 		}
 		else if (!Users.TryGetValue(uuid, out user))
 		{
-			ans["code"] = CODE_ERROR;
-			return ans;
+			// this stand-in keeps no state between runs: a saved user comes back with its own id and key
+			user = new User();
+			user.UUID = uuid;
+			user.HiveId = uuid;
+			user.SearchID = uuid.ToString("D9");
+			user.AuthKey = key;
+			mNextUUID = Math.Max(mNextUUID, uuid + 1);
+			Users[user.UUID] = user;
 		}
 		else if (user.AuthKey != key)
 		{

@@ -34,6 +34,8 @@ namespace UnityEngine
 			EngineScene.RunMessage("Update");
 			CoroutineRunner.RunFrame();
 			EngineScene.RunMessage("LateUpdate");
+			GUI.BeginFrame();
+			EngineScene.RunMessage("OnGUI");
 			CoroutineRunner.RunEndOfFrame();
 			EngineScene.RunPendingDestroy();
 		}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+/**
+	@file	GameMain.14.cs
+	@brief	GameMain のうちラビリンスとビンゴのイベントの分
+*/
+//------------------------------------------------------------------------------
+public partial class GameMain : SingletonMonoBehaviour<GameMain>
+{
+	/**	イベントのページデータ(まだなら読む。無ければ null)	*/
+	public static SMEventPageData GetEventPageData(int a_eventID)
+	{
+		return Instance.LoadEventPageData(a_eventID);
+	}
+}

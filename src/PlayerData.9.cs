@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+//---------------------------------------------------------------------------
+/**
+ *	@file	PlayerData.9.cs
+ *	@brief	保存データのうちイベントマップの分: 今のイベント、イベントごとの記録、受け取ったアクセサリ
+ */
+//---------------------------------------------------------------------------
+public partial class PlayerData
+{
+	/**	今遊んでいるイベント	*/
+	public int CurrentEventID { get; set; }
+	/**	受け取ったアクセサリの番号	*/
+	public List<int> UnlockedAccessory { get; set; } = new List<int>();
+	/**	イベント番号 → イベントの記録(バイナリで保存する PlayerEventData)	*/
+	public Dictionary<int, PlayerEventData> mEventData = new Dictionary<int, PlayerEventData>();
+
+	/**	イベントの記録(無ければ a_data は null で false)。a_series は呼び出し側の指定のまま受ける	*/
+	public bool GetMapData(Def.SERIES a_series, int a_eventID, out PlayerEventData a_data)
+	{
+		return mEventData.TryGetValue(a_eventID, out a_data);
+	}
+
+	/**	イベントの記録を置く	*/
+	public void SetMapData(int a_eventID, PlayerEventData a_data)
+	{
+		mEventData[a_eventID] = a_data;
+	}
+}

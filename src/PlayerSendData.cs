@@ -1,0 +1,12 @@
+//------------------------------------------------------------------------------
+/**
+	@file	PlayerSendData.cs
+	@brief	相手(ユーザー番号)ごとに、こちらから送ったものの記録
+*/
+//------------------------------------------------------------------------------
+public class PlayerSendData
+{
+	public int UUID { get; set; }
+	// 最後に助けを頼んだ日時
+	public System.DateTime LastFriendHelpRequestTime { get; set; }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class AdvBattleTests
+{
+	private readonly GameMain mGame;
+
+	public AdvBattleTests()
+	{
+		EngineHost.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "advbattle_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		// the scene's "Network" object (achievements go through it)
+		new GameObject("Network").AddComponent<SocialManager>();
+		mGame.mPlayer.AdvSaveData = AdvSaveData.InitAdvData();
+		// partner 0 (level limit 5) and partner 1, a second look of partner 0
+		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
+		mGame.mCompanionData.Add(new CompanionData { index = 1, name = "Partner01", iconName = "icon_chara01", maxLevel = 5, baseIndex = 0, modelKeys = new string[] { "PARTNER01" } });
+	}
+
+	private T Open<T>(string a_name) where T : DialogBase
+	{
+		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
+	}
+
+	private void Tap(GameObject a_dialog, string a_button)
+	{
+		UICamera.Tap(a_dialog.transform.Find(a_button).gameObject);
+	}
+
+	// The pause dialog toggles BGM and SE (and saves the options on close); give-up asks first and
+	// reports GIVEUP only after YES, the return button reports RETURN.
+	[Theory]
+	[InlineData(true, AdvPauseDialog.SELECT_ITEM.GIVEUP)]
+	[InlineData(false, AdvPauseDialog.SELECT_ITEM.RETURN)]
+	public void PauseDialogReportsGiveupOrReturnAndTogglesSound(bool a_giveup, AdvPauseDialog.SELECT_ITEM a_expected)
+	{
+		mGame.mCurrentAdvStageData = new AdvStageData();
+		GameStateAdvPuzzle puzzle = new GameObject("AdvPuzzle").AddComponent<GameStateAdvPuzzle>();
+		AdvPauseDialog dialog = Open<AdvPauseDialog>("AdvPauseDialog");
+		dialog.Init(AdvPauseDialog.MODE.MOVE_PAUSE, puzzle);
+		int calls = 0;
+		AdvPauseDialog.SELECT_ITEM got = AdvPauseDialog.SELECT_ITEM.NONE;
+		dialog.SetClosedCallback(i => { calls++; got = i; });
+		EngineHost.RunFrames(30);
+
+		bool bgm = mGame.mOptions.BGMEnable;
+		bool se = mGame.mOptions.SEEnable;
+		Tap(dialog.gameObject, "ButtonBgm");
+		Tap(dialog.gameObject, "ButtonSe");
+		Assert.Equal(!bgm, mGame.mOptions.BGMEnable);
+		Assert.Equal(!se, mGame.mOptions.SEEnable);
+
+		if (a_giveup)
+		{
+			Tap(dialog.gameObject, "ButtonGiveup");
+			EngineHost.RunFrames(30);
+			GameObject confirm = mGame.mAnchor.transform.Find("ConfirmDialog").gameObject;
+			// NO keeps the pause dialog open
+			Tap(confirm, "ButtonNegative");
+			EngineHost.RunFrames(60);
+			Assert.False(dialog.IsClosing());
+			Tap(dialog.gameObject, "ButtonGiveup");
+			EngineHost.RunFrames(30);
+			Tap(mGame.mAnchor.transform.Find("ConfirmDialog").gameObject, "ButtonPositive");
+		}
+		else
+		{
+			Tap(dialog.gameObject, "ButtonCancel");
+		}
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+		Assert.Equal(a_expected, got);
+
+		mGame.LoadOptions();
+		Assert.Equal(!bgm, mGame.mOptions.BGMEnable);
+	}
+
+	// Getting partner 1 unlocks it and saves; since the player already has its base partner 0, the
+	// dialog shows the level-limit message instead of the skill.
+	[Fact]
+	public void GetPartnerDialogAddsThePartnerAndSaves()
+	{
+		mGame.mPlayer.UnlockCompanion(0);
+		AccessoryData data = new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "1" };
+		GetPartnerDialog dialog = Open<GetPartnerDialog>("GetPartnerDialog");
+		dialog.Init(data, GetPartnerDialog.PLACE.ADV);
+		int calls = 0;
+		dialog.SetClosedCallback(i => calls++);
+		EngineHost.RunFrames(30);
+		Assert.NotNull(dialog.transform.Find("MessageFrame/CharaDesc"));
+
+		Tap(dialog.gameObject, "ButtonClose");
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+
+		mGame.LoadPlayerData();
+		Assert.True(mGame.mPlayer.IsCompanionUnlock(1));
+		Assert.True(mGame.mPlayer.IsAccessoryUnlock(7));
+	}
+
+	// Select picks the partner, confirm answers PLAY, and the result raises its level by one,
+	// spends one growth item and saves.
+	[Fact]
+	public void GrowupSelectConfirmResultRaisesLevelSpendsItemAndSaves()
+	{
+		mGame.mPlayer.UnlockCompanion(0);
+		mGame.mPlayer.SetItemCount(Def.ITEM_CATEGORY.CONSUME, (int)Def.SURPPORT_ITEM.GROWTH, 2);
+
+		GrowupPartnerSelectDialog select = Open<GrowupPartnerSelectDialog>("GrowupPartnerSelectDialog");
+		select.Init(false);
+		int picked = -1;
+		select.SetClosedCallback(i => { if (i == GrowupPartnerSelectDialog.SELECT_ITEM.PLAY) picked = select.SelectedPartnerNo; });
+		EngineHost.RunFrames(30);
+		UICamera.Tap(FindDeep(select.transform, "Icon_0").gameObject);
+		EngineHost.RunFrames(60);
+		Assert.Equal(0, picked);
+
+		GrowupPartnerConfirmDialog confirm = Open<GrowupPartnerConfirmDialog>("GrowupPartnerConfirmDialog");
+		confirm.Init(null, picked, false, AccessoryData.ACCESSORY_TYPE.GROWUP);
+		GrowupPartnerConfirmDialog.SELECT_ITEM answer = GrowupPartnerConfirmDialog.SELECT_ITEM.CANCEL;
+		confirm.SetClosedCallback(i => answer = i);
+		EngineHost.RunFrames(30);
+		UICamera.Tap(FindDeep(confirm.transform, "ButtonPlay").gameObject);
+		EngineHost.RunFrames(60);
+		Assert.Equal(GrowupPartnerConfirmDialog.SELECT_ITEM.PLAY, answer);
+
+		GrowupResultDialog result = Open<GrowupResultDialog>("GrowupResultDialog");
+		result.Init(null, picked, true, AccessoryData.ACCESSORY_TYPE.GROWUP);
+		Assert.Equal(2, mGame.mPlayer.GetCompanionLevel(0));
+		Assert.Equal(1, mGame.mPlayer.GrowUp);
+		int closed = 0;
+		result.SetClosedCallback(i => closed++);
+		EngineHost.RunFrames(120);
+		Tap(result.gameObject, "ButtonOK");
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, closed);
+
+		mGame.LoadPlayerData();
+		Assert.Equal(2, mGame.mPlayer.GetCompanionLevel(0));
+		Assert.Equal(1, mGame.mPlayer.GrowUp);
+	}
+
+	private static Transform FindDeep(Transform a_parent, string a_name)
+	{
+		foreach (Transform child in a_parent)
+		{
+			if (child.name == a_name)
+			{
+				return child;
+			}
+			Transform found = FindDeep(child, a_name);
+			if (found != null)
+			{
+				return found;
+			}
+		}
+		return null;
+	}
+}

@@ -1,0 +1,191 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The debug menu: DebugDialog's pages, its parameter rows and the monitor, through the real code.
+[Collection("Engine")]
+public class DebugTests
+{
+	private readonly GameMain mGame;
+
+	public DebugTests()
+	{
+		EngineHost.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "debug_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Camera", root).AddComponent<Camera>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+	}
+
+	private DebugDialog OpenDialog(int page)
+	{
+		DebugDialog dialog = Util.CreateGameObject("DebugDialog", mGame.mAnchor.gameObject).AddComponent<DebugDialog>();
+		EngineHost.RunFrames(30);
+		Assert.False(dialog.GetBusy());
+		if (page != 0)
+		{
+			UICamera.Tap(GameObject.Find("PageButton_" + page));
+			EngineHost.RunFrames(2);
+		}
+		return dialog;
+	}
+
+	private static DebugDialogParam Param(string name)
+	{
+		return GameObject.Find(name).GetComponent<DebugDialogParam>();
+	}
+
+	private static void Tap(string param, string button)
+	{
+		UICamera.Tap(Param(param).transform.Find(button).gameObject);
+		EngineHost.RunFrames(1);
+	}
+
+	[Fact]
+	public void ParamUpAndDownStayInRangeAndMarkChanged()
+	{
+		DebugDialogParam param = Util.CreateGameObject("Row", mGame.mAnchor.gameObject).AddComponent<DebugDialogParam>();
+		param.Init("Row", 4f, 1f, 0f, 5f);
+		EngineHost.RunFrames(1);
+		Assert.False(param.IsChanged);
+
+		Tap("Row", "UpButton");
+		Tap("Row", "UpButton");
+		Assert.Equal(5f, param.mParamValue);
+		Assert.True(param.IsChanged);
+		param.DoProcess();
+		Assert.False(param.IsChanged);
+
+		for (int i = 0; i < 7; i++)
+		{
+			Tap("Row", "DownButton");
+		}
+		Assert.Equal(0f, param.mParamValue);
+		Assert.True(param.IsChanged);
+	}
+
+	[Fact]
+	public void MovableParamPageWritesIntoDef()
+	{
+		float gravity = Def.GRAVITY;
+		float swap = Def.SWAP_SPEED;
+		try
+		{
+			OpenDialog(1);
+			Tap("Gravity", "UpButton");
+			Tap("Swap", "DownButton");
+			EngineHost.RunFrames(1);
+			Assert.Equal(gravity + 1f, Def.GRAVITY);
+			Assert.Equal(swap - 10f, Def.SWAP_SPEED);
+		}
+		finally
+		{
+			Def.GRAVITY = gravity;
+			Def.SWAP_SPEED = swap;
+		}
+	}
+
+	[Fact]
+	public void DiagPageStartsAndStopsTheMonitor()
+	{
+		OpenDialog(11);
+		GameMain.IsLoaded = true;
+		try
+		{
+			Tap("Diagnostic_DebugONOFF", "PushButton");
+			EngineHost.RunFrames(2);
+			GameObject monitor = GameObject.Find("Debug_Monitor");
+			Assert.NotNull(monitor);
+			Assert.Equal(1f, Param("Diagnostic_DebugONOFF").mParamValue);
+
+			EngineHost.RunFrames(90);
+			Assert.EndsWith("M", monitor.transform.Find("Background/UsedMemory").GetComponent<UILabel>().text);
+			Assert.Equal("100%", monitor.transform.Find("Background/BatteryPower").GetComponent<UILabel>().text);
+			Assert.NotEqual(string.Empty, monitor.transform.Find("Background/SignalStrength").GetComponent<UILabel>().text);
+
+			Tap("Diagnostic_DebugONOFF", "PushButton");
+			EngineHost.RunFrames(2);
+			Assert.Null(GameObject.Find("Debug_Monitor"));
+		}
+		finally
+		{
+			GameMain.IsLoaded = false;
+		}
+	}
+
+	[Fact]
+	public void ServerIapPageWithLogOnShowsTheLatestLogLines()
+	{
+		OpenDialog(9);
+		Debug.Log("before-log-on");
+		EngineHost.RunFrames(1);
+		Assert.Empty(GUI.DrawnBoxes);
+
+		Tap("LOG", "PushButton");
+		Debug.Log("debug-log-line");
+		EngineHost.RunFrames(1);
+		Assert.Single(GUI.DrawnBoxes);
+		Assert.Contains("debug-log-line", GUI.DrawnBoxes[0]);
+	}
+
+	[Fact]
+	public void SnsPageOpensInviteAndScreenShotDialogs()
+	{
+		OpenDialog(10);
+		Tap("INVITE", "PushButton");
+		EngineHost.RunFrames(30);
+		GameObject invite = GameObject.Find("InviteDialog");
+		Assert.NotNull(invite.GetComponent<InviteDialog>());
+
+		invite.GetComponent<InviteDialog>().Close();
+		EngineHost.RunFrames(60);
+		Assert.Null(GameObject.Find("InviteDialog"));
+
+		Tap("SCREEN_SHOT", "PushButton");
+		EngineHost.RunFrames(30);
+		ScreenShotDialog shot = GameObject.Find("ScreenShotDialog").GetComponent<ScreenShotDialog>();
+		Assert.True(File.Exists(shot.Path));
+	}
+
+	// MoveToTitle on the cheat page, confirmed, sets the next state to TITLE.
+	[Fact]
+	public void MoveToTitleConfirmedGoesToTitle()
+	{
+		mGame.gameObject.name = "GameStateManager";
+		GameStateManager gsm = mGame.gameObject.AddComponent<GameStateManager>();
+		EngineHost.RunFrames(2);
+		OpenDialog(0);
+		Tap("MoveToTitle", "PushButton");
+		EngineHost.RunFrames(30);
+		UICamera.Tap(GameObject.Find("ConfirmDialog").transform.Find("ButtonPositive").gameObject);
+		EngineHost.RunFrames(30);
+		Assert.Equal("TITLE", gsm.mGameState.mNextGameStateKey);
+	}
+
+	private static bool RunUntil(Func<bool> a_done, int a_max = 3000)
+	{
+		for (int i = 0; i < a_max; i++)
+		{
+			if (a_done()) return true;
+			EngineHost.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return a_done();
+	}
+
+	[Fact]
+	public void AbVersionReadsTwoAndCanBeSet()
+	{
+		Assert.Equal(2, DLDebugABVersion.Version);
+		DLDebugABVersion.Version = 3;
+		Assert.Equal(3, DLDebugABVersion.Version);
+		DLDebugABVersion.Version = 2;
+	}
+}

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class RewardTests
+{
+	private readonly GameMain mGame;
+	private readonly string mDir;
+
+	public RewardTests()
+	{
+		EngineHost.Reset();
+		mDir = Path.Combine(Path.GetTempPath(), "reward_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(mDir);
+		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame.mPlayer = new Player();
+		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
+		{
+			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "buy_" + kind, iconNameOff = "off_" + kind });
+		}
+	}
+
+	private static GameObject Find(GameObject a_root, string a_name)
+	{
+		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
+		{
+			if (child.name == a_name)
+			{
+				return child.gameObject;
+			}
+		}
+		return null;
+	}
+
+	private T Open<T>(string a_name) where T : DialogBase
+	{
+		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
+	}
+
+	// Gift rows sort newest first; a category-18 gift counts down to its expiry every frame, and a
+	// past expiry shows 0:00.
+	[Fact]
+	public void GiftListItemSortsNewestFirstAndCountsDownCategory18()
+	{
+		GiftListItem old = GiftListItem.Make(new GiftItem { Data = new GiftItemData(), CreateTimeEpoch = 100 }, null, null);
+		GiftListItem young = GiftListItem.Make(new GiftItem { Data = new GiftItemData(), CreateTimeEpoch = 300 }, null, null);
+		List<GiftListItem> rows = new List<GiftListItem> { old, young };
+		rows.Sort();
+		Assert.Same(young, rows[0]);
+
+		GiftListItem help = GiftListItem.Make(new GiftItem { Data = new GiftItemData { ItemCategory = 18 } }, null, DateTime.Now.AddMinutes(5).AddSeconds(30));
+		help.message = Util.CreateLabel("Message", mGame.gameObject, null);
+		help.Update();
+		Assert.Equal(Util.MakeLText("FriendHelpBeRequest01") + "\n" + Util.MakeLText("FriendHelpBeRequest_Time", 5, 29), help.message.text);
+		help.expired = DateTime.Now.AddMinutes(-1);
+		help.Update();
+		Assert.EndsWith(Util.MakeLText("FriendHelpBeRequest_Time", 0, 0), help.message.text);
+	}
+
+	// The substitute-reward record reads back what it writes; the reward list setting gives the
+	// stored accessory of an ID, or -1.
+	[Fact]
+	public void AlternateRewardDataRoundTripsAndRewardListFindsTheAccessory()
+	{
+		SMAlternateRewardData data = new SMAlternateRewardData { BaseAccessoryID = 42, RewardList = new List<int> { 7, 9 } };
+		string path = Path.Combine(mDir, "alt.bin");
+		using (JALTAROFileBinaryWriter writer = new JALTAROFileBinaryWriter(path))
+		{
+			data.Serialize(writer);
+		}
+		SMAlternateRewardData back = new SMAlternateRewardData();
+		using (JALTAROFileBinaryReader reader = new JALTAROFileBinaryReader(path))
+		{
+			back.Deserialize(reader);
+		}
+		Assert.Equal(data.GetString(), back.GetString());
+
+		DailyChallengeRewardListSetting setting = ScriptableObject.CreateInstance<DailyChallengeRewardListSetting>();
+		setting.Set(new DailyChallengeRewardData { ID = 3, AccessoryID = 1446 });
+		setting.Set(new DailyChallengeRewardData { ID = 4, AccessoryID = null });
+		Assert.Equal(1446, setting.GetAccessoryID(3));
+		Assert.Equal(-1, setting.GetAccessoryID(4));
+	}
+
+	private TrophyItemListItem MakeTrophyItem(int a_use, int a_num)
+	{
+		TrophyItemData data = new TrophyItemData { Category = 1, ItemId = (int)Def.BOOSTER_KIND.RAINBOW, Name = "TrophyItem", Desc = "TrophyItemDesc", IconName = "icon_item", UseTrophy = a_use };
+		data.ItemDetail.BundleItems.Add(TrophyItemDetail.ItemKind.RAINBOW, a_num);
+		return new TrophyItemListItem { limit = 1, data = data };
+	}
+
+	// The detail dialog offers Exchange only when the trophies cover the price; a tap on it
+	// reports BUY with the item. Short of trophies, the button is a gray picture.
+	[Theory]
+	[InlineData(30, true)]
+	[InlineData(29, false)]
+	public void TrophyDetailDialogOffersExchangeOnlyWhenTrophiesCoverThePrice(int a_trophy, bool a_offered)
+	{
+		mGame.mPlayer.Data.TrophyNum = a_trophy;
+		TrophyItemListItem item = MakeTrophyItem(30, 1);
+		TrophyDetailDialog dialog = Open<TrophyDetailDialog>("TrophyDetailDialog");
+		dialog.Init(item);
+		TrophyItemListItem gotItem = null;
+		TrophyDetailDialog.SELECT_ITEM got = TrophyDetailDialog.SELECT_ITEM.CANCEL;
+		dialog.SetClosedCallback((i, s) => { gotItem = i; got = s; });
+		EngineHost.RunFrames(40);
+
+		GameObject buy = Find(dialog.gameObject, "BuyButton");
+		Assert.Equal(a_offered, buy.GetComponent<UIButton>() != null);
+		if (a_offered)
+		{
+			UICamera.Tap(buy);
+			EngineHost.RunFrames(60);
+			Assert.Same(item, gotItem);
+			Assert.Equal(TrophyDetailDialog.SELECT_ITEM.BUY, got);
+		}
+	}
+
+	// After an exchange the dialog shows the bundle got: the booster's icon and its count.
+	[Fact]
+	public void TrophyExchangeDialogShowsTheBundleGot()
+	{
+		TrophyExchangeDialog dialog = Open<TrophyExchangeDialog>("TrophyExchangeDialog");
+		dialog.Init(MakeTrophyItem(30, 3));
+		EngineHost.RunFrames(40);
+		Assert.Equal("buy_RAINBOW", Find(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
+		string name = Localization.Get("BoosterRAINBOW");
+		Assert.Equal(string.Format(Localization.Get("GetAccessory_Item_DescA"), name, 3), Find(dialog.gameObject, "Desc").GetComponent<UILabel>().text);
+	}
+
+	// The mission gauge dialog builds one row per mission from MissionManager.GetMissionInfo: a
+	// play that passes a step fills the gauge and moves the row to the next step's reward.
+	[Fact]
+	public void MissionGaugeUpDialogFillsItsGaugesFromTheMissionInfo()
+	{
+		string res = Path.Combine(mDir, "res");
+		Directory.CreateDirectory(Path.Combine(res, "Data"));
+		using (JALTAROFileBinaryWriter writer = new JALTAROFileBinaryWriter(Path.Combine(res, "Data", "Mission.bin")))
+		{
+			writer.WriteInt(1);
+			writer.WriteInt(5); writer.WriteInt(0); writer.WriteUTF("Mission_Clear", false); writer.WriteInt(2);
+			writer.WriteInt(10); writer.WriteInt(3);
+			writer.WriteInt(20); writer.WriteInt(8);
+		}
+		EngineHost.ResourcesFolder = res;
+		MissionManager.LoadMissionData();
+		MissionInfo info = MissionManager.GetMissionInfo(5);
+		info.mValue = 8;
+		info.mAddValue = 4;
+		List<ShowGuageInfo> steps = MissionManager.GetShowGuageInfo(info);
+		Assert.Equal(2, steps.Count);
+		Assert.Equal(new[] { 8, 2, 3 }, new[] { steps[0].mCurrentValue, steps[0].mChangeValue, steps[0].mReward });
+		Assert.Equal(new[] { 0, 2, 8 }, new[] { steps[1].mCurrentValue, steps[1].mChangeValue, steps[1].mReward });
+
+		MissionGaugeUpDialog dialog = Open<MissionGaugeUpDialog>("MissionGaugeUpDialog");
+		dialog.Init(new List<int> { 5 }, MissionGaugeUpDialog.CLEARDATA.FIRSTWIN);
+		EngineHost.RunFrames(40);
+		Assert.Equal("Mission_Clear", Find(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
+		dialog.OnSkipPushed();
+		EngineHost.RunFrames(30);
+		Assert.Equal("8", Find(dialog.gameObject, "Price").GetComponent<UILabel>().text);
+		Assert.True(Find(dialog.gameObject, "Fill").GetComponent<UISprite>().fillAmount > 0f);
+	}
+
+	// The daily page dialog loads its URL into the web view once open, and shows the view when
+	// the page has finished.
+	[Fact]
+	public void SPDailyDialogShowsItsPageInTheWebView()
+	{
+		SPDailyDialog dialog = Open<SPDailyDialog>("SPDailyDialog");
+		dialog.Init("http://127.0.0.1/spdaily.html");
+		EngineHost.RunFrames(40);
+		WebViewObject web = dialog.GetComponentInChildren<WebViewObject>();
+		Assert.Equal("http://127.0.0.1/spdaily.html", typeof(WebViewObject).GetField("mUrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(web));
+		Assert.True((bool)typeof(WebViewObject).GetField("mVisible", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(web));
+	}
+
+	// The substitute dialog lists one cell per substitute accessory, with its icon and count.
+	[Fact]
+	public void AlternateRewardDialogListsTheSubstituteItems()
+	{
+		List<AccessoryData> data = new List<AccessoryData>
+		{
+			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" },
+			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.BOOSTER, GotID = (int)Def.BOOSTER_KIND.RAINBOW + ",2" },
+		};
+		AlternateRewardDialog dialog = Open<AlternateRewardDialog>("AlternateRewardDialog");
+		dialog.Init(data);
+		EngineHost.RunFrames(40);
+		Assert.Equal("icon_84jem", Find(dialog.gameObject, "Board_0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("off_RAINBOW", Find(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
+		Assert.Equal(string.Format(Localization.Get("Gift_Number"), 2), Find(Find(dialog.gameObject, "Board_1"), "RewardNum").GetComponent<UILabel>().text);
+	}
+}
