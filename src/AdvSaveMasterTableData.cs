@@ -15,16 +15,16 @@ public class AdvSaveMasterTableData
 	// 持っている表の版
 	public int mVersion = 0;
 
-	// 持っている版がサーバーの版以上か
+	// サーバーに新しい版があるか(持っている版がサーバーの版より古い。ダンジョン選択は新しい版があればクエストを始めずホームへ戻す)
 	public bool CheckMasterTableVersion()
 	{
-		return mVersion >= GameMain.Instance.mAdvServerMTVersion;
+		return mVersion < GameMain.Instance.mAdvServerMTVersion;
 	}
 
 	// サーバーから読む表の一覧(読む物が無ければ null)
 	public List<AdvMasterDataInfo> CreateGetMasterTableInfo()
 	{
-		if (CheckMasterTableVersion())
+		if (!CheckMasterTableVersion())
 		{
 			return null;
 		}

@@ -499,6 +499,10 @@ public class Def
 		return GetStageNo(main, sub);
 	}
 
+	// 過去のイベントを開いて遊べる時間(分)と、延長で足す時間(分)
+	public const int OLD_EVENT_UNLOCKMINUTES = 1440;
+	public const int OLD_EVENT_CONTINUE_ADDITIONALMINUTES = 60;
+
 	// マップ 1 ページの高さと、マップの物の奥行き(小さいほど手前)
 	public const float MAP_DISPLAY_HEIGHT = 1136f;
 	public const float MAP_BASE_Z = 10f;

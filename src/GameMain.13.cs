@@ -40,6 +40,11 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			prefab.AddComponent<Camera>();
 			prefab.SetActive(false);
 		}
+		else if (prefab.GetComponent<Camera>() == null)
+		{
+			// 置き換えの空のプレハブにもカメラを持たせる
+			prefab.AddComponent<Camera>();
+		}
 		return prefab;
 	}
 

@@ -20,6 +20,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public List<AccessoryData> mMapAccessoryData = new List<AccessoryData>();
 	/**	イベント番号 → ページデータ	*/
 	public Dictionary<int, SMEventPageData> mEventPageData = new Dictionary<int, SMEventPageData>();
+	/**	過去のイベントを今開いた / 期限を延ばしたところか(コックピットが残り時間を数え直す)	*/
+	public bool mOldEventOpen = false;
+	public bool mOldEventExtend = false;
 	/**	おすすめのプレイヤー(マップに迷子として出す)	*/
 	public List<SearchUserData> RandomUserList = new List<SearchUserData>();
 

@@ -4,7 +4,7 @@
 	@brief	整数の2次元ベクトル
 */
 //------------------------------------------------------------------------------
-public struct IntVector2
+public class IntVector2
 {
 	public int x;
 	public int y;
@@ -15,6 +15,16 @@ public struct IntVector2
 		y = a_y;
 	}
 
-	public static bool operator ==(IntVector2 a, IntVector2 b) { return a.x == b.x && a.y == b.y; }
+	// 呼び出し側は値を null と比べる(値の無い時は null)
+	public static bool operator ==(IntVector2 a, IntVector2 b)
+	{
+		if (ReferenceEquals(a, null) || ReferenceEquals(b, null))
+		{
+			return ReferenceEquals(a, b);
+		}
+		return a.x == b.x && a.y == b.y;
+	}
 	public static bool operator !=(IntVector2 a, IntVector2 b) { return !(a == b); }
+	public override bool Equals(object a_obj) { return a_obj is IntVector2 && this == (IntVector2)a_obj; }
+	public override int GetHashCode() { return x * 397 ^ y; }
 }

@@ -21,6 +21,27 @@ public partial class PlayerData
 		return mEventData.TryGetValue(a_eventID, out a_data);
 	}
 
+	/**	イベント番号 → 過去のイベントの記録	*/
+	public Dictionary<short, PlayerOldEventData> mOldEventData = new Dictionary<short, PlayerOldEventData>();
+
+	/**	過去のイベントの記録(無ければ新しく作って false)	*/
+	public bool GetOldEventData(short a_eventID, out PlayerOldEventData a_data)
+	{
+		if (mOldEventData.TryGetValue(a_eventID, out a_data))
+		{
+			return true;
+		}
+		a_data = new PlayerOldEventData();
+		a_data.EventID = a_eventID;
+		return false;
+	}
+
+	/**	過去のイベントの記録を置く	*/
+	public void SetOldEventData(short a_eventID, PlayerOldEventData a_data)
+	{
+		mOldEventData[a_eventID] = a_data;
+	}
+
 	/**	イベントの記録を置く	*/
 	public void SetMapData(int a_eventID, PlayerEventData a_data)
 	{

@@ -222,6 +222,25 @@ public class SMVerticalList : ListBase<SMVerticalListItem>
 	}
 
 	/// <summary>
+	/// スクロール位置を割合で合わせる(0 で先頭、1 で末尾)
+	/// </summary>
+	public void ScrollSet(float a_ratio)
+	{
+		if (mListScrollView == null)
+		{
+			return;
+		}
+		if (movement == UIScrollView.Movement.Horizontal)
+		{
+			mListScrollView.SetDragAmount(a_ratio, 0f, false);
+		}
+		else
+		{
+			mListScrollView.SetDragAmount(0f, a_ratio, false);
+		}
+	}
+
+	/// <summary>
 	/// 指定した項目が中心に来るようにスクロールする
 	/// </summary>
 	public void CenterOn(GameObject a_target)

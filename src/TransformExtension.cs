@@ -70,6 +70,24 @@ public static class TransformExtension
 		a_transform.localScale = a_scale;
 	}
 
+	// x と y を替える(z はそのまま)
+	public static void SetLocalScale(this Transform a_transform, float a_x, float a_y)
+	{
+		a_transform.localScale = new Vector3(a_x, a_y, a_transform.localScale.z);
+	}
+
+	public static void SetLocalScaleX(this Transform a_transform, float a_x)
+	{
+		Vector3 scl = a_transform.localScale;
+		scl.x = a_x;
+		a_transform.localScale = scl;
+	}
+
+	public static void SetLocalRotation(this Transform a_transform, Quaternion a_rotation)
+	{
+		a_transform.localRotation = a_rotation;
+	}
+
 	// z 軸の回転だけを替える
 	public static void SetLocalEulerAnglesZ(this Transform a_transform, float a_z)
 	{

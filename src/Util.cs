@@ -75,6 +75,24 @@ public class Util
 	}
 
 	// parent の子に、画面の side に付くアンカーを作る
+	public static UIAnchor CreateAnchor(string name, GameObject parent, UIAnchor.Side side, Camera camera)
+	{
+		UIAnchor anchor = CreateGameObject(name, parent).AddComponent<UIAnchor>();
+		anchor.side = side;
+		anchor.uiCamera = camera;
+		return anchor;
+	}
+
+	// parent の子に、深さ depth・描画順 sortingOrder のパネルを作る
+	public static UIPanel CreatePanel(string name, GameObject parent, int depth, int sortingOrder)
+	{
+		UIPanel panel = CreateGameObject(name, parent).AddComponent<UIPanel>();
+		panel.depth = depth;
+		panel.sortingOrder = sortingOrder;
+		return panel;
+	}
+
+	// parent の子に、画面の side に付くアンカーを作る
 	public static UIAnchor CreateAnchorWithChild(string name, GameObject parent, UIAnchor.Side side, Camera camera)
 	{
 		UIAnchor anchor = CreateGameObject(name, parent).AddComponent<UIAnchor>();
@@ -302,6 +320,12 @@ public class Util
 		UIButton button = go.AddComponent<UIButton>();
 		button.tweenTarget = go;
 		return button;
+	}
+
+	// 等倍で置く
+	public static void SetImageButtonInfo(UIButton button, string normal, string hover, string pressed, int depth, Vector3 pos)
+	{
+		SetImageButtonInfo(button, normal, hover, pressed, depth, pos, Vector3.one);
 	}
 
 	// ボタンの絵(通常・ホバー・押下)と位置を設定し、当たり判定を絵の大きさにする

@@ -15,7 +15,7 @@ public class AccountTests
 		string dir = Path.Combine(Path.GetTempPath(), "account_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 		Localization.Load();
 
 		GameObject root = new GameObject("UI Root");

@@ -14,7 +14,7 @@ public class AdvBattleTests
 		string dir = Path.Combine(Path.GetTempPath(), "advbattle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();

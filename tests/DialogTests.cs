@@ -14,7 +14,7 @@ public class DialogTests
 		string dir = Path.Combine(Path.GetTempPath(), "dialog_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		// The scene's roots: the object holding GameMain, and the UI root with its anchor.
 		GameObject root = new GameObject("UI Root");

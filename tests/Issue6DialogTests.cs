@@ -19,7 +19,7 @@ public class Issue6DialogTests : IDisposable
 		string dir = Path.Combine(Path.GetTempPath(), "issue6dlg_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();

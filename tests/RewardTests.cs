@@ -17,7 +17,7 @@ public class RewardTests
 		mDir = Path.Combine(Path.GetTempPath(), "reward_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(mDir);
 		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();

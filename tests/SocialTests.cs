@@ -22,7 +22,7 @@ public class SocialTests : IDisposable
 		mDir = Path.Combine(Path.GetTempPath(), "social_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(mDir);
 		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();

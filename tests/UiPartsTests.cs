@@ -15,7 +15,7 @@ public class UiPartsTests
 		string dir = Path.Combine(Path.GetTempPath(), "uiparts_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 		mRoot = new GameObject("UI Root");
 		mRoot.AddComponent<UIRoot>();
 	}
