@@ -77,6 +77,8 @@ public static class Program
 		GameObject game = new GameObject("GameStateManager");
 		game.AddComponent<GameMain>();
 		game.AddComponent<GameStateManager>();
+		// the one icon fetcher of the scene (FBUserManager and GameFriendManager find it by FBIconManager.Instance)
+		game.AddComponent<FBIconManager>();
 	}
 
 	// frames with a short real pause each, so the game server's answers (real HTTP) arrive

@@ -61,6 +61,12 @@ public class AccessoryData
 		return int.TryParse(GotID, out num) ? num : 0;
 	}
 
+	/**	パートナーの番号(パートナーのアクセサリの GotID)	*/
+	public int GetCompanionID()
+	{
+		return GetGotIDByNum();
+	}
+
 	/**	受け取る数。"種類,数" の形なら数、そうでなければ 1	*/
 	public int GetNum()
 	{

@@ -6,6 +6,9 @@
 //------------------------------------------------------------------------------
 public class Constants
 {
+	// マップのステージを ADV_CLEARSTAGE_BORDER 個クリアした後、ADV_CONVERT_RATE 個ごとにアドベンチャーの報酬
+	public const int ADV_CONVERT_RATE = 5;
+	public const int ADV_CLEARSTAGE_BORDER = 10;
 	// アドベンチャーモードの最初のスタミナ
 	public const int ADV_FIRST_STAMINA = 10;
 	// 復帰した時のサーバー時刻の取り直しの段階(SendCheck から始める)

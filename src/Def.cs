@@ -181,6 +181,16 @@ public class Def
 		{ BOOSTER_KIND.MUGEN_HEART60, 60 * 60 },
 	};
 
+	// アドベンチャーの報酬(XP ボーナス)の種類 → 絵の名前(名前の Localization のキーにもなる。SMDImageUtil.GetHUDIconKey の分類 25 と同じ)
+	public static readonly Dictionary<int, string> AdvKindImageTbl = new Dictionary<int, string>
+	{
+		{ 1, "LC_item_xp00" },
+		{ 2, "adv_icon_skill" },
+		{ 3, "adv_item_tiket00" },
+		{ 4, "adv_item_tiket01" },
+		{ 5, "adv_item_tiket02" },
+	};
+
 	// ショップの商品の番号 → ハート無制限の種類(ハート無制限の商品だけ)
 	public static readonly Dictionary<int, BOOSTER_KIND> MugenHeartIdToKindData = new Dictionary<int, BOOSTER_KIND>();
 

@@ -46,6 +46,20 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return true;
 	}
 
+	// 今のシリーズのステージ a_stage のロードブロックの鍵のアクセサリの番号
+	public List<int> GetRoadBlockAccessoryIndex(int a_stage)
+	{
+		List<int> list = new List<int>();
+		foreach (AccessoryData data in mAccessoryData)
+		{
+			if (data.AccessoryType == AccessoryData.ACCESSORY_TYPE.RB_KEY && data.Series == mPlayer.Data.CurrentSeries && data.GetRBKeyStageNo() == a_stage)
+			{
+				list.Add(data.Index);
+			}
+		}
+		return list;
+	}
+
 	// その機能(投稿、招待、スクリーンショット)をどれかの SNS で使えるか
 	public static bool IsSNSFunctionEnabled(SNS_FLAG a_flag)
 	{

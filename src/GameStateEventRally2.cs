@@ -17,6 +17,12 @@ public class GameStateEventRally2 : GameStateSMMapBase
 		get { return mParts; }
 	}
 
+	/**	イベントのマップの曲	*/
+	public string EventBGM
+	{
+		get { return mEventPageData.EventSetting.MapEventBGM; }
+	}
+
 	protected override IEnumerator CreatePage()
 	{
 		short course = CurrentCourseID;

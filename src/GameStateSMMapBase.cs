@@ -18,6 +18,12 @@ public class GameStateSMMapBase : GameState
 	/**	マップのページ・部品を置く親	*/
 	public GameObject MapPageRoot;
 
+	/**	マップのページ(MapPageRoot の下の SMMapPage、まだ無ければ null)	*/
+	public SMMapPage MapPage
+	{
+		get { return (MapPageRoot != null) ? MapPageRoot.GetComponentInChildren<SMMapPage>() : null; }
+	}
+
 	protected SMEventPageData mEventPageData;
 	protected PlayerEventData mEventData;
 
@@ -110,5 +116,18 @@ public class GameStateSMMapBase : GameState
 	/**	マップ切り替えボタンが押された	*/
 	public virtual void OnChangeMapPushed(ChangeMapButton a_button)
 	{
+	}
+
+	/**	ハート無制限の時間切れを片付ける: 時間切れの印を消し、残り時間の無い使用を終える	*/
+	public virtual void UpdateMugenHeartStatus()
+	{
+		PlayerData data = mGame.mPlayer.Data;
+		if (data.mMugenHeart == Def.MUGEN_HEART_STATUS.LAST_CHECK && mGame.GetMugenHeartEndSec() > 0)
+		{
+			return;
+		}
+		data.mMugenHeart = Def.MUGEN_HEART_STATUS.NONE;
+		data.mUseMugenHeartSetTime = 0;
+		mGame.Save();
 	}
 }

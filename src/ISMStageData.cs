@@ -28,4 +28,7 @@ public interface ISMStageData
 	int BossID { get; }
 	// 集めるタイルの種類
 	Def.TILE_KIND[] GetNormaKindArray();
+	// ダイアナの通り道のマス(順に。最後が家)と、マスの追加情報(無ければ null)
+	System.Collections.Generic.List<IntVector2> DianaWayPosList { get; }
+	ISMTileInfo GetTileInfo(int x, int y);
 }

@@ -25,6 +25,8 @@ public class IntVector2
 		return a.x == b.x && a.y == b.y;
 	}
 	public static bool operator !=(IntVector2 a, IntVector2 b) { return !(a == b); }
+	public static IntVector2 operator +(IntVector2 a, IntVector2 b) { return new IntVector2(a.x + b.x, a.y + b.y); }
+	public static IntVector2 operator -(IntVector2 a, IntVector2 b) { return new IntVector2(a.x - b.x, a.y - b.y); }
 	public override bool Equals(object a_obj) { return a_obj is IntVector2 && this == (IntVector2)a_obj; }
 	public override int GetHashCode() { return x * 397 ^ y; }
 }

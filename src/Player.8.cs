@@ -1,7 +1,7 @@
 //------------------------------------------------------------------------------
 /**
 	@file	Player.8.cs
-	@brief	Player の報酬(トロフィー)まわり
+	@brief	Player の報酬(トロフィー、スペシャルデイリーのスタンプ、ストーリーデモ)まわり
 */
 //------------------------------------------------------------------------------
 public partial class Player
@@ -10,5 +10,18 @@ public partial class Player
 	public int GetTrophy()
 	{
 		return Data.TrophyNum;
+	}
+
+	/**	スペシャルデイリーイベント a_eventID で集めたスタンプの数	*/
+	public int GetSPDailyCount(int a_eventID)
+	{
+		int num;
+		return Data.SPDailyCount.TryGetValue(a_eventID, out num) ? num : 0;
+	}
+
+	/**	ストーリーデモ a_index を見終わっているか	*/
+	public bool IsStoryCompleted(int a_index)
+	{
+		return Data.StoryCompleted.Contains(a_index);
 	}
 }

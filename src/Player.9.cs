@@ -131,6 +131,20 @@ public partial class Player
 		return a_data != null;
 	}
 
+	/**	マップ(シリーズごとのステージ)でクリアしたステージの数	*/
+	public int TotalClearStage
+	{
+		get
+		{
+			int num = 0;
+			foreach (Dictionary<int, PlayerClearData> stages in Data.StageClearData.Values)
+			{
+				num += stages.Count;
+			}
+			return num;
+		}
+	}
+
 	/**	アクセサリを受け取ったか(0 は受け取り不要なので常に true)	*/
 	public bool IsAccessoryUnlock(int a_accessoryID)
 	{

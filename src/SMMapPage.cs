@@ -49,7 +49,7 @@ public class SMMapPage : MonoBehaviour
 	protected List<MapLine> mLineList = new List<MapLine>();
 	protected Dictionary<int, MapLine> mLineDict = new Dictionary<int, MapLine>();
 	protected List<ResSsAnimation> mLoadAsyncList = new List<ResSsAnimation>();
-	protected MapAvater mAvater;
+	public MapAvater mAvater;
 
 	protected int mUnlockRBNo;
 	protected int mOpenRBNo;

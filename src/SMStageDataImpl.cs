@@ -65,6 +65,32 @@ public class SMStageDataImpl : ISMStageData
 		}
 	}
 
+	/**	ダイアナの通り道: DianaWayKindNum が 1 以上のマスを番号の順に並べる	*/
+	public System.Collections.Generic.List<IntVector2> DianaWayPosList
+	{
+		get
+		{
+			var list = new System.Collections.Generic.List<IntVector2>();
+			var order = new System.Collections.Generic.List<int>();
+			for (int y = 0; y < GridData.Height; y++) {
+				for (int x = 0; x < GridData.Width; x++) {
+					SMTileInfo info = GridData.GetTileInfo(x, y);
+					if (info == null || info.DianaWayKindNum == 0) { continue; }
+					int i = 0;
+					while (i < order.Count && order[i] <= info.DianaWayKindNum) { i++; }
+					order.Insert(i, info.DianaWayKindNum);
+					list.Insert(i, new IntVector2(x, y));
+				}
+			}
+			return list;
+		}
+	}
+
+	public ISMTileInfo GetTileInfo(int x, int y)
+	{
+		return GridData.GetTileInfo(x, y);
+	}
+
 	/**	保存後の処理(派生クラス用)	*/
 	public virtual void OnSaved()
 	{

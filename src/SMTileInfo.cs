@@ -7,7 +7,7 @@
 
 using System.Collections.Generic;
 
-public class SMTileInfo
+public class SMTileInfo : ISMTileInfo
 {
 	public SMTileInfo()
 	{

@@ -106,4 +106,48 @@ public class ServerCram
 			"double_up_chance", a_doubleUpChance, "first_clear", a_firstClear, "jewel_possession", a_jewelPossession, "double_up_remain", a_doubleUpChanceRemain,
 			"double_up_select", a_doubleUpChanceSelect, "jewel_magnification", a_jewelMagnification, "double_up_ratio", a_doubleUpRatio, "double_up_have", a_doubleUpChanceHave);
 	}
+
+	// 道具・アドベンチャーの消費アイテム・ブースターの持ち数(カンマ区切り)、パートナーのレベル、アドベンチャーのキャラのレベルを送る
+	public static bool ItemPossessionNumber(string a_items, string a_advConsumes, string a_boosters, string a_levelList, string a_advLevelList)
+	{
+		return Send("item_possession_number", "item", a_items, "adv_consume", a_advConsumes, "booster", a_boosters,
+			"chara_lvl_list", a_levelList, "adv_chara_lvl_list", a_advLevelList);
+	}
+
+	// パートナーごとのレベルを 36 進の 1 文字ずつ並べる(持っていなければ 0、35 を超えるレベルも 0)
+	public static string GetLevelArrayString(Player a_player)
+	{
+		const string Z36 = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		int count = SingletonMonoBehaviour<GameMain>.Instance.mCompanionData.Count;
+		for (int i = 0; i < count; i++)
+		{
+			int level = a_player.IsCompanionUnlock(i) ? a_player.GetCompanionLevel(i, true) : 0;
+			if (level < 0 || level > 35)
+			{
+				level = 0;
+			}
+			sb.Append(Z36[level]);
+		}
+		return sb.ToString();
+	}
+
+	// アドベンチャーのセーブデータから記録に載せる値を取る: a_levelArray に持っているキャラのレベルを
+	// キャラの ID 順にカンマ区切りで入れる。シーズンイベントの値はセーブデータに無いので呼び出し側の値のまま
+	public static void GetAdvSaveDataInfo(Player a_player, AdvSaveData a_advData, ref int a_seasonEventSPSMaxLevel, ref string a_levelArray,
+		ref int a_seasonCoinEventReceiveNum, ref int a_seasonCoinEventExchangeNum, ref int a_seasonCoinEventExchangeMaxNum)
+	{
+		if (a_advData == null)
+		{
+			return;
+		}
+		List<int> ids = new List<int>(a_advData.CharacterDictionary.Keys);
+		ids.Sort();
+		List<string> levels = new List<string>();
+		foreach (int id in ids)
+		{
+			levels.Add(a_advData.CharacterDictionary[id].level.ToString());
+		}
+		a_levelArray = string.Join(",", levels.ToArray());
+	}
 }

@@ -14,4 +14,6 @@ public class SpecialDailyEventData
 	public int ImageID;
 	/**	後ろの板の色(R, G, B, A)	*/
 	public List<int> BackImageRGBA = new List<int>();
+	/**	カードごとの報酬(1枚目から順に)	*/
+	public List<SpecialDailyRewardData> RewardList = new List<SpecialDailyRewardData>();
 }

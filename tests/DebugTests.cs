@@ -15,7 +15,7 @@ public class DebugTests
 		string dir = Path.Combine(Path.GetTempPath(), "debug_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
@@ -169,7 +169,7 @@ public class DebugTests
 		Assert.Equal("TITLE", gsm.mGameState.mNextGameStateKey);
 	}
 
-	private static bool RunUntil(Func<bool> a_done, int a_max = 3000)
+	internal static bool RunUntil(Func<bool> a_done, int a_max = 3000)
 	{
 		for (int i = 0; i < a_max; i++)
 		{
@@ -187,5 +187,61 @@ public class DebugTests
 		DLDebugABVersion.Version = 3;
 		Assert.Equal(3, DLDebugABVersion.Version);
 		DLDebugABVersion.Version = 2;
+	}
+}
+
+// The start with the debug state on: the scene of example/Program.cs and the server stand-in.
+[Collection("Engine")]
+public class DebugBootTests
+{
+	// With USE_DEBUG_STATE on, the logo leads to the DEBUG state, which shows DebugDialog.
+	[Fact]
+	public void LogoGoesToDebugStateWhichShowsDebugDialog()
+	{
+		GameServer server = new GameServer();
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		server.Start(port);
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
+		GameMain.USE_DEBUG_STATE = true;
+		try
+		{
+			EngineHost.Reset();
+			string dir = Path.Combine(Path.GetTempPath(), "debugstate_" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string data = Path.Combine(AppContext.BaseDirectory, "Data");
+			EngineHost.SetFolders(data, dir, dir, data);
+			EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
+			GameMain.IsLoaded = false;
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>();
+			GameObject camera = Util.CreateGameObject("Camera", root);
+			Camera cam = camera.AddComponent<Camera>();
+			camera.AddComponent<UICamera>();
+			Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
+			GameObject game = new GameObject("GameStateManager");
+			game.AddComponent<GameMain>();
+			GameStateManager gsm = game.AddComponent<GameStateManager>();
+
+			Assert.True(DebugTests.RunUntil(() => GameObject.Find("Attention") != null && GameObject.Find("Attention").activeInHierarchy
+				&& GameObject.Find("Attention").GetComponent<UISprite>().spriteName != null, 200));
+			// a finger on the caution screen, until it goes
+			for (int i = 0; i < 10 && GameObject.Find("Attention") != null && GameObject.Find("Attention").activeInHierarchy; i++)
+			{
+				EngineHost.SetMouse(Vector3.zero, true);
+				EngineHost.RunFrame();
+				EngineHost.SetMouse(Vector3.zero, false);
+				EngineHost.RunFrames(30);
+			}
+			Assert.True(DebugTests.RunUntil(() => gsm.CurrentState == GameStateManager.GAME_STATE.DEBUG));
+			Assert.True(DebugTests.RunUntil(() => GameObject.Find("DebugDialog") != null && !GameObject.Find("DebugDialog").GetComponent<DebugDialog>().GetBusy()));
+		}
+		finally
+		{
+			GameMain.USE_DEBUG_STATE = false;
+			server.Stop();
+		}
 	}
 }

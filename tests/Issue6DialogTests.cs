@@ -160,7 +160,11 @@ public class Issue6DialogTests : IDisposable
 			GameMain.mBuyGemCheckDone = false;
 			GameObject buy = null;
 			RunUntil(() => (buy = Find(go, "BuyButton@gem_sd1")) != null && !dialog.GetBusy());
-			EngineHost.RunFrames(10);
+			for (int i = 0; i < 50; i++)
+			{
+				EngineHost.RunFrame();
+				Thread.Sleep(5);
+			}
 
 			UICamera.Tap(buy);
 			RunUntil(() => GameMain.mChargeCheckCheckDone);

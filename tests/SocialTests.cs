@@ -242,4 +242,71 @@ public class SocialTests : IDisposable
 		Assert.Equal(1, facebook);
 		Assert.Equal(1, ranking);
 	}
+
+	// The friend sync takes the server's list: a listed friend is updated, a new one is added (and
+	// its friend request dropped), one the server no longer lists is dropped.
+	[Fact]
+	public void GameFriendManagerSyncsFriendsWithTheServer()
+	{
+		GameServer server = new GameServer();
+		GameServer.User me = new GameServer.User { UUID = 500, HiveId = 500 };
+		me.Friends.Add(501);
+		me.Friends.Add(502);
+		server.Users[500] = me;
+		server.Users[501] = new GameServer.User { UUID = 501, HiveId = 501, NickName = "Pal" };
+		server.Users[502] = new GameServer.User { UUID = 502, HiveId = 502, NickName = "Newcomer" };
+		server.Start(FreePort());
+		try
+		{
+			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
+			mGame.mPlayer.Data.UUID = 500;
+			mGame.mPlayer.Data.HiveId = 500;
+			mGame.InitNetwork();
+			MyFriend pal = AddFriend(501, "OldName", 100, 0);
+			AddFriend(503, "Gone", 100, 0);
+			mGame.mPlayer.ApplyFriends[502] = new ApplyFriend();
+
+			GameFriendManager manager = new GameFriendManager(mGame, GameFriendManager.MODE.LITE);
+			Assert.True(manager.Start());
+			RunUntil(() => { manager.Update(); return manager.IsFinished(); });
+
+			Assert.Equal(new[] { 501, 502 }, mGame.mPlayer.Friends.Keys.OrderBy(k => k));
+			Assert.Same(pal, mGame.mPlayer.Friends[501]);
+			Assert.Equal("Pal", pal.Data.Name);
+			Assert.Equal("Newcomer", mGame.mPlayer.Friends[502].Data.Name);
+			Assert.Empty(mGame.mPlayer.ApplyFriends);
+			Assert.Equal(0, manager.NewAddedGameFriendCount);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The ranking strip shows each row's rank, name and clear score, and the player's own high score.
+	[Fact]
+	public void SocialRankingWindowShowsTheRankingAndTheOwnHighScore()
+	{
+		PlayerClearData clear = new PlayerClearData();
+		clear.StageNo = 100;
+		clear.HightScore = 4321;
+		mGame.mPlayer.Data.StageClearData[Def.SERIES.SM_FIRST] = new Dictionary<int, PlayerClearData> { { 100, clear } };
+		List<StageRankingData> ranking = new List<StageRankingData>();
+		string[] names = { "A", "B", "C", "D" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			ranking.Add(new StageRankingData { uuid = 600 + i, iconid = 0, nickname = names[i], clr_score = 9000 - i * 1000 });
+		}
+
+		SocialRankingWindow window = Util.CreateGameObject("SocialRankingWindow", mGame.mAnchor.gameObject).AddComponent<SocialRankingWindow>();
+		window.Init((int)Def.SERIES.SM_FIRST, 100, ranking, false);
+		EngineHost.RunFrames(60);
+
+		Assert.Equal(names, Labels(window.gameObject, "Nickname"));
+		Assert.Equal(new[] { "4321", "9000", "8000", "7000", "6000" }, Labels(window.gameObject, "HiscoreNum"));
+		Assert.Contains("4", Labels(window.gameObject, "RankingNum"));
+		List<string> crowns = window.GetComponentsInChildren<UISprite>().Where(sp => sp.name == "Crown").Select(sp => sp.spriteName).ToList();
+		Assert.Contains("ranking1_00", crowns);
+		Assert.Contains("ranking3_00", crowns);
+	}
 }

@@ -4,17 +4,19 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class StageDialogTests
+public partial class StageDialogTests
 {
 	private readonly GameMain mGame;
 
 	public StageDialogTests()
 	{
 		EngineHost.Reset();
+		// Atlases cached by an earlier test died with its scene.
+		ResourceManager.UnloadImageAll(true);
 		string dir = Path.Combine(Path.GetTempPath(), "stage_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
 
 		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
@@ -230,5 +232,205 @@ public class StageDialogTests
 		EngineHost.RunFrames(200);
 		Assert.Equal("12", dialog.mLabel.text);
 		Assert.True(dialog.endAnimed);
+	}
+
+	private void AddTileData()
+	{
+		for (int i = 0; i <= (int)Def.TILE_KIND.TALISMAN2_2; i++)
+		{
+			mGame.mTileData.Add(new TileData { DropImageNames = new string[][] { new string[] { "tile" + i } } });
+		}
+	}
+
+	// The score, the stars one by one and the collected items (an accessory turns into its icon);
+	// once shown, replay answers REPLAY and next answers MAP, as does the back key.
+	[Theory]
+	[InlineData("ButtonReplay", WinDialog.SELECT_ITEM.REPLAY)]
+	[InlineData("ButtonNext", WinDialog.SELECT_ITEM.MAP)]
+	[InlineData(null, WinDialog.SELECT_ITEM.MAP)]
+	public void WinDialogShowsScoreStarsAndItemsAndAnswers(string button, WinDialog.SELECT_ITEM expected)
+	{
+		AddTileData();
+		mGame.mAccessoryData.Add(new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.HEART });
+		MakePuzzleManager(25000);
+		WinDialog dialog = Util.CreateGameObject("WinDialog", mGame.mAnchor.gameObject).AddComponent<WinDialog>();
+		dialog.Init(3, new SpecialSpawnData[]
+		{
+			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX0, Def.ITEM_CATEGORY.CONSUME, 1, Def.UNLOCK_TYPE.NONE, 0),
+			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX1, Def.ITEM_CATEGORY.ACCESSORY, 7, Def.UNLOCK_TYPE.NONE, 0),
+		});
+		int calls = 0;
+		WinDialog.SELECT_ITEM got = (WinDialog.SELECT_ITEM)(-1);
+		dialog.SetClosedCallback(i => { calls++; got = i; });
+		EngineHost.RunFrames(30);
+		Assert.Equal(25000, Find(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
+		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX1, Find(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
+		// Buttons wait for the animations.
+		UICamera.Tap(Find(dialog.gameObject, "ButtonNext"));
+		EngineHost.RunFrames(150);
+		Assert.Equal(0, calls);
+
+		int gold = 0;
+		foreach (UISprite sprite in dialog.GetComponentsInChildren<UISprite>())
+		{
+			gold += sprite.spriteName == "star_gold" ? 1 : 0;
+		}
+		Assert.Equal(3, gold);
+		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX0, Find(dialog.gameObject, "Box0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_heart", Find(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
+		if (button == null)
+		{
+			dialog.OnBackKeyPress();
+		}
+		else
+		{
+			UICamera.Tap(Find(dialog.gameObject, button));
+		}
+		EngineHost.RunFrames(60);
+		Assert.Equal(1, calls);
+		Assert.Equal(expected, got);
+	}
+
+	// Each countdown shows in its own row (hours:minutes, or minutes:seconds under an hour); a
+	// countdown that is not running has no row.
+	[Fact]
+	public void RemainTimeDialogShowsTheCountdowns()
+	{
+		mGame.mFriendHelpEndTime = DateTimeUtil.Now().AddSeconds(2 * 3600 + 5 * 60 + 30);
+		mGame.mDailyEventEndTime = DateTimeUtil.Now().AddSeconds(610.5);
+		RemainTimeDialog dialog = Util.CreateGameObject("RemainTimeDialog", mGame.mAnchor.gameObject).AddComponent<RemainTimeDialog>();
+		EngineHost.RunFrames(30);
+		Assert.Equal("02:05", Find(Find(dialog.gameObject, "FriendHelp"), "LimitTime").GetComponent<UILabel>().text);
+		Assert.StartsWith("10:", Find(Find(dialog.gameObject, "DailyEvent"), "LimitTime").GetComponent<UILabel>().text);
+
+		mGame.mFriendHelpEndTime = DateTime.MinValue;
+		RemainTimeDialog other = Util.CreateGameObject("RemainTimeDialog2", mGame.mAnchor.gameObject).AddComponent<RemainTimeDialog>();
+		EngineHost.RunFrames(30);
+		Assert.Null(Find(other.gameObject, "FriendHelp"));
+		Assert.NotNull(Find(other.gameObject, "DailyEvent"));
+	}
+
+	private static SpecialChanceConditionItem MakeCondition(params object[] a_fields)
+	{
+		SpecialChanceConditionItem item = ScriptableObject.CreateInstance<SpecialChanceConditionItem>();
+		for (int i = 0; i < a_fields.Length; i += 2)
+		{
+			typeof(SpecialChanceConditionItem).GetField((string)a_fields[i], System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(item, a_fields[i + 1]);
+		}
+		return item;
+	}
+
+	// The series must be among the effect points; an owned booster counts from either pool; a
+	// continue rule needs the count; a packed star rule (4001: 0 to 3 stars) bounds the stars.
+	[Theory]
+	[InlineData("series", false)]
+	[InlineData("booster", true)]
+	[InlineData("nobooster", false)]
+	[InlineData("continue", true)]
+	[InlineData("nocontinue", false)]
+	[InlineData("stars", true)]
+	[InlineData("toomanystars", false)]
+	public void SpecialChanceConditionItemIsAchieveFollowsItsRules(string a_case, bool expected)
+	{
+		mGame.mCurrentStage = new SMStageDataImpl { Series = Def.SERIES.SM_R, StageNumber = 1200 };
+		SpecialChanceConditionItem.EffectPoint r = SpecialChanceConditionItem.EffectPoint.R;
+		SpecialChanceConditionItem.Option opt = default(SpecialChanceConditionItem.Option);
+		SpecialChanceConditionItem item = null;
+		switch (a_case)
+		{
+		case "series":
+			item = MakeCondition("mEffectPoint", SpecialChanceConditionItem.EffectPoint.First);
+			break;
+		case "booster":
+		case "nobooster":
+			if (a_case == "booster")
+			{
+				mGame.mPlayer.Data.FreeBoosters[Def.BOOSTER_KIND.WAVE_BOMB] = 1;
+			}
+			item = MakeCondition("mEffectPoint", r, "mIsPossessBooster", true, "mPossessBooster", new Def.BOOSTER_KIND[] { Def.BOOSTER_KIND.WAVE_BOMB });
+			break;
+		case "continue":
+		case "nocontinue":
+			opt.ContinueCount = (a_case == "continue") ? 2 : (int?)null;
+			item = MakeCondition("mEffectPoint", r, "mContinueType", SpecialChanceConditionItem.ContinueType.MinOnly, "mContinueRange", new Vector2(2f, 0f));
+			break;
+		default:
+			opt.IsLose = false;
+			opt.IsLittleBitMore = false;
+			opt.GetStarCount = (a_case == "stars") ? 3 : 4;
+			item = MakeCondition("mEffectPoint", r, "mIsPlaySituation", new bool[] { false, false, true }, "mPlaySituation", new int[] { 2, 2, 4001 });
+			break;
+		}
+		Assert.Equal(expected, item.IsAchieve(opt));
+	}
+
+	private StageStartDialog OpenStageStart(StageStartDialog.MODE a_mode, Action<StageStartDialog.SELECT_ITEM> a_closed)
+	{
+		StageStartDialog dialog = Util.CreateGameObject("StageStartDialog", mGame.mAnchor.gameObject).AddComponent<StageStartDialog>();
+		dialog.Init(0, a_mode);
+		dialog.SetClosedCallback(i => a_closed(i));
+		EngineHost.RunFrames(30);
+		return dialog;
+	}
+
+	// LEVEL_START shows the clear condition and the target score, then closes by itself after 3 s.
+	[Fact]
+	public void StageStartDialogShowsTheConditionAndClosesItself()
+	{
+		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.COLLECT, BronzeScore = 1000 };
+		int calls = 0;
+		StageStartDialog dialog = OpenStageStart(StageStartDialog.MODE.LEVEL_START, i => { calls++; Assert.Equal(StageStartDialog.SELECT_ITEM.NONE, i); });
+		Assert.Equal("LC_ClearingConditions03", Find(dialog.gameObject, "spritetitle").GetComponent<UISprite>().spriteName);
+		Assert.Equal("1000", Find(dialog.gameObject, "ScoreDesc").GetComponent<UILabel>().text);
+		EngineHost.RunFrames(120);
+		Assert.Equal(0, calls);
+		EngineHost.RunFrames(120);
+		Assert.Equal(1, calls);
+		Assert.True(dialog == null);
+	}
+
+	// Retry and give-up ask first and answer on yes; return answers at once. In the no-move pause
+	// retry is off and give-up asks with the plain confirm.
+	[Theory]
+	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonRetry", StageStartDialog.SELECT_ITEM.RETRY)]
+	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]
+	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonCancel", StageStartDialog.SELECT_ITEM.RETURN)]
+	[InlineData(StageStartDialog.MODE.NOMOVE_PAUSE, "ButtonRetry", StageStartDialog.SELECT_ITEM.NONE)]
+	[InlineData(StageStartDialog.MODE.NOMOVE_PAUSE, "ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]
+	public void StageStartDialogPauseAnswersRetryGiveupAndReturn(StageStartDialog.MODE mode, string button, StageStartDialog.SELECT_ITEM expected)
+	{
+		int calls = 0;
+		StageStartDialog.SELECT_ITEM got = StageStartDialog.SELECT_ITEM.NONE;
+		StageStartDialog dialog = OpenStageStart(mode, i => { calls++; got = i; });
+		UICamera.Tap(Find(dialog.gameObject, button));
+		EngineHost.RunFrames(30);
+		DialogBase confirm = (mode == StageStartDialog.MODE.NOMOVE_PAUSE) ? (DialogBase)mGame.mAnchor.GetComponentInChildren<ConfirmDialog>() : mGame.mAnchor.GetComponentInChildren<ConfirmImageDialog>();
+		if (confirm != null)
+		{
+			UICamera.Tap(Find(confirm.gameObject, "ButtonPositive"));
+			EngineHost.RunFrames(30);
+		}
+		EngineHost.RunFrames(60);
+		Assert.Equal(expected == StageStartDialog.SELECT_ITEM.NONE ? 0 : 1, calls);
+		Assert.Equal(expected, got);
+	}
+
+	// The sound, effect and combo toggles flip the options and their pictures at once.
+	[Fact]
+	public void StageStartDialogTogglesSoundAndCombo()
+	{
+		StageStartDialog dialog = OpenStageStart(StageStartDialog.MODE.MOVE_PAUSE, i => { });
+		foreach (string button in new string[] { "ButtonBgm", "ButtonSe", "ButtonCombo" })
+		{
+			UICamera.Tap(Find(dialog.gameObject, button));
+		}
+		EngineHost.RunFrames(5);
+		Assert.False(mGame.mOptions.BGMEnable);
+		Assert.False(mGame.mOptions.SEEnable);
+		Assert.False(mGame.mOptions.ComboCutIn);
+		Assert.Equal("button_combo_OFF", Find(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
+		UICamera.Tap(Find(dialog.gameObject, "ButtonCombo"));
+		Assert.True(mGame.mOptions.ComboCutIn);
+		Assert.Equal("button_combo_ON", Find(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
 	}
 }

@@ -22,6 +22,7 @@ public static class Program
 		SMEventPageData labyrinth = new SMEventPageData("Data/EventData_1.bin");
 		labyrinth.EventSetting.EventID = 4;
 		labyrinth.EventSetting.EventType = Def.EVENT_TYPE.SM_LABYRINTH;
+		labyrinth.EventSetting.MapAtlasKey = "EVENTLABYRINTH";
 		labyrinth.EventCourseList.Clear();
 		for (short course = 0; course < 2; course++)
 		{
@@ -54,6 +55,7 @@ public static class Program
 		SMEventPageData bingo = new SMEventPageData("Data/EventData_1.bin");
 		bingo.EventSetting.EventID = 5;
 		bingo.EventSetting.EventType = Def.EVENT_TYPE.SM_BINGO;
+		bingo.EventSetting.MapAtlasKey = "EVENTBINGO";
 		bingo.BingoMapSetting.SheetNum = 1;
 		bingo.BingoMapSetting.FirstGetBingoNum = 3;
 		bingo.BingoMapSetting.SecondGetBingoNum = 6;

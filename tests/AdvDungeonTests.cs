@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The adventure menu's dungeon select and gacha menu (SubGameStateAdvDungeon, SubGameStateAdvGachaMenu)
+// through GameStateAdvMenuParent in the start's scene, against the server stand-in on loopback.
+[Collection("Engine")]
+public class AdvDungeonTests : IDisposable
+{
+	private readonly string mDir;
+	private readonly GameServer mServer = new GameServer();
+
+	public AdvDungeonTests()
+	{
+		mDir = Path.Combine(Path.GetTempPath(), "advdungeon_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(mDir);
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		mServer.Start(port);
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
+	}
+
+	public void Dispose()
+	{
+		mServer.Stop();
+	}
+
+	private static void RunUntil(Func<bool> a_done)
+	{
+		for (int i = 0; i < 5000 && !a_done(); i++)
+		{
+			EngineHost.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(a_done());
+	}
+
+	// the start's scene, run to the adventure home screen
+	private GameStateAdvMenuParent StartMenu(out GameStateManager a_manager)
+	{
+		EngineHost.Reset();
+		string data = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.SetFolders(data, mDir, mDir, data);
+		EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject camera = Util.CreateGameObject("Camera", root);
+		Camera cam = camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
+		GameObject go = new GameObject("GameStateManager");
+		go.AddComponent<GameMain>();
+		a_manager = go.AddComponent<GameStateManager>();
+		EngineHost.RunFrames(2);
+		GameMain game = GameMain.Instance;
+		game.InitNetwork();
+		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
+		game.mTutorialManager.GashaAdvTutorialComplete();
+		game.mTutorialManager.TeamAdvTutorialComplete();
+		a_manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+		GameStateManager manager = a_manager;
+		RunUntil(() => manager.mGameState is GameStateAdvMenuParent);
+		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
+		return menu;
+	}
+
+	// The bottom bar's gacha button opens the gacha menu; picking a banner there ends the menu with
+	// GOTO_GASHA and the parent goes on to the chosen gacha (mGashaIndex).
+	[Fact]
+	public void GachaMenuBannerEndsWithGotoGasha()
+	{
+		GameStateManager manager;
+		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameMain game = GameMain.Instance;
+		// the server offers one gacha (its banner download is the link-banner manager's part)
+		Dictionary<string, object> manifest = new Dictionary<string, object>();
+		manifest["sort"] = 5;
+		manifest["cpid"] = 0;
+		Dictionary<string, object> gasha = new Dictionary<string, object>();
+		gasha["id"] = 7;
+		gasha["category"] = "normal";
+		gasha["manifest"] = manifest;
+		mServer.Gasha.Add(gasha);
+		UICamera.Tap(GameObject.Find("GasyaButton"));
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MENU_MAIN);
+		SubGameStateAdvGachaMenu sub = GameObject.Find("SubGameStateAdvGachaMenu").GetComponent<SubGameStateAdvGachaMenu>();
+
+		Assert.True(game.mAdvGashaInfoDict.ContainsKey(7));
+		menu.mGashaImageInfoDir = new Dictionary<int, GameStateAdvMenuParent.GashaImageInfo>();
+		menu.mGashaImageInfoDir[7] = new GameStateAdvMenuParent.GashaImageInfo(7);
+		menu.mGashaImageInfoDir[7].mBanner = new Texture2D(600, 200);
+		sub.CreateGashaMenuButton(sub.mRoot, 10);
+		EngineHost.RunFrames(2);
+
+		UICamera.Tap(GameObject.Find("MenuButton7"));
+		EngineHost.RunFrame();
+		Assert.Equal(SubGameStateAdvGachaMenu.RESULT.GOTO_GASHA, sub.mResult);
+		Assert.Equal(7, menu.mGashaIndex);
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MAIN);
+	}
+
+	// the GO button of the listed dungeon named a_name (null if it is not listed)
+	private static GameObject FindGoButton(string a_name)
+	{
+		foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+		{
+			if (label.name == "DungeonName" && label.text == a_name)
+			{
+				return label.transform.parent.Find("Getbutton").gameObject;
+			}
+		}
+		return null;
+	}
+
+	// The play button opens the dungeon select: it lists the normal dungeons of the chosen difficulty,
+	// hides the one not unlocked yet, announces the newly opened one (marking mOpend and saving), and
+	// a dungeon's GO button starts its stage through StartAdvStage (stamina spent, ADVPUZZLE).
+	[Fact]
+	public void DungeonSelectListsAnnouncesAndStartsStage()
+	{
+		GameStateAdvMenuParent.LastPlayStageData = null;
+		GameStateManager manager;
+		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameMain game = GameMain.Instance;
+		GameProfile.AdvMaxLvl lv = new GameProfile.AdvMaxLvl();
+		lv.difficulty = 0;
+		lv.first = 1;
+		lv.maxlvl = 10;
+		game.GameProfile.AdvSettings.MaxLvl.Add(lv);
+		// dungeon 1 is cleared (so dungeon 2 opens), dungeon 2 is new, dungeon 3 still locked
+		game.AddMissingAdvSaveData();
+		AdvSaveData adv = game.mPlayer.AdvSaveData;
+		adv.AdvDungeonSaveDatas[1].mClear = true;
+		adv.AdvDungeonSaveDatas[1].mOpend = true;
+		adv.AdvDungeonSaveDatas[1].mPlayed = true;
+		string savePath = Path.Combine(mDir, Constants.ADVSAVE_FILE);
+		File.Delete(savePath);
+
+		UICamera.Tap(GameObject.Find("PlayButton"));
+		RunUntil(() => GameObject.Find("ConfirmDialog") != null);
+		Assert.NotNull(FindGoButton("Dungeon 1"));
+		Assert.NotNull(FindGoButton("Dungeon 2"));
+		Assert.Null(FindGoButton("Dungeon 3"));
+		Assert.True(adv.AdvDungeonSaveDatas[2].mOpend);
+		Assert.False(adv.AdvDungeonSaveDatas[3].mOpend);
+		Assert.True(File.Exists(savePath));
+
+		// close the announcement, then play dungeon 1 (its open stage 101 costs 5 medals)
+		RunUntil(() => GameObject.Find("ButtonPositive") != null);
+		EngineHost.RunFrames(60);
+		UICamera.Tap(GameObject.Find("ButtonPositive"));
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.DUNGEON_MAIN && GameObject.Find("ConfirmDialog") == null);
+		int stamina = game.mPlayer.AdvStamina;
+		UICamera.Tap(FindGoButton("Dungeon 1"));
+		// the quest start is sent, the screen ends with GOTO_PUZZLE and the parent's PLAY runs
+		// StartAdvStage with stage 101 (it spends the medals and enters ADVPUZZLE once the waves'
+		// puzzle boards are loaded; no board data ships, so the loader waits)
+		RunUntil(() => GameStateAdvMenuParent.LastPlayStageData != null && GameObject.Find("SubGameStateAdvDungeon") == null);
+		Assert.Equal(101, GameStateAdvMenuParent.LastPlayStageData.index);
+		Assert.Same(GameStateAdvMenuParent.LastPlayStageData, game.mCurrentAdvStageData);
+		Assert.Equal(GameStateAdvMenuParent.STATE.WAIT, menu.mState.GetStatus());
+		Assert.Equal(stamina, game.mPlayer.AdvStamina);
+	}
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class LabyrinthBingoTests
+{
+	private readonly GameMain mGame;
+	private readonly string mDir;
+
+	public LabyrinthBingoTests()
+	{
+		EngineHost.Reset();
+		mDir = Path.Combine(Path.GetTempPath(), "laby_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(mDir);
+		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
+
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Camera", root).AddComponent<Camera>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+	}
+
+	private static GameObject Find(GameObject a_root, string a_name)
+	{
+		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
+		{
+			if (child.name == a_name)
+			{
+				return child.gameObject;
+			}
+		}
+		return null;
+	}
+
+	// The shipped labyrinth event (4) as the current event, course 0, playing stage 1.
+	private PlayerEventData StartLabyrinth()
+	{
+		SMEventPageData page = mGame.LoadEventPageData(4);
+		mGame.mPlayer.Data.CurrentEventID = 4;
+		PlayerEventData data = new PlayerEventData();
+		data.NewCreate(4, (short)page.MapDataList.Count, page.EventSetting.EventType);
+		mGame.mPlayer.Data.SetMapData(4, data);
+		mGame.mCurrentStage = new SMStageDataImpl { Series = Def.SERIES.SM_EV, EventID = 4, StageNumber = Def.GetStageNo(0, 1, 0) };
+		return data;
+	}
+
+	// The shipped data reads back with its labyrinth courses, stages and bingo settings.
+	[Fact]
+	public void ShippedLabyrinthAndBingoDataDeserialize()
+	{
+		SMEventPageData labyrinth = mGame.LoadEventPageData(4);
+		Assert.Equal(Def.EVENT_TYPE.SM_LABYRINTH, labyrinth.EventSetting.EventType);
+		Assert.Equal(15, labyrinth.EventCourseList[0].CourseBonusRate);
+		Assert.Equal(10, labyrinth.EventCourseList[0].JewelUpChanceCondition);
+		Assert.Equal(10, labyrinth.GetLabyrinthStageSetting(2, 0, 0).ItemAmount);
+		SMEventPageData bingo = mGame.LoadEventPageData(5);
+		Assert.Equal(Def.EVENT_TYPE.SM_BINGO, bingo.EventSetting.EventType);
+		Assert.Equal(3, bingo.BingoMapSetting.FirstGetBingoNum);
+		Assert.Equal(9, bingo.BingoStageList.Count);
+	}
+
+	// A first clear of stage 1 with 40 gems on course 0 (x1.5): the dialog counts 40 + 20 course bonus
+	// + 5 first-clear gems, records the clear and reports the breakdown when closed.
+	[Fact]
+	public void LabyrinthResultDialogCountsTheGemsAndRecordsTheClear()
+	{
+		PlayerEventData data = StartLabyrinth();
+		LabyrinthResultDialog dialog = Util.CreateGameObject("LabyrinthResultDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthResultDialog>();
+		dialog.Init(40, 0, 0, false, null, LabyrinthResultDialog.DISPLAY_TYPE.RESULT);
+		Dictionary<LabyrinthResultDialog.CALLBACK_BREAKDOWN, int> got = new Dictionary<LabyrinthResultDialog.CALLBACK_BREAKDOWN, int>();
+		dialog.SetCallback(LabyrinthResultDialog.SELECT_ITEM.OnClosed, (total, parts) =>
+		{
+			foreach (var p in parts)
+			{
+				got[p.Key] = p.Value;
+			}
+		});
+		EngineHost.RunFrames(600);
+		GameObject chance = Find(mGame.mAnchor.gameObject, "ButtonCancel");
+		if (chance != null)
+		{
+			UICamera.Tap(chance);
+			EngineHost.RunFrames(600);
+		}
+		Assert.Contains((short)100, data.LabyrinthData.ClearedStages[0]);
+		UICamera.Tap(Find(dialog.gameObject, "Button"));
+		EngineHost.RunFrames(120);
+		Assert.Equal(40, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.IN_PUZZLE]);
+		Assert.Equal(20, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.COURSE_BONUS]);
+		Assert.Equal(0, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.DOUBLE_UP_CHANCE]);
+		Assert.Equal(5, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.FIRST_CLEAR]);
+	}
+	// A lost stage shows the gems won so far; give-up reports NONE, continue with enough gems CONTINUE.
+	[Theory]
+	[InlineData("ButtonGiveUp", LoseDialog.SELECT_ITEM.NONE)]
+	[InlineData("ButtonContinue", LoseDialog.SELECT_ITEM.CONTINUE)]
+	public void LabyrinthLoseDialogShowsTheGemsAndTheContinueOffer(string button, LoseDialog.SELECT_ITEM expected)
+	{
+		StartLabyrinth();
+		LabyrinthLoseDialog dialog = Util.CreateGameObject("LabyrinthLoseDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthLoseDialog>();
+		dialog.Init(37, false, 0, Def.STAGE_LOSE_REASON.NO_MORE_MOVES, false);
+		List<LoseDialog.SELECT_ITEM> got = new List<LoseDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		EngineHost.RunFrames(60);
+		Assert.Equal(37, Find(dialog.gameObject, "Num").GetComponent<NumberImageString>().GetNum());
+		UICamera.Tap(Find(dialog.gameObject, button));
+		EngineHost.RunFrames(60);
+		Assert.Equal(new List<LoseDialog.SELECT_ITEM> { expected }, got);
+	}
+
+	// The retry question on a labyrinth stage shows the gems at stake and answers yes or no.
+	[Theory]
+	[InlineData("ButtonPositive", ConfirmImageDialog.SELECT_ITEM.POSITIVE)]
+	[InlineData("ButtonNegative", ConfirmImageDialog.SELECT_ITEM.NEGATIVE)]
+	public void LabyrinthRetryDialogShowsTheGemsAndAnswers(string button, ConfirmImageDialog.SELECT_ITEM expected)
+	{
+		LabyrinthRetryDialog dialog = Util.CreateGameObject("ConfirmImageDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthRetryDialog>();
+		dialog.Init(25, "Retry", "A", "B", "icon", ConfirmImageDialog.CONFIRM_IMAGE_DIALOG_STYLE.YES_NO, true);
+		List<ConfirmImageDialog.SELECT_ITEM> got = new List<ConfirmImageDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		EngineHost.RunFrames(60);
+		Assert.Equal("25", Find(dialog.gameObject, "Label").GetComponent<UILabel>().text);
+		UICamera.Tap(Find(dialog.gameObject, button));
+		EngineHost.RunFrames(60);
+		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { expected }, got);
+	}
+
+	// Re-lottery answers OK and NG; with hearts short, OK opens BuyHeartDialog instead of closing.
+	[Fact]
+	public void ReLotteryDialogAnswersAndOpensBuyHeartWhenHeartsAreShort()
+	{
+		StartLabyrinth();
+		ReLotteryDialog dialog = Util.CreateGameObject("ReLotteryDialog", mGame.mAnchor.gameObject).AddComponent<ReLotteryDialog>();
+		dialog.Init(ReLotteryDialog.MODE.HEART_LESS, 1, string.Empty);
+		List<ReLotteryDialog.SELECT_ITEM> got = new List<ReLotteryDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		EngineHost.RunFrames(60);
+		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+		EngineHost.RunFrames(30);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BuyHeartDialog>());
+		Assert.Empty(got);
+
+		ReLotteryDialog second = Util.CreateGameObject("ReLotteryDialog2", mGame.mAnchor.gameObject).AddComponent<ReLotteryDialog>();
+		second.Init(ReLotteryDialog.MODE.HEART, 1, string.Empty);
+		second.SetClosedCallback(i => got.Add(i));
+		EngineHost.RunFrames(60);
+		UICamera.Tap(Find(second.gameObject, "ButtonOK"));
+		EngineHost.RunFrames(60);
+		Assert.Equal(new List<ReLotteryDialog.SELECT_ITEM> { ReLotteryDialog.SELECT_ITEM.OK }, got);
+	}
+
+	// Each guide step 0-5 shows its own title and returns its number to the callback on OK.
+	[Fact]
+	public void BingoGuideDialogShowsEachStepAndReturnsIt()
+	{
+		mGame.LoadEventPageData(5);
+		mGame.mPlayer.Data.CurrentEventID = 5;
+		List<int> got = new List<int>();
+		for (int step = 0; step <= 5; step++)
+		{
+			BingoGuideDialog dialog = Util.CreateGameObject("BingoGuideDialog", mGame.mAnchor.gameObject).AddComponent<BingoGuideDialog>();
+			dialog.Init(step);
+			dialog.SetClosedCallback(i => got.Add(i));
+			EngineHost.RunFrames(60);
+			Assert.NotNull(Find(dialog.gameObject, "Img"));
+			UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+			EngineHost.RunFrames(60);
+		}
+		Assert.Equal(new List<int> { 0, 1, 2, 3, 4, 5 }, got);
+	}
+
+	// The labyrinth progress (gems, cleared stages, course status) survives the save file format.
+	[Fact]
+	public void PlayerEventLabyrinthDataSurvivesBinary()
+	{
+		PlayerEventData data = StartLabyrinth();
+		data.LabyrinthData.JewelAmount = 123;
+		data.LabyrinthData.CourseStageStatus[100] = Player.STAGE_STATUS.CLEAR;
+		Assert.True(data.LabyrinthData.ClearStageProcess(0, 200, true));
+		Assert.False(data.LabyrinthData.ClearStageProcess(0, 200, true));
+		string path = Path.Combine(mDir, "labyrinth.bin");
+		using (JALTAROBinaryWriter writer = new JALTAROFileBinaryWriter(path))
+		{
+			data.SerializeToBinary(writer);
+		}
+		PlayerEventData back = new PlayerEventData();
+		back.DeserializeFromBinary(new JALTAROMemoryBinaryReader(File.ReadAllBytes(path)), 1290);
+		Assert.Equal(123, back.LabyrinthData.JewelAmount);
+		Assert.Equal(Player.STAGE_STATUS.CLEAR, back.LabyrinthData.CourseStageStatus[100]);
+		Assert.Contains((short)200, back.LabyrinthData.ClearedStages[0]);
+	}
+}

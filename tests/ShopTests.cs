@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The shop: buying a shop item with gems, the booster message, the gem sale and the series button.
+[Collection("Engine")]
+public class ShopTests : IDisposable
+{
+	private const int ITEM = 501;
+	private readonly GameMain mGame;
+	private GameServer mServer;
+
+	public ShopTests()
+	{
+		EngineHost.Reset();
+		string dir = Path.Combine(Path.GetTempPath(), "shop_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame.mPlayer = new Player();
+		for (int i = 0; i <= (int)Def.BOOSTER_KIND.ALL_CRUSH; i++)
+		{
+			mGame.mBoosterData.Add(new BoosterData { iconBuy = "icon_booster" + i, useMessage = "use" + i, useNgMessage = "cannot use" + i });
+		}
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
+		if (mServer != null)
+		{
+			mServer.Stop();
+		}
+	}
+
+	private void StartServer(int a_freeGem)
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		mServer = new GameServer();
+		mServer.StartFreeGem = a_freeGem;
+		mServer.Start(port);
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
+		UserDataInfo.Instance.ReCreateAuthKey(false);
+		mGame.InitNetwork();
+	}
+
+	private static void RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end)
+		{
+			EngineHost.RunFrame();
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	private static GameObject Find(GameObject parent, string name)
+	{
+		foreach (Transform t in parent.GetComponentsInChildren<Transform>())
+		{
+			if (t.gameObject.name == name && t.gameObject.activeInHierarchy)
+			{
+				return t.gameObject;
+			}
+		}
+		return null;
+	}
+
+	private static string Text(GameObject parent, string name)
+	{
+		return Find(parent, name).GetComponent<UILabel>().text;
+	}
+
+	// A sale item of 30 gems holding 3 wave bombs, 2 left to buy, on sale for one more day.
+	private BuyBoosterDialog OpenBuyBooster(out GameObject go, List<BuyBoosterDialog.SELECT_ITEM> closed)
+	{
+		ShopItemData item = new ShopItemData { Index = ITEM, Name = "Wave bombs", Desc = "Three wave bombs", GemAmount = 30, GemDefaultAmount = 30, SaleNum = 1, IsSetBundle = true };
+		item.ItemDetail.BundleItems[ShopItemDetail.ItemKind.WAVE_BOMB] = 3;
+		mGame.mShopItemData[ITEM] = item;
+		DateTime end = DateTime.Now.AddDays(1);
+		mGame.SegmentProfile.ShopItemList.Add(new ShopLimitedTime { ShopItemID = ITEM, ShopCount = 4, ShopItemLimit = 2, EndTime = DateTimeUtil.DateTimeToUnixTimeStamp(end, true) });
+		go = Util.CreateGameObject("BuyBoosterDialog", mGame.mAnchor.gameObject);
+		BuyBoosterDialog dialog = go.AddComponent<BuyBoosterDialog>();
+		dialog.Init(item);
+		dialog.SetClosedCallback((d, i) => closed.Add(i));
+		GameMain.mGetGemCountCheckDone = false;
+		GameObject g = go;
+		RunUntil(() => GameMain.mGetGemCountCheckDone && Find(g, "BuyButton") != null && !dialog.GetBusy());
+		EngineHost.RunFrames(5);
+		return dialog;
+	}
+
+	// Opening authenticates and reads the gem count, then shows the item, its price, buy limit and
+	// sale end; confirming the gem use buys through the server, which takes the gems, and the item
+	// is recorded and saved before the result dialog.
+	[Fact]
+	public void BuyBoosterWithEnoughGemsConfirmsBuysAndRecordsTheItem()
+	{
+		StartServer(100);
+		List<BuyBoosterDialog.SELECT_ITEM> closed = new List<BuyBoosterDialog.SELECT_ITEM>();
+		GameObject go;
+		OpenBuyBooster(out go, closed);
+		Assert.True(GameMain.mUserAuthSucceed);
+		Assert.Equal(100, mGame.mPlayer.Dollar);
+		Assert.Equal("Wave bombs", Text(go, "Title"));
+		Assert.Equal("30", Text(go, "Price"));
+		Assert.Equal("2 left", Text(go, "LimitDesc"));
+		Assert.StartsWith("Sale ends " + DateTime.Now.AddDays(1).Month + "/" + DateTime.Now.AddDays(1).Day, Text(go, "RedDesc"));
+		Assert.NotNull(Find(Find(go, "BoosterBoardIn"), "ItemIcon"));
+
+		UICamera.Tap(Find(go, "BuyButton"));
+		GameObject confirm = null;
+		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog")) != null);
+		EngineHost.RunFrames(30);
+		Assert.Equal("Use 30 gems?", Text(confirm, "Desc"));
+		GameMain.mBuyItemCheckDone = false;
+		UICamera.Tap(Find(confirm, "ButtonPositive"));
+		GameObject result = null;
+		RunUntil(() => (result = Find(mGame.mAnchor.gameObject, "TuxedDialog")) != null);
+		Assert.True(GameMain.mBuyItemSucceed);
+		Assert.Equal(70, mGame.mPlayer.Dollar);
+		Assert.Contains(ITEM, mServer.Users[mGame.mPlayer.UUID].Items);
+		Assert.Equal(3, mGame.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.WAVE_BOMB));
+		Assert.Equal(1, mGame.mPlayer.Data.PurchaseItemCount[ITEM][4]);
+		Assert.Contains("PurchaseItemCount", File.ReadAllText(Path.Combine(Application.persistentDataPath, Constants.SAVE_FILE)));
+
+		EngineHost.RunFrames(30);
+		UICamera.Tap(Find(result, "ButtonPositive"));
+		RunUntil(() => closed.Count == 1);
+		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.BUY_COMPLETE, closed[0]);
+	}
+
+	// With fewer gems than the price the buy button asks to top up; yes opens the gem shop, and
+	// leaving it unpaid buys nothing.
+	[Fact]
+	public void BuyBoosterWithTooFewGemsOffersTheGemShopWhichEndsUnpaid()
+	{
+		StartServer(10);
+		mGame.InitPurchase();
+		RunUntil(() => PurchaseManager.instance.IsInitialized);
+		PurchaseManager.LogData = new PurchaseLog();
+		// the gem shop's list centres on its third pack
+		foreach (string id in new[] { "gem_sd0", "gem_sd1", "gem_sd2" })
+		{
+			mGame.SegmentProfile.IAPSaleList.Add(new CampaignSaleEntry { IapName = id, Enable = 1 });
+		}
+		Assert.True(mGame.Network_UserAuth());
+		RunUntil(() => GameMain.mUserAuthCheckDone);
+		Assert.True(mGame.Network_SetBirthday("19850307"));
+		RunUntil(() => GameMain.mSetBirthdayCheckDone);
+		List<BuyBoosterDialog.SELECT_ITEM> closed = new List<BuyBoosterDialog.SELECT_ITEM>();
+		GameObject go;
+		BuyBoosterDialog dialog = OpenBuyBooster(out go, closed);
+		GameMain.mBuyItemCheckDone = false;
+
+		UICamera.Tap(Find(go, "BuyButton"));
+		GameObject confirm = null;
+		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "ConfirmDialog")) != null);
+		EngineHost.RunFrames(30);
+		Assert.Null(Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog"));
+		Assert.Equal(Localization.Get("NoMoreSD_Desc"), Text(confirm, "Desc"));
+		UICamera.Tap(Find(confirm, "ButtonPositive"));
+		GameObject shop = null;
+		RunUntil(() => (shop = Find(mGame.mAnchor.gameObject, "PurchaseFullDialog")) != null && Find(shop, "BuyButton@gem_sd1") != null && !shop.GetComponent<PurchaseDialog>().GetBusy());
+		EngineHost.RunFrames(10);
+
+		UICamera.Tap(Find(shop, "ButtonCancel"));
+		RunUntil(() => shop == null);
+		EngineHost.RunFrames(10);
+		Assert.Equal(10, mGame.mPlayer.Dollar);
+		Assert.False(GameMain.mBuyItemCheckDone);
+		Assert.Empty(mServer.Users[mGame.mPlayer.UUID].Items);
+		Assert.Equal(0, mGame.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.WAVE_BOMB));
+		// back on the item: cancel closes it
+		UICamera.Tap(Find(go, "ButtonCancel"));
+		RunUntil(() => closed.Count == 1);
+		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.CANCEL, closed[0]);
+	}
+
+	// The board-clearing booster shows its use message with a confirm button; an unusable one
+	// shows the cannot-use message, and cancel fires the cancel trigger and reports cancelled.
+	[Fact]
+	public void BoosterMessageShowsUseOrCannotUseAndReportsTheChoice()
+	{
+		List<string> got = new List<string>();
+		GameObject go = Util.CreateGameObject("BoosterMessageDialog", mGame.mAnchor.gameObject);
+		BoosterMessageDialog dialog = go.AddComponent<BoosterMessageDialog>();
+		dialog.Init(Def.BOOSTER_KIND.BLOCK_CRUSH, false, () => got.Add("trigger"));
+		dialog.SetClosedCallback((k, c) => got.Add(k + " " + c));
+		EngineHost.RunFrames(40);
+		Assert.Equal("use9", Text(go, "Desc"));
+		UICamera.Tap(Find(go, "Enter"));
+		RunUntil(() => got.Count == 1);
+		Assert.Equal("BLOCK_CRUSH False", got[0]);
+
+		got.Clear();
+		go = Util.CreateGameObject("BoosterMessageDialog", mGame.mAnchor.gameObject);
+		dialog = go.AddComponent<BoosterMessageDialog>();
+		dialog.Init(Def.BOOSTER_KIND.WAVE_BOMB, false, () => got.Add("trigger"), false);
+		dialog.SetClosedCallback((k, c) => got.Add(k + " " + c));
+		EngineHost.RunFrames(40);
+		Assert.Equal("cannot use1", Text(go, "Desc"));
+		Assert.Null(Find(go, "Enter"));
+		UICamera.Tap(Find(go, "ButtonCancel"));
+		RunUntil(() => got.Count == 2);
+		Assert.Equal(new[] { "trigger", "WAVE_BOMB True" }, got);
+	}
+
+	// The gem sale shows its end time, banner and store price, counts each view and reports the
+	// shop button or cancel.
+	[Fact]
+	public void CampaignDialogShowsTheSaleCountsViewsAndReportsTheChoice()
+	{
+		mGame.InitPurchase();
+		RunUntil(() => PurchaseManager.instance.IsInitialized);
+		DateTime end = new DateTime(2031, 5, 3, 9, 5, 0, DateTimeKind.Local);
+		mGame.SetCampaignData(new List<CampaignData>
+		{
+			new CampaignData { CampaignID = 7, GroupID = 2, IapName = "gem_sd1", EndTime = DateTimeUtil.DateTimeToUnixTimeStamp(end, true), ImageURL = "http://127.0.0.1/banner/cp7.png" }
+		});
+		List<CampaignDialog.SELECT_ITEM> got = new List<CampaignDialog.SELECT_ITEM>();
+		foreach (string button in new[] { "ButtonCampaign", "ButtonCancel" })
+		{
+			GameObject go = Util.CreateGameObject("CampaignDialog", mGame.mAnchor.gameObject);
+			CampaignDialog dialog = go.AddComponent<CampaignDialog>();
+			dialog.Init(7);
+			dialog.SetClosedCallback(i => got.Add(i));
+			EngineHost.RunFrames(40);
+			Assert.Equal("Gem sale until 5/3 09:05", Text(go, "Title"));
+			Assert.NotNull(Find(go, "Banner"));
+			Assert.Equal(PurchaseManager.instance.GetItemFromKIND(PItem.KIND.SD1).FormattedPrice, Text(go, "Price"));
+			UICamera.Tap(Find(go, button));
+			RunUntil(() => go == null);
+		}
+		Assert.Equal(new[] { CampaignDialog.SELECT_ITEM.POSITIVE, CampaignDialog.SELECT_ITEM.NEGATIVE }, got);
+		Assert.Equal(2, ServerCramVariableData.Load().PurchaseCampaign[7].ShowDialogCount);
+	}
+
+	// The series button reports its series when pressed, and not while disabled.
+	[Fact]
+	public void SeriesCampaignButtonReportsItsSeries()
+	{
+		SeriesCampaignButton button = SeriesCampaignButton.Make(mGame.mAnchor.gameObject, Def.SERIES.SM_S, Vector3.zero, 10);
+		List<Def.SERIES> got = new List<Def.SERIES>();
+		button.SetCallback(s => got.Add(s));
+		RunUntil(() => button.IsLoaded);
+		button.SetEnable(false);
+		UICamera.Tap(Find(button.gameObject, "JellyButton"));
+		Assert.Empty(got);
+		button.SetEnable(true);
+		UICamera.Tap(Find(button.gameObject, "JellyButton"));
+		Assert.Equal(new[] { Def.SERIES.SM_S }, got);
+	}
+}
