@@ -38,6 +38,8 @@ public class Constants
 	// フレンドの上限 / SNS の友達を取る上限
 	public const int GAME_FRIEND_MAX = 50;
 	public const int SNS_FRIEND_MAX = 100;
+	// 同じ友達にロードブロックの助けを頼める間隔(日)
+	public const int SEND_ROADBLOCK_FREQ = 1;
 	// 招待と投稿に付けるリンクとコード(無ければ付けない)
 	public const string INVITE_URL = "";
 	public const string INVITE_CODE = "";

@@ -88,7 +88,6 @@ public class EventLabyrinthCockpit : EventCockpit
 	{
 		switch (Util.ScreenOrientation)
 		{
-			case ScreenOrientation.Landscape:
 			case ScreenOrientation.LandscapeLeft:
 				return new Vector3(-65f, 65f);
 			default:
@@ -104,7 +103,6 @@ public class EventLabyrinthCockpit : EventCockpit
 	{
 		switch (Util.ScreenOrientation)
 		{
-			case ScreenOrientation.Landscape:
 			case ScreenOrientation.LandscapeLeft:
 				float x_pos = 55 + 108 * (mShopflg ? 1 : 0) + (mShopflg ? 5 : 0);
 				return new Vector3(-x_pos, 60f);
@@ -434,7 +432,6 @@ public class EventLabyrinthCockpit : EventCockpit
 				float scale = 1.0f;
 				switch (Util.ScreenOrientation)
 				{
-					case ScreenOrientation.Landscape:
 					case ScreenOrientation.LandscapeLeft:
 						scale = 0.7f;
 						if (Util.IsWideScreen()) { posY = 90; }
@@ -1025,7 +1022,6 @@ public class EventLabyrinthCockpit : EventCockpit
 				}
                 break;
 
-			case ScreenOrientation.Landscape:
 			case ScreenOrientation.LandscapeLeft:
 				float offsetRatio = GetOffsetRatio();
                 switch (target_enum)

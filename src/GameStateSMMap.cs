@@ -1,9 +1,9 @@
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateSMMap.cs
-	@brief	マップ画面。画面の中身はまだなく、GameState のとおり読み込みを終えるだけ
+	@brief	マップ画面。画面の中身はまだなく、GameStateSMMapBase のとおり読み込みを終えるだけ
 */
 //------------------------------------------------------------------------------
-public class GameStateSMMap : GameState
+public class GameStateSMMap : GameStateSMMapBase
 {
 }

@@ -11,4 +11,10 @@ public class GiftItem
 
 	/**	届いた時刻(UNIX 秒)	*/
 	public long CreateTimeEpoch { get; set; }
+
+	/**	贈り物の分類(中身の ItemCategory)	*/
+	public Def.ITEM_CATEGORY GiftItemCategory
+	{
+		get { return (Def.ITEM_CATEGORY)Data.ItemCategory; }
+	}
 }

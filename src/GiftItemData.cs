@@ -15,6 +15,8 @@ public class GiftItemData : SMJsonData, IGiftItem
 	public int ItemKind { get; set; }
 	public int ItemID { get; set; }
 	public int Quantity { get; set; }
+	/**	贈り物の出所	*/
+	public GiftMailType GiftSource { get; set; }
 
 	/**	SMJsonDataConverterのキー	*/
 	public override string GetName()

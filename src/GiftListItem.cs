@@ -36,7 +36,7 @@ public class GiftListItem : SMVerticalListItem, System.IComparable
 		return int.MinValue;
 	}
 
-	public static GiftListItem Make(GiftItem a_gift, MyFriend a_friend, DateTime? expired)
+	public static GiftListItem Make(GiftItem a_gift, MyFriend a_friend, DateTime? expired = null)
 	{
 		return new GiftListItem {
 			gift = a_gift,

@@ -18,7 +18,7 @@ public class MapStageButton : MapEntity
 	protected GameStateSMMapBase mGameState;
 	protected int mStageNo;
 	protected byte mStarNum;
-	protected Player.STAGE_STATUS mMode = Player.STAGE_STATUS.NONE;
+	public Player.STAGE_STATUS mMode = Player.STAGE_STATUS.NONE;
 	protected float mBaseScale = 1.0f;
 	protected bool mHasItem;
 	protected bool mUseColliderReciprocal;
@@ -45,6 +45,12 @@ public class MapStageButton : MapEntity
 	public Player.STAGE_STATUS Mode
 	{
 		get { return mMode; }
+	}
+
+	/**	今のアニメを使い続けるか(SetUseCurrentAnime)	*/
+	public bool UseCurrentAnime
+	{
+		get { return mUseCurrentAnime; }
 	}
 
 	public override void Awake()

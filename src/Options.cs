@@ -31,6 +31,8 @@ public class Options
 	public bool ComboCutIn = true;
 	// ショップでブースターを買った回数
 	public int BuyBoostCount = 0;
+	// ジェムでロードブロックを開けた回数
+	public int BuyUnlockRBCount = 0;
 
 	/**	課金履歴に1件足す(時刻はローカル時刻、価格は整数に切り捨て。通貨は持たない)	*/
 	public void AddPurchaseHistory(System.DateTime a_time, float a_price, string a_currencyCode)

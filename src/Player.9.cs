@@ -159,4 +159,93 @@ public partial class Player
 			Data.UnlockedAccessory.Add(a_accessoryID);
 		}
 	}
+
+	/**	受け取った贈り物(贈り物のキー → 贈り物)	*/
+	public Dictionary<string, GiftItem> Gifts = new Dictionary<string, GiftItem>();
+
+	/**	今のレベル(今のシリーズの遊べる最大レベル)	*/
+	public int Level
+	{
+		get { return PlayableMaxLevel; }
+	}
+
+	/**	今のマップの記録: イベントなら今のイベントのコースの記録(無ければ null)、ほかはシリーズのマップの記録	*/
+	public PlayerMapData CurrentMapData
+	{
+		get
+		{
+			PlayerMapData mapData;
+			if (Data.CurrentSeries == Def.SERIES.SM_EV)
+			{
+				PlayerEventData eventData;
+				if (!Data.GetMapData(Data.CurrentSeries, Data.CurrentEventID, out eventData) || eventData == null)
+				{
+					return null;
+				}
+				return GetEventMapData(Data.CurrentEventID, eventData.CourseID);
+			}
+			Data.GetMapData(Data.CurrentSeries, out mapData);
+			return mapData;
+		}
+	}
+
+	/**	今のマップでたどり着いたロードブロックのレベルとその時刻(記録が無ければ 0 と最小の時刻)	*/
+	public int RoadBlockReachLevel
+	{
+		get
+		{
+			PlayerMapData mapData = CurrentMapData;
+			return mapData != null ? mapData.RoadBlockReachLevel : 0;
+		}
+	}
+
+	public System.DateTime RoadBlockReachTime
+	{
+		get
+		{
+			PlayerMapData mapData = CurrentMapData;
+			return mapData != null ? mapData.RoadBlockReachTime : System.DateTime.MinValue;
+		}
+	}
+
+	/**	ロードブロックのチケットの数	*/
+	public int RoadBlockTicket
+	{
+		get { return GetItemCount(Def.ITEM_CATEGORY.CONSUME, (int)Def.CONSUME_ID.ROADBLOCK_TICKET); }
+	}
+
+	/**	ロードブロックのチケットを a_num 使う(0 より減らない)	*/
+	public void SubRoadBlockTicket(int a_num)
+	{
+		SetItemCount(Def.ITEM_CATEGORY.CONSUME, (int)Def.CONSUME_ID.ROADBLOCK_TICKET, System.Math.Max(0, RoadBlockTicket - a_num));
+	}
+
+	/**	シリーズのロードブロックの鍵の数	*/
+	public int GetRoadBlockKey(Def.SERIES a_series)
+	{
+		Def.CONSUME_ID id;
+		switch (a_series)
+		{
+		case Def.SERIES.SM_R: id = Def.CONSUME_ID.ROADBLOCK_KEY_R; break;
+		case Def.SERIES.SM_S: id = Def.CONSUME_ID.ROADBLOCK_KEY_S; break;
+		case Def.SERIES.SM_SS: id = Def.CONSUME_ID.ROADBLOCK_KEY_SS; break;
+		case Def.SERIES.SM_STARS: id = Def.CONSUME_ID.ROADBLOCK_KEY_STARS; break;
+		case Def.SERIES.SM_GF00: id = Def.CONSUME_ID.ROADBLOCK_KEY_GF00; break;
+		default: id = Def.CONSUME_ID.ROADBLOCK_KEY; break;
+		}
+		return GetItemCount(Def.ITEM_CATEGORY.CONSUME, (int)id);
+	}
+
+	/**	友達 a_uuid にロードブロックの助けを頼んだ時刻を今にする	*/
+	public void UpdateRoadBlockRequest(int a_uuid)
+	{
+		PlayerSendData data;
+		if (!SendInfo.TryGetValue(a_uuid, out data))
+		{
+			data = new PlayerSendData();
+			data.UUID = a_uuid;
+			SendInfo[a_uuid] = data;
+		}
+		data.LastRoadBlockRequestTime = System.DateTime.Now;
+	}
 }

@@ -9,4 +9,6 @@ public class PlayerSendData
 	public int UUID { get; set; }
 	// 最後に助けを頼んだ日時
 	public System.DateTime LastFriendHelpRequestTime { get; set; }
+	// 最後にロードブロックの助けを頼んだ日時
+	public System.DateTime LastRoadBlockRequestTime { get; set; }
 }

@@ -181,6 +181,19 @@ public class SMMapPage : MonoBehaviour
 	}
 
 	/// <summary>
+	/// ステージ番号のラインを返す(無ければ null)
+	/// </summary>
+	public MapLine GetLine(int a_stageNo)
+	{
+		MapLine line;
+		if (mLineDict.TryGetValue(a_stageNo, out line))
+		{
+			return line;
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// ステージボタンが押された。アバターが歩いていなければ呼び出し元へ伝える
 	/// </summary>
 	public void OnStageButtonPushed(int a_stageNo)

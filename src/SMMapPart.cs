@@ -66,6 +66,11 @@ public class SMMapPart : MonoBehaviour
 
 	/// <summary>Active の読み込み中は true</summary>
 	public bool IsActiveLoading { get; protected set; }
+	/**	Active で部品を作っている間は true	*/
+	public bool IsActivating
+	{
+		get { return IsActiveLoading; }
+	}
 
 	protected virtual void Awake()
 	{

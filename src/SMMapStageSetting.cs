@@ -16,6 +16,8 @@ public class SMMapStageSetting : SMMapPageSettingBase
 	public string StageSelectDemo = "NULL";
 	/**	クリアデモ番号("NULL" ならなし)	*/
 	public string ClearDemo = "NULL";
+	/**	ステージに出てくるパートナーの番号	*/
+	public System.Collections.Generic.List<int> EnterPartners = new System.Collections.Generic.List<int>();
 
 	public override void Serialize(JALTAROBinaryWriter a_writer)
 	{

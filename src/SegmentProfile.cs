@@ -19,6 +19,8 @@ public class SegmentProfile
 	public List<int> ContinueItemList = new List<int>();
 	// ラビリンスのダブルアップチャンスの商品(ショップの商品の番号)
 	public int LabyrinthBonusItemID = 0;
+	// ジェムでロードブロックを開ける商品(ショップの商品の番号)
+	public int RoadBlockItem = 0;
 	// チャンスの設定(無ければ null。null ならチャンスは期間で絞らない)
 	public List<ChanceInfo> ChanceList = null;
 

@@ -62,6 +62,7 @@ public class Server
 		DEBUG_TERMINAL,
 		GET_WALLPAPER,
 		ADV_QUEST_START,
+		GIVE_GIFT,
 	}
 
 	//--- 通信の区切り(状態の通信済みフラグの添え字) ---
@@ -80,6 +81,7 @@ public class Server
 	public static event Action<int, int, string> GetWallPaperEvent;
 	public static event Action<int, int> RemoveFriendEvent;
 	public static event Action<int, int, string> GetSNSFriendDataEvent;
+	public static event Action<int, int> GiveGiftEvent;
 
 	//--------------------------------------------------------------
 	/**
@@ -206,6 +208,25 @@ public class Server
 			if (RemoveFriendEvent != null)
 			{
 				RemoveFriendEvent(a_result, a_code);
+			}
+		});
+	}
+
+	// 友達 a_target に贈り物を送る。答えは GiveGiftEvent(result。答えのコードがエラーなら失敗, code)
+	public static bool GiveGift(GiftItemData a_data, int a_target)
+	{
+		Dictionary<string, object> param = new Dictionary<string, object>();
+		param["target"] = a_target;
+		param["category"] = a_data.ItemCategory;
+		param["kind"] = a_data.ItemKind;
+		param["item"] = a_data.ItemID;
+		param["quantity"] = a_data.Quantity;
+		param["message"] = a_data.Message;
+		return Request(EventType.GIVE_GIFT, "gift/give", param, delegate(int a_result, int a_code, string a_json)
+		{
+			if (GiveGiftEvent != null)
+			{
+				GiveGiftEvent(a_code == (int)ErrorCode.SUCCESS ? a_result : Network.RESULT_ERROR, a_code);
 			}
 		});
 	}

@@ -52,6 +52,12 @@ public class ServerCram
 			"category", a_category, "kind", a_kind, "method", a_method, "place", a_place, "adv_last_stage", a_advLastStage, "adv_max_stamina", a_advMaxStamina);
 	}
 
+	// ロードブロックを開けた(a_method は 0 ジェム、1 友達、2 鍵、3 チケット。時刻は UNIX 秒、たどり着いた時刻が無ければ 0)
+	public static bool UnlockRoadblock(int a_level, int a_method, int a_time, int a_reachTime, int a_series)
+	{
+		return Send("unlock_roadblock", "lvl", a_level, "method", a_method, "time", a_time, "reach_time", a_reachTime, "series", a_series);
+	}
+
 	// ショップでジェムを使って道具を買った(a_kind は ShopItemDetail.ItemKind)
 	public static bool GetBoostInShop(int a_shopItemId, int a_kind, int a_num, int a_gem, int a_place)
 	{

@@ -57,6 +57,16 @@ public class TutorialManager
 		return IsTutorialCompleted(Def.TUTORIAL_INDEX.ADV_GASHA_1_1);
 	}
 
+	/// <summary>
+	/// チュートリアルを飛ばす: 終えた印を付け、指している矢印と指を消す
+	/// </summary>
+	public void TutorialSkip(Def.TUTORIAL_INDEX a_index)
+	{
+		TutorialComplete(a_index);
+		RemoveTutorialArrow();
+		DeleteTutorialFinger();
+	}
+
 	public void GashaAdvTutorialComplete()
 	{
 		TutorialComplete(Def.TUTORIAL_INDEX.ADV_GASHA_1_0);

@@ -23,10 +23,13 @@ def table(name, rows, write):
     open(os.path.join(OUT, name), 'wb').write(bytes(w.b))
 
 # AdvDungeonData: index, name, difficulty, dungeonId, unlockdungeon, eventId, eventType, eventName
-# (index, name, unlockdungeon): dungeon 2 opens when dungeon 1 is cleared, dungeon 3 after dungeon 2
+# (index, name, unlockdungeon[, eventId, eventType, eventName]): dungeon 2 opens when dungeon 1 is cleared,
+# dungeon 3 after dungeon 2; dungeon 4 is the course of point-get event 1 (eventType 3)
 def dungeon(w, r):
-    w.int(r[0]); w.utf(r[1]); w.byte(0); w.short(r[0]); w.int(r[2]); w.short(0); w.short(0); w.utf('')
-table('AdvDungeonData.bin', [(1, 'Dungeon 1', 0), (2, 'Dungeon 2', 1), (3, 'Dungeon 3', 2)], dungeon)
+    ev = r[3:] if len(r) > 3 else (0, 0, '')
+    w.int(r[0]); w.utf(r[1]); w.byte(0); w.short(r[0]); w.int(r[2]); w.short(ev[0]); w.short(ev[1]); w.utf(ev[2])
+table('AdvDungeonData.bin', [(1, 'Dungeon 1', 0), (2, 'Dungeon 2', 1), (3, 'Dungeon 3', 2),
+                             (4, 'Course 1', 0, 1, 3, 'Event 1')], dungeon)
 
 # waves: (kind, level, stageIndex, [(enemy, scale%, atk, spatk)])
 WAVES = [(0, 0, 1, [(1, 100, 0, 0), (2, 100, 0, 0)]),
@@ -40,7 +43,7 @@ def wave_body(w, wv):
 # AdvStageData (see AdvStageData.deserialize)
 def stage(w, r):
     idx, st, unlock, level = r
-    w.int(idx); w.utf('Stage %d' % st, False); w.int(1); w.byte(st); w.byte(unlock); w.byte(0); w.byte(0)
+    w.int(idx); w.utf('Stage %d' % st, False); w.int(idx // 100); w.byte(st); w.byte(unlock); w.byte(0); w.byte(0)
     w.short(5); w.utf('adv_bg00', False); w.utf('BGM_ADV', False); w.utf('BGM_ADV_BOSS', False)
     w.short(level); w.short(0); w.short(0); w.short(0)
     w.short(len(WAVES))
@@ -49,7 +52,7 @@ def stage(w, r):
     w.short(1); w.short(100)    # TrophyRatios
     w.short(0)                  # SPDrop
     w.int(1)                    # FirstClearTropy
-table('AdvStageData.bin', [(101, 1, 0, 1), (102, 2, 1, 3)], stage)
+table('AdvStageData.bin', [(101, 1, 0, 1), (102, 2, 1, 3), (401, 1, 0, 1)], stage)
 
 # AdvWaveData: Index short + the stage's wave layout
 def wave(w, r):
@@ -170,3 +173,14 @@ def pgevent(w, r):
     w.utf('', False)
     w.short(1); w.byte(0); w.float(0.0); w.float(0.0); w.float(0.0); w.float(0.5)
 table('AdvPointGetEventData.bin', [1], pgevent)
+
+# Stages/{series}_{event}_{stage}.json: the puzzle board of each wave's stage (StageIndex * 100, series 0),
+# in the form SMStageDataImpl.SaveToJson writes (enums as numbers, GridData by GridDataConverter). The
+# smallest board: size only, every cell empty.
+import json
+STAGES = os.path.join(OUT, '..', 'Stages')
+os.makedirs(STAGES, exist_ok=True)
+for si in sorted(set(wv[2] for wv in WAVES)):
+    data = {'FormatVersion': 1, 'Series': 0, 'StageNumber': si * 100, 'EventID': 0,
+            'GridData': {'Width': 7, 'Height': 6}}
+    open(os.path.join(STAGES, '0_0_%d.json' % (si * 100)), 'w').write(json.dumps(data, sort_keys=True))

@@ -326,6 +326,13 @@ public class GameServer
 				ans["results"] = list;
 				return ans;
 			}
+		case "gift/give":
+			// only a friend can be sent a gift
+			if (!user.Friends.Contains(Int(req, "target")))
+			{
+				ans["code"] = CODE_ERROR;
+			}
+			return ans;
 		case "friend/remove":
 			{
 				int target = Int(req, "target");

@@ -41,8 +41,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			if (other == null) return IsNull(this);
-			Object o = other as Object;
-			return o != null && ReferenceEquals(this, o);
+			return ReferenceEquals(this, other);
 		}
 		public override int GetHashCode() { return _instanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

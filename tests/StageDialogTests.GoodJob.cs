@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// GoodJobDialog needs RoadBlockDialog in the build; rename to .cs when it is in.
 public partial class StageDialogTests
 {
 	// The accessory is granted and saved before the dialog shows; OK appears after 0.8 s and closes it.
@@ -24,7 +23,7 @@ public partial class StageDialogTests
 		Assert.Null(Find(dialog.gameObject, "ButtonOK"));
 		// The back key does not close it.
 		dialog.OnBackKeyPress();
-		EngineHost.RunFrames(30);
+		EngineHost.RunFrames(60);
 		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
