@@ -9,6 +9,9 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 public partial class GameMain : SingletonMonoBehaviour<GameMain>
 {
+	/**	開催中のイベントの設定	*/
+	public SMSeasonEventData mEventData = new SMSeasonEventData();
+
 	/**	イベントのページデータ(まだなら読む。無ければ null)	*/
 	public static SMEventPageData GetEventPageData(int a_eventID)
 	{

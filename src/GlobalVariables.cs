@@ -36,4 +36,18 @@ public class GlobalVariables
 		get { return SingletonMonoBehaviour<GameMain>.Instance.SelectedDailyChallengeStageNo; }
 		set { SingletonMonoBehaviour<GameMain>.Instance.SelectedDailyChallengeStageNo = value; }
 	}
+
+	private System.Collections.Generic.Dictionary<int, GlobalLabyrinthEventData> mLabyrinthData = new System.Collections.Generic.Dictionary<int, GlobalLabyrinthEventData>();
+
+	/**	ラビリンスのイベントの値(無ければ作る)	*/
+	public GlobalLabyrinthEventData GetLabyrinthData(int a_eventID)
+	{
+		GlobalLabyrinthEventData data;
+		if (!mLabyrinthData.TryGetValue(a_eventID, out data))
+		{
+			data = new GlobalLabyrinthEventData();
+			mLabyrinthData.Add(a_eventID, data);
+		}
+		return data;
+	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class RewardTests
+public partial class RewardTests
 {
 	private readonly GameMain mGame;
 	private readonly string mDir;
@@ -14,6 +14,8 @@ public class RewardTests
 	public RewardTests()
 	{
 		EngineHost.Reset();
+		ResourceManager.UnloadImageAll(true);
+		ResourceManager.UnloadSsAnimationAll(true);
 		mDir = Path.Combine(Path.GetTempPath(), "reward_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(mDir);
 		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
@@ -200,5 +202,146 @@ public class RewardTests
 		Assert.Equal("icon_84jem", Find(dialog.gameObject, "Board_0").GetComponent<UISprite>().spriteName);
 		Assert.Equal("off_RAINBOW", Find(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
 		Assert.Equal(string.Format(Localization.Get("Gift_Number"), 2), Find(Find(dialog.gameObject, "Board_1"), "RewardNum").GetComponent<UILabel>().text);
+	}
+
+	// The partner kind offers Exchange when the trophies cover the price and reports BUY on a tap;
+	// the already-partner kind shows the sold-out button once the limit is used up.
+	[Fact]
+	public void TrophyPartnerKindsOfferExchangeOrSoldOut()
+	{
+		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
+		AccessoryData partner = new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "0" };
+		mGame.mPlayer.Data.TrophyNum = 30;
+		TrophyDetailPartnerDialog detail = Open<TrophyDetailPartnerDialog>("TrophyDetailPartnerDialog");
+		detail.Init(partner, MakeTrophyItem(30, 1));
+		TrophyDetailPartnerDialog.SELECT_ITEM got = TrophyDetailPartnerDialog.SELECT_ITEM.CANCEL;
+		detail.SetClosedCallback(i => got = i);
+		EngineHost.RunFrames(40);
+		UICamera.Tap(Find(detail.gameObject, "ButtonClose"));
+		EngineHost.RunFrames(60);
+		Assert.Equal(TrophyDetailPartnerDialog.SELECT_ITEM.BUY, got);
+
+		TrophyItemListItem soldOut = MakeTrophyItem(30, 1);
+		soldOut.limit = 0;
+		TrophyAlreadyPartnerDialog already = Open<TrophyAlreadyPartnerDialog>("TrophyAlreadyPartnerDialog");
+		already.Init(partner, soldOut);
+		EngineHost.RunFrames(40);
+		Assert.Equal("LC_soldout", Find(already.gameObject, "BuyButton").GetComponent<UIButton>().normalSprite);
+		Assert.Null(Find(already.gameObject, "ButtonClose"));
+	}
+
+	// The stamp card draws the stamps already got, stamps the new ones one by one, and when the
+	// card fills plays the completion and reports the card's reward on close.
+	[Fact]
+	public void GetSPStampDialogPlaysItsStamps()
+	{
+		mGame.EventProfile.SDailyEvent = new EventProfile.SDailyEventInfo { SpecialEventID = 0, HowToUrl = "http://127.0.0.1/howto" };
+		SpecialDailyEventData ev = new SpecialDailyEventData { ID = 0, ImageID = 2, BackImageRGBA = new List<int> { 244, 243, 224, 255 } };
+		for (int i = 0; i < 5; i++)
+		{
+			ev.RewardList.Add(new SpecialDailyRewardData { RewardID = 100 + i });
+			mGame.mAccessoryData.Add(new AccessoryData { Index = 100 + i, AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" });
+		}
+		mGame.mSpecialDailyEventData.Add(ev);
+		mGame.mPlayer.Data.SPDailyCount[0] = 24;
+		ResourceManager.LoadSsAnimation("EFFECT_STAMP_DAILY").SsAnime.PartList = new SsPartRes[] { new SsPartRes { Name = "stamp" } };
+
+		GetSPStampDialog dialog = Open<GetSPStampDialog>("GetSPStampDialog");
+		dialog.Init(new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.SP_DAILY, GotID = "3" });
+		int after = -1;
+		AccessoryData reward = null;
+		dialog.SetClosedCallback((i, a) => { after = i; reward = a; });
+		EngineHost.RunFrames(40);
+		Assert.Equal(21, CountNamed(dialog.gameObject, "IconImage"));
+		for (int i = 0; i < 300 && Find(dialog.gameObject, "ButtonOK") == null; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.Equal(3, CountNamed(dialog.gameObject, "SPStampSSS"));
+		Assert.True(dialog.IsAfterComplete);
+		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+		EngineHost.RunFrames(60);
+		Assert.Equal(0, after);
+		Assert.Equal(100, reward.Index);
+	}
+
+	private static int CountNamed(GameObject a_root, string a_name)
+	{
+		int n = 0;
+		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
+		{
+			if (child.name == a_name)
+			{
+				n++;
+			}
+		}
+		return n;
+	}
+
+	// The adventure menu shows each login bonus of SMDLoginBonusData in a LoginBonusScreen; closing
+	// one removes it and shows the next, and the menu goes back to its home screen.
+	[Fact]
+	public void CheckLoginBonusShowsEachBonusAndRemovesIt()
+	{
+		GameServer server = new GameServer();
+		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		server.Start(port);
+		try
+		{
+			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
+			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
+			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 4 }, { "is_display", 1 } });
+			EngineHost.Reset();
+			string data = Path.Combine(AppContext.BaseDirectory, "Data");
+			EngineHost.SetFolders(data, mDir, mDir, data);
+			EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>();
+			GameObject camera = Util.CreateGameObject("Camera", root);
+			Camera cam = camera.AddComponent<Camera>();
+			camera.AddComponent<UICamera>();
+			Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
+			GameObject go = new GameObject("GameStateManager");
+			go.AddComponent<GameMain>();
+			GameStateManager manager = go.AddComponent<GameStateManager>();
+			EngineHost.RunFrames(2);
+			GameMain game = GameMain.Instance;
+			game.InitNetwork();
+			InformationManager.CreateInstance();
+			game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
+			game.mTutorialManager.GashaAdvTutorialComplete();
+			game.mTutorialManager.TeamAdvTutorialComplete();
+			manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+
+			foreach (int id in new[] { 3, 4 })
+			{
+				RunUntil(() => GameObject.Find("LoginBonusScreen") != null);
+				Assert.Equal(id, game.mLoginBonusData.GetLoginBonusByIndex(0).LoginID);
+				UICamera.Tap(Find(GameObject.Find("LoginBonusScreen"), "Back"));
+				EngineHost.RunFrames(2);
+			}
+			GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
+			RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
+			EngineHost.RunFrames(10);
+			Assert.False(game.mLoginBonusData.HasLoginData);
+			Assert.Null(GameObject.Find("LoginBonusScreen"));
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	private static void RunUntil(Func<bool> a_done)
+	{
+		for (int i = 0; i < 5000 && !a_done(); i++)
+		{
+			EngineHost.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(a_done());
 	}
 }
