@@ -34,6 +34,17 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public string mDebugDailyChallengeSheetSetName = string.Empty;
 	public long mDebugDailyChallengeEndTime = -1;
 
+	/**	デイリーチャレンジのシートの組を読む(Resources の a_path)。名前の無いもの(ファイルが無い)は入れない	*/
+	public void LoadDailyChallenge(string a_path)
+	{
+		DailyChallengeSheet sheet = Resources.Load<DailyChallengeSheet>(a_path);
+		if (sheet == null || string.IsNullOrEmpty(sheet.SheetName) || mDailyChallengeData.Contains(sheet))
+		{
+			return;
+		}
+		mDailyChallengeData.Add(sheet);
+	}
+
 	/**	シリーズのロードブロックの鍵の絵	*/
 	public string GetRBKeyImageName(Def.SERIES a_series)
 	{

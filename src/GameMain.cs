@@ -349,7 +349,6 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public void LoadTrophyExchangeData(string a_path) { LoadTableFile(a_path); }
 	public void LoadSpecialDailyData(string a_path) { LoadTableFile(a_path); }
 	public void LoadAlternateRewardData(string a_path) { LoadTableFile(a_path); }
-	public void LoadDailyChallenge(string a_path) { LoadTableFile(a_path); }
 
 	public void LoadTileData(string a_path)
 	{
@@ -508,6 +507,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		}
 		UserDataInfo.Instance.mAdvDataState = state;
 		mPlayer.AdvSaveData = adv;
+		// 読み込み済みのダンジョン・ステージで、まだ保存データの無いものに空の保存データを作る
+		AddMissingAdvSaveData();
 	}
 
 	// 端末に持っているマスターテーブルの版を読み、表を読む
@@ -689,6 +690,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			// SNS の係も同じオブジェクトに付く(SocialManager.Instance が "Network" から探す)
 			go.AddComponent<SocialManager>();
 		}
+		// お知らせの係(InformationManager.Instance)
+		InformationManager.CreateInstance();
 		SyncNetworkUser();
 	}
 

@@ -1,9 +1,27 @@
+using System.Collections;
+using UnityEngine;
+
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateEventBingo.cs
-	@brief	イベント(ビンゴ)の画面。画面の中身はまだなく、GameState のとおり読み込みを終えるだけ
+	@brief	イベント(ビンゴ)の画面。コックピット(EventBingoCockpit)を出す
 */
 //------------------------------------------------------------------------------
-public class GameStateEventBingo : GameState
+public class GameStateEventBingo : GameStateSMMapBase
 {
+	protected EventBingoCockpit mCockpit;
+
+	public EventBingoCockpit Cockpit
+	{
+		get { return mCockpit; }
+	}
+
+	/**	コックピットを作る	*/
+	protected override IEnumerator CreatePage()
+	{
+		mGame.mEventData.Entry(mEventPageData.EventSetting);
+		mCockpit = Util.CreateGameObject("EventBingoCockpit", gameObject).AddComponent<EventBingoCockpit>();
+		mCockpit.Init(this);
+		yield break;
+	}
 }

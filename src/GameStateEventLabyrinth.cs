@@ -4,7 +4,8 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateEventLabyrinth.cs
-	@brief	イベント(ラビリンス)の画面。ボタンや宝箱のアニメのキーを持つ
+	@brief	イベント(ラビリンス)の画面。コースを選ぶマップ(SMEventLabyrinthPageA)と
+			コックピット(EventLabyrinthCockpit)を出す。ボタンや宝箱のアニメのキーを持つ
 */
 //------------------------------------------------------------------------------
 public class GameStateEventLabyrinth : GameStateSMMapBase
@@ -21,4 +22,54 @@ public class GameStateEventLabyrinth : GameStateSMMapBase
 	public bool IsInCourseSelect { get; protected set; } = true;
 	/**	新しいコースが開いたところか(コースを選ぶ所へ戻るよう案内する)	*/
 	public bool IsNewCourseUnlocked { get; protected set; }
+
+	protected SMEventLabyrinthPageA mPage;
+	protected EventLabyrinthCockpit mCockpit;
+
+	/**	コースを選ぶマップ	*/
+	public SMEventLabyrinthPageA Page
+	{
+		get { return mPage; }
+	}
+
+	public EventLabyrinthCockpit Cockpit
+	{
+		get { return mCockpit; }
+	}
+
+	/**	コースを選ぶマップとコックピットを作る	*/
+	protected override IEnumerator CreatePage()
+	{
+		PrepareCourseStatus();
+		mGame.mEventData.Entry(mEventPageData.EventSetting);
+
+		mPage = Util.CreateGameObject("EventLabyrinthPageA", MapPageRoot).AddComponent<SMEventLabyrinthPageA>();
+		mPage.SetGameState(this);
+		int maxLevel = Def.GetStageNo(mEventPageData.EventCourseList.Count, 0);
+		yield return StartCoroutine(mPage.Init(Def.SERIES.SM_EV, CurrentEventID, CurrentCourseID, maxLevel,
+			OnLevelPushed, OnAccessoryPushed, OnRoadBlockPushed, OnStrayUserPushed, OnChangeMapPushed, mEventPageData));
+		yield return StartCoroutine(mPage.ActiveObjectInCamera(0.0f));
+
+		mCockpit = Util.CreateGameObject("EventLabyrinthCockpit", gameObject).AddComponent<EventLabyrinthCockpit>();
+		mCockpit.Init(this);
+	}
+
+	// 初めて来た時のコースとコースの間のラインの状態(最初のコースだけ開いている)
+	private void PrepareCourseStatus()
+	{
+		PlayerEventLabyrinthData data = mEventData.LabyrinthData;
+		for (int i = 0; i < mEventPageData.EventCourseList.Count; i++)
+		{
+			short course = (short)Def.GetStageNo(i + 1, 0);
+			if (!data.CourseStageStatus.ContainsKey(course))
+			{
+				data.CourseStageStatus.Add(course, (i == 0) ? Player.STAGE_STATUS.UNLOCK : Player.STAGE_STATUS.LOCK);
+			}
+			// コース i+1 から i+2 へのライン(最後のコースからは無い)
+			if (i + 1 < mEventPageData.EventCourseList.Count && !data.CourseLineStatus.ContainsKey(course))
+			{
+				data.CourseLineStatus.Add(course, Player.STAGE_STATUS.LOCK);
+			}
+		}
+	}
 }

@@ -20,5 +20,9 @@ public class ResLive2DAnimation : ResourceInstance
 
 	public ResLive2DAnimation(string a_name) : base(TYPE.L2D_ANIMATION, a_name)
 	{
+		// 読めなかったモデルは空のまま(解放できる)
+		MotionDataDict = new Dictionary<string, byte[]>();
+		ExpressionDataDict = new Dictionary<string, byte[]>();
+		Textures = new Texture2D[0];
 	}
 }

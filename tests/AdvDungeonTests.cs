@@ -158,12 +158,66 @@ public class AdvDungeonTests : IDisposable
 		int stamina = game.mPlayer.AdvStamina;
 		UICamera.Tap(FindGoButton("Dungeon 1"));
 		// the quest start is sent, the screen ends with GOTO_PUZZLE and the parent's PLAY runs
-		// StartAdvStage with stage 101 (it spends the medals and enters ADVPUZZLE once the waves'
-		// puzzle boards are loaded; no board data ships, so the loader waits)
-		RunUntil(() => GameStateAdvMenuParent.LastPlayStageData != null && GameObject.Find("SubGameStateAdvDungeon") == null);
+		// StartAdvStage with stage 101: the waves' boards load (Stages/0_0_*), the medals are spent
+		// and the game enters ADVPUZZLE
+		RunUntil(() => manager.mGameState is GameStateAdvPuzzle && manager.mGameState.isLoadFinished());
 		Assert.Equal(101, GameStateAdvMenuParent.LastPlayStageData.index);
-		Assert.Same(GameStateAdvMenuParent.LastPlayStageData, game.mCurrentAdvStageData);
-		Assert.Equal(GameStateAdvMenuParent.STATE.WAIT, menu.mState.GetStatus());
-		Assert.Equal(stamina, game.mPlayer.AdvStamina);
+		Assert.Equal(7, ((SMStageDataImpl)game.mCurrentStage).GridData.Width);
+		Assert.Equal(stamina - 5, game.mPlayer.AdvStamina);
+		Assert.Equal(2, ((GameStateAdvPuzzle)manager.mGameState).mEnemyManager.GetCanTargetedEnemyInstances().Count);
+	}
+
+	// On the course of point-get event 1 (dungeon 4): after losing on its stage the area resets and
+	// the screen opens AdvPointTryDialog; after points were won the gauge moves and the screen opens
+	// AdvRewardGetDialog with the reward reached (500 points: reward 3).
+	[Fact]
+	public void EventDungeonOpensPointTryAndRewardGetDialogs()
+	{
+		GameStateManager manager;
+		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameMain game = GameMain.Instance;
+		game.AddMissingAdvSaveData();
+		menu.mEventId = 1;
+		GameStateAdvMenuParent.LastPlayStageData = game.mAdvStageDataDict[401];
+		game.mPGEventDungeonSaveData[4] = new AdvPGEventDungeonSaveData();
+		game.mPGEventDungeonSaveData[4].mLastLoseStageId = 401;
+
+		UICamera.Tap(GameObject.Find("PlayButton"));
+		RunUntil(() => GameObject.Find("PointTryDialog") != null);
+		Assert.Equal(0, game.mPGEventDungeonSaveData[4].mLastLoseStageId);
+		EngineHost.RunFrames(60);
+		UICamera.Tap(GameObject.Find("PointTryDialog").transform.Find("Button").gameObject);
+		RunUntil(() => GameObject.Find("PointTryDialog") == null && menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.DUNGEON_MAIN);
+		Assert.NotEqual(DateTimeUtil.UnitLocalTimeEpoch, game.mPlayer.AdvSaveData.LastPGETryInfoDisplayTime);
+
+		// back home, then into the course again with 500 points won in the last play
+		game.mAdvEventPointDict[1] = 500;
+		game.mAfterEventPointDict[1] = 500;
+		UICamera.Tap(GameObject.Find("HomeButton"));
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
+		UICamera.Tap(GameObject.Find("PlayButton"));
+		RunUntil(() => GameObject.Find("RewardGetDialog") != null);
+		Assert.Equal(0, game.mAfterEventPointDict[1]);
+	}
+
+	// AdvGachaResultDialog, made through its Make with the drawn characters, shows an icon for each
+	// and a NEW mark on those drawn for the first time.
+	[Fact]
+	public void GachaResultDialogListsDrawnCharactersWithNewMarks()
+	{
+		GameStateManager manager;
+		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameMain game = GameMain.Instance;
+		List<AdvCharacter> drawn = new List<AdvCharacter>();
+		drawn.Add(new AdvCharacter(game.mAdvCharactersDataDict[1], AdvBelong.BELONG.ME));
+		drawn.Add(new AdvCharacter(game.mAdvCharactersDataDict[2], AdvBelong.BELONG.ME));
+		List<SubGameStateAdvGacha.ResultInfo> infos = new List<SubGameStateAdvGacha.ResultInfo>();
+		infos.Add(new SubGameStateAdvGacha.ResultInfo { newflag = true });
+		infos.Add(new SubGameStateAdvGacha.ResultInfo { newflag = false });
+
+		AdvGachaResultDialog.Make(menu.mRoot, "GachaResultDialog", drawn, infos, Vector3.zero, 50);
+		RunUntil(() => GameObject.Find("Icon1") != null);
+		Assert.NotNull(GameObject.Find("Icon0").transform.Find("NEW"));
+		Assert.Null(GameObject.Find("Icon1").transform.Find("NEW"));
 	}
 }

@@ -194,4 +194,52 @@ public class LabyrinthBingoTests
 		Assert.Equal(Player.STAGE_STATUS.CLEAR, back.LabyrinthData.CourseStageStatus[100]);
 		Assert.Contains((short)200, back.LabyrinthData.ClearedStages[0]);
 	}
+
+	// The game state as GameStateManager makes it (an object of its own; Start loads it), waited until loaded.
+	private T StartState<T>(int a_eventID) where T : GameStateSMMapBase
+	{
+		mGame.mPlayer.Data.CurrentEventID = a_eventID;
+		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
+		T state = new GameObject(typeof(T).Name).AddComponent<T>();
+		for (int i = 0; i < 600 && !state.isLoadFinished(); i++)
+		{
+			EngineHost.RunFrame();
+		}
+		EngineHost.RunFrames(5);
+		return state;
+	}
+
+	// The course map shows each course with its saved status (course 1 cleared, course 2 locked with
+	// the hint bubble, the line between locked); UnlockCourse opens course 2.
+	[Fact]
+	public void LabyrinthStateShowsTheCourseMapAndUnlockCourseOpensTheNext()
+	{
+		PlayerEventData data = StartLabyrinth();
+		data.LabyrinthData.CourseStageStatus[100] = Player.STAGE_STATUS.CLEAR;
+		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
+		SMEventLabyrinthPageA page = state.Page;
+		MapStageButton first = page.GetStageButton(100);
+		EventLabyrinthCourseButton second = page.GetStageButton(200) as EventLabyrinthCourseButton;
+		Assert.Equal(Player.STAGE_STATUS.CLEAR, first.Mode);
+		Assert.Equal(Player.STAGE_STATUS.LOCK, second.Mode);
+		Assert.NotNull(Find(second.gameObject, "Fukidashi"));
+		Assert.Null(Find(first.gameObject, "Fukidashi"));
+		Assert.IsType<EventLabyrinthCourseLine>(page.GetLine(100));
+
+		bool done = false;
+		page.StartCoroutine(Wrap(page.UnlockCourse(200), () => done = true));
+		for (int i = 0; i < 600 && !done; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.True(done);
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, second.Mode);
+		Assert.Null(Find(second.gameObject, "Fukidashi"));
+	}
+
+	private static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator a_routine, Action a_done)
+	{
+		yield return a_routine;
+		a_done();
+	}
 }

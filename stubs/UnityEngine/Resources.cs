@@ -5,13 +5,17 @@
 //  - GameObject: no prefab files exist here. A missing prefab is a blank placeholder object (not in the scene) named
 //    after the path, because ResourceManager instantiates what it gets at once and then looks for components on the
 //    copy (GetComponent gives null, AddComponent works). Returning null would make Instantiate fail instead.
-//  - A component type: a placeholder object holding that component. A ScriptableObject type: a new instance of it.
+//  - A component type: a placeholder object holding that component. A ScriptableObject type: a new instance of it,
+//    its saved fields (public ones and [SerializeField] ones, by name; arrays, lists, [Serializable] classes) filled
+//    from path + .json when that file exists, as the engine stores such an asset.
 //    Other engine asset types with a plain constructor (AudioClip, Material ...): a blank one.
 //  - Load(path) with no type: a file that exists (text, image); null when nothing is found.
 // The same path and type give the same asset object each time.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -80,9 +84,53 @@ namespace UnityEngine
 				GameObject go = new GameObject(name, true);
 				return typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
 			}
-			if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+			if (typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				if (type.IsAbstract) return null;
+				ScriptableObject so = ScriptableObject.CreateInstance(type);
+				string json = FindFile(path, new string[] { ".json" });
+				if (json != null)
+				{
+					using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(json))) FillFields(so, doc.RootElement);
+				}
+				return so;
+			}
 			if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null) return (Object)Activator.CreateInstance(type);
 			return null;
+		}
+
+		// Sets the saved fields of a_obj that a_json names.
+		static void FillFields(object a_obj, JsonElement a_json)
+		{
+			for (Type t = a_obj.GetType(); t != null && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool saved = f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute), false) : f.IsDefined(typeof(SerializeField), false);
+					JsonElement v;
+					if (saved && !f.IsInitOnly && a_json.TryGetProperty(f.Name, out v)) f.SetValue(a_obj, ReadValue(f.FieldType, v));
+				}
+			}
+		}
+
+		static object ReadValue(Type a_type, JsonElement a_json)
+		{
+			if (a_json.ValueKind == JsonValueKind.Null) return null;
+			Type item = a_type.IsArray ? a_type.GetElementType()
+				: a_type.IsGenericType && a_type.GetGenericTypeDefinition() == typeof(List<>) ? a_type.GetGenericArguments()[0] : null;
+			if (item != null)
+			{
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+				foreach (JsonElement e in a_json.EnumerateArray()) list.Add(ReadValue(item, e));
+				if (!a_type.IsArray) return list;
+				Array arr = Array.CreateInstance(item, list.Count);
+				list.CopyTo(arr, 0);
+				return arr;
+			}
+			if (a_type.IsPrimitive || a_type.IsEnum || a_type == typeof(string) || a_type == typeof(decimal)) return a_json.Deserialize(a_type);
+			object o = Activator.CreateInstance(a_type, true);
+			FillFields(o, a_json);
+			return o;
 		}
 
 		// Nothing to free; the loaded assets stay cached. Done at once.

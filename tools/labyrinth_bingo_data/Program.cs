@@ -7,6 +7,7 @@ using UnityEngine;
 	@brief	ラビリンス(イベント 4)とビンゴ(イベント 5)の最小のイベントデータを作る。
 			ラリーのデータ(EventData_1.bin)を SMEventPageData で読み、イベントの種類と番号、
 			コース・ラビリンスのステージ・キャラ・ビンゴの設定を替えて SMEventPageData.Serialize で書く。
+			ラビリンスのコースを選ぶマップのルート(MapRoute_EV4_0.bin)も SMMapSsData.Deserialize の形で書く。
 			使い方: dotnet run --project tools/labyrinth_bingo_data -- src/Data
 */
 //------------------------------------------------------------------------------
@@ -50,6 +51,7 @@ public static class Program
 		labyrinth.CharacterMapSetting.CharacterGetNum_3 = 300;
 		labyrinth.CharacterMapSetting.CharacterGetNum_4 = 400;
 		Write(labyrinth, Path.Combine(outFolder, "EventData_4.bin"));
+		WriteCourseRoute(Path.Combine(outFolder, "MapRoute_EV4_0.bin"));
 
 		// ビンゴ: シート 1 枚、3 ビンゴと 6 ビンゴでキャラ
 		SMEventPageData bingo = new SMEventPageData("Data/EventData_1.bin");
@@ -68,6 +70,40 @@ public static class Program
 			bingo.AddBingoStageData(s);
 		}
 		Write(bingo, Path.Combine(outFolder, "EventData_5.bin"));
+	}
+
+	// コースを選ぶマップ: マップ 1 枚、コース 1 と 2 のボタン、その間のライン 1 本。他の置き物は無し
+	private static void WriteCourseRoute(string a_path)
+	{
+		using (JALTAROFileBinaryWriter w = new JALTAROFileBinaryWriter(a_path))
+		{
+			// マップの倍率
+			w.WriteInt(1);
+			w.WriteInt(0); w.WriteFloat(1f); w.WriteFloat(1f);
+			// CP
+			w.WriteInt(0);
+			// ステージ(キー、順番、x, y, z、マップ番号、数)
+			w.WriteInt(2);
+			for (int i = 1; i <= 2; i++)
+			{
+				w.WriteUTF("stage_" + i, false); w.WriteUTF(i.ToString(), false);
+				w.WriteFloat(0f); w.WriteFloat(-300f + 400f * i); w.WriteFloat(0f);
+				w.WriteShort(0); w.WriteInt(0);
+			}
+			// アクセサリ、ロードブロック、イベントのロードブロック、マップ切り替え、置き物、エミッタ、
+			// 動く物、迷子、シルエット、看板、エピソード: 無し
+			for (int i = 0; i < 11; i++)
+			{
+				w.WriteInt(0);
+			}
+			// ライン(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度、始まりと終わり)
+			w.WriteInt(1);
+			w.WriteUTF("line_1", false); w.WriteUTF("1", false);
+			w.WriteFloat(0f); w.WriteFloat(300f); w.WriteFloat(0f);
+			w.WriteShort(0); w.WriteInt(0);
+			w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(90f);
+			w.WriteUTF("1", false); w.WriteUTF("2", false);
+		}
 	}
 
 	private static void Write(SMEventPageData a_data, string a_path)

@@ -1,0 +1,141 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+//------------------------------------------------------------------------------
+/**
+	@brief	The tests' scene: new folders, the scene's root objects, the server stand-in on loopback,
+			frames until a condition holds, finding objects by name and taps.
+*/
+//------------------------------------------------------------------------------
+public static class TestScene
+{
+	// a new empty folder under the temp folder
+	public static string NewFolder(string a_prefix)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), a_prefix + "_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// an empty scene whose four folders are one new folder, reading the shipped resources
+	public static string Reset(string a_prefix)
+	{
+		EngineHost.Reset();
+		string dir = NewFolder(a_prefix);
+		EngineHost.SetFolders(dir, dir, dir, dir);
+		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
+		return dir;
+	}
+
+	// the dialogs' scene: the UI root with its anchor, and GameMain
+	public static GameMain CreateGame(string a_prefix)
+	{
+		Reset(a_prefix);
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		return new GameObject("GameMain").AddComponent<GameMain>();
+	}
+
+	// the root objects the start builds (example/Program.cs CreateScene), with the shipped data and the saves in a_dir
+	public static GameStateManager CreateStart(string a_dir)
+	{
+		EngineHost.Reset();
+		string data = Path.Combine(AppContext.BaseDirectory, "Data");
+		EngineHost.SetFolders(data, a_dir, a_dir, data);
+		EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
+		GameMain.IsLoaded = false;
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject camera = Util.CreateGameObject("Camera", root);
+		Camera cam = camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
+		GameObject game = new GameObject("GameStateManager");
+		game.AddComponent<GameMain>();
+		return game.AddComponent<GameStateManager>();
+	}
+
+	// a dialog of type T, named after it, under the UI anchor
+	public static T Open<T>() where T : Component
+	{
+		return Util.CreateGameObject(typeof(T).Name, GameMain.Instance.mAnchor.gameObject).AddComponent<T>();
+	}
+
+	public static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	// the server stand-in on a free loopback port; the client's setting points at it
+	public static GameServer StartServer(GameServer a_server)
+	{
+		a_server.Start(FreePort());
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, a_server.BaseUrl);
+		return a_server;
+	}
+
+	// runs frames, with a short pause so the server's answers arrive, until a_done holds; fails after a_frames
+	public static void RunUntil(Func<bool> a_done, int a_frames = 5000)
+	{
+		for (int i = 0; i < a_frames && !a_done(); i++)
+		{
+			EngineHost.RunFrame();
+			Thread.Sleep(1);
+		}
+		Assert.True(a_done());
+	}
+
+	// the first active object of that name in a_parent's tree (a_parent included)
+	public static GameObject Find(GameObject a_parent, string a_name)
+	{
+		return Find(a_parent, a_name, false);
+	}
+
+	// the same, inactive objects included
+	public static GameObject FindAny(GameObject a_parent, string a_name)
+	{
+		return Find(a_parent, a_name, true);
+	}
+
+	private static GameObject Find(GameObject a_parent, string a_name, bool a_inactive)
+	{
+		foreach (Transform t in a_parent.GetComponentsInChildren<Transform>(a_inactive))
+		{
+			if (t.name == a_name)
+			{
+				return t.gameObject;
+			}
+		}
+		return null;
+	}
+
+	public static string Text(GameObject a_parent, string a_name)
+	{
+		return Find(a_parent, a_name).GetComponent<UILabel>().text;
+	}
+
+	// a tap on the first active object of that name in a_parent's tree
+	public static void Tap(GameObject a_parent, string a_name)
+	{
+		UICamera.Tap(Find(a_parent, a_name));
+	}
+
+	// a finger on the screen: the mouse goes down and up
+	public static void TapScreen()
+	{
+		EngineHost.SetMouse(Vector3.zero, true);
+		EngineHost.RunFrame();
+		EngineHost.SetMouse(Vector3.zero, false);
+		EngineHost.RunFrame();
+	}
+}
