@@ -10,6 +10,7 @@ using UnityEngine;
 public class GameStateEventBingo : GameStateSMMapBase
 {
 	protected EventBingoCockpit mCockpit;
+	private bool mCockpitReady;
 
 	public EventBingoCockpit Cockpit
 	{
@@ -23,5 +24,16 @@ public class GameStateEventBingo : GameStateSMMapBase
 		mCockpit = Util.CreateGameObject("EventBingoCockpit", gameObject).AddComponent<EventBingoCockpit>();
 		mCockpit.Init(this);
 		yield break;
+	}
+
+	/**	コックピットができたら、作る時に止めたボタンを押せるようにする	*/
+	public override void Update()
+	{
+		base.Update();
+		if (!mCockpitReady && mCockpit != null && mCockpit.IsMain())
+		{
+			mCockpitReady = true;
+			mCockpit.SetEnableButtonAction(true);
+		}
 	}
 }

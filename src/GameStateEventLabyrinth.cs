@@ -25,6 +25,7 @@ public class GameStateEventLabyrinth : GameStateSMMapBase
 
 	protected SMEventLabyrinthPageA mPage;
 	protected EventLabyrinthCockpit mCockpit;
+	private bool mCockpitReady;
 
 	/**	コースを選ぶマップ	*/
 	public SMEventLabyrinthPageA Page
@@ -52,6 +53,17 @@ public class GameStateEventLabyrinth : GameStateSMMapBase
 
 		mCockpit = Util.CreateGameObject("EventLabyrinthCockpit", gameObject).AddComponent<EventLabyrinthCockpit>();
 		mCockpit.Init(this);
+	}
+
+	/**	コックピットができたら、作る時に止めたボタンを押せるようにする	*/
+	public override void Update()
+	{
+		base.Update();
+		if (!mCockpitReady && mCockpit != null && mCockpit.IsMain())
+		{
+			mCockpitReady = true;
+			mCockpit.SetEnableButtonAction(true);
+		}
 	}
 
 	// 初めて来た時のコースとコースの間のラインの状態(最初のコースだけ開いている)

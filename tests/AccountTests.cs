@@ -1,8 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public class AccountTests
@@ -11,44 +10,8 @@ public class AccountTests
 
 	public AccountTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "account_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
+		mGame = CreateGame("account");
 		Localization.Load();
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
-	}
-
-	private T Open<T>() where T : DialogBase
-	{
-		return Util.CreateGameObject(typeof(T).Name, mGame.mAnchor.gameObject).AddComponent<T>();
-	}
-
-	private static GameObject Find(GameObject root, string name)
-	{
-		if (root.name == name)
-		{
-			return root;
-		}
-		foreach (Transform child in root.transform)
-		{
-			GameObject found = Find(child.gameObject, name);
-			if (found != null)
-			{
-				return found;
-			}
-		}
-		return null;
-	}
-
-	private static string Text(GameObject root, string name)
-	{
-		return Find(root, name).GetComponent<UILabel>().text;
 	}
 
 	private static GDPRInfo Info(int kind, long date, long update)
@@ -108,9 +71,9 @@ public class AccountTests
 		EngineHost.RunFrames(30);
 		Assert.True(dialog.IsOpend);
 
-		UICamera.Tap(Find(dialog.gameObject, "CheckBox@2"));
-		UICamera.Tap(Find(dialog.gameObject, "CheckBox@2"));
-		UICamera.Tap(Find(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, "CheckBox@2"));
+		UICamera.Tap(FindAny(dialog.gameObject, "CheckBox@2"));
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(60);
 
 		Assert.Equal(2, got.Count);
@@ -129,7 +92,7 @@ public class AccountTests
 		EngineHost.RunFrames(30);
 		Assert.Equal(Localization.Get("Rules_Title00"), Text(dialog.gameObject, "Title"));
 
-		UICamera.Tap(Find(dialog.gameObject, "ButtonCancel"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonCancel"));
 		EngineHost.RunFrames(60);
 
 		Assert.Equal(new[] { AgeGateDialog.SELECT_ITEM.CANCEL }, got);
@@ -146,7 +109,7 @@ public class AccountTests
 		dialog.Init(i => got.Add(i));
 		EngineHost.RunFrames(30);
 
-		UICamera.Tap(Find(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(60);
 
 		Assert.Equal(new[] { expected }, got);
@@ -170,7 +133,7 @@ public class AccountTests
 		Assert.Equal(0, calls);
 		Assert.False(dialog.IsClosing());
 
-		UICamera.Tap(Find(dialog.gameObject, "ButtonPositive"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonPositive"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
 	}
@@ -191,7 +154,7 @@ public class AccountTests
 
 		Assert.Equal("UUID : 4321", Text(dialog.gameObject, "uuid"));
 		Assert.Equal("SearchID : ABCDEFGH", Text(dialog.gameObject, "searchid"));
-		GameObject notice = Find(dialog.gameObject, "desc2");
+		GameObject notice = FindAny(dialog.gameObject, "desc2");
 		Assert.Equal(cxRead, notice == null);
 		if (!cxRead)
 		{

@@ -1,7 +1,6 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public class AdvBattleTests
@@ -10,32 +9,13 @@ public class AdvBattleTests
 
 	public AdvBattleTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "advbattle_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame = CreateGame("advbattle");
 		// the scene's "Network" object (achievements go through it)
 		new GameObject("Network").AddComponent<SocialManager>();
 		mGame.mPlayer.AdvSaveData = AdvSaveData.InitAdvData();
 		// partner 0 (level limit 5) and partner 1, a second look of partner 0
 		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
 		mGame.mCompanionData.Add(new CompanionData { index = 1, name = "Partner01", iconName = "icon_chara01", maxLevel = 5, baseIndex = 0, modelKeys = new string[] { "PARTNER01" } });
-	}
-
-	private T Open<T>(string a_name) where T : DialogBase
-	{
-		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
-	}
-
-	private void Tap(GameObject a_dialog, string a_button)
-	{
-		UICamera.Tap(a_dialog.transform.Find(a_button).gameObject);
 	}
 
 	// The pause dialog toggles BGM and SE (and saves the options on close); give-up asks first and
@@ -47,7 +27,7 @@ public class AdvBattleTests
 	{
 		mGame.mCurrentAdvStageData = new AdvStageData();
 		GameStateAdvPuzzle puzzle = new GameObject("AdvPuzzle").AddComponent<GameStateAdvPuzzle>();
-		AdvPauseDialog dialog = Open<AdvPauseDialog>("AdvPauseDialog");
+		AdvPauseDialog dialog = Open<AdvPauseDialog>();
 		dialog.Init(AdvPauseDialog.MODE.MOVE_PAUSE, puzzle);
 		int calls = 0;
 		AdvPauseDialog.SELECT_ITEM got = AdvPauseDialog.SELECT_ITEM.NONE;
@@ -93,7 +73,7 @@ public class AdvBattleTests
 	{
 		mGame.mPlayer.UnlockCompanion(0);
 		AccessoryData data = new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "1" };
-		GetPartnerDialog dialog = Open<GetPartnerDialog>("GetPartnerDialog");
+		GetPartnerDialog dialog = Open<GetPartnerDialog>();
 		dialog.Init(data, GetPartnerDialog.PLACE.ADV);
 		int calls = 0;
 		dialog.SetClosedCallback(i => calls++);
@@ -117,25 +97,25 @@ public class AdvBattleTests
 		mGame.mPlayer.UnlockCompanion(0);
 		mGame.mPlayer.SetItemCount(Def.ITEM_CATEGORY.CONSUME, (int)Def.SURPPORT_ITEM.GROWTH, 2);
 
-		GrowupPartnerSelectDialog select = Open<GrowupPartnerSelectDialog>("GrowupPartnerSelectDialog");
+		GrowupPartnerSelectDialog select = Open<GrowupPartnerSelectDialog>();
 		select.Init(false);
 		int picked = -1;
 		select.SetClosedCallback(i => { if (i == GrowupPartnerSelectDialog.SELECT_ITEM.PLAY) picked = select.SelectedPartnerNo; });
 		EngineHost.RunFrames(30);
-		UICamera.Tap(FindDeep(select.transform, "Icon_0").gameObject);
+		UICamera.Tap(FindAny(select.gameObject, "Icon_0"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(0, picked);
 
-		GrowupPartnerConfirmDialog confirm = Open<GrowupPartnerConfirmDialog>("GrowupPartnerConfirmDialog");
+		GrowupPartnerConfirmDialog confirm = Open<GrowupPartnerConfirmDialog>();
 		confirm.Init(null, picked, false, AccessoryData.ACCESSORY_TYPE.GROWUP);
 		GrowupPartnerConfirmDialog.SELECT_ITEM answer = GrowupPartnerConfirmDialog.SELECT_ITEM.CANCEL;
 		confirm.SetClosedCallback(i => answer = i);
 		EngineHost.RunFrames(30);
-		UICamera.Tap(FindDeep(confirm.transform, "ButtonPlay").gameObject);
+		UICamera.Tap(FindAny(confirm.gameObject, "ButtonPlay"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(GrowupPartnerConfirmDialog.SELECT_ITEM.PLAY, answer);
 
-		GrowupResultDialog result = Open<GrowupResultDialog>("GrowupResultDialog");
+		GrowupResultDialog result = Open<GrowupResultDialog>();
 		result.Init(null, picked, true, AccessoryData.ACCESSORY_TYPE.GROWUP);
 		Assert.Equal(2, mGame.mPlayer.GetCompanionLevel(0));
 		Assert.Equal(1, mGame.mPlayer.GrowUp);
@@ -149,22 +129,5 @@ public class AdvBattleTests
 		mGame.LoadPlayerData();
 		Assert.Equal(2, mGame.mPlayer.GetCompanionLevel(0));
 		Assert.Equal(1, mGame.mPlayer.GrowUp);
-	}
-
-	private static Transform FindDeep(Transform a_parent, string a_name)
-	{
-		foreach (Transform child in a_parent)
-		{
-			if (child.name == a_name)
-			{
-				return child;
-			}
-			Transform found = FindDeep(child, a_name);
-			if (found != null)
-			{
-				return found;
-			}
-		}
-		return null;
 	}
 }

@@ -1,59 +1,19 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The adventure menu (GameStateAdvMenuParent) through GameStateManager, in the start's scene, against
 // the server stand-in on loopback.
 [Collection("Engine")]
 public class AdvMenuTests : IDisposable
 {
-	private readonly string mDir;
-	private readonly GameServer mServer = new GameServer();
-
-	public AdvMenuTests()
-	{
-		mDir = Path.Combine(Path.GetTempPath(), "advmenu_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		mServer.Start(port);
-		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
-	}
+	private readonly string mDir = NewFolder("advmenu");
+	private readonly GameServer mServer = StartServer(new GameServer());
 
 	public void Dispose()
 	{
 		mServer.Stop();
-	}
-
-	// the root objects the start builds (example/Program.cs CreateScene)
-	private GameStateManager CreateScene()
-	{
-		EngineHost.Reset();
-		string data = Path.Combine(AppContext.BaseDirectory, "Data");
-		EngineHost.SetFolders(data, mDir, mDir, data);
-		EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject camera = Util.CreateGameObject("Camera", root);
-		Camera cam = camera.AddComponent<Camera>();
-		camera.AddComponent<UICamera>();
-		Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
-		GameObject game = new GameObject("GameStateManager");
-		game.AddComponent<GameMain>();
-		return game.AddComponent<GameStateManager>();
-	}
-
-	private static void RunUntil(Func<bool> a_done)
-	{
-		for (int i = 0; i < 5000 && !a_done(); i++)
-		{
-			EngineHost.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(a_done());
 	}
 
 	// SetNextGameState(ADVMENU) creates the menu; LoadGameState builds the bars, plays BGM_GC_HOME and
@@ -61,7 +21,7 @@ public class AdvMenuTests : IDisposable
 	[Fact]
 	public void AdvMenuLoadsRunsNetworkShowsAndAnswersTeamButton()
 	{
-		GameStateManager manager = CreateScene();
+		GameStateManager manager = CreateStart(mDir);
 		EngineHost.RunFrames(2);
 		GameMain game = GameMain.Instance;
 		game.InitNetwork();
@@ -89,7 +49,7 @@ public class AdvMenuTests : IDisposable
 	public void LoginBonusArrivesOncePerDay()
 	{
 		mServer.LoginBonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
-		CreateScene();
+		CreateStart(mDir);
 		GameMain game = GameMain.Instance;
 		game.InitNetwork();
 		game.Network_UserAuth();

@@ -1,27 +1,10 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
 public class DialogTests
 {
-	private readonly GameMain mGame;
-
-	public DialogTests()
-	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "dialog_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		// The scene's roots: the object holding GameMain, and the UI root with its anchor.
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
-	}
+	private readonly GameMain mGame = TestScene.CreateGame("dialog");
 
 	// Opens a yes/no dialog under the UI anchor, lets it finish opening, then answers with a tap on
 	// a button or with the back key; the callback gets the answer and the dialog is gone.

@@ -1,58 +1,20 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The age, notice and purchase dialogs of issue 6, through the game's own code.
 [Collection("Engine")]
 public class Issue6DialogTests : IDisposable
 {
-	private readonly GameMain mGame;
-
-	public Issue6DialogTests()
-	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "issue6dlg_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
-	}
+	private readonly GameMain mGame = CreateGame("issue6dlg");
 
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
 		Prime31.GoogleIAB.TestPurchaseSucceeds = false;
-	}
-
-	private static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!done() && DateTime.Now < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
-
-	private static GameObject Find(GameObject parent, string name)
-	{
-		foreach (Transform t in parent.GetComponentsInChildren<Transform>())
-		{
-			if (t.gameObject.name == name && t.gameObject.activeInHierarchy)
-			{
-				return t.gameObject;
-			}
-		}
-		return null;
 	}
 
 	private static void SetDate(GameObject dialog, string year, string month, string day)
@@ -74,20 +36,20 @@ public class Issue6DialogTests : IDisposable
 		EngineHost.RunFrames(30);
 
 		SetDate(go, "", "3", "7");
-		UICamera.Tap(Find(go, "AgeButton"));
+		Tap(go, "AgeButton");
 		EngineHost.RunFrames(30);
 		GameObject error = Find(go, "Map_destroy_Dialog");
 		Assert.NotNull(error);
 		Assert.Null(Find(go, "Age2_Dialog"));
-		UICamera.Tap(Find(error, "ButtonPositive"));
+		Tap(error, "ButtonPositive");
 		EngineHost.RunFrames(60);
 
 		SetDate(go, "1985", "3", "7");
-		UICamera.Tap(Find(go, "AgeButton"));
+		Tap(go, "AgeButton");
 		EngineHost.RunFrames(30);
 		GameObject confirm = Find(go, "Age2_Dialog");
 		Assert.NotNull(confirm);
-		UICamera.Tap(Find(confirm, "ButtonPositive"));
+		Tap(confirm, "ButtonPositive");
 		EngineHost.RunFrames(90);
 		Assert.Equal("19850307", got);
 		Assert.True(go == null);
@@ -125,15 +87,9 @@ public class Issue6DialogTests : IDisposable
 	[Fact]
 	public void PurchaseCancelledByStoreShowsCancelAndReturnsToList()
 	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		GameServer server = new GameServer();
-		server.Start(port);
+		GameServer server = StartServer(new GameServer());
 		try
 		{
-			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
 			mGame.mPlayer = new Player();
 			UserDataInfo.Instance.ReCreateAuthKey(false);
 			mGame.InitNetwork();
@@ -174,7 +130,7 @@ public class Issue6DialogTests : IDisposable
 			EngineHost.RunFrames(30);
 			Assert.Equal(Localization.Get("Purchase cancel"), Find(message, "Desc").GetComponent<UILabel>().text);
 
-			UICamera.Tap(Find(message, "ButtonPositive"));
+			Tap(message, "ButtonPositive");
 			EngineHost.RunFrames(60);
 			Assert.True(message == null);
 			// back on the list: another tap starts a new check

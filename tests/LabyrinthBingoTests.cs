@@ -13,6 +13,8 @@ public class LabyrinthBingoTests
 	public LabyrinthBingoTests()
 	{
 		EngineHost.Reset();
+		// atlases loaded by earlier tests went with their scene
+		ResourceManager.UnloadImageAll(true);
 		mDir = Path.Combine(Path.GetTempPath(), "laby_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(mDir);
 		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
@@ -226,13 +228,7 @@ public class LabyrinthBingoTests
 		Assert.Null(Find(first.gameObject, "Fukidashi"));
 		Assert.IsType<EventLabyrinthCourseLine>(page.GetLine(100));
 
-		bool done = false;
-		page.StartCoroutine(Wrap(page.UnlockCourse(200), () => done = true));
-		for (int i = 0; i < 600 && !done; i++)
-		{
-			EngineHost.RunFrame();
-		}
-		Assert.True(done);
+		RunRoutine(page, page.UnlockCourse(200));
 		Assert.Equal(Player.STAGE_STATUS.UNLOCK, second.Mode);
 		Assert.Null(Find(second.gameObject, "Fukidashi"));
 	}
@@ -241,5 +237,171 @@ public class LabyrinthBingoTests
 	{
 		yield return a_routine;
 		a_done();
+	}
+
+	// Records the messages the cockpit's buttons send to the game state's object.
+	private class StateMessages : MonoBehaviour
+	{
+		public List<string> Got = new List<string>();
+		private void OnRestartCourse() { Got.Add("OnRestartCourse"); }
+		private void OnRewardList() { Got.Add("OnRewardList"); }
+		private void OnReLotteryButtonPushed() { Got.Add("OnReLotteryButtonPushed"); }
+	}
+
+	// The cockpit shows how many gems are still wanted for the next reward; stage select shows the
+	// restart and back-to-course buttons, course select the back-to-map button; restart and reward
+	// list go to the state.
+	[Fact]
+	public void LabyrinthCockpitShowsTheGemsSwitchesModesAndSendsItsButtonsOn()
+	{
+		PlayerEventData data = StartLabyrinth();
+		data.LabyrinthData.JewelAmount = 80;
+		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
+		StateMessages got = state.gameObject.AddComponent<StateMessages>();
+		GameObject root = Find(mGame.mRoot.gameObject, "CockpitRoot");
+		// the shipped rewards come at 50, 150 and 300 gems: 70 more for the next
+		Assert.Equal(string.Format(Localization.Get("Labyrinth_CharacterIncentive_02"), 70), Find(Find(root, "Progress"), "Label").GetComponent<UILabel>().text);
+		Assert.False(Find(root, "Restart").activeSelf);
+		Assert.True(Find(root, "Back").activeSelf);
+
+		state.Cockpit.SetStageSelectMode(true);
+		Assert.True(Find(root, "Restart").activeSelf);
+		Assert.True(Find(root, "Back2").activeSelf);
+		Assert.False(Find(root, "Back").activeSelf);
+		UICamera.Tap(Find(root, "Restart"));
+		UICamera.Tap(Find(root, "RewardImage"));
+		EngineHost.RunFrames(2);
+		Assert.Equal(new List<string> { "OnRestartCourse", "OnRewardList" }, got.Got);
+
+		state.Cockpit.SetCourseSelectMode();
+		Assert.False(Find(root, "Restart").activeSelf);
+		Assert.False(Find(root, "Back2").activeSelf);
+		Assert.True(Find(root, "Back").activeSelf);
+	}
+
+	// An animation of a_frames frames whose part "change_btnXX_Mroot" is where the clear ends,
+	// read from a resources folder of the test's own under the key a_key.
+	private SsAnimation LoadTestAnimation(string a_key, int a_frames)
+	{
+		string folder = Path.Combine(mDir, "Resources");
+		Directory.CreateDirectory(Path.Combine(folder, "SsAnimations"));
+		File.WriteAllText(Path.Combine(folder, "SsAnimations", a_key + "_ssa.json"),
+			"{\"EndFrame\": " + a_frames + ", \"PartList\": [ { \"Name\": \"change_btnXX_Mroot\" } ] }");
+		Res.ResSsAnimationDict[a_key] = new Res.SsAnimDictInfo("SsAnimations/" + a_key + "_ssa", "", false);
+		string shipped = EngineHost.ResourcesFolder;
+		EngineHost.ResourcesFolder = folder;
+		SsAnimation anime = ResourceManager.LoadSsAnimation(a_key).SsAnime;
+		EngineHost.ResourcesFolder = shipped;
+		return anime;
+	}
+
+	private static void RunRoutine(MonoBehaviour a_owner, System.Collections.IEnumerator a_routine)
+	{
+		bool done = false;
+		a_owner.StartCoroutine(Wrap(a_routine, () => done = true));
+		for (int i = 0; i < 600 && !done; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.True(done);
+	}
+
+	// A stage button stops on the lock frame, loops open, stops cleared; a reserved change keeps the
+	// old look until ClearProcess / UnlockProcess plays it.
+	[Fact]
+	public void LabyrinthStageButtonShowsItsStatusAndPlaysClearAndUnlock()
+	{
+		StartLabyrinth();
+		mGame.mPlayer.Data.CurrentSeries = Def.SERIES.SM_EV;
+		SsAnimation anime = LoadTestAnimation("TEST_LABYRINTH_STAGEBUTTON", 60);
+		anime.PartList[0].UserDataKeys[5] = "CLEAR_FINISH";
+		JALTAROImage atlas = ResourceManager.LoadImage("EVENTLABYRINTH").Image;
+		Func<Player.STAGE_STATUS, EventLabyrinthButton.StatusChangeType, EventLabyrinthButton> make = (status, change) =>
+		{
+			EventLabyrinthButton b = Util.CreateGameObject("Stage", mGame.mAnchor.gameObject).AddComponent<EventLabyrinthButton>();
+			b.SetStatusTypeReserved(change);
+			b.Init(Vector3.zero, 1f, Def.GetStageNo(1, 0), 0, status, atlas, "TEST_LABYRINTH_STAGEBUTTON");
+			return b;
+		};
+		EventLabyrinthButton locked = make(Player.STAGE_STATUS.LOCK, EventLabyrinthButton.StatusChangeType.NONE);
+		EventLabyrinthButton open = make(Player.STAGE_STATUS.UNLOCK, EventLabyrinthButton.StatusChangeType.NONE);
+		EventLabyrinthButton cleared = make(Player.STAGE_STATUS.CLEAR, EventLabyrinthButton.StatusChangeType.NONE);
+		EngineHost.RunFrames(2);
+		Assert.Equal(EventLabyrinthButton.FRAME_LOCK, (int)locked._sprite.AnimFrame);
+		Assert.False(locked._sprite.IsPlaying());
+		Assert.True(open._sprite.IsPlaying());
+		Assert.True(open._sprite.AnimFrame >= EventLabyrinthButton.FRAME_UNLOCK_LOOP);
+		Assert.Equal(EventLabyrinthButton.FRAME_CLEAR_STOP, (int)cleared._sprite.AnimFrame);
+
+		EventLabyrinthButton toClear = make(Player.STAGE_STATUS.CLEAR, EventLabyrinthButton.StatusChangeType.TO_CLEAR);
+		Assert.Equal(EventLabyrinthButton.FRAME_CLEAR, (int)toClear._sprite.AnimFrame);
+		RunRoutine(toClear, toClear.ClearProcess());
+		Assert.Equal(EventLabyrinthButton.FRAME_CLEAR_STOP, (int)toClear._sprite.AnimFrame);
+		Assert.False(toClear._sprite.IsPlaying());
+
+		EventLabyrinthButton toOpen = make(Player.STAGE_STATUS.UNLOCK, EventLabyrinthButton.StatusChangeType.TO_UNLOCK);
+		Assert.Equal(EventLabyrinthButton.FRAME_LOCK, (int)toOpen._sprite.AnimFrame);
+		RunRoutine(toOpen, toOpen.UnlockProcess());
+		Assert.True(toOpen._sprite.IsPlaying());
+		Assert.True(toOpen._sprite.AnimFrame >= EventLabyrinthButton.FRAME_UNLOCK_LOOP);
+	}
+
+	// Both course map parts build the accessory, the road block before stage 3, the mask and the
+	// spawner, which sends out a moving object after about five seconds.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void LabyrinthMapPartsBuildAccessoriesRoadBlocksMasksAndSpawners(bool a_partB)
+	{
+		StartLabyrinth();
+		mGame.mPlayer.Data.CurrentSeries = Def.SERIES.SM_EV;
+		foreach (string key in new string[] { "MAP_EV4_ACCESSORY_1", "MAP_EV4_ACCESSORY_1_TAP", "MAP_EV4_ACCESSORY_1_TAPLOCK", "MAP_EV4_ACCESSORY_1_LOCK",
+			"MAP_EV4_ROADBLOCK", "MAP_EV4_ROADBLOCK_UNLOCK", "MAP_EV4_ROADBLOCK_UNLOCKED", "MAP_EV4_MASK_1", "MAP_MOVE_EV4_1_bird" })
+		{
+			Res.ResSsAnimationDict[key] = new Res.SsAnimDictInfo("SsAnimations/" + key + "_ssa", "", false);
+		}
+		mGame.mMapAccessoryData.Add(new AccessoryData { Index = 901, Series = Def.SERIES.SM_EV, EventID = 4, CourseID = 0, AnimeLayerName = "acc1" });
+		GameStateSMMapBase state = StartState<GameStateSMMapBase>(4);
+
+		SMMapSsData route = new SMMapSsData();
+		route.MapAccessoryPosList["accessory_acc1_0"] = new SsMapEntity { Name = "accessory_acc1", AnimeKey = "acc1", Scale = Vector3.one, EnableDisplay = true };
+		route.MapRBPosList["rb_3_0"] = new SsMapEntity { Name = "rb_3", AnimeKey = "3", Scale = Vector3.one };
+		route.MapMaskList["mask_a_0"] = new SsMapEntity { Name = "mask_a", AnimeKey = "a", Scale = Vector3.one };
+		route.MapMoveObjectPosList["move_bird_0"] = new SsMapEntity { Name = "move_bird", AnimeKey = "bird", Scale = Vector3.one };
+		GameObject go = Util.CreateGameObject("MapGO1", state.MapPageRoot);
+		SMMapPart part = a_partB ? (SMMapPart)go.AddComponent<SMEventLabyrinthPartB>() : go.AddComponent<SMEventLabyrinthPartA>();
+		part.SetGameState(state, null, state.EventPageData);
+		part.Init(Def.SERIES.SM_EV, 0, Vector3.one, null, null, null, null, true, true);
+		RunRoutine(part, part.Active(route, 0, false));
+		Assert.False(part.IsActivating);
+		Assert.Single(go.GetComponentsInChildren<MapAccessory>());
+		Assert.Single(go.GetComponentsInChildren<MapRoadBlock>());
+		Assert.Single(go.GetComponentsInChildren<MapMask>());
+		EngineHost.RunFrames(400);
+		Assert.NotNull(Find(state.MapPageRoot, "MovableObject"));
+	}
+
+	// The bingo state's cockpit shows the total bingo count in two digits and the re-lottery button,
+	// which goes to the state while enabled.
+	[Fact]
+	public void BingoCockpitShowsTheTotalBingoCountAndTheReLotteryButton()
+	{
+		GameStateEventBingo state = StartState<GameStateEventBingo>(5);
+		StateMessages got = state.gameObject.AddComponent<StateMessages>();
+		GameObject root = Find(mGame.mRoot.gameObject, "CockpitRoot");
+		Assert.Equal("event01_num0", Find(root, "Mole1").GetComponent<UISprite>().spriteName);
+		Assert.Null(Find(root, "Mole10"));
+
+		state.Cockpit.SetTotalBingoNum(23);
+		state.Cockpit.CreateEventTitleBoard();
+		EngineHost.RunFrames(2);
+		Assert.Equal("event01_num3", Find(root, "Mole1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("event01_num2", Find(root, "Mole10").GetComponent<UISprite>().spriteName);
+
+		UICamera.Tap(Find(root, "ReLottery"));
+		EngineHost.RunFrames(2);
+		Assert.Equal(new List<string> { "OnReLotteryButtonPushed" }, got.Got);
+		state.Cockpit.UpdateReLotteryButton(false);
+		Assert.False(Find(root, "ReLottery").GetComponent<BoxCollider>().enabled);
 	}
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The shop: buying a shop item with gems, the booster message, the gem sale and the series button.
 [Collection("Engine")]
@@ -17,15 +15,7 @@ public class ShopTests : IDisposable
 
 	public ShopTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "shop_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame = CreateGame("shop");
 		mGame.mPlayer = new Player();
 		for (int i = 0; i <= (int)Def.BOOSTER_KIND.ALL_CRUSH; i++)
 		{
@@ -44,44 +34,9 @@ public class ShopTests : IDisposable
 
 	private void StartServer(int a_freeGem)
 	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		mServer = new GameServer();
-		mServer.StartFreeGem = a_freeGem;
-		mServer.Start(port);
-		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
+		mServer = TestScene.StartServer(new GameServer { StartFreeGem = a_freeGem });
 		UserDataInfo.Instance.ReCreateAuthKey(false);
 		mGame.InitNetwork();
-	}
-
-	private static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!done() && DateTime.Now < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
-
-	private static GameObject Find(GameObject parent, string name)
-	{
-		foreach (Transform t in parent.GetComponentsInChildren<Transform>())
-		{
-			if (t.gameObject.name == name && t.gameObject.activeInHierarchy)
-			{
-				return t.gameObject;
-			}
-		}
-		return null;
-	}
-
-	private static string Text(GameObject parent, string name)
-	{
-		return Find(parent, name).GetComponent<UILabel>().text;
 	}
 
 	// A sale item of 30 gems holding 3 wave bombs, 2 left to buy, on sale for one more day.
@@ -121,13 +76,13 @@ public class ShopTests : IDisposable
 		Assert.StartsWith("Sale ends " + DateTime.Now.AddDays(1).Month + "/" + DateTime.Now.AddDays(1).Day, Text(go, "RedDesc"));
 		Assert.NotNull(Find(Find(go, "BoosterBoardIn"), "ItemIcon"));
 
-		UICamera.Tap(Find(go, "BuyButton"));
+		Tap(go, "BuyButton");
 		GameObject confirm = null;
 		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog")) != null);
 		EngineHost.RunFrames(30);
 		Assert.Equal("Use 30 gems?", Text(confirm, "Desc"));
 		GameMain.mBuyItemCheckDone = false;
-		UICamera.Tap(Find(confirm, "ButtonPositive"));
+		Tap(confirm, "ButtonPositive");
 		GameObject result = null;
 		RunUntil(() => (result = Find(mGame.mAnchor.gameObject, "TuxedDialog")) != null);
 		Assert.True(GameMain.mBuyItemSucceed);
@@ -138,7 +93,7 @@ public class ShopTests : IDisposable
 		Assert.Contains("PurchaseItemCount", File.ReadAllText(Path.Combine(Application.persistentDataPath, Constants.SAVE_FILE)));
 
 		EngineHost.RunFrames(30);
-		UICamera.Tap(Find(result, "ButtonPositive"));
+		Tap(result, "ButtonPositive");
 		RunUntil(() => closed.Count == 1);
 		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.BUY_COMPLETE, closed[0]);
 	}
@@ -166,18 +121,18 @@ public class ShopTests : IDisposable
 		BuyBoosterDialog dialog = OpenBuyBooster(out go, closed);
 		GameMain.mBuyItemCheckDone = false;
 
-		UICamera.Tap(Find(go, "BuyButton"));
+		Tap(go, "BuyButton");
 		GameObject confirm = null;
 		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "ConfirmDialog")) != null);
 		EngineHost.RunFrames(30);
 		Assert.Null(Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog"));
 		Assert.Equal(Localization.Get("NoMoreSD_Desc"), Text(confirm, "Desc"));
-		UICamera.Tap(Find(confirm, "ButtonPositive"));
+		Tap(confirm, "ButtonPositive");
 		GameObject shop = null;
 		RunUntil(() => (shop = Find(mGame.mAnchor.gameObject, "PurchaseFullDialog")) != null && Find(shop, "BuyButton@gem_sd1") != null && !shop.GetComponent<PurchaseDialog>().GetBusy());
 		EngineHost.RunFrames(10);
 
-		UICamera.Tap(Find(shop, "ButtonCancel"));
+		Tap(shop, "ButtonCancel");
 		RunUntil(() => shop == null);
 		EngineHost.RunFrames(10);
 		Assert.Equal(10, mGame.mPlayer.Dollar);
@@ -185,7 +140,7 @@ public class ShopTests : IDisposable
 		Assert.Empty(mServer.Users[mGame.mPlayer.UUID].Items);
 		Assert.Equal(0, mGame.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.WAVE_BOMB));
 		// back on the item: cancel closes it
-		UICamera.Tap(Find(go, "ButtonCancel"));
+		Tap(go, "ButtonCancel");
 		RunUntil(() => closed.Count == 1);
 		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.CANCEL, closed[0]);
 	}
@@ -202,7 +157,7 @@ public class ShopTests : IDisposable
 		dialog.SetClosedCallback((k, c) => got.Add(k + " " + c));
 		EngineHost.RunFrames(40);
 		Assert.Equal("use9", Text(go, "Desc"));
-		UICamera.Tap(Find(go, "Enter"));
+		Tap(go, "Enter");
 		RunUntil(() => got.Count == 1);
 		Assert.Equal("BLOCK_CRUSH False", got[0]);
 
@@ -214,7 +169,7 @@ public class ShopTests : IDisposable
 		EngineHost.RunFrames(40);
 		Assert.Equal("cannot use1", Text(go, "Desc"));
 		Assert.Null(Find(go, "Enter"));
-		UICamera.Tap(Find(go, "ButtonCancel"));
+		Tap(go, "ButtonCancel");
 		RunUntil(() => got.Count == 2);
 		Assert.Equal(new[] { "trigger", "WAVE_BOMB True" }, got);
 	}
@@ -242,7 +197,7 @@ public class ShopTests : IDisposable
 			Assert.Equal("Gem sale until 5/3 09:05", Text(go, "Title"));
 			Assert.NotNull(Find(go, "Banner"));
 			Assert.Equal(PurchaseManager.instance.GetItemFromKIND(PItem.KIND.SD1).FormattedPrice, Text(go, "Price"));
-			UICamera.Tap(Find(go, button));
+			Tap(go, button);
 			RunUntil(() => go == null);
 		}
 		Assert.Equal(new[] { CampaignDialog.SELECT_ITEM.POSITIVE, CampaignDialog.SELECT_ITEM.NEGATIVE }, got);
@@ -258,10 +213,10 @@ public class ShopTests : IDisposable
 		button.SetCallback(s => got.Add(s));
 		RunUntil(() => button.IsLoaded);
 		button.SetEnable(false);
-		UICamera.Tap(Find(button.gameObject, "JellyButton"));
+		Tap(button.gameObject, "JellyButton");
 		Assert.Empty(got);
 		button.SetEnable(true);
-		UICamera.Tap(Find(button.gameObject, "JellyButton"));
+		Tap(button.gameObject, "JellyButton");
 		Assert.Equal(new[] { Def.SERIES.SM_S }, got);
 	}
 }

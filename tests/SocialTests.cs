@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // Friends, SNS login, invitation, screenshot and induction dialogs, opened under the UI anchor as
 // DialogBase dialogs are. The device has no SNS account (signed out).
@@ -14,24 +12,14 @@ using Xunit;
 public class SocialTests : IDisposable
 {
 	private readonly GameMain mGame;
-	private readonly string mDir;
 
 	public SocialTests()
 	{
-		EngineHost.Reset();
-		mDir = Path.Combine(Path.GetTempPath(), "social_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
+		mGame = CreateGame("social");
 		// The scene's "Network" object holds the SNS services and the network base.
 		GameObject network = new GameObject("Network");
 		network.AddComponent<SocialManager>();
 		network.AddComponent<Network>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
 		for (int i = 0; i < 3; i++)
 		{
 			CompanionData c = new CompanionData();
@@ -45,31 +33,6 @@ public class SocialTests : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
-	}
-
-	private static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
-	private static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!done() && DateTime.Now < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
-
-	private T Open<T>(string a_name) where T : DialogBase
-	{
-		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
 	}
 
 	private static List<string> Labels(GameObject a_root, string a_name)
@@ -101,7 +64,7 @@ public class SocialTests : IDisposable
 		AddFriend(2, "New", 300, 2);
 		AddFriend(3, "Mid", 200, 0);
 
-		FriendListDialog dialog = Open<FriendListDialog>("FriendListDialog");
+		FriendListDialog dialog = Open<FriendListDialog>();
 		EngineHost.RunFrames(60);
 
 		Assert.Equal(new[] { "New", "Mid", "Old" }, Labels(dialog.gameObject, "UserName"));
@@ -131,7 +94,7 @@ public class SocialTests : IDisposable
 			mGame.InitNetwork();
 			AddFriend(501, "Pal", 100, 0);
 
-			FriendListDialog dialog = Open<FriendListDialog>("FriendListDialog");
+			FriendListDialog dialog = Open<FriendListDialog>();
 			EngineHost.RunFrames(60);
 			UICamera.Tap(dialog.GetComponentsInChildren<UIButton>().First(b => b.name == "RemoveButton").gameObject);
 			EngineHost.RunFrames(60);
@@ -169,7 +132,7 @@ public class SocialTests : IDisposable
 	{
 		mGame.mPlayer.Data.LastUsedIcon = 2;
 		mGame.mPlayer.Data.PlayerIcon = 10001;
-		IconSettingDialog dialog = Open<IconSettingDialog>("IconSettingDialog");
+		IconSettingDialog dialog = Open<IconSettingDialog>();
 		EngineHost.RunFrames(60);
 
 		UICamera.Tap(dialog.transform.Find("FaceBookButton").gameObject);
@@ -192,10 +155,10 @@ public class SocialTests : IDisposable
 	public void ScreenShotDialogShowsTheImageAndTheUploadError()
 	{
 		Texture2D shot = new Texture2D(90, 160);
-		string path = Path.Combine(mDir, "shot.png");
+		string path = Path.Combine(Application.persistentDataPath, "shot.png");
 		File.WriteAllBytes(path, shot.EncodeToPNG());
 
-		ScreenShotDialog dialog = Util.CreateGameObject("ScreenShotDialog", mGame.mAnchor.gameObject).AddComponent<ScreenShotDialog>();
+		ScreenShotDialog dialog = Open<ScreenShotDialog>();
 		dialog.Path = path;
 		EngineHost.RunFrames(60);
 
@@ -215,7 +178,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void InviteDialogOnSignedOutDeviceShowsTheInviteError()
 	{
-		InviteDialog dialog = Open<InviteDialog>("InviteDialog");
+		InviteDialog dialog = Open<InviteDialog>();
 		EngineHost.RunFrames(60);
 
 		UICamera.Tap(dialog.transform.Find("FacebookButton").gameObject);
@@ -230,9 +193,9 @@ public class SocialTests : IDisposable
 	{
 		int facebook = 0;
 		int ranking = 0;
-		FacebookInductionDialog fb = Open<FacebookInductionDialog>("FacebookInductionDialog");
+		FacebookInductionDialog fb = Open<FacebookInductionDialog>();
 		fb.Init(() => facebook++, null);
-		RankingInductionDialog rk = Open<RankingInductionDialog>("RankingInductionDialog");
+		RankingInductionDialog rk = Open<RankingInductionDialog>();
 		rk.Init(() => ranking++, null, RankingInductionDialog.TYPE.LUXURY);
 		EngineHost.RunFrames(60);
 
@@ -255,10 +218,9 @@ public class SocialTests : IDisposable
 		server.Users[500] = me;
 		server.Users[501] = new GameServer.User { UUID = 501, HiveId = 501, NickName = "Pal" };
 		server.Users[502] = new GameServer.User { UUID = 502, HiveId = 502, NickName = "Newcomer" };
-		server.Start(FreePort());
+		StartServer(server);
 		try
 		{
-			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
 			mGame.mPlayer.Data.UUID = 500;
 			mGame.mPlayer.Data.HiveId = 500;
 			mGame.InitNetwork();
@@ -298,7 +260,7 @@ public class SocialTests : IDisposable
 			ranking.Add(new StageRankingData { uuid = 600 + i, iconid = 0, nickname = names[i], clr_score = 9000 - i * 1000 });
 		}
 
-		SocialRankingWindow window = Util.CreateGameObject("SocialRankingWindow", mGame.mAnchor.gameObject).AddComponent<SocialRankingWindow>();
+		SocialRankingWindow window = Open<SocialRankingWindow>();
 		window.Init((int)Def.SERIES.SM_FIRST, 100, ranking, false);
 		EngineHost.RunFrames(60);
 

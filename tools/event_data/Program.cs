@@ -7,7 +7,8 @@ using System.IO;
 	@brief	ラリー(イベント 1)、ラリー2(イベント 2)、スター(イベント 3)の最小のイベントデータを作る。
 			SMEventPageData をコードで組み立て、SMEventPageData.Serialize で
 			src/Data/Resources/Data/EventData_<番号>.bin に書く(4 ステージ、ステージ 3 の前にロードブロック、
-			星 3/6/12 個の報酬)。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
+			星 3/6/12 個の報酬)。コース 0 のマップのルート(MapRoute_EV<番号>_0.bin)も
+			SMMapSsData.Deserialize の形で書く。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
 */
 //------------------------------------------------------------------------------
 public static class Program
@@ -80,6 +81,62 @@ public static class Program
 		using (JALTAROFileBinaryWriter w = new JALTAROFileBinaryWriter(path))
 		{
 			d.Serialize(w);
+		}
+		Console.WriteLine(path);
+		WriteRoute(Path.Combine(dir, "MapRoute_EV" + d.EventID + "_0.bin"));
+	}
+
+	// コース 0 のマップ 1 枚: ステージ 1～4 を下から上へ、ステージ 2～4 へのライン、ステージ 3 の前の
+	// イベントのロードブロック、看板 1 つ。他の置き物は無し
+	static void WriteRoute(string path)
+	{
+		using (JALTAROFileBinaryWriter w = new JALTAROFileBinaryWriter(path))
+		{
+			// マップの倍率
+			w.WriteInt(1);
+			w.WriteInt(0); w.WriteFloat(1f); w.WriteFloat(1f);
+			// CP
+			w.WriteInt(0);
+			// ステージ(キー、順番、x, y, z、マップ番号、数)
+			w.WriteInt(4);
+			for (int i = 1; i <= 4; i++)
+			{
+				w.WriteUTF("stage_" + i, false); w.WriteUTF(i.ToString(), false);
+				w.WriteFloat(0f); w.WriteFloat(-450f + 200f * i); w.WriteFloat(0f);
+				w.WriteShort(0); w.WriteInt(i);
+			}
+			// アクセサリ、ロードブロック: 無し
+			w.WriteInt(0);
+			w.WriteInt(0);
+			// イベントのロードブロック(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度)
+			w.WriteInt(1);
+			w.WriteUTF("erb_3", false); w.WriteUTF("3", false);
+			w.WriteFloat(0f); w.WriteFloat(50f); w.WriteFloat(0f);
+			w.WriteShort(0); w.WriteInt(5);
+			w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(0f);
+			// マップ切り替え、置き物、エミッタ、動く物、迷子、シルエット: 無し
+			for (int i = 0; i < 6; i++)
+			{
+				w.WriteInt(0);
+			}
+			// 看板(キー、順番、x, y、マップ番号、数、倍率 x, y)
+			w.WriteInt(1);
+			w.WriteUTF("sign_1", false); w.WriteUTF("1", false);
+			w.WriteFloat(150f); w.WriteFloat(-250f);
+			w.WriteShort(0); w.WriteInt(6);
+			w.WriteFloat(1f); w.WriteFloat(1f);
+			// エピソード: 無し
+			w.WriteInt(0);
+			// ライン(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度、始まりと終わり)
+			w.WriteInt(3);
+			for (int i = 2; i <= 4; i++)
+			{
+				w.WriteUTF("line_" + i, false); w.WriteUTF(i.ToString(), false);
+				w.WriteFloat(0f); w.WriteFloat(-550f + 200f * i); w.WriteFloat(0f);
+				w.WriteShort(0); w.WriteInt(6 + i);
+				w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(90f);
+				w.WriteUTF((i - 1).ToString(), false); w.WriteUTF(i.ToString(), false);
+			}
 		}
 		Console.WriteLine(path);
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -45,6 +46,15 @@ public static class Program
 				s.Difficulty = main;
 				labyrinth.AddLabyrinthStageData(s);
 			}
+		}
+		// 報酬は集めた宝石 50, 150, 300 個で(報酬はラリーのまま)
+		List<SMEventRewardSetting> rewards = new List<SMEventRewardSetting>(labyrinth.EventRewardList.Values);
+		labyrinth.EventRewardList.Clear();
+		int[] gems = { 50, 150, 300 };
+		for (int i = 0; i < rewards.Count && i < gems.Length; i++)
+		{
+			rewards[i].TotalNum = gems[i];
+			labyrinth.AddEventRewardData(rewards[i]);
 		}
 		labyrinth.CharacterMapSetting.CharacterGetNum_1 = 100;
 		labyrinth.CharacterMapSetting.CharacterGetNum_2 = 200;
