@@ -5,7 +5,7 @@
 //   tap PATH  a touch on the named object (its NGUI click handlers run)
 //   tree      print the active objects with their label texts and sprite names
 //   quit
-// With no input it runs a fixed number of frames and exits.
+// With no input it runs a fixed number of frames, prints the tree and exits.
 using System;
 using System.IO;
 using System.Text;
@@ -25,6 +25,7 @@ public static class Program
 		if (Console.IsInputRedirected && Console.In.Peek() < 0)
 		{
 			Frames(DEFAULT_FRAMES);
+			Console.Write(Tree());
 			return 0;
 		}
 		string line;

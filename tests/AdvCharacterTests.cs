@@ -17,10 +17,7 @@ public class AdvCharacterTests
 	// Weapon 1: +50 HP, +20 ATK, +10 DEF. Exp to leave level 1, 2: 10, 30.
 	public AdvCharacterTests()
 	{
-		EngineHost.Reset();
-		mDir = Path.Combine(Path.GetTempPath(), "advchara_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
+		mDir = TestScene.Reset("advchara");
 		mGame = new GameObject("GameMain").AddComponent<GameMain>();
 
 		mGame.mAdvRaritysData = new List<AdvRarityData>();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +10,7 @@ public class AdvDataTests
 
 	public AdvDataTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "advdata_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
+		TestScene.Reset("advdata");
 		mGame = new GameObject("GameMain").AddComponent<GameMain>();
 	}
 

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,10 +8,7 @@ public class AdvEnemyManagerTests
 	[Fact]
 	public void SetEnemysTargetAndTotalHpFallsAfterHit()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "advenemy_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
+		TestScene.Reset("advenemy");
 		GameMain game = new GameObject("GameMain").AddComponent<GameMain>();
 		game.mRoot = new GameObject("UIRoot").AddComponent<UIRoot>();
 

@@ -1,7 +1,7 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The debug menu: DebugDialog's pages, its parameter rows and the monitor, through the real code.
 [Collection("Engine")]
@@ -11,22 +11,13 @@ public class DebugTests
 
 	public DebugTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "debug_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Camera", root).AddComponent<Camera>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame = CreateGame("debug");
+		mGame.mCamera = Util.CreateGameObject("Camera", mGame.mRoot.gameObject).AddComponent<Camera>();
 	}
 
 	private DebugDialog OpenDialog(int page)
 	{
-		DebugDialog dialog = Util.CreateGameObject("DebugDialog", mGame.mAnchor.gameObject).AddComponent<DebugDialog>();
+		DebugDialog dialog = Open<DebugDialog>();
 		EngineHost.RunFrames(30);
 		Assert.False(dialog.GetBusy());
 		if (page != 0)
@@ -169,17 +160,6 @@ public class DebugTests
 		Assert.Equal("TITLE", gsm.mGameState.mNextGameStateKey);
 	}
 
-	internal static bool RunUntil(Func<bool> a_done, int a_max = 3000)
-	{
-		for (int i = 0; i < a_max; i++)
-		{
-			if (a_done()) return true;
-			EngineHost.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return a_done();
-	}
-
 	[Fact]
 	public void AbVersionReadsTwoAndCanBeSet()
 	{
@@ -198,45 +178,21 @@ public class DebugBootTests
 	[Fact]
 	public void LogoGoesToDebugStateWhichShowsDebugDialog()
 	{
-		GameServer server = new GameServer();
-		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		server.Start(port);
-		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
+		GameServer server = StartServer(new GameServer());
 		GameMain.USE_DEBUG_STATE = true;
 		try
 		{
-			EngineHost.Reset();
-			string dir = Path.Combine(Path.GetTempPath(), "debugstate_" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			string data = Path.Combine(AppContext.BaseDirectory, "Data");
-			EngineHost.SetFolders(data, dir, dir, data);
-			EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
-			GameMain.IsLoaded = false;
-			GameObject root = new GameObject("UI Root");
-			root.AddComponent<UIRoot>();
-			GameObject camera = Util.CreateGameObject("Camera", root);
-			Camera cam = camera.AddComponent<Camera>();
-			camera.AddComponent<UICamera>();
-			Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
-			GameObject game = new GameObject("GameStateManager");
-			game.AddComponent<GameMain>();
-			GameStateManager gsm = game.AddComponent<GameStateManager>();
-
-			Assert.True(DebugTests.RunUntil(() => GameObject.Find("Attention") != null && GameObject.Find("Attention").activeInHierarchy
-				&& GameObject.Find("Attention").GetComponent<UISprite>().spriteName != null, 200));
+			GameStateManager gsm = CreateStart(NewFolder("debugstate"));
+			RunUntil(() => GameObject.Find("Attention") != null && GameObject.Find("Attention").activeInHierarchy
+				&& GameObject.Find("Attention").GetComponent<UISprite>().spriteName != null, 200);
 			// a finger on the caution screen, until it goes
 			for (int i = 0; i < 10 && GameObject.Find("Attention") != null && GameObject.Find("Attention").activeInHierarchy; i++)
 			{
-				EngineHost.SetMouse(Vector3.zero, true);
-				EngineHost.RunFrame();
-				EngineHost.SetMouse(Vector3.zero, false);
-				EngineHost.RunFrames(30);
+				TapScreen();
+				EngineHost.RunFrames(29);
 			}
-			Assert.True(DebugTests.RunUntil(() => gsm.CurrentState == GameStateManager.GAME_STATE.DEBUG));
-			Assert.True(DebugTests.RunUntil(() => GameObject.Find("DebugDialog") != null && !GameObject.Find("DebugDialog").GetComponent<DebugDialog>().GetBusy()));
+			RunUntil(() => gsm.CurrentState == GameStateManager.GAME_STATE.DEBUG);
+			RunUntil(() => GameObject.Find("DebugDialog") != null && !GameObject.Find("DebugDialog").GetComponent<DebugDialog>().GetBusy());
 		}
 		finally
 		{

@@ -12,7 +12,7 @@ public class ResourceTests : IDisposable
 	public ResourceTests()
 	{
 		EngineHost.Reset();
-		mDir = Path.Combine(Path.GetTempPath(), "restest_" + Guid.NewGuid().ToString("N"));
+		mDir = TestScene.NewFolder("restest");
 		EngineHost.SetFolders(Path.Combine(mDir, "data"), Path.Combine(mDir, "persist"), Path.Combine(mDir, "cache"), Path.Combine(mDir, "stream"));
 		EngineHost.ResourcesFolder = Path.Combine(mDir, "res");
 	}

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -11,10 +10,7 @@ public class SaveLayerTests
 
 	public SaveLayerTests()
 	{
-		EngineHost.Reset();
-		mDir = Path.Combine(Path.GetTempPath(), "savelayer_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
+		mDir = TestScene.Reset("savelayer");
 		SetGameMainPlayer();
 		// UserBehavior keeps its loaded instance in a private static; start each test without it.
 		typeof(UserBehavior).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -1,10 +1,7 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The game's server client (GameMain Network_*, Server, Network, HttpAsync) against the server
 // stand-in on loopback.
@@ -15,10 +12,7 @@ public class ServerClientTests : IDisposable
 
 	public ServerClientTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "serverclient_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
+		Reset("serverclient");
 		mGame = new GameObject("GameMain").AddComponent<GameMain>();
 		mGame.mPlayer = new Player();
 		UserDataInfo.Instance.ReCreateAuthKey(false);
@@ -30,37 +24,12 @@ public class ServerClientTests : IDisposable
 		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
 	}
 
-	private static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
-	// runs frames until the flag is set (the answer comes back on the frame loop)
-	private static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!done() && DateTime.Now < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void UserAuthMakesUserThenGemCountComesFromServer()
 	{
-		GameServer server = new GameServer();
-		server.StartFreeGem = 25;
-		server.Start(FreePort());
+		GameServer server = StartServer(new GameServer { StartFreeGem = 25 });
 		try
 		{
-			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
-
 			Assert.True(mGame.Network_UserAuth());
 			RunUntil(() => GameMain.mUserAuthCheckDone);
 			Assert.True(GameMain.mUserAuthSucceed);

@@ -1,7 +1,7 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public class SnsTests : IDisposable
@@ -10,10 +10,7 @@ public class SnsTests : IDisposable
 
 	public SnsTests()
 	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "sns_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
+		Reset("sns");
 		GooglePlayGameServiceIF.SignedInForTest = false;
 
 		// The scene's "Network" object holds SocialManager; its Awake builds the services, its
@@ -25,15 +22,6 @@ public class SnsTests : IDisposable
 	public void Dispose()
 	{
 		GooglePlayGameServiceIF.SignedInForTest = false;
-	}
-
-	// Runs frames until the handler has answered (or gives up).
-	private static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 120 && !done(); i++)
-		{
-			EngineHost.RunFrame();
-		}
 	}
 
 	// On a device with no account, a Play Games login goes out as a request, the plug-in's failed

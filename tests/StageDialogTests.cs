@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public class StageDialogTests
@@ -10,36 +11,15 @@ public class StageDialogTests
 
 	public StageDialogTests()
 	{
-		EngineHost.Reset();
+		mGame = CreateGame("stage");
 		// Atlases cached by an earlier test died with its scene.
 		ResourceManager.UnloadImageAll(true);
-		string dir = Path.Combine(Path.GetTempPath(), "stage_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
 		// The stage being played, and the tables the dialogs read.
 		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.SCORE, BronzeScore = 1000, SilverScore = 5000, GoldScore = 20000 };
 		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
 		{
 			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "icon_" + kind, recommendMessage = "Tip" + kind });
 		}
-	}
-
-	private static GameObject Find(GameObject a_root, string a_name)
-	{
-		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
-		{
-			if (child.name == a_name)
-			{
-				return child.gameObject;
-			}
-		}
-		return null;
 	}
 
 	private PuzzleManager MakePuzzleManager(int a_score)
@@ -59,14 +39,14 @@ public class StageDialogTests
 	{
 		MakePuzzleManager(12345);
 		mGame.mPlayer.AddLifeCount(1);
-		FinishDialog dialog = Util.CreateGameObject("FinishDialog", mGame.mAnchor.gameObject).AddComponent<FinishDialog>();
+		FinishDialog dialog = Open<FinishDialog>();
 		int calls = 0;
 		FinishDialog.SELECT_ITEM got = (FinishDialog.SELECT_ITEM)(-1);
 		dialog.SetClosedCallback(i => { calls++; got = i; });
 		EngineHost.RunFrames(30);
-		Assert.Equal(12345, Find(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
+		Assert.Equal(12345, FindAny(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
 
-		UICamera.Tap(Find(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
 		Assert.Equal(expected, got);
@@ -77,25 +57,25 @@ public class StageDialogTests
 	public void FinishDialogOpensBuyHeartDialogOnRetryWithNoLives()
 	{
 		MakePuzzleManager(10);
-		FinishDialog dialog = Util.CreateGameObject("FinishDialog", mGame.mAnchor.gameObject).AddComponent<FinishDialog>();
+		FinishDialog dialog = Open<FinishDialog>();
 		int calls = 0;
 		dialog.SetClosedCallback(i => calls++);
 		EngineHost.RunFrames(30);
 
-		UICamera.Tap(Find(dialog.gameObject, "ButtonRetry"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonRetry"));
 		EngineHost.RunFrames(30);
 		BuyHeartDialog heart = mGame.mAnchor.GetComponentInChildren<BuyHeartDialog>();
 		Assert.NotNull(heart);
 		Assert.Equal(1, heart.Place);
 		// While the heart dialog is open, the map button is refused.
-		UICamera.Tap(Find(dialog.gameObject, "ButtonNo"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonNo"));
 		EngineHost.RunFrames(30);
 		Assert.Equal(0, calls);
 
-		UICamera.Tap(Find(heart.gameObject, "ButtonCancel"));
+		UICamera.Tap(FindAny(heart.gameObject, "ButtonCancel"));
 		EngineHost.RunFrames(60);
 		Assert.True(heart == null);
-		UICamera.Tap(Find(dialog.gameObject, "ButtonNo"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonNo"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
 	}
@@ -109,14 +89,14 @@ public class StageDialogTests
 			mGame.mCompanionData.Add(new CompanionData { index = i, iconName = "icon_chara" + i, maxLevel = 5 });
 		}
 		mGame.mPlayer.Data.CompanionLevel[2] = 1;
-		StageCharaDialog dialog = Util.CreateGameObject("StageCharaDialog", mGame.mAnchor.gameObject).AddComponent<StageCharaDialog>();
+		StageCharaDialog dialog = Open<StageCharaDialog>();
 		int calls = 0;
 		dialog.SetClosedCallback(i => calls++);
 		EngineHost.RunFrames(30);
 
-		Assert.Equal("icon_chara_question", Find(dialog.gameObject, "Icon_0").GetComponent<UISprite>().spriteName);
-		Assert.Equal("icon_chara2", Find(dialog.gameObject, "Icon_2").GetComponent<UISprite>().spriteName);
-		UICamera.Tap(Find(dialog.gameObject, "Icon_2"));
+		Assert.Equal("icon_chara_question", FindAny(dialog.gameObject, "Icon_0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_chara2", FindAny(dialog.gameObject, "Icon_2").GetComponent<UISprite>().spriteName);
+		UICamera.Tap(FindAny(dialog.gameObject, "Icon_2"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
 		Assert.Equal(2, dialog.SelectedPartnerNo);
@@ -202,12 +182,12 @@ public class StageDialogTests
 	[Fact]
 	public void ComboEffectShowsTheComboAndHidesItWhenFinished()
 	{
-		ComboEffect effect = Util.CreateGameObject("ComboEffect", mGame.mAnchor.gameObject).AddComponent<ComboEffect>();
+		ComboEffect effect = Open<ComboEffect>();
 		EngineHost.RunFrame();
 		effect.OnCombo(12);
-		Assert.True(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
-		Assert.True(Find(effect.gameObject, "Num1").GetComponent<UISprite>().enabled);
-		Assert.False(Find(effect.gameObject, "Num2").GetComponent<UISprite>().enabled);
+		Assert.True(FindAny(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+		Assert.True(FindAny(effect.gameObject, "Num1").GetComponent<UISprite>().enabled);
+		Assert.False(FindAny(effect.gameObject, "Num2").GetComponent<UISprite>().enabled);
 		EngineHost.RunFrames(5);
 		Assert.True(effect.transform.localScale.x > 1f);
 		EngineHost.RunFrames(30);
@@ -215,9 +195,9 @@ public class StageDialogTests
 
 		effect.OnComboFinished();
 		EngineHost.RunFrames(60);
-		Assert.True(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+		Assert.True(FindAny(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
 		EngineHost.RunFrames(40);
-		Assert.False(Find(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
+		Assert.False(FindAny(effect.gameObject, "Combo").GetComponent<UISprite>().enabled);
 	}
 
 	// The number steps by 10 while more than 10 away, then by 1, and lands on the target.
@@ -253,7 +233,7 @@ public class StageDialogTests
 		AddTileData();
 		mGame.mAccessoryData.Add(new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.HEART });
 		MakePuzzleManager(25000);
-		WinDialog dialog = Util.CreateGameObject("WinDialog", mGame.mAnchor.gameObject).AddComponent<WinDialog>();
+		WinDialog dialog = Open<WinDialog>();
 		dialog.Init(3, new SpecialSpawnData[]
 		{
 			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX0, Def.ITEM_CATEGORY.CONSUME, 1, Def.UNLOCK_TYPE.NONE, 0),
@@ -263,10 +243,10 @@ public class StageDialogTests
 		WinDialog.SELECT_ITEM got = (WinDialog.SELECT_ITEM)(-1);
 		dialog.SetClosedCallback(i => { calls++; got = i; });
 		EngineHost.RunFrames(30);
-		Assert.Equal(25000, Find(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
-		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX1, Find(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
+		Assert.Equal(25000, FindAny(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
+		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX1, FindAny(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
 		// Buttons wait for the animations.
-		UICamera.Tap(Find(dialog.gameObject, "ButtonNext"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonNext"));
 		EngineHost.RunFrames(150);
 		Assert.Equal(0, calls);
 
@@ -276,15 +256,15 @@ public class StageDialogTests
 			gold += sprite.spriteName == "star_gold" ? 1 : 0;
 		}
 		Assert.Equal(3, gold);
-		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX0, Find(dialog.gameObject, "Box0").GetComponent<UISprite>().spriteName);
-		Assert.Equal("icon_heart", Find(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX0, FindAny(dialog.gameObject, "Box0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_heart", FindAny(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
 		if (button == null)
 		{
 			dialog.OnBackKeyPress();
 		}
 		else
 		{
-			UICamera.Tap(Find(dialog.gameObject, button));
+			UICamera.Tap(FindAny(dialog.gameObject, button));
 		}
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
@@ -298,16 +278,16 @@ public class StageDialogTests
 	{
 		mGame.mFriendHelpEndTime = DateTimeUtil.Now().AddSeconds(2 * 3600 + 5 * 60 + 30);
 		mGame.mDailyEventEndTime = DateTimeUtil.Now().AddSeconds(610.5);
-		RemainTimeDialog dialog = Util.CreateGameObject("RemainTimeDialog", mGame.mAnchor.gameObject).AddComponent<RemainTimeDialog>();
+		RemainTimeDialog dialog = Open<RemainTimeDialog>();
 		EngineHost.RunFrames(30);
-		Assert.Equal("02:05", Find(Find(dialog.gameObject, "FriendHelp"), "LimitTime").GetComponent<UILabel>().text);
-		Assert.StartsWith("10:", Find(Find(dialog.gameObject, "DailyEvent"), "LimitTime").GetComponent<UILabel>().text);
+		Assert.Equal("02:05", FindAny(FindAny(dialog.gameObject, "FriendHelp"), "LimitTime").GetComponent<UILabel>().text);
+		Assert.StartsWith("10:", FindAny(FindAny(dialog.gameObject, "DailyEvent"), "LimitTime").GetComponent<UILabel>().text);
 
 		mGame.mFriendHelpEndTime = DateTime.MinValue;
 		RemainTimeDialog other = Util.CreateGameObject("RemainTimeDialog2", mGame.mAnchor.gameObject).AddComponent<RemainTimeDialog>();
 		EngineHost.RunFrames(30);
-		Assert.Null(Find(other.gameObject, "FriendHelp"));
-		Assert.NotNull(Find(other.gameObject, "DailyEvent"));
+		Assert.Null(FindAny(other.gameObject, "FriendHelp"));
+		Assert.NotNull(FindAny(other.gameObject, "DailyEvent"));
 	}
 
 	private static SpecialChanceConditionItem MakeCondition(params object[] a_fields)
@@ -366,7 +346,7 @@ public class StageDialogTests
 
 	private StageStartDialog OpenStageStart(StageStartDialog.MODE a_mode, Action<StageStartDialog.SELECT_ITEM> a_closed)
 	{
-		StageStartDialog dialog = Util.CreateGameObject("StageStartDialog", mGame.mAnchor.gameObject).AddComponent<StageStartDialog>();
+		StageStartDialog dialog = Open<StageStartDialog>();
 		dialog.Init(0, a_mode);
 		dialog.SetClosedCallback(i => a_closed(i));
 		EngineHost.RunFrames(30);
@@ -380,8 +360,8 @@ public class StageDialogTests
 		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.COLLECT, BronzeScore = 1000 };
 		int calls = 0;
 		StageStartDialog dialog = OpenStageStart(StageStartDialog.MODE.LEVEL_START, i => { calls++; Assert.Equal(StageStartDialog.SELECT_ITEM.NONE, i); });
-		Assert.Equal("LC_ClearingConditions03", Find(dialog.gameObject, "spritetitle").GetComponent<UISprite>().spriteName);
-		Assert.Equal("1000", Find(dialog.gameObject, "ScoreDesc").GetComponent<UILabel>().text);
+		Assert.Equal("LC_ClearingConditions03", FindAny(dialog.gameObject, "spritetitle").GetComponent<UISprite>().spriteName);
+		Assert.Equal("1000", FindAny(dialog.gameObject, "ScoreDesc").GetComponent<UILabel>().text);
 		EngineHost.RunFrames(120);
 		Assert.Equal(0, calls);
 		EngineHost.RunFrames(120);
@@ -402,12 +382,12 @@ public class StageDialogTests
 		int calls = 0;
 		StageStartDialog.SELECT_ITEM got = StageStartDialog.SELECT_ITEM.NONE;
 		StageStartDialog dialog = OpenStageStart(mode, i => { calls++; got = i; });
-		UICamera.Tap(Find(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(30);
 		DialogBase confirm = (mode == StageStartDialog.MODE.NOMOVE_PAUSE) ? (DialogBase)mGame.mAnchor.GetComponentInChildren<ConfirmDialog>() : mGame.mAnchor.GetComponentInChildren<ConfirmImageDialog>();
 		if (confirm != null)
 		{
-			UICamera.Tap(Find(confirm.gameObject, "ButtonPositive"));
+			UICamera.Tap(FindAny(confirm.gameObject, "ButtonPositive"));
 			EngineHost.RunFrames(30);
 		}
 		EngineHost.RunFrames(60);
@@ -422,16 +402,16 @@ public class StageDialogTests
 		StageStartDialog dialog = OpenStageStart(StageStartDialog.MODE.MOVE_PAUSE, i => { });
 		foreach (string button in new string[] { "ButtonBgm", "ButtonSe", "ButtonCombo" })
 		{
-			UICamera.Tap(Find(dialog.gameObject, button));
+			UICamera.Tap(FindAny(dialog.gameObject, button));
 		}
 		EngineHost.RunFrames(5);
 		Assert.False(mGame.mOptions.BGMEnable);
 		Assert.False(mGame.mOptions.SEEnable);
 		Assert.False(mGame.mOptions.ComboCutIn);
-		Assert.Equal("button_combo_OFF", Find(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
-		UICamera.Tap(Find(dialog.gameObject, "ButtonCombo"));
+		Assert.Equal("button_combo_OFF", FindAny(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonCombo"));
 		Assert.True(mGame.mOptions.ComboCutIn);
-		Assert.Equal("button_combo_ON", Find(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
+		Assert.Equal("button_combo_ON", FindAny(dialog.gameObject, "ButtonCombo").GetComponent<UISprite>().spriteName);
 	}
 
 	// The accessory is granted and saved before the dialog shows; OK appears after 0.8 s and closes it.
@@ -441,7 +421,7 @@ public class StageDialogTests
 		string save = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
 		File.Delete(save);
 		AccessoryData heart = new AccessoryData { Index = 5, AccessoryType = AccessoryData.ACCESSORY_TYPE.HEART, GotID = "0,3" };
-		GoodJobDialog dialog = Util.CreateGameObject("GoodJobDialog", mGame.mAnchor.gameObject).AddComponent<GoodJobDialog>();
+		GoodJobDialog dialog = Open<GoodJobDialog>();
 		dialog.Init(heart, 0);
 		Assert.Equal(3, mGame.mPlayer.LifeCount);
 		Assert.True(mGame.mPlayer.IsAccessoryUnlock(5));
@@ -449,12 +429,12 @@ public class StageDialogTests
 		int calls = 0;
 		dialog.SetClosedCallback(i => calls++);
 		EngineHost.RunFrames(30);
-		Assert.Equal("icon_heart", Find(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
-		Assert.Null(Find(dialog.gameObject, "ButtonOK"));
+		Assert.Equal("icon_heart", FindAny(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
+		Assert.Null(FindAny(dialog.gameObject, "ButtonOK"));
 		// The back key does not close it.
 		dialog.OnBackKeyPress();
 		EngineHost.RunFrames(60);
-		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
 	}
