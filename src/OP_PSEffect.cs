@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 //------------------------------------------------------------------------------
@@ -8,54 +7,14 @@ using UnityEngine;
 			同じ種類の生成で再利用する
 */
 //------------------------------------------------------------------------------
-public class OP_PSEffect
+public class OP_PSEffect : OP_PSBase<PSEffect>
 {
-	private List<PSEffect> mFree = new List<PSEffect>();
-
-	public OP_PSEffect()
-	{
-	}
-
 	/// <summary>
 	/// 同じ種類の空きを返す。無ければnull
 	/// </summary>
 	public PSEffect GetObject(PSEffect.KIND a_kind)
 	{
-		for (int i = 0; i < mFree.Count; i++)
-		{
-			PSEffect ps = mFree[i];
-			if (ps == null)
-			{
-				mFree.RemoveAt(i);
-				i--;
-				continue;
-			}
-			if (ps.kind == a_kind)
-			{
-				mFree.RemoveAt(i);
-				ps.gameObject.SetActive(true);
-				return ps;
-			}
-		}
-		return null;
-	}
-
-	/// <summary>
-	/// 非表示にしてプールへ戻す
-	/// </summary>
-	public bool ReturnObject(GameObject a_go)
-	{
-		PSEffect ps = a_go.GetComponent<PSEffect>();
-		if (ps == null)
-		{
-			return false;
-		}
-		a_go.SetActive(false);
-		if (!mFree.Contains(ps))
-		{
-			mFree.Add(ps);
-		}
-		return true;
+		return TakeObject(ps => ps.kind == a_kind);
 	}
 
 	/// <summary>

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 //------------------------------------------------------------------------------
 /**
 	@file	OP_PSSoul.cs
@@ -8,55 +5,18 @@ using UnityEngine;
 			同じ種類の生成で再利用する
 */
 //------------------------------------------------------------------------------
-public class OP_PSSoul
+public class OP_PSSoul : OP_PSBase<PSSoul>
 {
-	private List<PSSoul> mFree = new List<PSSoul>();
-
-	public OP_PSSoul()
-	{
-	}
-
 	/// <summary>
 	/// 同じ種類の空きを初期化して返す。無ければnull
 	/// </summary>
 	public PSSoul GetObject(PSSoul.KIND a_kind)
 	{
-		for (int i = 0; i < mFree.Count; i++)
+		PSSoul ps = TakeObject(p => p.kind == a_kind);
+		if (ps != null)
 		{
-			PSSoul ps = mFree[i];
-			if (ps == null)
-			{
-				mFree.RemoveAt(i);
-				i--;
-				continue;
-			}
-			if (ps.kind == a_kind)
-			{
-				mFree.RemoveAt(i);
-				ps.gameObject.SetActive(true);
-				ps.Reset();
-				return ps;
-			}
+			ps.Reset();
 		}
-		return null;
+		return ps;
 	}
-
-	/// <summary>
-	/// 非表示にしてプールへ戻す
-	/// </summary>
-	public bool ReturnObject(GameObject a_go)
-	{
-		PSSoul ps = a_go.GetComponent<PSSoul>();
-		if (ps == null)
-		{
-			return false;
-		}
-		a_go.SetActive(false);
-		if (!mFree.Contains(ps))
-		{
-			mFree.Add(ps);
-		}
-		return true;
-	}
-
 }

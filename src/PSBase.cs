@@ -7,7 +7,7 @@ using UnityEngine;
 			速度(v_pos)による移動を持つ
 */
 //------------------------------------------------------------------------------
-public class PSBase : MonoBehaviour
+public class PSBase : LocalTransformObject
 {
 	protected delegate void UpdateFunc();
 	protected UpdateFunc updateFunc;
@@ -26,23 +26,6 @@ public class PSBase : MonoBehaviour
 	{
 		get { return m_v_pos; }
 		set { m_v_pos = value; }
-	}
-
-	// ローカル座標・回転・スケールのアクセサ
-	public Vector3 _pos
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-	public Vector3 _rot
-	{
-		get { return transform.localEulerAngles; }
-		set { transform.localEulerAngles = value; }
-	}
-	public Vector3 _scl
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
 	}
 
 	public ParticleSystem particleSystem

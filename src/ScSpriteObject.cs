@@ -6,30 +6,15 @@ using UnityEngine;
 	@brief	SpriteStudio のスプライト(SsSprite)を1つ持つオブジェクトの基底
 */
 //------------------------------------------------------------------------------
-public class ScSpriteObject : MonoBehaviour
+public class ScSpriteObject : LocalTransformObject
 {
 	public SsSprite _sprite;
 
-	// ローカル座標・回転・スケールのアクセサ
-	public Vector3 _pos
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-	public Vector3 _rot
-	{
-		get { return transform.localEulerAngles; }
-		set { transform.localEulerAngles = value; }
-	}
+	// ローカル回転の Z
 	public float _zrot
 	{
 		get { return transform.localEulerAngles.z; }
 		set { Vector3 r = transform.localEulerAngles; r.z = value; transform.localEulerAngles = r; }
-	}
-	public Vector3 _scl
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
 	}
 
 	public virtual void Awake()

@@ -6,26 +6,9 @@ using UnityEngine;
 	@brief	NGUI 上の SpriteStudio スプライト(UISsSprite)を1つ持つオブジェクトの基底
 */
 //------------------------------------------------------------------------------
-public class ScUISpriteObject : MonoBehaviour
+public class ScUISpriteObject : LocalTransformObject
 {
 	public UISsSprite _sprite;
-
-	// ローカル座標・回転・スケールのアクセサ
-	public Vector3 _pos
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-	public Vector3 _rot
-	{
-		get { return transform.localEulerAngles; }
-		set { transform.localEulerAngles = value; }
-	}
-	public Vector3 _scl
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
 
 	public virtual void Awake()
 	{

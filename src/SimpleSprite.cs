@@ -6,7 +6,7 @@ using UnityEngine;
 	@brief	アトラスの1スプライトを自前の四角形メッシュで表示する軽量スプライト
 */
 //------------------------------------------------------------------------------
-public class SimpleSprite : MonoBehaviour
+public class SimpleSprite : LocalTransformObject
 {
 	protected JALTAROImage		mAtlas;
 	protected string			mSpriteName;
@@ -16,22 +16,7 @@ public class SimpleSprite : MonoBehaviour
 	protected MeshFilter		mMeshFilter;
 	protected MeshRenderer		mMeshRenderer;
 
-	// ローカル座標・回転・スケールのアクセサ
-	public Vector3 _pos
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-	public Vector3 _rot
-	{
-		get { return transform.localEulerAngles; }
-		set { transform.localEulerAngles = value; }
-	}
-	public Vector3 _scl
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
+	// ローカル座標の Y
 	public float _ypos
 	{
 		get { return transform.localPosition.y; }

@@ -46,6 +46,12 @@ public class SimpleTexture : MonoBehaviour
 
 	protected virtual void OnDestroy()
 	{
+		DestroyMesh();
+	}
+
+	// 作ったメッシュとマテリアルを破棄する
+	private void DestroyMesh()
+	{
 		if (mMesh != null)
 		{
 			Destroy(mMesh);
@@ -88,16 +94,7 @@ public class SimpleTexture : MonoBehaviour
 	/// </summary>
 	protected virtual void SetTexture()
 	{
-		if (mMesh != null)
-		{
-			Destroy(mMesh);
-			mMesh = null;
-		}
-		if (mMaterial != null)
-		{
-			Destroy(mMaterial);
-			mMaterial = null;
-		}
+		DestroyMesh();
 		if (mMeshFilter == null) mMeshFilter = gameObject.AddComponent<MeshFilter>();
 		if (mMeshRenderer == null) mMeshRenderer = gameObject.AddComponent<MeshRenderer>();
 		mMesh = new Mesh();

@@ -92,13 +92,10 @@ public class Util
 		return panel;
 	}
 
-	// parent の子に、画面の side に付くアンカーを作る
+	// parent の子に、画面の side に付くアンカーを作る(CreateAnchor と同じ)
 	public static UIAnchor CreateAnchorWithChild(string name, GameObject parent, UIAnchor.Side side, Camera camera)
 	{
-		UIAnchor anchor = CreateGameObject(name, parent).AddComponent<UIAnchor>();
-		anchor.side = side;
-		anchor.uiCamera = camera;
-		return anchor;
+		return CreateAnchor(name, parent, side, camera);
 	}
 
 	//--------------------------------------------------------------
@@ -163,14 +160,7 @@ public class Util
 	public static GameObject CreateGameObject(string name, GameObject parent)
 	{
 		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-			go.layer = parent.layer;
-		}
-		go.transform.localPosition = Vector3.zero;
-		go.transform.localRotation = Quaternion.identity;
-		go.transform.localScale = Vector3.one;
+		SetGameObject(go, parent);
 		return go;
 	}
 
@@ -396,17 +386,10 @@ public class Util
 		}
 	}
 
-	// ボタンの絵(通常・ホバー・押下)だけを差し替える(深度・位置・大きさはそのまま)
+	// ボタンの絵(通常・ホバー・押下)だけを差し替える(SetImageButtonGraphic と同じ)
 	public static void SetImageButtonGpathic(UIButton button, string normal, string hover, string pressed)
 	{
-		button.normalSprite = normal;
-		button.hoverSprite = hover;
-		button.pressedSprite = pressed;
-		UISprite sprite = button.GetComponent<UISprite>();
-		if (sprite != null)
-		{
-			sprite.spriteName = normal;
-		}
+		SetImageButtonGraphic(button, normal, hover, pressed);
 	}
 
 	//--------------------------------------------------------------
@@ -466,11 +449,7 @@ public class Util
 	// ボタンが trigger で target の functionName を呼ぶようにする(呼び先を追加)
 	public static UIButtonMessage AddImageButtonMessage(UIButton button, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
 	{
-		UIButtonMessage message = button.gameObject.AddComponent<UIButtonMessage>();
-		message.target = target.gameObject;
-		message.functionName = functionName;
-		message.trigger = trigger;
-		return message;
+		return SetButtonMessage(button.gameObject.AddComponent<UIButtonMessage>(), target, functionName, trigger);
 	}
 
 	// テクスチャのボタン(テクスチャ、当たり判定、ボタン、押すと縮む)。大きさはテクスチャの大きさ
@@ -491,11 +470,7 @@ public class Util
 	// テクスチャのボタンが trigger で target の functionName を呼ぶようにする
 	public static UIButtonMessage SetTextureButtonCallback(UITexture texture, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
 	{
-		UIButtonMessage message = texture.gameObject.AddComponent<UIButtonMessage>();
-		message.target = target.gameObject;
-		message.functionName = functionName;
-		message.trigger = trigger;
-		return message;
+		return SetButtonMessage(texture.gameObject.AddComponent<UIButtonMessage>(), target, functionName, trigger);
 	}
 
 	// ボタンの呼び先を1つにする(既にあれば置き換える)
@@ -506,6 +481,12 @@ public class Util
 		{
 			return AddImageButtonMessage(button, target, functionName, trigger);
 		}
+		return SetButtonMessage(message, target, functionName, trigger);
+	}
+
+	// message が trigger で target の functionName を呼ぶようにする
+	private static UIButtonMessage SetButtonMessage(UIButtonMessage message, MonoBehaviour target, string functionName, UIButtonMessage.Trigger trigger)
+	{
 		message.target = target.gameObject;
 		message.functionName = functionName;
 		message.trigger = trigger;
@@ -550,10 +531,7 @@ public class Util
 	// 1回再生のアニメを parent の下に作る
 	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, CHANGE_PART_INFO[] cpi, JALTAROImage atlas, bool autoDestroy)
 	{
-		GameObject go = CreateGameObject(name, parent);
-		OneShotAnime anime = go.AddComponent<OneShotAnime>();
-		anime.Init(animeKey, pos, scale, 0f, 0f, cpi, atlas, autoDestroy, null);
-		return anime;
+		return CreateOneShotAnime(name, animeKey, parent, pos, scale, 0f, 0f, cpi, atlas, autoDestroy, null);
 	}
 
 	// 1回再生のアニメ(終わっても破棄しない)
@@ -565,10 +543,7 @@ public class Util
 	// 1回再生のアニメを回転と開始の遅れを付けて作る(終わると破棄する)
 	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay)
 	{
-		GameObject go = CreateGameObject(name, parent);
-		OneShotAnime anime = go.AddComponent<OneShotAnime>();
-		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, true, null);
-		return anime;
+		return CreateOneShotAnime(name, animeKey, parent, pos, scale, rotZ, delay, null, null, true, null);
 	}
 
 	// 1回再生のアニメを回転・遅れ・破棄の有無を付けて作る
@@ -580,10 +555,7 @@ public class Util
 	// 1回再生のアニメを回転・遅れ・破棄の有無・終了時コールバックを付けて作る
 	public static OneShotAnime CreateOneShotAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay, bool autoDestroy, SsSprite.AnimationCallback callback)
 	{
-		GameObject go = CreateGameObject(name, parent);
-		OneShotAnime anime = go.AddComponent<OneShotAnime>();
-		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, autoDestroy, callback);
-		return anime;
+		return CreateOneShotAnime(name, animeKey, parent, pos, scale, rotZ, delay, null, null, autoDestroy, callback);
 	}
 
 	// 1回再生のアニメを回転・遅れ・部品の差し替え・破棄の有無・終了時コールバックを付けて作る
@@ -642,10 +614,7 @@ public class Util
 	// 繰り返し再生のアニメを parent の下に作る
 	public static LoopAnime CreateLoopAnime(string name, string animeKey, GameObject parent, Vector3 pos, Vector3 scale, float rotZ, float delay)
 	{
-		GameObject go = CreateGameObject(name, parent);
-		LoopAnime anime = go.AddComponent<LoopAnime>();
-		anime.Init(animeKey, pos, scale, rotZ, delay, null, null, false, null);
-		return anime;
+		return CreateLoopAnime(name, animeKey, parent, pos, scale, rotZ, delay, false, null);
 	}
 
 	// 画像からアトラスを取り出す

@@ -50,6 +50,8 @@ public class AdvMenuTests : IDisposable
 	{
 		mServer.LoginBonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
 		CreateStart(mDir);
+		// the logo's start loading makes a new player (with no user number) from the saves: wait till it is done
+		RunUntil(() => GameMain.IsLoaded);
 		GameMain game = GameMain.Instance;
 		game.InitNetwork();
 		game.Network_UserAuth();

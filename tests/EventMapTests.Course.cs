@@ -9,8 +9,8 @@ public partial class EventMapTests
 	// 始まりの場面(UI ルート、カメラ、GameMain と GameStateManager)でイベントの画面へ。a_prepare は読む前にプレイヤーを整える
 	private static T StartEventState<T>(int a_eventID, GameStateManager.GAME_STATE a_state, Action<GameMain> a_prepare) where T : GameStateSMMapBase
 	{
-		GameMain game = StartGame();
-		GameStateManager manager = game.gameObject.AddComponent<GameStateManager>();
+		GameStateManager manager = TestScene.CreateStart(TestScene.NewFolder("eventmap"));
+		GameMain game = GameMain.Instance;
 		EngineHost.RunFrames(2);
 		game.mPlayer.Data.CurrentEventID = a_eventID;
 		a_prepare(game);
