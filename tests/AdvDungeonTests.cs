@@ -3,68 +3,28 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The adventure menu's dungeon select and gacha menu (SubGameStateAdvDungeon, SubGameStateAdvGachaMenu)
 // through GameStateAdvMenuParent in the start's scene, against the server stand-in on loopback.
 [Collection("Engine")]
 public class AdvDungeonTests : IDisposable
 {
-	private readonly string mDir;
-	private readonly GameServer mServer = new GameServer();
-
-	public AdvDungeonTests()
-	{
-		mDir = Path.Combine(Path.GetTempPath(), "advdungeon_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		mServer.Start(port);
-		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
-	}
+	private readonly string mDir = NewFolder("advdungeon");
+	private readonly GameServer mServer = StartServer(new GameServer());
+	private GameStateManager mManager;
 
 	public void Dispose()
 	{
 		mServer.Stop();
 	}
 
-	private static void RunUntil(Func<bool> a_done)
-	{
-		for (int i = 0; i < 5000 && !a_done(); i++)
-		{
-			EngineHost.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(a_done());
-	}
-
 	// the start's scene, run to the adventure home screen
-	private GameStateAdvMenuParent StartMenu(out GameStateManager a_manager)
+	private GameStateAdvMenuParent StartMenu()
 	{
-		EngineHost.Reset();
-		string data = Path.Combine(AppContext.BaseDirectory, "Data");
-		EngineHost.SetFolders(data, mDir, mDir, data);
-		EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject camera = Util.CreateGameObject("Camera", root);
-		Camera cam = camera.AddComponent<Camera>();
-		camera.AddComponent<UICamera>();
-		Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
-		GameObject go = new GameObject("GameStateManager");
-		go.AddComponent<GameMain>();
-		a_manager = go.AddComponent<GameStateManager>();
-		EngineHost.RunFrames(2);
-		GameMain game = GameMain.Instance;
-		game.InitNetwork();
-		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
-		game.mTutorialManager.GashaAdvTutorialComplete();
-		game.mTutorialManager.TeamAdvTutorialComplete();
-		a_manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
-		GameStateManager manager = a_manager;
-		RunUntil(() => manager.mGameState is GameStateAdvMenuParent);
-		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
+		mManager = StartAdvMenu(mDir);
+		RunUntil(() => mManager.mGameState is GameStateAdvMenuParent);
+		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)mManager.mGameState;
 		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
 		return menu;
 	}
@@ -74,8 +34,7 @@ public class AdvDungeonTests : IDisposable
 	[Fact]
 	public void GachaMenuBannerEndsWithGotoGasha()
 	{
-		GameStateManager manager;
-		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameStateAdvMenuParent menu = StartMenu();
 		GameMain game = GameMain.Instance;
 		// the server offers one gacha (its banner download is the link-banner manager's part)
 		Dictionary<string, object> manifest = new Dictionary<string, object>();
@@ -124,8 +83,7 @@ public class AdvDungeonTests : IDisposable
 	public void DungeonSelectListsAnnouncesAndStartsStage()
 	{
 		GameStateAdvMenuParent.LastPlayStageData = null;
-		GameStateManager manager;
-		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameStateAdvMenuParent menu = StartMenu();
 		GameMain game = GameMain.Instance;
 		GameProfile.AdvMaxLvl lv = new GameProfile.AdvMaxLvl();
 		lv.difficulty = 0;
@@ -160,11 +118,11 @@ public class AdvDungeonTests : IDisposable
 		// the quest start is sent, the screen ends with GOTO_PUZZLE and the parent's PLAY runs
 		// StartAdvStage with stage 101: the waves' boards load (Stages/0_0_*), the medals are spent
 		// and the game enters ADVPUZZLE
-		RunUntil(() => manager.mGameState is GameStateAdvPuzzle && manager.mGameState.isLoadFinished());
+		RunUntil(() => mManager.mGameState is GameStateAdvPuzzle && mManager.mGameState.isLoadFinished());
 		Assert.Equal(101, GameStateAdvMenuParent.LastPlayStageData.index);
 		Assert.Equal(7, ((SMStageDataImpl)game.mCurrentStage).GridData.Width);
 		Assert.Equal(stamina - 5, game.mPlayer.AdvStamina);
-		Assert.Equal(2, ((GameStateAdvPuzzle)manager.mGameState).mEnemyManager.GetCanTargetedEnemyInstances().Count);
+		Assert.Equal(2, ((GameStateAdvPuzzle)mManager.mGameState).mEnemyManager.GetCanTargetedEnemyInstances().Count);
 	}
 
 	// On the course of point-get event 1 (dungeon 4): after losing on its stage the area resets and
@@ -173,8 +131,7 @@ public class AdvDungeonTests : IDisposable
 	[Fact]
 	public void EventDungeonOpensPointTryAndRewardGetDialogs()
 	{
-		GameStateManager manager;
-		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameStateAdvMenuParent menu = StartMenu();
 		GameMain game = GameMain.Instance;
 		game.AddMissingAdvSaveData();
 		menu.mEventId = 1;
@@ -205,8 +162,7 @@ public class AdvDungeonTests : IDisposable
 	[Fact]
 	public void GachaResultDialogListsDrawnCharactersWithNewMarks()
 	{
-		GameStateManager manager;
-		GameStateAdvMenuParent menu = StartMenu(out manager);
+		GameStateAdvMenuParent menu = StartMenu();
 		GameMain game = GameMain.Instance;
 		List<AdvCharacter> drawn = new List<AdvCharacter>();
 		drawn.Add(new AdvCharacter(game.mAdvCharactersDataDict[1], AdvBelong.BELONG.ME));

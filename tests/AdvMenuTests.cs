@@ -21,14 +21,8 @@ public class AdvMenuTests : IDisposable
 	[Fact]
 	public void AdvMenuLoadsRunsNetworkShowsAndAnswersTeamButton()
 	{
-		GameStateManager manager = CreateStart(mDir);
-		EngineHost.RunFrames(2);
+		GameStateManager manager = StartAdvMenu(mDir);
 		GameMain game = GameMain.Instance;
-		game.InitNetwork();
-		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
-		game.mTutorialManager.GashaAdvTutorialComplete();
-		game.mTutorialManager.TeamAdvTutorialComplete();
-		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
 		RunUntil(() => manager.mGameState is GameStateAdvMenuParent && GameObject.Find("BottomBarGO") != null);
 		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
 		Assert.NotNull(GameObject.Find("TopBarGO"));

@@ -1,17 +1,20 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // イベントのコースのマップ: 出荷したルート(Data/MapRoute_EV<番号>_0.bin、ステージ 1～4、ステージ 2～4 へのライン、
 // ステージ 3 の前のイベントのロードブロック)からページを作る
 public partial class EventMapTests
 {
-	// 始まりの場面(UI ルート、カメラ、GameMain と GameStateManager)でイベントの画面へ。a_prepare は読む前にプレイヤーを整える
-	private static T StartEventState<T>(int a_eventID, GameStateManager.GAME_STATE a_state, Action<GameMain> a_prepare) where T : GameStateSMMapBase
+	// 始まりの場面(UI ルート、カメラ、GameMain と GameStateManager)でロゴの読み込み(保存データとサーバー)を終えてから
+	// イベントの画面へ。a_prepare は読む前にプレイヤーを整える
+	private T StartEventState<T>(int a_eventID, GameStateManager.GAME_STATE a_state, Action<GameMain> a_prepare) where T : GameStateSMMapBase
 	{
-		GameStateManager manager = TestScene.CreateStart(TestScene.NewFolder("eventmap"));
+		mServer = StartServer(new GameServer());
+		GameStateManager manager = CreateStart(NewFolder("eventmap"));
 		GameMain game = GameMain.Instance;
-		EngineHost.RunFrames(2);
+		RunUntil(() => GameMain.IsLoaded);
 		game.mPlayer.Data.CurrentEventID = a_eventID;
 		a_prepare(game);
 		manager.SetNextGameState(a_state);

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public partial class EventMapTests : IDisposable
@@ -88,24 +86,10 @@ public partial class EventMapTests : IDisposable
 		Assert.True(back.HasShownDemo(4));
 	}
 
-	// エンジンと GameMain を用意する(リソースは出力の Data/Resources)
-	private static GameMain StartGame()
-	{
-		EngineHost.Reset();
-		string dir = Path.Combine(Path.GetTempPath(), "eventmap_" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		EngineHost.SetFolders(dir, dir, dir, dir);
-		EngineHost.ResourcesFolder = Path.Combine(System.AppContext.BaseDirectory, "Data", "Resources");
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		return new GameObject("GameMain").AddComponent<GameMain>();
-	}
-
 	[Fact]
 	public void ShippedEventData_DeserializesRallyRally2AndStar()
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		Def.EVENT_TYPE[] types = { Def.EVENT_TYPE.SM_RALLY, Def.EVENT_TYPE.SM_RALLY2, Def.EVENT_TYPE.SM_STAR };
 		for (int id = 1; id <= 3; id++)
 		{
@@ -121,44 +105,6 @@ public partial class EventMapTests : IDisposable
 		Assert.Null(game.LoadEventPageData(99));
 	}
 
-	// ゲームサーバーの代わりを立ててつなぐ(ジェム a_gem 個の新しいユーザー)
-	private void StartServer(GameMain a_game, int a_gem)
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		mServer = new GameServer();
-		mServer.StartFreeGem = a_gem;
-		mServer.Start(port);
-		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, mServer.BaseUrl);
-		UserDataInfo.Instance.ReCreateAuthKey(false);
-		a_game.InitNetwork();
-	}
-
-	private static void RunUntil(Func<bool> a_done)
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!a_done() && DateTime.Now < end)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(2);
-		}
-		Assert.True(a_done());
-	}
-
-	private static GameObject Find(GameObject a_parent, string a_name)
-	{
-		foreach (Transform t in a_parent.GetComponentsInChildren<Transform>())
-		{
-			if (t.gameObject.name == a_name && t.gameObject.activeInHierarchy)
-			{
-				return t.gameObject;
-			}
-		}
-		return null;
-	}
-
 	private static MyFriend AddFriend(GameMain a_game, int a_uuid)
 	{
 		MyFriend friend = new MyFriend();
@@ -172,7 +118,7 @@ public partial class EventMapTests : IDisposable
 	private RoadBlockDialog OpenRoadBlock(GameMain a_game, List<RoadBlockDialog.SELECT_ITEM> a_closed)
 	{
 		SMRoadBlockSetting setting = new SMRoadBlockSetting { RoadBlockID = 1, RoadBlockLevel = Def.GetStageNo(31, 0), UnlockSD = 10, UnlockTicket = 1, UnlockStars = 3, UnlockFriends = 2 };
-		RoadBlockDialog dialog = Util.CreateGameObject("RoadBlockDialog", a_game.mAnchor.gameObject).AddComponent<RoadBlockDialog>();
+		RoadBlockDialog dialog = Open<RoadBlockDialog>();
 		dialog.Init(setting);
 		dialog.SetClosedCallback((RoadBlockDialog.SELECT_ITEM i) => a_closed.Add(i));
 		GameMain.mGetGemCountCheckDone = false;
@@ -183,12 +129,15 @@ public partial class EventMapTests : IDisposable
 
 	private GameMain StartRoadBlockGame(int a_gem)
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		game.mPlayer = new Player();
 		game.mPlayer.SetPlayableMaxLevel(Def.SERIES.SM_FIRST, Def.GetStageNo(40, 0));
 		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.MAP_LEVEL31_2);
 		game.mCompanionData.Add(new CompanionData { index = 0, iconName = "icon_chara00" });
-		StartServer(game, a_gem);
+		// ゲームサーバーの代わりを立ててつなぐ(ジェム a_gem 個の新しいユーザー)
+		mServer = StartServer(new GameServer { StartFreeGem = a_gem });
+		UserDataInfo.Instance.ReCreateAuthKey(false);
+		game.InitNetwork();
 		return game;
 	}
 
@@ -281,11 +230,11 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void EventCompDialog_ShowsThePartnerAndClosesWithOk()
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		game.mPlayer = new Player();
 		game.mCompanionData.Add(new CompanionData { index = 0, iconName = "icon_chara00" });
 		List<EventCompDialog.SELECT_ITEM> closed = new List<EventCompDialog.SELECT_ITEM>();
-		EventCompDialog dialog = Util.CreateGameObject("EventCompDialog", game.mAnchor.gameObject).AddComponent<EventCompDialog>();
+		EventCompDialog dialog = Open<EventCompDialog>();
 		dialog.Init(0, "EVENTHUD", Def.EVENT_TYPE.SM_RALLY);
 		dialog.SetClosedCallback((EventCompDialog.SELECT_ITEM i) => closed.Add(i));
 		GameObject go = dialog.gameObject;
@@ -302,7 +251,7 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void EventRewardDialog_ListsStarGoalsAndMarksThoseReached()
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		game.mPlayer = new Player();
 		int[] gems = { 5, 10, 30 };
 		for (int i = 0; i < 3; i++)
@@ -310,7 +259,7 @@ public partial class EventMapTests : IDisposable
 			game.mAccessoryData.Add(new AccessoryData { Index = 310 + i, GotID = gems[i].ToString() });
 		}
 		int closed = 0;
-		EventRewardDialog dialog = Util.CreateGameObject("EventRewardDialog", game.mAnchor.gameObject).AddComponent<EventRewardDialog>();
+		EventRewardDialog dialog = Open<EventRewardDialog>();
 		dialog.Init(game.LoadEventPageData(3), 6);
 		dialog.SetClosedCallback(() => closed++);
 		GameObject go = dialog.gameObject;
@@ -364,7 +313,7 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void DianaGimmick_WalksItsStepsToTheHouseOrStopsAtABlock()
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		PuzzleManager puzzle = MakeBoard(game, new IntVector2[] { new IntVector2(1, 0), new IntVector2(2, 0) }, null);
 		PuzzleTile tile = new PuzzleTile { Kind = Def.TILE_KIND.DIANA, TilePos = new IntVector2(0, 0) };
 		puzzle.SetTile(tile);
@@ -396,7 +345,7 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void FamiliarGimmick_IsHitMovesAndDies()
 	{
-		GameMain game = StartGame();
+		GameMain game = CreateGame("eventmap");
 		PuzzleManager puzzle = MakeBoard(game, new IntVector2[] { new IntVector2(1, 2), new IntVector2(2, 2), new IntVector2(3, 2), new IntVector2(2, 4) }, new IntVector2(2, 4));
 		FamiliarGimmick familiar = new GameObject("Familiar").AddComponent<FamiliarGimmick>();
 		puzzle.mFamiliars.Add(familiar);

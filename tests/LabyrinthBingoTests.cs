@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public class LabyrinthBingoTests
@@ -12,31 +13,9 @@ public class LabyrinthBingoTests
 
 	public LabyrinthBingoTests()
 	{
-		EngineHost.Reset();
-		// atlases loaded by earlier tests went with their scene
-		ResourceManager.UnloadImageAll(true);
-		mDir = Path.Combine(Path.GetTempPath(), "laby_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Camera", root).AddComponent<Camera>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
-	}
-
-	private static GameObject Find(GameObject a_root, string a_name)
-	{
-		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
-		{
-			if (child.name == a_name)
-			{
-				return child.gameObject;
-			}
-		}
-		return null;
+		mGame = CreateGame("laby");
+		mDir = Application.persistentDataPath;
+		mGame.mCamera = Util.CreateGameObject("Camera", mGame.mRoot.gameObject).AddComponent<Camera>();
 	}
 
 	// The shipped labyrinth event (4) as the current event, course 0, playing stage 1.
@@ -72,7 +51,7 @@ public class LabyrinthBingoTests
 	public void LabyrinthResultDialogCountsTheGemsAndRecordsTheClear()
 	{
 		PlayerEventData data = StartLabyrinth();
-		LabyrinthResultDialog dialog = Util.CreateGameObject("LabyrinthResultDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthResultDialog>();
+		LabyrinthResultDialog dialog = Open<LabyrinthResultDialog>();
 		dialog.Init(40, 0, 0, false, null, LabyrinthResultDialog.DISPLAY_TYPE.RESULT);
 		Dictionary<LabyrinthResultDialog.CALLBACK_BREAKDOWN, int> got = new Dictionary<LabyrinthResultDialog.CALLBACK_BREAKDOWN, int>();
 		dialog.SetCallback(LabyrinthResultDialog.SELECT_ITEM.OnClosed, (total, parts) =>
@@ -83,14 +62,14 @@ public class LabyrinthBingoTests
 			}
 		});
 		EngineHost.RunFrames(600);
-		GameObject chance = Find(mGame.mAnchor.gameObject, "ButtonCancel");
+		GameObject chance = FindAny(mGame.mAnchor.gameObject, "ButtonCancel");
 		if (chance != null)
 		{
 			UICamera.Tap(chance);
 			EngineHost.RunFrames(600);
 		}
 		Assert.Contains((short)100, data.LabyrinthData.ClearedStages[0]);
-		UICamera.Tap(Find(dialog.gameObject, "Button"));
+		UICamera.Tap(FindAny(dialog.gameObject, "Button"));
 		EngineHost.RunFrames(120);
 		Assert.Equal(40, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.IN_PUZZLE]);
 		Assert.Equal(20, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.COURSE_BONUS]);
@@ -104,13 +83,13 @@ public class LabyrinthBingoTests
 	public void LabyrinthLoseDialogShowsTheGemsAndTheContinueOffer(string button, LoseDialog.SELECT_ITEM expected)
 	{
 		StartLabyrinth();
-		LabyrinthLoseDialog dialog = Util.CreateGameObject("LabyrinthLoseDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthLoseDialog>();
+		LabyrinthLoseDialog dialog = Open<LabyrinthLoseDialog>();
 		dialog.Init(37, false, 0, Def.STAGE_LOSE_REASON.NO_MORE_MOVES, false);
 		List<LoseDialog.SELECT_ITEM> got = new List<LoseDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
-		Assert.Equal(37, Find(dialog.gameObject, "Num").GetComponent<NumberImageString>().GetNum());
-		UICamera.Tap(Find(dialog.gameObject, button));
+		Assert.Equal(37, FindAny(dialog.gameObject, "Num").GetComponent<NumberImageString>().GetNum());
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(60);
 		Assert.Equal(new List<LoseDialog.SELECT_ITEM> { expected }, got);
 	}
@@ -126,8 +105,8 @@ public class LabyrinthBingoTests
 		List<ConfirmImageDialog.SELECT_ITEM> got = new List<ConfirmImageDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
-		Assert.Equal("25", Find(dialog.gameObject, "Label").GetComponent<UILabel>().text);
-		UICamera.Tap(Find(dialog.gameObject, button));
+		Assert.Equal("25", FindAny(dialog.gameObject, "Label").GetComponent<UILabel>().text);
+		UICamera.Tap(FindAny(dialog.gameObject, button));
 		EngineHost.RunFrames(60);
 		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { expected }, got);
 	}
@@ -137,12 +116,12 @@ public class LabyrinthBingoTests
 	public void ReLotteryDialogAnswersAndOpensBuyHeartWhenHeartsAreShort()
 	{
 		StartLabyrinth();
-		ReLotteryDialog dialog = Util.CreateGameObject("ReLotteryDialog", mGame.mAnchor.gameObject).AddComponent<ReLotteryDialog>();
+		ReLotteryDialog dialog = Open<ReLotteryDialog>();
 		dialog.Init(ReLotteryDialog.MODE.HEART_LESS, 1, string.Empty);
 		List<ReLotteryDialog.SELECT_ITEM> got = new List<ReLotteryDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
-		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(30);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BuyHeartDialog>());
 		Assert.Empty(got);
@@ -151,7 +130,7 @@ public class LabyrinthBingoTests
 		second.Init(ReLotteryDialog.MODE.HEART, 1, string.Empty);
 		second.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
-		UICamera.Tap(Find(second.gameObject, "ButtonOK"));
+		UICamera.Tap(FindAny(second.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(new List<ReLotteryDialog.SELECT_ITEM> { ReLotteryDialog.SELECT_ITEM.OK }, got);
 	}
@@ -165,12 +144,12 @@ public class LabyrinthBingoTests
 		List<int> got = new List<int>();
 		for (int step = 0; step <= 5; step++)
 		{
-			BingoGuideDialog dialog = Util.CreateGameObject("BingoGuideDialog", mGame.mAnchor.gameObject).AddComponent<BingoGuideDialog>();
+			BingoGuideDialog dialog = Open<BingoGuideDialog>();
 			dialog.Init(step);
 			dialog.SetClosedCallback(i => got.Add(i));
 			EngineHost.RunFrames(60);
-			Assert.NotNull(Find(dialog.gameObject, "Img"));
-			UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+			Assert.NotNull(FindAny(dialog.gameObject, "Img"));
+			UICamera.Tap(FindAny(dialog.gameObject, "ButtonOK"));
 			EngineHost.RunFrames(60);
 		}
 		Assert.Equal(new List<int> { 0, 1, 2, 3, 4, 5 }, got);
@@ -224,13 +203,13 @@ public class LabyrinthBingoTests
 		EventLabyrinthCourseButton second = page.GetStageButton(200) as EventLabyrinthCourseButton;
 		Assert.Equal(Player.STAGE_STATUS.CLEAR, first.Mode);
 		Assert.Equal(Player.STAGE_STATUS.LOCK, second.Mode);
-		Assert.NotNull(Find(second.gameObject, "Fukidashi"));
-		Assert.Null(Find(first.gameObject, "Fukidashi"));
+		Assert.NotNull(FindAny(second.gameObject, "Fukidashi"));
+		Assert.Null(FindAny(first.gameObject, "Fukidashi"));
 		Assert.IsType<EventLabyrinthCourseLine>(page.GetLine(100));
 
 		RunRoutine(page, page.UnlockCourse(200));
 		Assert.Equal(Player.STAGE_STATUS.UNLOCK, second.Mode);
-		Assert.Null(Find(second.gameObject, "Fukidashi"));
+		Assert.Null(FindAny(second.gameObject, "Fukidashi"));
 	}
 
 	private static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator a_routine, Action a_done)
@@ -258,25 +237,25 @@ public class LabyrinthBingoTests
 		data.LabyrinthData.JewelAmount = 80;
 		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
 		StateMessages got = state.gameObject.AddComponent<StateMessages>();
-		GameObject root = Find(mGame.mRoot.gameObject, "CockpitRoot");
+		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
 		// the shipped rewards come at 50, 150 and 300 gems: 70 more for the next
-		Assert.Equal(string.Format(Localization.Get("Labyrinth_CharacterIncentive_02"), 70), Find(Find(root, "Progress"), "Label").GetComponent<UILabel>().text);
-		Assert.False(Find(root, "Restart").activeSelf);
-		Assert.True(Find(root, "Back").activeSelf);
+		Assert.Equal(string.Format(Localization.Get("Labyrinth_CharacterIncentive_02"), 70), FindAny(FindAny(root, "Progress"), "Label").GetComponent<UILabel>().text);
+		Assert.False(FindAny(root, "Restart").activeSelf);
+		Assert.True(FindAny(root, "Back").activeSelf);
 
 		state.Cockpit.SetStageSelectMode(true);
-		Assert.True(Find(root, "Restart").activeSelf);
-		Assert.True(Find(root, "Back2").activeSelf);
-		Assert.False(Find(root, "Back").activeSelf);
-		UICamera.Tap(Find(root, "Restart"));
-		UICamera.Tap(Find(root, "RewardImage"));
+		Assert.True(FindAny(root, "Restart").activeSelf);
+		Assert.True(FindAny(root, "Back2").activeSelf);
+		Assert.False(FindAny(root, "Back").activeSelf);
+		UICamera.Tap(FindAny(root, "Restart"));
+		UICamera.Tap(FindAny(root, "RewardImage"));
 		EngineHost.RunFrames(2);
 		Assert.Equal(new List<string> { "OnRestartCourse", "OnRewardList" }, got.Got);
 
 		state.Cockpit.SetCourseSelectMode();
-		Assert.False(Find(root, "Restart").activeSelf);
-		Assert.False(Find(root, "Back2").activeSelf);
-		Assert.True(Find(root, "Back").activeSelf);
+		Assert.False(FindAny(root, "Restart").activeSelf);
+		Assert.False(FindAny(root, "Back2").activeSelf);
+		Assert.True(FindAny(root, "Back").activeSelf);
 	}
 
 	// An animation of a_frames frames whose part "change_btnXX_Mroot" is where the clear ends,
@@ -378,7 +357,7 @@ public class LabyrinthBingoTests
 		Assert.Single(go.GetComponentsInChildren<MapRoadBlock>());
 		Assert.Single(go.GetComponentsInChildren<MapMask>());
 		EngineHost.RunFrames(400);
-		Assert.NotNull(Find(state.MapPageRoot, "MovableObject"));
+		Assert.NotNull(FindAny(state.MapPageRoot, "MovableObject"));
 	}
 
 	// The bingo state's cockpit shows the total bingo count in two digits and the re-lottery button,
@@ -388,20 +367,20 @@ public class LabyrinthBingoTests
 	{
 		GameStateEventBingo state = StartState<GameStateEventBingo>(5);
 		StateMessages got = state.gameObject.AddComponent<StateMessages>();
-		GameObject root = Find(mGame.mRoot.gameObject, "CockpitRoot");
-		Assert.Equal("event01_num0", Find(root, "Mole1").GetComponent<UISprite>().spriteName);
-		Assert.Null(Find(root, "Mole10"));
+		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
+		Assert.Equal("event01_num0", FindAny(root, "Mole1").GetComponent<UISprite>().spriteName);
+		Assert.Null(FindAny(root, "Mole10"));
 
 		state.Cockpit.SetTotalBingoNum(23);
 		state.Cockpit.CreateEventTitleBoard();
 		EngineHost.RunFrames(2);
-		Assert.Equal("event01_num3", Find(root, "Mole1").GetComponent<UISprite>().spriteName);
-		Assert.Equal("event01_num2", Find(root, "Mole10").GetComponent<UISprite>().spriteName);
+		Assert.Equal("event01_num3", FindAny(root, "Mole1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("event01_num2", FindAny(root, "Mole10").GetComponent<UISprite>().spriteName);
 
-		UICamera.Tap(Find(root, "ReLottery"));
+		UICamera.Tap(FindAny(root, "ReLottery"));
 		EngineHost.RunFrames(2);
 		Assert.Equal(new List<string> { "OnReLotteryButtonPushed" }, got.Got);
 		state.Cockpit.UpdateReLotteryButton(false);
-		Assert.False(Find(root, "ReLottery").GetComponent<BoxCollider>().enabled);
+		Assert.False(FindAny(root, "ReLottery").GetComponent<BoxCollider>().enabled);
 	}
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // Kept out until EventCompDialog and RoadBlockDialog (events3) are in the build.
 public partial class RewardTests
@@ -26,22 +27,22 @@ public partial class RewardTests
 		mGame.LastWon = 1;
 		GameStateSMMapBase map = new GameObject("Map").AddComponent<GameStateSMMapBase>();
 
-		DailyChallengeDialog dialog = Open<DailyChallengeDialog>("DailyChallengeDialog");
+		DailyChallengeDialog dialog = Open<DailyChallengeDialog>();
 		Assert.True(dialog.InitComeBackFromPuzzle(mGame.mAnchor.gameObject, map));
 		EngineHost.RunFrames(120);
 
-		Assert.Equal(mGame.mPlayer.Data.DailyChallengeStayStage.Count, Find(dialog.gameObject, "Dot").transform.childCount);
+		Assert.Equal(mGame.mPlayer.Data.DailyChallengeStayStage.Count, FindAny(dialog.gameObject, "Dot").transform.childCount);
 		DailyChallengeSheetItem sheet = dialog.GetComponentsInChildren<DailyChallengeSheetItem>(true).First(n => n.No == 1);
-		Assert.True(Find(Find(sheet.gameObject, "Stage" + a_stage), "Clear").activeSelf);
+		Assert.True(FindAny(FindAny(sheet.gameObject, "Stage" + a_stage), "Clear").activeSelf);
 		if (a_stage < 5)
 		{
-			Assert.False(Find(Find(sheet.gameObject, "Stage" + a_stay), "Lock").activeSelf);
-			Assert.True(Find(Find(sheet.gameObject, "Stage" + (a_stay + 1)), "Lock").activeSelf);
+			Assert.False(FindAny(FindAny(sheet.gameObject, "Stage" + a_stay), "Lock").activeSelf);
+			Assert.True(FindAny(FindAny(sheet.gameObject, "Stage" + (a_stay + 1)), "Lock").activeSelf);
 		}
 		else
 		{
-			Assert.Equal("box_open", Find(sheet.gameObject, "RewardBox").GetComponent<UISprite>().spriteName);
-			Assert.NotNull(Find(mGame.mAnchor.gameObject, "FindNewSheetDialog"));
+			Assert.Equal("box_open", FindAny(sheet.gameObject, "RewardBox").GetComponent<UISprite>().spriteName);
+			Assert.NotNull(FindAny(mGame.mAnchor.gameObject, "FindNewSheetDialog"));
 		}
 	}
 
@@ -49,7 +50,7 @@ public partial class RewardTests
 	[Fact]
 	public void GetAccessoryDialogInitAddsTheAccessoryAndSaves()
 	{
-		GetAccessoryDialog dialog = Open<GetAccessoryDialog>("GetAccessoryDialog");
+		GetAccessoryDialog dialog = Open<GetAccessoryDialog>();
 		dialog.Init(new AccessoryData { Index = 77, AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" }, 1);
 		mGame.LoadPlayerData();
 		Assert.Equal(5, mGame.mPlayer.Data.Dollar);

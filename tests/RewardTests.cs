@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("Engine")]
 public partial class RewardTests
@@ -13,40 +14,13 @@ public partial class RewardTests
 
 	public RewardTests()
 	{
-		EngineHost.Reset();
-		ResourceManager.UnloadImageAll(true);
-		ResourceManager.UnloadSsAnimationAll(true);
-		mDir = Path.Combine(Path.GetTempPath(), "reward_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(mDir);
-		EngineHost.SetFolders(mDir, mDir, mDir, mDir);
-		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
-
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		Util.CreateGameObject("Anchor", root).AddComponent<UIAnchor>();
-		mGame = new GameObject("GameMain").AddComponent<GameMain>();
+		mGame = CreateGame("reward");
+		mDir = Application.persistentDataPath;
 		mGame.mPlayer = new Player();
 		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
 		{
 			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "buy_" + kind, iconNameOff = "off_" + kind });
 		}
-	}
-
-	private static GameObject Find(GameObject a_root, string a_name)
-	{
-		foreach (Transform child in a_root.GetComponentsInChildren<Transform>(true))
-		{
-			if (child.name == a_name)
-			{
-				return child.gameObject;
-			}
-		}
-		return null;
-	}
-
-	private T Open<T>(string a_name) where T : DialogBase
-	{
-		return Util.CreateGameObject(a_name, mGame.mAnchor.gameObject).AddComponent<T>();
 	}
 
 	// Gift rows sort newest first; a category-18 gift counts down to its expiry every frame, and a
@@ -110,14 +84,14 @@ public partial class RewardTests
 	{
 		mGame.mPlayer.Data.TrophyNum = a_trophy;
 		TrophyItemListItem item = MakeTrophyItem(30, 1);
-		TrophyDetailDialog dialog = Open<TrophyDetailDialog>("TrophyDetailDialog");
+		TrophyDetailDialog dialog = Open<TrophyDetailDialog>();
 		dialog.Init(item);
 		TrophyItemListItem gotItem = null;
 		TrophyDetailDialog.SELECT_ITEM got = TrophyDetailDialog.SELECT_ITEM.CANCEL;
 		dialog.SetClosedCallback((i, s) => { gotItem = i; got = s; });
 		EngineHost.RunFrames(40);
 
-		GameObject buy = Find(dialog.gameObject, "BuyButton");
+		GameObject buy = FindAny(dialog.gameObject, "BuyButton");
 		Assert.Equal(a_offered, buy.GetComponent<UIButton>() != null);
 		if (a_offered)
 		{
@@ -132,12 +106,12 @@ public partial class RewardTests
 	[Fact]
 	public void TrophyExchangeDialogShowsTheBundleGot()
 	{
-		TrophyExchangeDialog dialog = Open<TrophyExchangeDialog>("TrophyExchangeDialog");
+		TrophyExchangeDialog dialog = Open<TrophyExchangeDialog>();
 		dialog.Init(MakeTrophyItem(30, 3));
 		EngineHost.RunFrames(40);
-		Assert.Equal("buy_RAINBOW", Find(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
+		Assert.Equal("buy_RAINBOW", FindAny(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
 		string name = Localization.Get("BoosterRAINBOW");
-		Assert.Equal(string.Format(Localization.Get("GetAccessory_Item_DescA"), name, 3), Find(dialog.gameObject, "Desc").GetComponent<UILabel>().text);
+		Assert.Equal(string.Format(Localization.Get("GetAccessory_Item_DescA"), name, 3), FindAny(dialog.gameObject, "Desc").GetComponent<UILabel>().text);
 	}
 
 	// The mission gauge dialog builds one row per mission from MissionManager.GetMissionInfo: a
@@ -164,14 +138,14 @@ public partial class RewardTests
 		Assert.Equal(new[] { 8, 2, 3 }, new[] { steps[0].mCurrentValue, steps[0].mChangeValue, steps[0].mReward });
 		Assert.Equal(new[] { 0, 2, 8 }, new[] { steps[1].mCurrentValue, steps[1].mChangeValue, steps[1].mReward });
 
-		MissionGaugeUpDialog dialog = Open<MissionGaugeUpDialog>("MissionGaugeUpDialog");
+		MissionGaugeUpDialog dialog = Open<MissionGaugeUpDialog>();
 		dialog.Init(new List<int> { 5 }, MissionGaugeUpDialog.CLEARDATA.FIRSTWIN);
 		EngineHost.RunFrames(40);
-		Assert.Equal("Mission_Clear", Find(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
+		Assert.Equal("Mission_Clear", FindAny(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
 		dialog.OnSkipPushed();
 		EngineHost.RunFrames(30);
-		Assert.Equal("8", Find(dialog.gameObject, "Price").GetComponent<UILabel>().text);
-		Assert.True(Find(dialog.gameObject, "Fill").GetComponent<UISprite>().fillAmount > 0f);
+		Assert.Equal("8", FindAny(dialog.gameObject, "Price").GetComponent<UILabel>().text);
+		Assert.True(FindAny(dialog.gameObject, "Fill").GetComponent<UISprite>().fillAmount > 0f);
 	}
 
 	// The daily page dialog loads its URL into the web view once open, and shows the view when
@@ -179,7 +153,7 @@ public partial class RewardTests
 	[Fact]
 	public void SPDailyDialogShowsItsPageInTheWebView()
 	{
-		SPDailyDialog dialog = Open<SPDailyDialog>("SPDailyDialog");
+		SPDailyDialog dialog = Open<SPDailyDialog>();
 		dialog.Init("http://127.0.0.1/spdaily.html");
 		EngineHost.RunFrames(40);
 		WebViewObject web = dialog.GetComponentInChildren<WebViewObject>();
@@ -196,12 +170,12 @@ public partial class RewardTests
 			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" },
 			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.BOOSTER, GotID = (int)Def.BOOSTER_KIND.RAINBOW + ",2" },
 		};
-		AlternateRewardDialog dialog = Open<AlternateRewardDialog>("AlternateRewardDialog");
+		AlternateRewardDialog dialog = Open<AlternateRewardDialog>();
 		dialog.Init(data);
 		EngineHost.RunFrames(40);
-		Assert.Equal("icon_84jem", Find(dialog.gameObject, "Board_0").GetComponent<UISprite>().spriteName);
-		Assert.Equal("off_RAINBOW", Find(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
-		Assert.Equal(string.Format(Localization.Get("Gift_Number"), 2), Find(Find(dialog.gameObject, "Board_1"), "RewardNum").GetComponent<UILabel>().text);
+		Assert.Equal("icon_84jem", FindAny(dialog.gameObject, "Board_0").GetComponent<UISprite>().spriteName);
+		Assert.Equal("off_RAINBOW", FindAny(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
+		Assert.Equal(string.Format(Localization.Get("Gift_Number"), 2), FindAny(FindAny(dialog.gameObject, "Board_1"), "RewardNum").GetComponent<UILabel>().text);
 	}
 
 	// The partner kind offers Exchange when the trophies cover the price and reports BUY on a tap;
@@ -212,22 +186,22 @@ public partial class RewardTests
 		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
 		AccessoryData partner = new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "0" };
 		mGame.mPlayer.Data.TrophyNum = 30;
-		TrophyDetailPartnerDialog detail = Open<TrophyDetailPartnerDialog>("TrophyDetailPartnerDialog");
+		TrophyDetailPartnerDialog detail = Open<TrophyDetailPartnerDialog>();
 		detail.Init(partner, MakeTrophyItem(30, 1));
 		TrophyDetailPartnerDialog.SELECT_ITEM got = TrophyDetailPartnerDialog.SELECT_ITEM.CANCEL;
 		detail.SetClosedCallback(i => got = i);
 		EngineHost.RunFrames(40);
-		UICamera.Tap(Find(detail.gameObject, "ButtonClose"));
+		UICamera.Tap(FindAny(detail.gameObject, "ButtonClose"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(TrophyDetailPartnerDialog.SELECT_ITEM.BUY, got);
 
 		TrophyItemListItem soldOut = MakeTrophyItem(30, 1);
 		soldOut.limit = 0;
-		TrophyAlreadyPartnerDialog already = Open<TrophyAlreadyPartnerDialog>("TrophyAlreadyPartnerDialog");
+		TrophyAlreadyPartnerDialog already = Open<TrophyAlreadyPartnerDialog>();
 		already.Init(partner, soldOut);
 		EngineHost.RunFrames(40);
-		Assert.Equal("LC_soldout", Find(already.gameObject, "BuyButton").GetComponent<UIButton>().normalSprite);
-		Assert.Null(Find(already.gameObject, "ButtonClose"));
+		Assert.Equal("LC_soldout", FindAny(already.gameObject, "BuyButton").GetComponent<UIButton>().normalSprite);
+		Assert.Null(FindAny(already.gameObject, "ButtonClose"));
 	}
 
 	// The stamp card draws the stamps already got, stamps the new ones one by one, and when the
@@ -246,20 +220,20 @@ public partial class RewardTests
 		mGame.mPlayer.Data.SPDailyCount[0] = 24;
 		ResourceManager.LoadSsAnimation("EFFECT_STAMP_DAILY").SsAnime.PartList = new SsPartRes[] { new SsPartRes { Name = "stamp" } };
 
-		GetSPStampDialog dialog = Open<GetSPStampDialog>("GetSPStampDialog");
+		GetSPStampDialog dialog = Open<GetSPStampDialog>();
 		dialog.Init(new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.SP_DAILY, GotID = "3" });
 		int after = -1;
 		AccessoryData reward = null;
 		dialog.SetClosedCallback((i, a) => { after = i; reward = a; });
 		EngineHost.RunFrames(40);
 		Assert.Equal(21, CountNamed(dialog.gameObject, "IconImage"));
-		for (int i = 0; i < 300 && Find(dialog.gameObject, "ButtonOK") == null; i++)
+		for (int i = 0; i < 300 && FindAny(dialog.gameObject, "ButtonOK") == null; i++)
 		{
 			EngineHost.RunFrame();
 		}
 		Assert.Equal(3, CountNamed(dialog.gameObject, "SPStampSSS"));
 		Assert.True(dialog.IsAfterComplete);
-		UICamera.Tap(Find(dialog.gameObject, "ButtonOK"));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(0, after);
 		Assert.Equal(100, reward.Index);
@@ -283,44 +257,20 @@ public partial class RewardTests
 	[Fact]
 	public void CheckLoginBonusShowsEachBonusAndRemovesIt()
 	{
-		GameServer server = new GameServer();
-		System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		server.Start(port);
+		GameServer server = StartServer(new GameServer());
 		try
 		{
-			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
 			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
 			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 4 }, { "is_display", 1 } });
-			EngineHost.Reset();
-			string data = Path.Combine(AppContext.BaseDirectory, "Data");
-			EngineHost.SetFolders(data, mDir, mDir, data);
-			EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
-			GameObject root = new GameObject("UI Root");
-			root.AddComponent<UIRoot>();
-			GameObject camera = Util.CreateGameObject("Camera", root);
-			Camera cam = camera.AddComponent<Camera>();
-			camera.AddComponent<UICamera>();
-			Util.CreateGameObject("Anchor", camera).AddComponent<UIAnchor>().uiCamera = cam;
-			GameObject go = new GameObject("GameStateManager");
-			go.AddComponent<GameMain>();
-			GameStateManager manager = go.AddComponent<GameStateManager>();
-			EngineHost.RunFrames(2);
+			GameStateManager manager = StartAdvMenu(mDir);
 			GameMain game = GameMain.Instance;
-			game.InitNetwork();
 			InformationManager.CreateInstance();
-			game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
-			game.mTutorialManager.GashaAdvTutorialComplete();
-			game.mTutorialManager.TeamAdvTutorialComplete();
-			manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
 
 			foreach (int id in new[] { 3, 4 })
 			{
 				RunUntil(() => GameObject.Find("LoginBonusScreen") != null);
 				Assert.Equal(id, game.mLoginBonusData.GetLoginBonusByIndex(0).LoginID);
-				UICamera.Tap(Find(GameObject.Find("LoginBonusScreen"), "Back"));
+				UICamera.Tap(FindAny(GameObject.Find("LoginBonusScreen"), "Back"));
 				EngineHost.RunFrames(2);
 			}
 			GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
@@ -333,15 +283,5 @@ public partial class RewardTests
 		{
 			server.Stop();
 		}
-	}
-
-	private static void RunUntil(Func<bool> a_done)
-	{
-		for (int i = 0; i < 5000 && !a_done(); i++)
-		{
-			EngineHost.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(a_done());
 	}
 }

@@ -12,8 +12,6 @@ public class StageDialogTests
 	public StageDialogTests()
 	{
 		mGame = CreateGame("stage");
-		// Atlases cached by an earlier test died with its scene.
-		ResourceManager.UnloadImageAll(true);
 		// The stage being played, and the tables the dialogs read.
 		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.SCORE, BronzeScore = 1000, SilverScore = 5000, GoldScore = 20000 };
 		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))

@@ -22,10 +22,18 @@ public static class TestScene
 		return dir;
 	}
 
+	// an empty scene; the images and animations cached by an earlier test went with its scene
+	private static void ClearScene()
+	{
+		EngineHost.Reset();
+		ResourceManager.UnloadImageAll(true);
+		ResourceManager.UnloadSsAnimationAll(true);
+	}
+
 	// an empty scene whose four folders are one new folder, reading the shipped resources
 	public static string Reset(string a_prefix)
 	{
-		EngineHost.Reset();
+		ClearScene();
 		string dir = NewFolder(a_prefix);
 		EngineHost.SetFolders(dir, dir, dir, dir);
 		EngineHost.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Data", "Resources");
@@ -45,7 +53,7 @@ public static class TestScene
 	// the root objects the start builds (example/Program.cs CreateScene), with the shipped data and the saves in a_dir
 	public static GameStateManager CreateStart(string a_dir)
 	{
-		EngineHost.Reset();
+		ClearScene();
 		string data = Path.Combine(AppContext.BaseDirectory, "Data");
 		EngineHost.SetFolders(data, a_dir, a_dir, data);
 		EngineHost.ResourcesFolder = Path.Combine(data, "Resources");
@@ -59,6 +67,21 @@ public static class TestScene
 		GameObject game = new GameObject("GameStateManager");
 		game.AddComponent<GameMain>();
 		return game.AddComponent<GameStateManager>();
+	}
+
+	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
+	// with its tutorials done
+	public static GameStateManager StartAdvMenu(string a_dir)
+	{
+		GameStateManager manager = CreateStart(a_dir);
+		RunUntil(() => GameMain.IsLoaded);
+		GameMain game = GameMain.Instance;
+		game.InitNetwork();
+		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
+		game.mTutorialManager.GashaAdvTutorialComplete();
+		game.mTutorialManager.TeamAdvTutorialComplete();
+		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+		return manager;
 	}
 
 	// a dialog of type T, named after it, under the UI anchor
