@@ -49,6 +49,7 @@ public class GameStateSMMapBase : GameState
 		yield return StartCoroutine(LoadCommonResources());
 		MapPageRoot = Util.CreateGameObject("MapPageRoot", mRoot);
 		mEventPageData = mGame.LoadEventPageData(CurrentEventID);
+		mGame.mCurrentMapPageData = mEventPageData;
 		if (mEventPageData != null)
 		{
 			PreparePlayerEventData();

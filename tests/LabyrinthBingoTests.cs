@@ -111,6 +111,29 @@ public class LabyrinthBingoTests
 		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { expected }, got);
 	}
 
+	// In the labyrinth state, the pause's retry and give-up ask through LabyrinthRetryDialog with the
+	// gems won so far; yes answers RETRY or GIVEUP.
+	[Theory]
+	[InlineData("ButtonRetry", StageStartDialog.SELECT_ITEM.RETRY)]
+	[InlineData("ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]
+	public void StageStartDialogOnALabyrinthStageAsksThroughLabyrinthRetryDialog(string button, StageStartDialog.SELECT_ITEM expected)
+	{
+		StartLabyrinth();
+		StartState<GameStateEventLabyrinth>(4);
+		StageStartDialog dialog = Open<StageStartDialog>();
+		dialog.Init(25, StageStartDialog.MODE.MOVE_PAUSE);
+		List<StageStartDialog.SELECT_ITEM> got = new List<StageStartDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		EngineHost.RunFrames(30);
+		UICamera.Tap(FindAny(dialog.gameObject, button));
+		EngineHost.RunFrames(30);
+		LabyrinthRetryDialog confirm = mGame.mAnchor.GetComponentInChildren<LabyrinthRetryDialog>();
+		Assert.Equal("25", FindAny(confirm.gameObject, "Label").GetComponent<UILabel>().text);
+		UICamera.Tap(FindAny(confirm.gameObject, "ButtonPositive"));
+		EngineHost.RunFrames(90);
+		Assert.Equal(new List<StageStartDialog.SELECT_ITEM> { expected }, got);
+	}
+
 	// Re-lottery answers OK and NG; with hearts short, OK opens BuyHeartDialog instead of closing.
 	[Fact]
 	public void ReLotteryDialogAnswersAndOpensBuyHeartWhenHeartsAreShort()
