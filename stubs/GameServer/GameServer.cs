@@ -356,9 +356,10 @@ public class GameServer
 					foreach (JsonElement id in arr.EnumerateArray()) ids.Add(id.ToString());
 				}
 				List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+				bool facebook = Str(req, "sns") == "Facebook";
 				foreach (User f in Users.Values)
 				{
-					if (Str(req, "sns") == "Facebook" && !string.IsNullOrEmpty(f.Fbid) && ids.Contains(f.Fbid))
+					if (facebook && !string.IsNullOrEmpty(f.Fbid) && ids.Contains(f.Fbid))
 					{
 						Dictionary<string, object> d = new Dictionary<string, object>();
 						d["UUID"] = f.UUID;

@@ -4,12 +4,6 @@ using UnityEngine;
 
 public class RealTime : MonoBehaviour
 {
-	// Seconds since start
-	public static float time
-	{
-		get { return Time.realtimeSinceStartup; }
-	}
-
 	// Seconds of the last frame, unscaled
 	public static float deltaTime
 	{

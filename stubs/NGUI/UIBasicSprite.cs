@@ -42,7 +42,6 @@ public abstract class UIBasicSprite : UIWidget
 
 	public Type type = Type.Simple;
 	public FillDirection fillDirection = FillDirection.Radial360;
-	public bool invert = false;
 	public Flip flip = Flip.Nothing;
 
 	public AdvancedType centerType = AdvancedType.Sliced;

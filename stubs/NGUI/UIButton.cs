@@ -120,12 +120,6 @@ public class UIButton : MonoBehaviour
 		SetState(isPressed ? State.Pressed : State.Normal, false);
 	}
 
-	protected virtual void OnHover(bool isOver)
-	{
-		if (!isEnabled) return;
-		SetState(isOver ? State.Hover : State.Normal, false);
-	}
-
 	protected virtual void OnClick()
 	{
 		if (current != null || !isEnabled) return;

@@ -18,13 +18,6 @@ public class UIButtonMessage : MonoBehaviour
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
-	// Send to the target's children as well
-	public bool includeChildren = false;
-
-	protected virtual void OnHover(bool isOver)
-	{
-		if ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)) Send();
-	}
 
 	protected virtual void OnPress(bool isPressed)
 	{
@@ -36,24 +29,10 @@ public class UIButtonMessage : MonoBehaviour
 		if (trigger == Trigger.OnClick) Send();
 	}
 
-	protected virtual void OnDoubleClick()
-	{
-		if (trigger == Trigger.OnDoubleClick) Send();
-	}
-
 	void Send()
 	{
 		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		GameObject go = (target != null) ? target : gameObject;
-		if (includeChildren)
-		{
-			Transform[] all = go.GetComponentsInChildren<Transform>();
-			foreach (Transform t in all)
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-		else
-		{
-			go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
+		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

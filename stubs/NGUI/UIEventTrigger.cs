@@ -8,15 +8,10 @@ public class UIEventTrigger : MonoBehaviour
 	// The trigger running its lists
 	public static UIEventTrigger current;
 
-	public List<EventDelegate> onHoverOver = new List<EventDelegate>();
-	public List<EventDelegate> onHoverOut = new List<EventDelegate>();
 	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	public List<EventDelegate> onDoubleClick = new List<EventDelegate>();
-	public List<EventDelegate> onDragStart = new List<EventDelegate>();
 	public List<EventDelegate> onDrag = new List<EventDelegate>();
-	public List<EventDelegate> onDragEnd = new List<EventDelegate>();
 
 	void Run(List<EventDelegate> list)
 	{
@@ -32,11 +27,7 @@ public class UIEventTrigger : MonoBehaviour
 		}
 	}
 
-	protected virtual void OnHover(bool isOver) { Run(isOver ? onHoverOver : onHoverOut); }
 	protected virtual void OnPress(bool isPressed) { Run(isPressed ? onPress : onRelease); }
 	protected virtual void OnClick() { Run(onClick); }
-	protected virtual void OnDoubleClick() { Run(onDoubleClick); }
-	protected virtual void OnDragStart() { Run(onDragStart); }
 	protected virtual void OnDrag(Vector2 delta) { Run(onDrag); }
-	protected virtual void OnDragEnd() { Run(onDragEnd); }
 }

@@ -6,5 +6,4 @@ public class UIFont : MonoBehaviour
 {
 	public UIAtlas atlas;
 	public Material material;
-	public int defaultSize = 16;
 }

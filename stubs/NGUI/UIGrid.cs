@@ -19,8 +19,6 @@ public class UIGrid : MonoBehaviour
 		Vertical,
 	}
 
-	public delegate void OnReposition();
-
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public Sorting sorting = Sorting.None;
 	// Where the block of cells sits around the grid's origin
@@ -31,7 +29,6 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 	// Lay out again on the next Update
 	public bool repositionNow = false;
-	public OnReposition onReposition;
 
 	protected virtual void Start()
 	{
@@ -107,6 +104,5 @@ public class UIGrid : MonoBehaviour
 				t.localPosition = new Vector3(p.x - fx, p.y - fy, p.z);
 			}
 		}
-		if (onReposition != null) onReposition();
 	}
 }

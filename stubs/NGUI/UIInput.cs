@@ -33,7 +33,7 @@ public class UIInput : MonoBehaviour
 		Alphanumeric,
 	}
 
-	// The field running its onChange or onSubmit
+	// The field running its onChange
 	public static UIInput current;
 
 	public UILabel label;
@@ -43,7 +43,6 @@ public class UIInput : MonoBehaviour
 	// 0 = no limit
 	public int characterLimit = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	string mValue = "";
 	string mDefaultText = "";
@@ -72,12 +71,6 @@ public class UIInput : MonoBehaviour
 			UpdateLabel();
 			Run(onChange);
 		}
-	}
-
-	// Runs onSubmit with the current value
-	public void Submit()
-	{
-		Run(onSubmit);
 	}
 
 	void Run(List<EventDelegate> list)

@@ -22,10 +22,6 @@ namespace Prime31
 			PluginDevice.Post(GoogleIABManager.billingSupported);
 		}
 
-		public static void unbindService()
-		{
-		}
-
 		public static void queryInventory(string[] skus)
 		{
 			List<GooglePurchase> owned = new List<GooglePurchase>(sOwned);
@@ -67,11 +63,6 @@ namespace Prime31
 				GoogleIABManager.purchaseCompleteAwaitingVerification(p.originalJson, p.signature);
 				GoogleIABManager.purchaseSucceeded(p);
 			});
-		}
-
-		public static void consumeProduct(string sku)
-		{
-			consumeProducts(new string[] { sku });
 		}
 
 		// Each owned product is consumed; one not owned fails.

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Application. Written from the game's callers; the app's folders (set by the host with
 // EngineHost.SetFolders), platform, network state, log event and Quit.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -16,23 +15,12 @@ namespace UnityEngine
 
 		// Runs as the Android build of the game.
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		// Raised for every Debug.Log* line.
 		public static event LogCallback logMessageReceived;
-		// Raised by Quit, so the host can stop.
-		public static event Action quitting;
-
-		internal static bool sQuitRequested;
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			sQuitRequested = true;
-			if (quitting != null) quitting();
-		}
+		public static void Quit() { Debug.Log("Application.Quit"); }
 
 		// No browser here: the URL is logged.
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }

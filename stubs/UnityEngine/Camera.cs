@@ -32,12 +32,5 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (p.x - Screen.width / 2f) * u, c.y + (p.y - Screen.height / 2f) * u, c.z + p.z);
 		}
-
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			float u = UnitsPerPixel;
-			Vector3 c = transform.position;
-			return new Vector3((p.x - c.x) / u + Screen.width / 2f, (p.y - c.y) / u + Screen.height / 2f, p.z - c.z);
-		}
 	}
 }

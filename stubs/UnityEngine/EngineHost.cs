@@ -45,9 +45,6 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) RunFrame();
 		}
 
-		// OnApplicationPause(pause) to every active script that has it.
-		public static void SendApplicationPause(bool pause) { EngineScene.SendToAll("OnApplicationPause", pause); }
-
 		// Destroys every object at once, clears coroutines, resets Time and input (for tests).
 		public static void Reset()
 		{

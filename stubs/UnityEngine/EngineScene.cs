@@ -29,11 +29,10 @@ namespace UnityEngine
 			if (!go._isAsset) sObjects.Add(go);
 		}
 
-		internal static List<GameObject> AllObjects()
+		// Walked lazily: the caller (GameObject.Find) stops at the first match and changes nothing meanwhile.
+		internal static IEnumerable<GameObject> AllObjects()
 		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in sObjects) if (!go._destroyed) list.Add(go);
-			return list;
+			foreach (GameObject go in sObjects) if (!go._destroyed) yield return go;
 		}
 
 		internal static List<GameObject> RootObjects()
@@ -61,7 +60,7 @@ namespace UnityEngine
 		internal static List<Object> FindObjects(Type type, bool firstOnly)
 		{
 			List<Object> list = new List<Object>();
-			foreach (GameObject go in sObjects.ToArray())
+			foreach (GameObject go in sObjects)
 			{
 				if (go._destroyed || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) { list.Add(go); if (firstOnly) return list; continue; }
@@ -160,12 +159,13 @@ namespace UnityEngine
 		//------------------------------------------------------------
 		// Messages
 		//------------------------------------------------------------
-		static Dictionary<string, MethodInfo> sMethodCache = new Dictionary<string, MethodInfo>();
+		// Keyed by the type itself: the frame loop looks up Update, LateUpdate and OnGUI for every script each frame.
+		static Dictionary<(Type, string, int), MethodInfo> sMethodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// A method of the type or its bases, on any access level, taking argCount parameters.
 		internal static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
-			string key = type.AssemblyQualifiedName + "|" + name + "|" + argCount;
+			(Type, string, int) key = (type, name, argCount);
 			MethodInfo found;
 			if (sMethodCache.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -218,7 +218,8 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb._destroyed) continue;
 				MethodInfo m = FindMethod(mb.GetType(), name, 1);
-				if (m != null && (value == null ? !m.GetParameters()[0].ParameterType.IsValueType || m.GetParameters()[0].IsOptional : m.GetParameters()[0].ParameterType.IsInstanceOfType(value)))
+				ParameterInfo p = m == null ? null : m.GetParameters()[0];
+				if (p != null && (value == null ? !p.ParameterType.IsValueType || p.IsOptional : p.ParameterType.IsInstanceOfType(value)))
 				{
 					Invoke(mb, m, new object[] { value });
 					any = true;
@@ -256,17 +257,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Sends the message with one argument to every active script that has it.
-		internal static void SendToAll(string name, object arg)
-		{
-			foreach (MonoBehaviour mb in sBehaviours.ToArray())
-			{
-				if (mb._destroyed || !mb._gameObject.activeInHierarchy) continue;
-				MethodInfo m = FindMethod(mb.GetType(), name, 1);
-				if (m != null) Invoke(mb, m, new object[] { arg });
-			}
-		}
-
 		//------------------------------------------------------------
 		// Destroy
 		//------------------------------------------------------------
@@ -281,6 +271,7 @@ namespace UnityEngine
 		// At the end of the frame: destroys what Destroy() marked and whose time has come.
 		internal static void RunPendingDestroy()
 		{
+			if (sPendingDestroy.Count == 0) return;
 			float now = Time.time;
 			List<PendingDestroy> due = sPendingDestroy.FindAll(p => p.time <= now);
 			sPendingDestroy.RemoveAll(p => p.time <= now);

@@ -90,13 +90,6 @@ namespace UnityEngine
 				if (!c._destroyed && c is T) list.Add((T)(object)c);
 			return list.ToArray();
 		}
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in _components)
-				if (!c._destroyed && type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
-		}
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
@@ -104,7 +97,6 @@ namespace UnityEngine
 			Component c = GetComponentInChildren(typeof(T), includeInactive);
 			return c == null ? default(T) : (T)(object)c;
 		}
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			foreach (GameObject go in EngineScene.Subtree(this))
@@ -124,17 +116,6 @@ namespace UnityEngine
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				list.AddRange(go.GetComponents<T>());
-			}
-			return list.ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			foreach (GameObject go in EngineScene.Subtree(this))
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				list.AddRange(go.GetComponents(type));
 			}
 			return list.ToArray();
 		}
@@ -158,29 +139,11 @@ namespace UnityEngine
 		//------------------------------------------------------------
 		// Messages
 		//------------------------------------------------------------
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineScene.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		// To this object and its active children.
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject go in EngineScene.Subtree(this))
-			{
-				if (go != this && !go.activeInHierarchy) continue;
-				if (EngineScene.SendMessageTo(go, methodName, parameter)) any = true;
-			}
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		//------------------------------------------------------------

@@ -39,8 +39,10 @@ namespace UnityEngine
 			sDown = sNextPressed && !sPressed;
 			sUp = !sNextPressed && sPressed;
 			sPressed = sNextPressed;
+			HashSet<KeyCode> seen = sKeysDown;
 			sKeysDown = sNextKeys;
-			sNextKeys = new HashSet<KeyCode>();
+			sNextKeys = seen;
+			sNextKeys.Clear();
 		}
 
 		internal static void Reset()

@@ -49,6 +49,5 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { CoroutineRunner.Stop(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { CoroutineRunner.Stop(this, routine); }
 		public void StopCoroutine(string methodName) { CoroutineRunner.Stop(this, methodName); }
-		public void StopAllCoroutines() { CoroutineRunner.StopAll(this); }
 	}
 }

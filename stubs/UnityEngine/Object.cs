@@ -24,8 +24,6 @@ namespace UnityEngine
 			set { mName = value; }
 		}
 
-		public int GetInstanceID() { return _instanceId; }
-
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o._destroyed; }
 
 		// A destroyed object compares equal to null, like in the engine.

@@ -5,8 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random sRandom = new System.Random();
 
-		public static void InitState(int seed) { sRandom = new System.Random(seed); }
-
 		// min inclusive, max exclusive; min when the range is empty.
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
 		// Both ends inclusive.

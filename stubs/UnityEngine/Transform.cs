@@ -135,12 +135,6 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string n) { return Find(n); }
 
-		// Makes every child a root object.
-		public void DetachChildren()
-		{
-			foreach (Transform c in _children.ToArray()) c.SetParent(null, true);
-		}
-
 		public void SetAsFirstSibling()
 		{
 			if (_parent == null) return;

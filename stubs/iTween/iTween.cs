@@ -2,7 +2,7 @@
 // names); not iTween's own code. A tween is a MonoBehaviour added to its target that moves its
 // value over "time" with the frame loop (after "delay"; the ease type is held, the motion is
 // linear), then sends "oncomplete" to "oncompletetarget" (or the target) with
-// "oncompleteparams". ValueTo sends "onupdate" with the current value every frame.
+// "oncompleteparams".
 using System;
 using System.Collections;
 using UnityEngine;
@@ -30,7 +30,6 @@ public class iTween : MonoBehaviour
 	{
 		Move,
 		Scale,
-		Value,
 	}
 
 	Kind mKind;
@@ -40,8 +39,8 @@ public class iTween : MonoBehaviour
 	float mDelay;
 	EaseType mEaseType = EaseType.linear;
 	LoopType mLoopType = LoopType.none;
-	object mFrom;
-	object mTo;
+	Vector3 mFrom;
+	Vector3 mTo;
 	bool mRelative;
 	float mElapsed;
 	bool mStarted;
@@ -76,12 +75,6 @@ public class iTween : MonoBehaviour
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.Scale, args, false);
-	}
-
-	// Moves a float, Vector2, Vector3 or Color from "from" to "to", sending "onupdate".
-	public static void ValueTo(GameObject target, Hashtable args)
-	{
-		Launch(target, Kind.Value, args, false);
 	}
 
 	// Ends every tween on the target, without their oncomplete.
@@ -150,12 +143,6 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		mStarted = true;
-		if (mKind == Kind.Value)
-		{
-			mFrom = mArgs["from"];
-			mTo = mArgs["to"];
-			return;
-		}
 		Vector3 from = Current;
 		Vector3 to = from;
 		string key = mKind == Kind.Scale ? "scale" : (mRelative ? "amount" : "position");
@@ -176,37 +163,21 @@ public class iTween : MonoBehaviour
 		mTo = to;
 	}
 
-	object Lerp(float t)
-	{
-		if (mFrom is Vector3) return Vector3.Lerp((Vector3)mFrom, (Vector3)mTo, t);
-		if (mFrom is Vector2) return Vector2.Lerp((Vector2)mFrom, (Vector2)mTo, t);
-		if (mFrom is Color) return Color.Lerp((Color)mFrom, (Color)mTo, t);
-		float a = Convert.ToSingle(mFrom);
-		float b = Convert.ToSingle(mTo);
-		return a + (b - a) * t;
-	}
-
 	void Apply(float t)
 	{
-		object v = Lerp(t);
-		if (mKind == Kind.Value) Send("onupdate", "onupdatetarget", null, v);
-		else
-		{
-			Current = (Vector3)v;
-			Send("onupdate", "onupdatetarget", "onupdateparams", null);
-		}
+		Current = Vector3.Lerp(mFrom, mTo, t);
+		Send("onupdate", "onupdatetarget", "onupdateparams");
 	}
 
-	// Sends the named callback to its target (or this object) with its params or the value.
-	void Send(string nameKey, string targetKey, string paramsKey, object value)
+	// Sends the named callback to its target (or this object) with its params.
+	void Send(string nameKey, string targetKey, string paramsKey)
 	{
 		if (!mArgs.ContainsKey(nameKey)) return;
 		string method = mArgs[nameKey] as string;
 		if (string.IsNullOrEmpty(method)) return;
 		GameObject target = mArgs.ContainsKey(targetKey) ? mArgs[targetKey] as GameObject : null;
 		if (target == null) target = gameObject;
-		object param = value;
-		if (paramsKey != null && mArgs.ContainsKey(paramsKey)) param = mArgs[paramsKey];
+		object param = mArgs.ContainsKey(paramsKey) ? mArgs[paramsKey] : null;
 		if (param != null) target.SendMessage(method, param, SendMessageOptions.DontRequireReceiver);
 		else target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 	}
@@ -235,14 +206,14 @@ public class iTween : MonoBehaviour
 			}
 			if (mLoopType == LoopType.pingPong)
 			{
-				object f = mFrom;
+				Vector3 f = mFrom;
 				mFrom = mTo;
 				mTo = f;
 				mElapsed = 0f;
 				return;
 			}
 			enabled = false;
-			Send("oncomplete", "oncompletetarget", "oncompleteparams", null);
+			Send("oncomplete", "oncompletetarget", "oncompleteparams");
 			Destroy(this);
 			return;
 		}
