@@ -23,7 +23,6 @@ public class AdvDropResultDialog : DialogBase
 
 	public delegate void OnDialogClosed(SELECT_ITEM i);
 
-	private MODE mMode;
 	private List<int> mDropItems;
 	private SELECT_ITEM mSelectItem = SELECT_ITEM.CANCEL;
 	private OnDialogClosed mCallback;
@@ -32,7 +31,6 @@ public class AdvDropResultDialog : DialogBase
 	{
 		AdvDropResultDialog dialog = Util.CreateGameObject(_objname, _parent).AddComponent<AdvDropResultDialog>();
 		dialog.mDropItems = _dropItems;
-		dialog.mMode = _mode;
 		dialog.SetBaseDepth(_depth);
 		dialog.transform.localPosition = _pos;
 		return dialog;

@@ -17,13 +17,10 @@ public class AdvExpGauge : MonoBehaviour
 	// 中身の最大の幅
 	private const int GAUGE_WIDTH = 380;
 
-	private MODE mMode;
 	private UISprite mFrame;
 	private UISprite mBar;
 	private UILabel mLabel;
 	private UISprite mReward;
-	private int mNow;
-	private int mMax;
 
 	//------------------------------------------------------------------------------
 	/**
@@ -35,7 +32,6 @@ public class AdvExpGauge : MonoBehaviour
 		GameObject go = Util.CreateGameObject(_name, _parent);
 		go.transform.localPosition = _pos;
 		AdvExpGauge gauge = go.AddComponent<AdvExpGauge>();
-		gauge.mMode = _mode;
 		JALTAROImage atlas = ResourceManager.LoadImage("ADVHUD").Image;
 		gauge.mFrame = Util.CreateSprite("Frame", go, atlas);
 		Util.SetSpriteInfo(gauge.mFrame, "adv_gauge_frame", _depth, Vector3.zero, Vector3.one, false);
@@ -53,25 +49,15 @@ public class AdvExpGauge : MonoBehaviour
 		return gauge;
 	}
 
-	public int NowPoint
-	{
-		get { return mNow; }
-	}
-
-	public int MaxPoint
-	{
-		get { return mMax; }
-	}
-
 	// 値を変えて中身の幅と数値を出し直す
 	public void SetPoint(int _now, int _max)
 	{
-		mMax = (_max > 0) ? _max : 1;
-		mNow = Mathf.Clamp(_now, 0, mMax);
-		int width = (int)(GAUGE_WIDTH * (float)mNow / mMax);
+		int max = (_max > 0) ? _max : 1;
+		int now = Mathf.Clamp(_now, 0, max);
+		int width = (int)(GAUGE_WIDTH * (float)now / max);
 		mBar.SetDimensions(Mathf.Max(width, 1), 24);
-		mBar.enabled = mNow > 0;
-		mLabel.text = mNow + "/" + mMax;
+		mBar.enabled = now > 0;
+		mLabel.text = now + "/" + max;
 	}
 
 	// 報酬の箱の絵を変える

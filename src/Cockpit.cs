@@ -285,10 +285,9 @@ public abstract class Cockpit : MonoBehaviour
 		{
 			return false;
 		}
-		int num;
-		foreach (ShopItemDetail.ItemKind kind in new ShopItemDetail.ItemKind[] { ShopItemDetail.ItemKind.MUGEN_HEART15, ShopItemDetail.ItemKind.MUGEN_HEART30, ShopItemDetail.ItemKind.MUGEN_HEART60 })
+		foreach (Def.BOOSTER_KIND kind in Def.MugenHeartLimitTimeData.Keys)
 		{
-			if (a_item.ItemDetail.BundleItems.TryGetValue(kind, out num) && num > 0)
+			if (a_item.ItemDetail.IsMugenHeart(kind))
 			{
 				return true;
 			}

@@ -39,7 +39,6 @@ public class DailyChallengeSheetItem : MonoBehaviour
 	private UnityAction mOnSelect;
 	private UnityAction<DailyChallengeDialog.EVENT_TYPE> mOnEvent;
 	private GameMain mGame;
-	private GameObject mRoot;
 	private JALTAROImage mAtlas;
 	private int mBaseDepth;
 	private Dictionary<EVENT_TYPE, UnityAction> mCallback = new Dictionary<EVENT_TYPE, UnityAction>();
@@ -63,7 +62,6 @@ public class DailyChallengeSheetItem : MonoBehaviour
 		mDialog = a_dialog;
 		mOnSelect = a_onSelect;
 		mGame = a_game;
-		mRoot = a_root;
 		mBaseDepth = a_depth;
 		mOnEvent = a_onEvent;
 		foreach (KeyValuePair<DailyChallengeDialog.LOAD_ATLAS, DailyChallengeDialog.AtlasInfo> atlas in a_atlas)

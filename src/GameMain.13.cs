@@ -21,8 +21,6 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	{
 		"Prefabs/DemoCamera",
 	};
-	// BGM のチャンネルごとの音量
-	private float[] mMusicVolume = new float[] { 1.0f, 1.0f };
 
 	/**	親を付けずにパーティクルを作る(呼ぶ側が置く)	*/
 	public static GameObject GetParticle(string a_path)
@@ -48,10 +46,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return prefab;
 	}
 
-	/**	BGM の音量(0〜1)	*/
+	/**	BGM の音量(0〜1)。エンジンの代わりに音の出力がないので、何もしない	*/
 	public void SetMusicVolume(float a_volume, int a_channel)
 	{
-		mMusicVolume[a_channel] = Mathf.Clamp01(a_volume);
 	}
 
 	/**	パートナー a_index の元のパートナー(同じキャラクターの元の姿)を持っているか	*/

@@ -143,8 +143,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	private List<GiftItemData> ParseGifts(string a_json, string a_key)
 	{
 		List<GiftItemData> gifts = new List<GiftItemData>();
-		Dictionary<string, object> res = (Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
-		System.Collections.IList list = res.ContainsKey(a_key) ? res[a_key] as System.Collections.IList : null;
+		System.Collections.IList list = ParseResponseList(a_json, a_key);
 		if (list != null)
 		{
 			foreach (object o in list)
@@ -171,8 +170,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return NetworkRequest(Server.EventType.ADV_GET_GASHA_INFO, "adv/gasha/info", null,
 			delegate(string a_json)
 			{
-				Dictionary<string, object> res = (Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
-				System.Collections.IList list = res.ContainsKey("gasha") ? res["gasha"] as System.Collections.IList : null;
+				System.Collections.IList list = ParseResponseList(a_json, "gasha");
 				mAdvGashaInfoDict.Clear();
 				if (list != null)
 				{
@@ -199,8 +197,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return NetworkRequest(Server.EventType.ADV_GET_REWARD_INFO, "adv/reward/info", NetworkParam("rewards", new List<int>(a_rewards), "place", a_place),
 			delegate(string a_json)
 			{
-				Dictionary<string, object> res = (Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
-				System.Collections.IList list = res.ContainsKey("rewards") ? res["rewards"] as System.Collections.IList : null;
+				System.Collections.IList list = ParseResponseList(a_json, "rewards");
 				if (list != null)
 				{
 					foreach (object o in list)
@@ -260,8 +257,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return NetworkRequest(Server.EventType.ADV_GET_EVENT_POINT, "adv/event/point", NetworkParam("events", ids),
 			delegate(string a_json)
 			{
-				Dictionary<string, object> res = (Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
-				System.Collections.IList list = res.ContainsKey("points") ? res["points"] as System.Collections.IList : null;
+				System.Collections.IList list = ParseResponseList(a_json, "points");
 				if (list != null)
 				{
 					foreach (object o in list)
@@ -326,10 +322,16 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			delegate(bool a_succeed, Server.ErrorCode a_code) { mMapSupportPurchaseCheckDone = true; });
 	}
 
+	// サーバーの今の時刻(UNIX 時間。端末の時刻から mServerTimeDiff を引く)
+	private static long ServerNowUnixTime()
+	{
+		return DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - mServerTimeDiff;
+	}
+
 	// 期限の切れたメールを捨てる(時刻はサーバーの時刻で見る)
 	public void CheckMailDeadLine()
 	{
-		long now = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - mServerTimeDiff;
+		long now = ServerNowUnixTime();
 		List<GiftItemData> gifts = mPlayer.GetModifiedGifts();
 		for (int i = gifts.Count - 1; i >= 0; i--)
 		{
@@ -364,7 +366,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	// ガシャのアイコンに注意を出すか(今開いているチュートリアル以外のガシャがある)
 	public bool IsGasyaIconPopUp()
 	{
-		long now = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - mServerTimeDiff;
+		long now = ServerNowUnixTime();
 		foreach (AdvGashaInfo info in mAdvGashaInfoDict.Values)
 		{
 			if (info.category != "tutorial" && info.starttime <= now && (info.endtime == 0 || now < info.endtime))
@@ -394,7 +396,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		{
 			return list;
 		}
-		long now = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - mServerTimeDiff;
+		long now = ServerNowUnixTime();
 		foreach (AdvGameInfoSettings.AdvEventTerm term in mGameProfile.AdvSettings.events)
 		{
 			if (term.start_time <= now && (term.end_time == 0 || now < term.end_time))
@@ -448,7 +450,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		{
 			return true;
 		}
-		long now = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - mServerTimeDiff;
+		long now = ServerNowUnixTime();
 		return s.start_time <= now && now < s.end_time;
 	}
 

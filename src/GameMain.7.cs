@@ -74,7 +74,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	// その SNS でその機能(投稿、招待、スクリーンショット)を使えるか
 	public static bool IsSNSFunctionEnabled(SNS_FLAG a_flag, SNS a_sns)
 	{
-		return a_sns != SNS.None && (SNS_FUNCTION_FLAGS & a_flag) == a_flag;
+		return a_sns != SNS.None && IsSNSFunctionEnabled(a_flag);
 	}
 
 	// 招待から外す相手(もうフレンドか、もう遊んでいる SNS の友達)の SNS の ID

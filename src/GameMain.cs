@@ -714,6 +714,13 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return obj;
 	}
 
+	// 答えの JSON の a_key の配列(無ければ null)
+	private static System.Collections.IList ParseResponseList(string a_json, string a_key)
+	{
+		System.Collections.Generic.Dictionary<string, object> res = (System.Collections.Generic.Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
+		return res.ContainsKey(a_key) ? res[a_key] as System.Collections.IList : null;
+	}
+
 	// 通信を始める。答えが成功(code 0)なら a_apply で答えを反映してから a_done を呼ぶ
 	private bool NetworkRequest(Server.EventType a_type, string a_api, System.Collections.Generic.Dictionary<string, object> a_param, System.Action<string> a_apply, NetworkDone a_done)
 	{
@@ -882,7 +889,11 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		mGetGemCountCheckDone = false;
 		mGetGemCountSucceed = false;
 		return NetworkRequest(Server.EventType.GET_GEMCOUNT, "gem/count", null,
-			delegate(string a_json) { ApplyGem(ParseResponse<MCCheckResponse>(a_json).mc, ParseResponse<MCCheckResponse>(a_json).sc); },
+			delegate(string a_json)
+			{
+				MCCheckResponse res = ParseResponse<MCCheckResponse>(a_json);
+				ApplyGem(res.mc, res.sc);
+			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{
 				mGetGemCountSucceed = a_succeed;
@@ -907,11 +918,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	{
 		mBuyGemCheckDone = false;
 		mBuyGemSucceed = false;
-		MCReceipt receipt = new MCReceipt();
-		receipt.data = a_receipt;
-		receipt.signature = a_signature;
 		return NetworkRequest(Server.EventType.BUY_GEM, "iap/currency/charge",
-			NetworkParam("iapid", a_iapNo, "receipt", NetworkParam("data", receipt.data, "signature", receipt.signature)),
+			NetworkParam("iapid", a_iapNo, "receipt", NetworkParam("data", a_receipt, "signature", a_signature)),
 			delegate(string a_json)
 			{
 				MCChargeResponse res = ParseResponse<MCChargeResponse>(a_json);
@@ -1068,9 +1076,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return NetworkRequest(Server.EventType.ADV_GET_ALL_ITEM, "adv/item/all", null,
 			delegate(string a_json)
 			{
-				System.Collections.Generic.Dictionary<string, object> res = (System.Collections.Generic.Dictionary<string, object>)MiniJSON.jsonDecode(a_json, false);
 				System.Collections.Generic.List<int> items = new System.Collections.Generic.List<int>();
-				System.Collections.IList list = res.ContainsKey("items") ? res["items"] as System.Collections.IList : null;
+				System.Collections.IList list = ParseResponseList(a_json, "items");
 				if (list != null)
 				{
 					foreach (object o in list)

@@ -449,7 +449,7 @@ public partial class GameStateAdvMenuParent : GameState
 	private void OnServerTimeCheckConnectErrorRetry(int a_state)
 	{
 		SetStartGrayIn();
-		UpdateServerTimePhase = (int)(Constants.UpdateServerTimeState)a_state;
+		UpdateServerTimePhase = a_state;
 	}
 	
 	/// <summary>

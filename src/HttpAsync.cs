@@ -28,7 +28,6 @@ public class HttpAsync : IDisposable
 	private static int mSeqCounter = 0;
 
 	private byte[] mBody;
-	private int mTimeout;
 	private volatile bool mAborted = false;
 
 	// 通し番号(ログ用)
@@ -45,7 +44,6 @@ public class HttpAsync : IDisposable
 	{
 		SeqNo = System.Threading.Interlocked.Increment(ref mSeqCounter);
 		mBody = a_body;
-		mTimeout = a_timeout;
 		Request = (HttpWebRequest)WebRequest.Create(a_url);
 		Request.Method = "POST";
 		Request.ContentType = a_contentType;

@@ -94,18 +94,15 @@ public class JALTAROUnity
 	}
 
 	//--- 端末の診断(デバッグモニター) ---
-	private static int sDiagnosticSampling = 0;
 	private static string sClipboard = string.Empty;
 
-	/**	診断の値を a_sampling ミリ秒ごとに取り始める(この端末では値を読む時に取る)	*/
+	/**	診断の値を a_sampling ミリ秒ごとに取り始める(この端末では値を読む時に取るので、何もしない)	*/
 	public static void registerDiagnostic(int a_sampling)
 	{
-		sDiagnosticSampling = a_sampling;
 	}
 
 	public static void unregisterDiagnostic()
 	{
-		sDiagnosticSampling = 0;
 	}
 
 	/**	使っているメモリ(MB)	*/

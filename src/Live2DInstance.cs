@@ -16,14 +16,9 @@ public class Live2DInstance : MonoBehaviour
 	}
 
 	private ResLive2DAnimation mRes;
-	private PIVOT mPivot;
-	private float mScale = 1.0f;
-	private Color mBaseColor = Color.white;
 	// 読み終える前に頼まれたモーション
 	private string mMotionName;
 	private bool mMotionLoop;
-	private int mMotionPriority;
-	private string mExpression;
 	private float mMotionTime;
 	private bool mInitialized;
 
@@ -34,9 +29,6 @@ public class Live2DInstance : MonoBehaviour
 	public void Init(string a_key, Vector3 a_pos, float a_scale, PIVOT a_pivot, Color a_color, bool a_async)
 	{
 		Position = a_pos;
-		mScale = a_scale;
-		mPivot = a_pivot;
-		mBaseColor = a_color;
 		mRes = a_async ? ResourceManager.LoadLive2DAnimationAsync(a_key) : ResourceManager.LoadLive2DAnimation(a_key);
 		mInitialized = true;
 	}
@@ -57,7 +49,6 @@ public class Live2DInstance : MonoBehaviour
 	{
 		mMotionName = a_name;
 		mMotionLoop = a_loop;
-		mMotionPriority = a_priority;
 		mMotionTime = 0.0f;
 	}
 
@@ -113,13 +104,12 @@ public class Live2DInstance : MonoBehaviour
 		return fps > 0.0f ? frames / fps : 0.0f;
 	}
 
+	// 描くことはしないので、表情と色は受けるだけ
 	public void SetExpression(string a_name)
 	{
-		mExpression = a_name;
 	}
 
 	public void SetBaseColor(Color a_color)
 	{
-		mBaseColor = a_color;
 	}
 }

@@ -10,8 +10,6 @@ public class LoginBonusScreen : MonoBehaviour
 {
 	public delegate void OnScreenClosed();
 
-	private GetLoginBonusResponse mBonus;
-
 	private OnScreenClosed mCallback;
 
 	private bool mClosed;
@@ -23,7 +21,6 @@ public class LoginBonusScreen : MonoBehaviour
 	//------------------------------------------------------------------------------
 	public void init(GetLoginBonusResponse a_bonus, OnScreenClosed a_callback)
 	{
-		mBonus = a_bonus;
 		mCallback = a_callback;
 		UIFont font = GameMain.LoadFont();
 		JALTAROImage atlas = ResourceManager.LoadImage("FADE").Image;

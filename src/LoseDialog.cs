@@ -46,10 +46,7 @@ public class LoseDialog : DialogBase
 	protected StatusManager<STATE> mState = new StatusManager<STATE>(STATE.MAIN);
 	protected int mContinueCount;
 	protected Def.STAGE_LOSE_REASON mLoseReason;
-	protected bool mTuxedoSkipMode;
 	protected bool mStageSkipMode;
-	protected int mStageSkipPriceIndex;
-	protected bool mChanceAnnounced;
 
 	// 敗北ダイアログの開き方にする
 	public override void Awake()
@@ -62,10 +59,7 @@ public class LoseDialog : DialogBase
 	{
 		mContinueCount = continueCount;
 		mLoseReason = reason;
-		mTuxedoSkipMode = tuxedoSkipMode;
 		mStageSkipMode = stageskipmode;
-		mStageSkipPriceIndex = stageskipPriceIndex;
-		mChanceAnnounced = chance_announced;
 	}
 
 	public override IEnumerator BuildResource()

@@ -15,8 +15,6 @@ public class MapAccessory : MapEntity
 	protected OnPushed mPushedCallback;
 	public AccessoryData mData;
 	protected bool mIsUnlocked;
-	protected int mMapIndex;
-	protected Def.SERIES mSeries;
 
 	public bool IsUnlocked
 	{
@@ -28,8 +26,6 @@ public class MapAccessory : MapEntity
 	{
 		mData = a_data;
 		mIsUnlocked = a_isUnlocked;
-		mMapIndex = a_mapIndex;
-		mSeries = a_series;
 		// 受け取り済みはタップ後、未取得はロックのアニメ
 		string anime = a_isUnlocked ? a_animeKey + "_TAP" : a_animeKey + "_LOCK";
 		mChangeParts = new Dictionary<string, string>();

@@ -21,15 +21,11 @@ public class OldEventContinueDialog : DialogBase
 		ERROR,
 	}
 
-	private short mEventID;
-	private PLACE mPlace;
 	private SELECT_ITEM mSelectItem = SELECT_ITEM.NEGATIVE;
 	private Action<SELECT_ITEM> mCallback;
 
 	public void Init(short a_eventID, PLACE a_place, bool a_focus)
 	{
-		mEventID = a_eventID;
-		mPlace = a_place;
 		mFocus = a_focus;
 	}
 

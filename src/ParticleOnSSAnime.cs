@@ -11,7 +11,6 @@ public class ParticleOnSSAnime : MonoBehaviour
 	public delegate void OnEmitterDestroy();
 
 	protected SsSprite mSprite;
-	protected string mPartName;
 	protected GameObject mFollow;
 	protected float mOffset;
 	protected float mLifeTime;
@@ -26,7 +25,6 @@ public class ParticleOnSSAnime : MonoBehaviour
 	public void Init(SsSprite a_sprite, string a_path, float a_lifeTime, string a_partName, GameObject a_follow, float a_offset)
 	{
 		mSprite = a_sprite;
-		mPartName = a_partName;
 		mFollow = a_follow;
 		mOffset = a_offset;
 		mLifeTime = a_lifeTime;

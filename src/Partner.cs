@@ -16,7 +16,6 @@ public class Partner : MonoBehaviour
 	private const int RENDER_SIZE = 568;
 
 	public CompanionData mData;
-	private int mDepth;
 	private Vector3 mScreenPos = Vector3.zero;
 
 	private Live2DRender[] mRender;
@@ -30,7 +29,6 @@ public class Partner : MonoBehaviour
 	{
 		GameMain game = SingletonMonoBehaviour<GameMain>.Instance;
 		mData = game.mCompanionData[a_index];
-		mDepth = a_depth;
 		transform.localPosition = a_pos;
 
 		int num = mData.ModelCount;
@@ -178,7 +176,6 @@ public class Partner : MonoBehaviour
 
 	public void SetPartnerUIScreenDepth(int a_depth)
 	{
-		mDepth = a_depth;
 		ForEachScreen(-1, s => s.depth = a_depth);
 	}
 

@@ -125,8 +125,7 @@ public class PuzzleManager : MonoBehaviour, IPuzzleManager
 	/**	ダイアナのタイルを隣のマスへ動かす(行き先のタイルと入れ替える)	*/
 	public void BeginMoveDiana(PuzzleTile a_tile, Def.DIR a_dir)
 	{
-		IntVector2 to = a_tile.TilePos + (a_dir == Def.DIR.RIGHT ? new IntVector2(1, 0) : a_dir == Def.DIR.LEFT ? new IntVector2(-1, 0)
-			: a_dir == Def.DIR.UP ? new IntVector2(0, 1) : a_dir == Def.DIR.DOWN ? new IntVector2(0, -1) : new IntVector2(0, 0));
+		IntVector2 to = a_tile.TilePos + (a_dir == Def.DIR.NONE ? new IntVector2(0, 0) : Def.DIR_OFS[(int)a_dir]);
 		PuzzleTile other;
 		if (mTiles.TryGetValue(to, out other))
 		{

@@ -91,12 +91,10 @@ public class SMMapPageData
 
 	public virtual SMRoadBlockSetting GetRoadBlock(int a_main, int a_sub, int a_course = 0)
 	{
-		foreach (SMRoadBlockSetting road in RoadBlockDataList.Values)
+		SMRoadBlockSetting ret;
+		if (RoadBlockDataList.TryGetValue(MakeKey(a_main, a_sub, a_course), out ret))
 		{
-			if (road.mCourseNo == a_course && road.mStageNo == a_main && road.mSubNo == a_sub)
-			{
-				return road;
-			}
+			return ret;
 		}
 		return null;
 	}

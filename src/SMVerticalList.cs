@@ -264,16 +264,6 @@ public class SMVerticalList : ListBase<SMVerticalListItem>
 		}
 	}
 
-	public void SetLocalPosition(float x, float y)
-	{
-		transform.localPosition = new Vector3(x, y, transform.localPosition.z);
-	}
-
-	public void SetLocalPositionY(float y)
-	{
-		transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
-	}
-
 	// 向きに合った表示領域と1行の項目数
 	private void ApplyInfo()
 	{

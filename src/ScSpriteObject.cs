@@ -14,7 +14,7 @@ public class ScSpriteObject : LocalTransformObject
 	public float _zrot
 	{
 		get { return transform.localEulerAngles.z; }
-		set { Vector3 r = transform.localEulerAngles; r.z = value; transform.localEulerAngles = r; }
+		set { transform.SetLocalEulerAnglesZ(value); }
 	}
 
 	public virtual void Awake()

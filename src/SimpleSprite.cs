@@ -20,7 +20,7 @@ public class SimpleSprite : LocalTransformObject
 	public float _ypos
 	{
 		get { return transform.localPosition.y; }
-		set { Vector3 pos = transform.localPosition; pos.y = value; transform.localPosition = pos; }
+		set { transform.SetLocalPositionY(value); }
 	}
 
 	// 頂点カラー(SetColor と同じ)

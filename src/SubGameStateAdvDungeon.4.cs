@@ -310,7 +310,7 @@ public partial class SubGameStateAdvDungeon : AdvSubGameState
 
 	//------------------------------------------------------------------------------
 	/**
-		@brief	前のリストを消す。向きの変更でなければ _right と逆へ滑らせてから消す
+		@brief	前のリストを消す。向きの変更でもページの切り替えでもすぐに消す(滑らせる演出は無い)
 	*/
 	//------------------------------------------------------------------------------
 	private void TweenDestroyList(bool _ortchange, bool _right)
@@ -320,20 +320,9 @@ public partial class SubGameStateAdvDungeon : AdvSubGameState
 		mNext2ButtonEnableList.Clear();
 		mLockButton = null;
 		mLockIconSprite = null;
-		if (mItemListPGO == null)
-		{
-			return;
-		}
-		GameObject old = mItemListPGO;
+		GameMain.SafeDestroy(mItemListPGO);
 		mItemListPGO = null;
 		mItemList = null;
-		if (_ortchange)
-		{
-			GameMain.SafeDestroy(old);
-			return;
-		}
-		old.transform.localPosition = old.transform.localPosition + new Vector3(_right ? -TWEEN_MOVE_AMOUNT : TWEEN_MOVE_AMOUNT, 0f, 0f);
-		GameMain.SafeDestroy(old);
 	}
 
 	//------------------------------------------------------------------------------

@@ -33,9 +33,7 @@ public class TipsScreen : MonoBehaviour
 	{
 		IsDeleted = false;
 
-		mPanel = Util.CreateGameObject("TipsPanel", gameObject).AddComponent<UIPanel>();
-		mPanel.depth = PANEL_DEPTH;
-		mPanel.sortingOrder = PANEL_SORTING_ORDER;
+		mPanel = Util.CreatePanel("TipsPanel", gameObject, PANEL_DEPTH, PANEL_SORTING_ORDER);
 		mBgSprite = Util.CreateSprite("TipsBg", mPanel.gameObject, ResourceManager.LoadImage("FADE").Image);
 		Util.SetSpriteInfo(mBgSprite, "bg_white", PANEL_DEPTH, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
 		mBgSprite.type = UIBasicSprite.Type.Sliced;

@@ -130,11 +130,22 @@ public class TutorialManager
 	public void SetTutorialArrow(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, bool a_flip, int a_offset, Def.DIR a_dir)
 	{
 		RemoveTutorialArrow();
-		UISprite arrow = Util.CreateSprite("TutorialArrow", a_parent, ResourceManager.LoadImage("HUD").Image);
+		mArrow = CreateArrow(a_parent, a_target, a_flip, a_offset, a_dir);
+	}
+
+	private UnityEngine.GameObject CreateArrow(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, bool a_flip, int a_offset, Def.DIR a_dir)
+	{
+		return CreatePointer("TutorialArrow", "tutorial_arrow", a_parent, a_target, a_dir, a_offset, new UnityEngine.Vector3(1f, a_flip ? -1f : 1f, 1f));
+	}
+
+	// a_target から a_dir の向き(NONE なら上)に a_offset 離れた所に、絵 a_spriteName の印を a_parent の下に作る
+	private UnityEngine.GameObject CreatePointer(string a_name, string a_spriteName, UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, Def.DIR a_dir, int a_offset, UnityEngine.Vector3 a_scale)
+	{
+		UISprite sprite = Util.CreateSprite(a_name, a_parent, ResourceManager.LoadImage("HUD").Image);
 		IntVector2 ofs = a_dir == Def.DIR.NONE ? Def.DIR_OFS[(int)Def.DIR.UP] : Def.DIR_OFS[(int)a_dir];
 		UnityEngine.Vector3 pos = a_parent.transform.InverseTransformPoint(a_target.transform.position) + new UnityEngine.Vector3(ofs.x * a_offset, ofs.y * a_offset, 0f);
-		Util.SetSpriteInfo(arrow, "tutorial_arrow", 100, pos, new UnityEngine.Vector3(1f, a_flip ? -1f : 1f, 1f), false, UIWidget.Pivot.Center);
-		mArrow = arrow.gameObject;
+		Util.SetSpriteInfo(sprite, a_spriteName, 100, pos, a_scale, false, UIWidget.Pivot.Center);
+		return sprite.gameObject;
 	}
 
 	// 説明の一部を指す矢印(指している矢印とは別に残る)
@@ -145,12 +156,8 @@ public class TutorialManager
 	/// </summary>
 	public void SetTutorialPoint1Arrow(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, bool a_flip, int a_offset, Def.DIR a_dir)
 	{
-		UnityEngine.GameObject arrow = mArrow;
-		mArrow = null;
-		SetTutorialArrow(a_parent, a_target, a_flip, a_offset, a_dir);
 		DeleteTutorialPointArrow();
-		mPointArrow = mArrow;
-		mArrow = arrow;
+		mPointArrow = CreateArrow(a_parent, a_target, a_flip, a_offset, a_dir);
 	}
 
 	public void DeleteTutorialPointArrow()
@@ -192,11 +199,7 @@ public class TutorialManager
 	public void SetTutorialFinger(UnityEngine.GameObject a_parent, UnityEngine.GameObject a_target, Def.DIR a_dir, int a_offset)
 	{
 		DeleteTutorialFinger();
-		UISprite finger = Util.CreateSprite("TutorialFinger", a_parent, ResourceManager.LoadImage("HUD").Image);
-		IntVector2 ofs = a_dir == Def.DIR.NONE ? Def.DIR_OFS[(int)Def.DIR.UP] : Def.DIR_OFS[(int)a_dir];
-		UnityEngine.Vector3 pos = a_parent.transform.InverseTransformPoint(a_target.transform.position) + new UnityEngine.Vector3(ofs.x * a_offset, ofs.y * a_offset, 0f);
-		Util.SetSpriteInfo(finger, "tutorial_finger", 100, pos, UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
-		mFinger = finger.gameObject;
+		mFinger = CreatePointer("TutorialFinger", "tutorial_finger", a_parent, a_target, a_dir, a_offset, UnityEngine.Vector3.one);
 	}
 
 	public void DeleteTutorialFinger()

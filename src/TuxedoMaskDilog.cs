@@ -45,8 +45,7 @@ public class TuxedoMaskDilog : DialogBase
 			if ((int)bundle.Key < mGame.mBoosterData.Count && mGame.mBoosterData[(int)bundle.Key] != null)
 			{
 				UISprite icon = Util.CreateSprite("Icon", slot, image);
-				Util.SetSpriteInfo(icon, mGame.mBoosterData[(int)bundle.Key].iconBuy, mBaseDepth + 3, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center, null);
-				icon.SetDimensions(92, 92);
+				Util.SetSpriteInfo(icon, mGame.mBoosterData[(int)bundle.Key].iconBuy, mBaseDepth + 3, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center, new Vector2(92f, 92f));
 			}
 			UILabel num = Util.CreateLabel("Num", slot, atlasFont);
 			Util.SetLabelInfo(num, Localization.Get("Xtext") + bundle.Value, mBaseDepth + 4, new Vector3(30f, -36f, 0f), 26, 0, 0, UIWidget.Pivot.Center);

@@ -214,9 +214,8 @@ public class Util
 	public static void SetSpriteImageName(UISprite sprite, string spriteName, Vector3 scale, bool flip = false)
 	{
 		sprite.spriteName = spriteName;
-		sprite.flip = flip ? UIBasicSprite.Flip.Horizontally : UIBasicSprite.Flip.Nothing;
 		sprite.MakePixelPerfect();
-		sprite.transform.localScale = scale;
+		SetSpriteScale(sprite, scale, flip);
 	}
 
 	//--------------------------------------------------------------
@@ -413,7 +412,7 @@ public class Util
 		UISprite sprite = input.GetComponent<UISprite>();
 		if (sprite != null)
 		{
-			sprite.atlas = (atlas != null) ? atlas.Atlas : null;
+			sprite.atlas = GetAtlas(atlas);
 			sprite.spriteName = spriteName;
 			sprite.type = UIBasicSprite.Type.Sliced;
 			sprite.depth = depth;

@@ -73,9 +73,7 @@ public class WebViewDialog : DialogBase
 
 	protected WebViewObject mWebViewObject;
 	private WEBVIEW_STATE mWebViewState = WEBVIEW_STATE.NONE;
-	private WEBVIEW_TYPE mWebViewType = WEBVIEW_TYPE.ADJUST_MIN_WIDTH_VERTICAL_RATE;
 	private float mWebViewRate = 1f;
-	private float mWebViewTop = -TITLE_BAR_HEIGHT;
 	private EXTERNAL_SPAWN_MODE mSpawnMode = EXTERNAL_SPAWN_MODE.NONE;
 	private Color mBackGroundColor = Color.white;
 	private string mLoadURL;
@@ -147,9 +145,9 @@ public class WebViewDialog : DialogBase
 		}
 	}
 
+	// 決め方は ADJUST_MIN_WIDTH_VERTICAL_RATE しかないので、割合だけを覚える
 	protected void SetWebViewType(WEBVIEW_TYPE type, float rate)
 	{
-		mWebViewType = type;
 		mWebViewRate = Mathf.Clamp01(rate);
 	}
 
@@ -160,33 +158,30 @@ public class WebViewDialog : DialogBase
 	{
 		JALTAROImage atlas = ResourceManager.LoadImage("HUD").Image;
 		UIFont font = GameMain.LoadFont();
-		Vector2 screenSize = Util.LogScreenSize();
 		CalculateAnchorPos();
 
+		// 位置と背景の大きさは最後の SetLayout が決める
 		mBackGround = Util.CreateSprite("BackGround", gameObject, atlas);
 		Util.SetSpriteInfo(mBackGround, "instruction_panel", mBaseDepth, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
 		mBackGround.type = UIBasicSprite.Type.Sliced;
 		mBackGround.color = mBackGroundColor;
-		mBackGround.SetDimensions((int)screenSize.x, (int)screenSize.y);
 
 		// 題の帯(左右対称の2枚)
-		float top = screenSize.y * 0.5f + mAnchorTopPos.y;
 		mTitleBarR = Util.CreateSprite("TitleBarR", gameObject, atlas);
-		Util.SetSpriteInfo(mTitleBarR, "menubar_frame", mBaseDepth + 2, new Vector3(-2f, top, 0f), Vector3.one, false, UIWidget.Pivot.TopLeft);
+		Util.SetSpriteInfo(mTitleBarR, "menubar_frame", mBaseDepth + 2, Vector3.zero, Vector3.one, false, UIWidget.Pivot.TopLeft);
 		mTitleBarR.height = TITLE_BAR_HEIGHT;
 		mTitleBarL = Util.CreateSprite("TitleBarL", gameObject, atlas);
-		Util.SetSpriteInfo(mTitleBarL, "menubar_frame", mBaseDepth + 2, new Vector3(2f, top, 0f), new Vector3(-1f, 1f, 1f), false, UIWidget.Pivot.TopLeft);
+		Util.SetSpriteInfo(mTitleBarL, "menubar_frame", mBaseDepth + 2, Vector3.zero, new Vector3(-1f, 1f, 1f), false, UIWidget.Pivot.TopLeft);
 		mTitleBarL.height = TITLE_BAR_HEIGHT;
 
 		mTitleLabel = Util.CreateLabel("Title", gameObject, font);
-		Util.SetLabelInfo(mTitleLabel, Title, mBaseDepth + 3, new Vector3(0f, top - TITLE_BAR_HEIGHT * 0.5f, 0f), 36, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelInfo(mTitleLabel, Title, mBaseDepth + 3, Vector3.zero, 36, 0, 0, UIWidget.Pivot.Center);
 		DialogBase.SetDialogLabelEffect(mTitleLabel);
 
 		if (!IsInvisibleCancel)
 		{
 			mCancelButton = Util.CreateJellyImageButton("ButtonCancel", gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(mCancelButton, "button_return", "button_return", "button_return", mBaseDepth + 4,
-				new Vector3(-screenSize.x * 0.5f + 50f, top - TITLE_BAR_HEIGHT * 0.5f, 0f), Vector3.one);
+			Util.SetImageButtonInfo(mCancelButton, "button_return", "button_return", "button_return", mBaseDepth + 4, Vector3.zero, Vector3.one);
 			Util.AddImageButtonMessage(mCancelButton, this, "OnCancelPushed", UIButtonMessage.Trigger.OnClick);
 		}
 
@@ -244,7 +239,6 @@ public class WebViewDialog : DialogBase
 	// 高さは SetWebViewType の割合
 	protected void SetWebViewMargin(float top, Vector2 screenSize)
 	{
-		mWebViewTop = top;
 		if (mWebViewObject == null || screenSize.y <= 0f)
 		{
 			return;
