@@ -21,7 +21,7 @@ public static class Program
 		string home = Path.Combine(Path.GetTempPath(), "game-example");
 		EngineHost.SetFolders(Path.Combine(baseDir, "Data"), Path.Combine(home, "persistent"), Path.Combine(home, "cache"), Path.Combine(baseDir, "Data"));
 		EngineHost.ResourcesFolder = Path.Combine(baseDir, "Data", "Resources");
-		CreateScene();
+		CreateScene(home);
 		if (Console.IsInputRedirected && Console.In.Peek() < 0)
 		{
 			Frames(DEFAULT_FRAMES);
@@ -56,10 +56,12 @@ public static class Program
 	}
 
 	// what the missing scene would hold: the root objects of the game
-	static void CreateScene()
+	static void CreateScene(string home)
 	{
-		// the game-server stand-in on loopback; the client reads its base URL from the setting
+		// the game-server stand-in on loopback, keeping its users beside the saves; the client reads
+		// its base URL from the setting
 		GameServer server = new GameServer();
+		server.SaveFile = Path.Combine(home, "server-users.json");
 		server.Start(FreePort());
 		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, server.BaseUrl);
 

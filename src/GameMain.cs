@@ -861,7 +861,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	{
 		mSegmentProfileCheckDone = false;
 		mSegmentProfileSucceed = false;
-		return NetworkRequest(Server.EventType.GET_SEGMENTPROFILE, "segment/profile", NetworkParam("target", a_target, "key", a_key), null,
+		return NetworkRequest(Server.EventType.GET_SEGMENTPROFILE, "segment/profile", NetworkParam("target", a_target, "key", a_key),
+			delegate(string a_json) { mSegmentProfile = ParseResponse<SegmentProfile>(a_json); },
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{
 				mSegmentProfileSucceed = a_succeed;

@@ -76,7 +76,8 @@ public class AdvDungeonTests : IDisposable
 		return null;
 	}
 
-	// The play button opens the dungeon select: it lists the normal dungeons of the chosen difficulty,
+	// The play button opens the dungeon select: it lists the normal dungeons of the chosen difficulty
+	// within the server's level range (its game profile's adventure settings),
 	// hides the one not unlocked yet, announces the newly opened one (marking mOpend and saving), and
 	// a dungeon's GO button starts its stage through StartAdvStage (stamina spent, ADVPUZZLE).
 	[Fact]
@@ -85,11 +86,6 @@ public class AdvDungeonTests : IDisposable
 		GameStateAdvMenuParent.LastPlayStageData = null;
 		GameStateAdvMenuParent menu = StartMenu();
 		GameMain game = GameMain.Instance;
-		GameProfile.AdvMaxLvl lv = new GameProfile.AdvMaxLvl();
-		lv.difficulty = 0;
-		lv.first = 1;
-		lv.maxlvl = 10;
-		game.GameProfile.AdvSettings.MaxLvl.Add(lv);
 		// dungeon 1 is cleared (so dungeon 2 opens), dungeon 2 is new, dungeon 3 still locked
 		game.AddMissingAdvSaveData();
 		AdvSaveData adv = game.mPlayer.AdvSaveData;

@@ -37,16 +37,19 @@ public class ShopTests : IDisposable
 		mServer = TestScene.StartServer(new GameServer { StartFreeGem = a_freeGem });
 		UserDataInfo.Instance.ReCreateAuthKey(false);
 		mGame.InitNetwork();
+		// signed in, with the server's sales (its segment profile)
+		Assert.True(mGame.Network_UserAuth());
+		RunUntil(() => GameMain.mUserAuthCheckDone);
+		Assert.True(mGame.Network_GetSegmentProfile(string.Empty, string.Empty));
+		RunUntil(() => GameMain.mSegmentProfileCheckDone);
 	}
 
-	// A sale item of 30 gems holding 3 wave bombs, 2 left to buy, on sale for one more day.
+	// A sale item of 30 gems holding 3 wave bombs; the server sells it with 2 left to buy for one day.
 	private BuyBoosterDialog OpenBuyBooster(out GameObject go, List<BuyBoosterDialog.SELECT_ITEM> closed)
 	{
 		ShopItemData item = new ShopItemData { Index = ITEM, Name = "Wave bombs", Desc = "Three wave bombs", GemAmount = 30, GemDefaultAmount = 30, SaleNum = 1, IsSetBundle = true };
 		item.ItemDetail.BundleItems[ShopItemDetail.ItemKind.WAVE_BOMB] = 3;
 		mGame.mShopItemData[ITEM] = item;
-		DateTime end = DateTime.Now.AddDays(1);
-		mGame.SegmentProfile.ShopItemList.Add(new ShopLimitedTime { ShopItemID = ITEM, ShopCount = 4, ShopItemLimit = 2, EndTime = DateTimeUtil.DateTimeToUnixTimeStamp(end, true) });
 		go = Util.CreateGameObject("BuyBoosterDialog", mGame.mAnchor.gameObject);
 		BuyBoosterDialog dialog = go.AddComponent<BuyBoosterDialog>();
 		dialog.Init(item);
@@ -107,13 +110,6 @@ public class ShopTests : IDisposable
 		mGame.InitPurchase();
 		RunUntil(() => PurchaseManager.instance.IsInitialized);
 		PurchaseManager.LogData = new PurchaseLog();
-		// the gem shop's list centres on its third pack
-		foreach (string id in new[] { "gem_sd0", "gem_sd1", "gem_sd2" })
-		{
-			mGame.SegmentProfile.IAPSaleList.Add(new CampaignSaleEntry { IapName = id, Enable = 1 });
-		}
-		Assert.True(mGame.Network_UserAuth());
-		RunUntil(() => GameMain.mUserAuthCheckDone);
 		Assert.True(mGame.Network_SetBirthday("19850307"));
 		RunUntil(() => GameMain.mSetBirthdayCheckDone);
 		List<BuyBoosterDialog.SELECT_ITEM> closed = new List<BuyBoosterDialog.SELECT_ITEM>();
@@ -174,18 +170,17 @@ public class ShopTests : IDisposable
 		Assert.Equal(new[] { "trigger", "WAVE_BOMB True" }, got);
 	}
 
-	// The gem sale shows its end time, banner and store price, counts each view and reports the
-	// shop button or cancel.
+	// The server's gem sale (campaign 7: pack gem_sd1 for three days from the user's start) shows its
+	// end time, banner and store price, counts each view and reports the shop button or cancel.
 	[Fact]
 	public void CampaignDialogShowsTheSaleCountsViewsAndReportsTheChoice()
 	{
+		StartServer(0);
 		mGame.InitPurchase();
 		RunUntil(() => PurchaseManager.instance.IsInitialized);
-		DateTime end = new DateTime(2031, 5, 3, 9, 5, 0, DateTimeKind.Local);
-		mGame.SetCampaignData(new List<CampaignData>
-		{
-			new CampaignData { CampaignID = 7, GroupID = 2, IapName = "gem_sd1", EndTime = DateTimeUtil.DateTimeToUnixTimeStamp(end, true), ImageURL = "http://127.0.0.1/banner/cp7.png" }
-		});
+		Assert.True(mGame.Network_CampaignCheck(true));
+		RunUntil(() => GameMain.mCampaignCheckDone);
+		DateTime end = DateTimeOffset.FromUnixTimeSeconds(mServer.Users[mGame.mPlayer.UUID].Created).LocalDateTime.AddDays(3);
 		List<CampaignDialog.SELECT_ITEM> got = new List<CampaignDialog.SELECT_ITEM>();
 		foreach (string button in new[] { "ButtonCampaign", "ButtonCancel" })
 		{
@@ -194,7 +189,7 @@ public class ShopTests : IDisposable
 			dialog.Init(7);
 			dialog.SetClosedCallback(i => got.Add(i));
 			EngineHost.RunFrames(40);
-			Assert.Equal("Gem sale until 5/3 09:05", Text(go, "Title"));
+			Assert.Equal(string.Format("Gem sale until {0}/{1} {2:00}:{3:00}", end.Month, end.Day, end.Hour, end.Minute), Text(go, "Title"));
 			Assert.NotNull(Find(go, "Banner"));
 			Assert.Equal(PurchaseManager.instance.GetItemFromKIND(PItem.KIND.SD1).FormattedPrice, Text(go, "Price"));
 			Tap(go, button);

@@ -206,36 +206,36 @@ public class SocialTests : IDisposable
 		Assert.Equal(1, ranking);
 	}
 
-	// The friend sync takes the server's list: a listed friend is updated, a new one is added (and
-	// its friend request dropped), one the server no longer lists is dropped.
+	// The friend sync takes the server's list (its data file's players, friends of every new user): a
+	// listed friend is updated, a new one is added with its visit time, level and icon (and its friend
+	// request dropped), one the server no longer lists is dropped.
 	[Fact]
 	public void GameFriendManagerSyncsFriendsWithTheServer()
 	{
-		GameServer server = new GameServer();
-		GameServer.User me = new GameServer.User { UUID = 500, HiveId = 500 };
-		me.Friends.Add(501);
-		me.Friends.Add(502);
-		server.Users[500] = me;
-		server.Users[501] = new GameServer.User { UUID = 501, HiveId = 501, NickName = "Pal" };
-		server.Users[502] = new GameServer.User { UUID = 502, HiveId = 502, NickName = "Newcomer" };
-		StartServer(server);
+		GameServer server = StartServer(new GameServer());
 		try
 		{
-			mGame.mPlayer.Data.UUID = 500;
-			mGame.mPlayer.Data.HiveId = 500;
 			mGame.InitNetwork();
-			MyFriend pal = AddFriend(501, "OldName", 100, 0);
+			Assert.True(mGame.Network_UserAuth());
+			RunUntil(() => GameMain.mUserAuthCheckDone);
+			MyFriend mint = AddFriend(900001, "OldName", 100, 0);
 			AddFriend(503, "Gone", 100, 0);
-			mGame.mPlayer.ApplyFriends[502] = new ApplyFriend();
+			mGame.mPlayer.ApplyFriends[900002] = new ApplyFriend();
 
 			GameFriendManager manager = new GameFriendManager(mGame, GameFriendManager.MODE.LITE);
 			Assert.True(manager.Start());
 			RunUntil(() => { manager.Update(); return manager.IsFinished(); });
 
-			Assert.Equal(new[] { 501, 502 }, mGame.mPlayer.Friends.Keys.OrderBy(k => k));
-			Assert.Same(pal, mGame.mPlayer.Friends[501]);
-			Assert.Equal("Pal", pal.Data.Name);
-			Assert.Equal("Newcomer", mGame.mPlayer.Friends[502].Data.Name);
+			Assert.Equal(new[] { 900001, 900002 }, mGame.mPlayer.Friends.Keys.OrderBy(k => k));
+			Assert.Same(mint, mGame.mPlayer.Friends[900001]);
+			Assert.Equal("Mint", mint.Data.Name);
+			// Basil came three days ago, reached stage 34 and shows partner 2's icon at level 1
+			MyFriendData basil = mGame.mPlayer.Friends[900002].Data;
+			Assert.Equal("Basil", basil.Name);
+			Assert.Equal(3, (DateTime.UtcNow - DateTimeOffset.FromUnixTimeSeconds(basil.UpdateTimeEpoch).UtcDateTime).Days);
+			Assert.Equal(Def.GetStageNo(34, 0), basil.Level);
+			Assert.Equal(2, basil.IconID);
+			Assert.Equal(1, basil.IconLevel);
 			Assert.Empty(mGame.mPlayer.ApplyFriends);
 			Assert.Equal(0, manager.NewAddedGameFriendCount);
 		}

@@ -1,6 +1,9 @@
 // Stand-in for the game's server: a plain HTTP listener on 127.0.0.1 that answers the calls the
 // game's client (Server, ServerCram, ServerIAP, the GameMain Network_* calls) makes, from the
-// request's own data and its in-memory state, so that the code runs. It is not the real server.
+// request's own data, its users' state and what it is given to offer, so that the code runs. It is
+// not the real server. What it offers (notices, adventure settings, gem packs and shop sales on sale,
+// campaigns, other players) comes from the plain data file GameServerData.json beside it; the users'
+// state lives in memory and, when SaveFile is set, in that file between runs.
 // Billing answers unpaid: a gem purchase with real money is never verified.
 using System;
 using System.Collections.Generic;
@@ -39,6 +42,12 @@ public class GameServer
 		public List<string> RewardGuids = new List<string>();
 		public List<Dictionary<string, object>> Mails = new List<Dictionary<string, object>>();
 		public Dictionary<int, int> EventPoints = new Dictionary<int, int>();
+		// when the user was made and last signed in (UNIX seconds), the stage reached and the icon shown to friends
+		public long Created;
+		public long LastVisit;
+		public int Level;
+		public int IconID;
+		public int IconLevel;
 	}
 
 	// state a test may set
@@ -49,7 +58,14 @@ public class GameServer
 	public List<Dictionary<string, object>> LoginBonus = new List<Dictionary<string, object>>();
 	public List<Dictionary<string, object>> Gasha = new List<Dictionary<string, object>>();
 
+	// the users' state is kept in this file between runs (none when null)
+	public string SaveFile;
+
 	public Dictionary<int, User> Users = new Dictionary<int, User>();
+	// the data file, and the other players it lists (everyone's friends)
+	private JsonElement mData;
+	private Dictionary<int, User> mPlayers = new Dictionary<int, User>();
+	private static readonly JsonSerializerOptions SAVE_OPTIONS = new JsonSerializerOptions { IncludeFields = true };
 	private readonly object mLock = new object();
 	private int mNextUUID = 100001;
 	private HttpListener mListener;
@@ -60,6 +76,19 @@ public class GameServer
 	public void Start(int port)
 	{
 		BaseUrl = "http://127.0.0.1:" + port + "/";
+		mData = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json"))).RootElement;
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		foreach (JsonElement p in List(mData, "Players"))
+		{
+			User f = new User { UUID = Int(p, "UUID"), HiveId = Int(p, "UUID"), NickName = Str(p, "Name"), Level = Int(p, "Level"), IconID = Int(p, "IconID"), IconLevel = Int(p, "IconLevel") };
+			f.LastVisit = now - Int(p, "VisitDays") * 86400L;
+			mPlayers[f.UUID] = f;
+		}
+		if (SaveFile != null && File.Exists(SaveFile))
+		{
+			Users = JsonSerializer.Deserialize<Dictionary<int, User>>(File.ReadAllText(SaveFile), SAVE_OPTIONS);
+			foreach (int id in Users.Keys) mNextUUID = Math.Max(mNextUUID, id + 1);
+		}
 		mListener = new HttpListener();
 		mListener.Prefixes.Add(BaseUrl);
 		mListener.Start();
@@ -92,6 +121,16 @@ public class GameServer
 			{
 				return;
 			}
+			// each request on its own thread: a stalled one holds up no other
+			ThreadPool.QueueUserWorkItem(Serve, ctx);
+		}
+	}
+
+	private void Serve(object a_ctx)
+	{
+		HttpListenerContext ctx = (HttpListenerContext)a_ctx;
+		try
+		{
 			try
 			{
 				Answer(ctx);
@@ -102,10 +141,29 @@ public class GameServer
 			}
 			ctx.Response.Close();
 		}
+		catch (Exception)
+		{
+			// the listener was stopped while answering
+		}
 	}
 
 	private void Answer(HttpListenerContext ctx)
 	{
+		string path = ctx.Request.Url.AbsolutePath.Trim('/');
+		if (ctx.Request.HttpMethod == "GET")
+		{
+			// a notice page the game profile links to
+			foreach (JsonElement n in List(mData, "Notices"))
+			{
+				if (Str(n, "Page") == path)
+				{
+					Write(ctx, "text/html", Str(n, "Text"));
+					return;
+				}
+			}
+			ctx.Response.StatusCode = 404;
+			return;
+		}
 		string body;
 		using (StreamReader sr = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
 		{
@@ -119,15 +177,24 @@ public class GameServer
 		Dictionary<string, object> ans;
 		lock (mLock)
 		{
-			ans = Handle(ctx.Request.Url.AbsolutePath.Trim('/'), req);
+			ans = Handle(path, req);
+			if (SaveFile != null)
+			{
+				File.WriteAllText(SaveFile, JsonSerializer.Serialize(Users, SAVE_OPTIONS));
+			}
 		}
 		if (ans == null)
 		{
 			ctx.Response.StatusCode = 404;
 			return;
 		}
-		byte[] data = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(ans));
-		ctx.Response.ContentType = "application/json";
+		Write(ctx, "application/json", JsonSerializer.Serialize(ans));
+	}
+
+	private static void Write(HttpListenerContext ctx, string a_type, string a_text)
+	{
+		byte[] data = Encoding.UTF8.GetBytes(a_text);
+		ctx.Response.ContentType = a_type;
 		ctx.Response.ContentLength64 = data.Length;
 		ctx.Response.OutputStream.Write(data, 0, data.Length);
 	}
@@ -172,13 +239,24 @@ public class GameServer
 			ans["nickname"] = user.NickName;
 			return ans;
 		case "game/profile":
-			ans["InfoURL"] = new List<string>();
-			ans["InfoCount"] = 0;
-			ans["InfoDataURL"] = string.Empty;
-			ans["MaxLevel"] = 0;
-			ans["EnableFriendHelp"] = true;
-			return ans;
+			{
+				// the data file's notices, as pages of this server
+				List<string> urls = new List<string>();
+				foreach (JsonElement n in List(mData, "Notices")) urls.Add(BaseUrl + Str(n, "Page"));
+				ans["InfoURL"] = urls;
+				ans["InfoCount"] = urls.Count;
+				ans["InfoDataURL"] = string.Empty;
+				ans["MaxLevel"] = 0;
+				ans["EnableFriendHelp"] = true;
+				ans["AdvSettings"] = mData.GetProperty("AdvSettings");
+				return ans;
+			}
 		case "segment/profile":
+			// the gem packs and shop sales on sale, each for its days from the user's start
+			ans["IAPSaleList"] = Sales(List(mData, "GemPacks"), user.Created);
+			ans["ShopItemList"] = Sales(List(mData, "ShopSales"), user.Created);
+			ans["RoadBlockItem"] = Int(mData, "RoadBlockItem");
+			return ans;
 		case "game/data":
 			return ans;
 		case "gem/count":
@@ -223,8 +301,25 @@ public class GameServer
 				return ans;
 			}
 		case "iap/currency/campaign/check":
-			ans["campaigns"] = new List<int>();
-			return ans;
+			{
+				// the campaigns still running for this user, their banners on this server
+				List<int> ids = new List<int>();
+				List<Dictionary<string, object>> data = new List<Dictionary<string, object>>();
+				foreach (JsonElement c in List(mData, "Campaigns"))
+				{
+					Dictionary<string, object> d = Sale(c, user.Created);
+					long end = (long)d["EndTime"];
+					if (end == 0 || DateTimeOffset.UtcNow.ToUnixTimeSeconds() < end)
+					{
+						ids.Add(Int(c, "CampaignID"));
+						d["ImageURL"] = BaseUrl + Str(c, "ImageURL");
+						data.Add(d);
+					}
+				}
+				ans["campaigns"] = ids;
+				ans["campaign_data"] = data;
+				return ans;
+			}
 		case "iap/user/birthday":
 			ans["birthday"] = user.Birthday;
 			return ans;
@@ -314,12 +409,16 @@ public class GameServer
 				foreach (int id in user.Friends)
 				{
 					User f;
-					if (Users.TryGetValue(id, out f))
+					if (Users.TryGetValue(id, out f) || mPlayers.TryGetValue(id, out f))
 					{
 						Dictionary<string, object> d = new Dictionary<string, object>();
 						d["UUID"] = f.UUID;
 						d["HiveId"] = f.HiveId;
 						d["Name"] = f.NickName;
+						d["Level"] = f.Level;
+						d["IconID"] = f.IconID;
+						d["IconLevel"] = f.IconLevel;
+						d["UpdateTimeEpoch"] = f.LastVisit;
 						list.Add(d);
 					}
 				}
@@ -350,11 +449,7 @@ public class GameServer
 			{
 				// stored players whose Facebook id is in the list
 				List<string> ids = new List<string>();
-				JsonElement arr;
-				if (req.TryGetProperty("ids", out arr) && arr.ValueKind == JsonValueKind.Array)
-				{
-					foreach (JsonElement id in arr.EnumerateArray()) ids.Add(id.ToString());
-				}
+				foreach (JsonElement id in List(req, "ids")) ids.Add(id.ToString());
 				List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
 				bool facebook = Str(req, "sns") == "Facebook";
 				foreach (User f in Users.Values)
@@ -391,41 +486,72 @@ public class GameServer
 					return ans;
 				}
 			}
-			user = new User();
-			user.UUID = mNextUUID++;
-			user.HiveId = user.UUID;
-			user.SearchID = user.UUID.ToString("D9");
-			user.AuthKey = key;
+			user = NewUser(mNextUUID++, key);
 			user.FreeGem = StartFreeGem;
-			// everyone already here becomes a friend
-			foreach (User u in Users.Values)
-			{
-				u.Friends.Add(user.UUID);
-				user.Friends.Add(u.UUID);
-			}
-			Users[user.UUID] = user;
 		}
 		else if (!Users.TryGetValue(uuid, out user))
 		{
-			// this stand-in keeps no state between runs: a saved user comes back with its own id and key
-			user = new User();
-			user.UUID = uuid;
-			user.HiveId = uuid;
-			user.SearchID = uuid.ToString("D9");
-			user.AuthKey = key;
+			// a saved user this stand-in has not kept (no SaveFile) comes back with its own id and key
+			user = NewUser(uuid, key);
 			mNextUUID = Math.Max(mNextUUID, uuid + 1);
-			Users[user.UUID] = user;
 		}
 		else if (user.AuthKey != key)
 		{
 			ans["code"] = CODE_AUTHKEY_DIFFERENT;
 			return ans;
 		}
+		user.LastVisit = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		ans["uuid"] = user.UUID;
 		ans["hiveid"] = user.HiveId;
 		ans["searchid"] = user.SearchID;
 		ans["is_transfered"] = 0;
 		return ans;
+	}
+
+	// a user; everyone already here and the data file's players become friends
+	private User NewUser(int a_uuid, string a_key)
+	{
+		User user = new User();
+		user.UUID = a_uuid;
+		user.HiveId = a_uuid;
+		user.SearchID = a_uuid.ToString("D9");
+		user.AuthKey = a_key;
+		user.Created = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		foreach (User u in Users.Values)
+		{
+			u.Friends.Add(user.UUID);
+			user.Friends.Add(u.UUID);
+		}
+		user.Friends.AddRange(mPlayers.Keys);
+		Users[user.UUID] = user;
+		return user;
+	}
+
+	// a data file's entry as sent, with StartTime and EndTime from its "Days" after a_start (0 days: no end)
+	private static Dictionary<string, object> Sale(JsonElement e, long a_start)
+	{
+		Dictionary<string, object> d = new Dictionary<string, object>();
+		foreach (JsonProperty p in e.EnumerateObject()) d[p.Name] = p.Value;
+		int days = Int(e, "Days");
+		d["StartTime"] = a_start;
+		d["EndTime"] = days > 0 ? a_start + days * 86400L : 0L;
+		return d;
+	}
+
+	private static List<Dictionary<string, object>> Sales(List<JsonElement> a_entries, long a_start)
+	{
+		return a_entries.ConvertAll(e => Sale(e, a_start));
+	}
+
+	private static List<JsonElement> List(JsonElement e, string name)
+	{
+		List<JsonElement> list = new List<JsonElement>();
+		JsonElement arr;
+		if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty(name, out arr) && arr.ValueKind == JsonValueKind.Array)
+		{
+			list.AddRange(arr.EnumerateArray());
+		}
+		return list;
 	}
 
 	private static int Age(string birthday)
@@ -465,13 +591,9 @@ public class GameServer
 	private static List<int> Ints(JsonElement e, string name)
 	{
 		List<int> list = new List<int>();
-		JsonElement arr;
-		if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty(name, out arr) && arr.ValueKind == JsonValueKind.Array)
+		foreach (JsonElement v in List(e, name))
 		{
-			foreach (JsonElement v in arr.EnumerateArray())
-			{
-				if (v.ValueKind == JsonValueKind.Number) list.Add((int)v.GetDouble());
-			}
+			if (v.ValueKind == JsonValueKind.Number) list.Add((int)v.GetDouble());
 		}
 		return list;
 	}
