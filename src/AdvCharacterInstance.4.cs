@@ -17,7 +17,7 @@ public partial class AdvCharacterInstance : AdvCharacterBaseInstance
         {
             case 0 << 16:
                 MakeSkillTurnNum();
-                state = 1 << 16;
+                state = (1 << 16) + (1 << 12);
                 break;
             case 1 << 16:
                 break;

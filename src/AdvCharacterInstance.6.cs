@@ -28,6 +28,9 @@ public partial class AdvCharacterInstance : AdvCharacterBaseInstance
 		inst.mBoxCollider = obj.AddComponent<BoxCollider>();
 		inst.mBaseBoxColliderCenter = inst.mBoxCollider.center;
 		inst.mUIEventListener = UIEventListener.Get(obj);
+		// 通常攻撃の波紋(AttackEffectUpdate が出す時だけ表に出る)
+		inst.mAttackEffect = Util.CreateGameObject("AttackEffect", obj).AddComponent<SimpleTextureAtlas>();
+		inst.mAttackEffect.gameObject.SetActive(false);
 		return inst;
 	}
 

@@ -107,6 +107,10 @@ public class DialogBase : MonoBehaviour
 		{
 			mJelly = gameObject.AddComponent<JellySecondDialog>();
 		}
+		else
+		{
+			mJelly = gameObject.AddComponent<JellyDialog>();
+		}
 
 		// Both maintenance flags start cleared. MaintenanceCheckOnStart sets them later, and it
 		// only works while the state is still INIT.

@@ -12,6 +12,8 @@ public partial class GameStateAdvMenuParent : GameState
 {
 	// ホームに入った時の確認(キャラ入手、メダル、お知らせ)をまだ済ませていない
 	private bool mHomeEntryCheck;
+	// 最初のチュートリアルのステージ(StartStage はこのステージの盤をチュートリアルの盤で読む)
+	private const int INITIAL_TUTORIAL_STAGE = 60002;
 
 	//------------------------------------------------------------------------------
 	/**
@@ -72,6 +74,7 @@ public partial class GameStateAdvMenuParent : GameState
 			if (InitSubGameState(MODE.HOME))
 			{
 				mHomeEntryCheck = true;
+				InitFirstParty();
 				mState.Change(STATE.HOME_FADE_WAIT);
 			}
 			break;
@@ -137,6 +140,13 @@ public partial class GameStateAdvMenuParent : GameState
 		case STATE.HOME_MAIN:
 			if (UpdateMain(STATE.HOME_NEXT))
 			{
+				break;
+			}
+			// 最初のチュートリアルはホームを終えてチュートリアルのステージを始める
+			if (!mGame.mTutorialManager.IsInitialAdvTutorialCompleted())
+			{
+				SetPlayStage(mGame.mAdvStageDataDict[INITIAL_TUTORIAL_STAGE]);
+				mSubGameState.EndRequest();
 				break;
 			}
 			if (mHomeEntryCheck)
@@ -356,6 +366,30 @@ public partial class GameStateAdvMenuParent : GameState
 	{
 		mSelectStageData = a_stage;
 		mNextState = STATE.PLAY;
+	}
+
+	//------------------------------------------------------------------------------
+	/**
+		@brief	キャラクターを一人も持たないプレイヤー(初めてのアドベンチャー)は、最初の編成(InitParty)のキャラクターを受け取る
+	*/
+	//------------------------------------------------------------------------------
+	private void InitFirstParty()
+	{
+		AdvSaveData adv = mGame.mPlayer.AdvSaveData;
+		if (adv.CharacterDictionary.Count > 0)
+		{
+			return;
+		}
+		adv.mPartySaveData.InitParty();
+		foreach (int id in adv.mPartySaveData.GetPartyInfo(adv.mPartySaveData.mUsePartyIndex))
+		{
+			if (id != -1)
+			{
+				adv.CharacterDictionary[id] = new AdvCharacter(mGame.mAdvCharactersDataDict[id], AdvBelong.BELONG.ME);
+			}
+		}
+		adv.UpdateMyCharaDict();
+		mGame.SaveAdvData();
 	}
 
 	//------------------------------------------------------------------------------

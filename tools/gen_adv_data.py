@@ -29,12 +29,15 @@ def dungeon(w, r):
     ev = r[3:] if len(r) > 3 else (0, 0, '')
     w.int(r[0]); w.utf(r[1]); w.byte(0); w.short(r[0]); w.int(r[2]); w.short(ev[0]); w.short(ev[1]); w.utf(ev[2])
 table('AdvDungeonData.bin', [(1, 'Dungeon 1', 0), (2, 'Dungeon 2', 1), (3, 'Dungeon 3', 2),
-                             (4, 'Course 1', 0, 1, 3, 'Event 1')], dungeon)
+                             (4, 'Course 1', 0, 1, 3, 'Event 1'), (600, 'Tutorial', 0)], dungeon)
 
 # waves: (kind, level, stageIndex, [(enemy, scale%, atk, spatk)])
 WAVES = [(0, 0, 1, [(1, 100, 0, 0), (2, 100, 0, 0)]),
          (0, 0, 2, [(2, 100, 0, 0), (1, 100, 0, 0), (2, 100, 0, 0)]),
          (1, 0, 3, [(3, 150, 0, 0)])]
+# stage 101: two small enemies, then a bigger one as the boss; the initial tutorial (60002): one enemy
+WAVES_101 = [(0, 0, 1, [(4, 100, 0, 0), (4, 100, 0, 0)]), (1, 0, 2, [(4, 150, 0, 0)])]
+WAVES_TUTORIAL = [(0, 0, 1, [(5, 100, 0, 0)])]
 def wave_body(w, wv):
     w.byte(wv[0]); w.short(wv[1]); w.int(wv[2]); w.byte(len(wv[3]))
     for e in wv[3]:
@@ -42,17 +45,18 @@ def wave_body(w, wv):
 
 # AdvStageData (see AdvStageData.deserialize)
 def stage(w, r):
-    idx, st, unlock, level = r
+    idx, st, unlock, level, waves, stamina, first = r
     w.int(idx); w.utf('Stage %d' % st, False); w.int(idx // 100); w.byte(st); w.byte(unlock); w.byte(0); w.byte(0)
-    w.short(5); w.utf('adv_bg00', False); w.utf('BGM_ADV', False); w.utf('BGM_ADV_BOSS', False)
+    w.short(stamina); w.utf('adv_bg00', False); w.utf('BGM_ADV', False); w.utf('BGM_ADV_BOSS', False)
     w.short(level); w.short(0); w.short(0); w.short(0)
-    w.short(len(WAVES))
-    for wv in WAVES: wave_body(w, wv)
+    w.short(len(waves))
+    for wv in waves: wave_body(w, wv)
     w.short(1); w.int(2)        # Trophys
     w.short(1); w.short(100)    # TrophyRatios
     w.short(0)                  # SPDrop
-    w.int(1)                    # FirstClearTropy
-table('AdvStageData.bin', [(101, 1, 0, 1), (102, 2, 1, 3), (401, 1, 0, 1)], stage)
+    w.int(first)                # FirstClearTropy
+table('AdvStageData.bin', [(101, 1, 0, 1, WAVES_101, 5, 1), (102, 2, 1, 3, WAVES, 5, 1), (401, 1, 0, 1, WAVES, 5, 1),
+                           (60002, 2, 0, 1, WAVES_TUTORIAL, 0, 0)], stage)
 
 # AdvWaveData: Index short + the stage's wave layout
 def wave(w, r):
@@ -90,7 +94,7 @@ def enemy(w, r):
     w.int(1)
     for v in (1 if eid == 3 else 0, 0, 0, 0): w.short(v)
     w.int(0); w.short(100); w.short(100); w.int(1)
-table('DataFixedEnemy.bin', [(1, 0, 300, 40, 10), (2, 1, 350, 35, 15), (3, 2, 1200, 60, 20)], enemy)
+table('DataFixedEnemy.bin', [(1, 0, 300, 40, 10), (2, 1, 350, 35, 15), (3, 2, 1200, 60, 20), (4, 1, 30, 10, 0), (5, 0, 250, 10, 0)], enemy)
 
 # DataFixedEnemyAttack (ratio): ID, count byte, (AttackIndex, Ratio)...
 def ratio(w, r):
@@ -180,7 +184,8 @@ table('AdvPointGetEventData.bin', [1], pgevent)
 import json
 STAGES = os.path.join(OUT, '..', 'Stages')
 os.makedirs(STAGES, exist_ok=True)
-for si in sorted(set(wv[2] for wv in WAVES)):
-    data = {'FormatVersion': 1, 'Series': 0, 'StageNumber': si * 100, 'EventID': 0,
+# (the initial tutorial's waves all load stage 101's board: AdvWaveDataStageLoader.isTutoriarlStageLoad)
+for sn in sorted(set(wv[2] * 100 for wv in WAVES)) + [101]:
+    data = {'FormatVersion': 1, 'Series': 0, 'StageNumber': sn, 'EventID': 0,
             'GridData': {'Width': 7, 'Height': 6}}
-    open(os.path.join(STAGES, '0_0_%d.json' % (si * 100)), 'w').write(json.dumps(data, sort_keys=True))
+    open(os.path.join(STAGES, '0_0_%d.json' % sn), 'w').write(json.dumps(data, sort_keys=True))
