@@ -201,6 +201,32 @@ public class AdvPuzzleTests : IDisposable
 		Assert.Equal(1, save.mWinCount);
 	}
 
+	// A swap that makes no run is undone and is no move: the tiles go back and the enemies do not act.
+	[Fact]
+	public void SwapWithoutARunGoesBackAndIsNoMove()
+	{
+		mManager = StartAdvMenu(mDir);
+		GameStateAdvPuzzle puzzle = Play(101);
+		RunUntil(() => InMain(puzzle));
+		PuzzleTile[,] tiles = puzzle.mPuzzleManager.mTiles;
+		int x = 0, y = 0;
+		while (RunAt(tiles, x, y, x, y, x + 1, y) != Def.TILE_KIND.NORMAL || RunAt(tiles, x + 1, y, x, y, x + 1, y) != Def.TILE_KIND.NORMAL)
+		{
+			x = (x + 1) % (tiles.GetLength(0) - 1);
+			y += (x == 0) ? 1 : 0;
+		}
+		PuzzleTile a = tiles[x, y];
+		GameObject board = puzzle.mPuzzleManager.transform.Find("Board").gameObject;
+		Tap(board, "Tile_" + x + "_" + y);
+		Tap(board, "Tile_" + (x + 1) + "_" + y);
+		RunUntil(() => puzzle.mPuzzleManager.mState.GetStatus() == AdvPuzzleManager.STATE.SWAP_RETURN);
+		RunUntil(() => InMain(puzzle));
+		EngineHost.RunFrames(60);
+		Assert.Same(a, puzzle.mPuzzleManager.mTiles[x, y]);
+		Assert.Equal(GameStateAdvPuzzle.STATE.MAIN, puzzle.mState.GetStatus());
+		Assert.Equal(puzzle.mCharacterManager.GetTotalMaxHP(), puzzle.mCharacterManager.GetTotalHP());
+	}
+
 	// Stage 102's enemies outlast the party: when its HP is gone the loss is saved and the game is
 	// back at the menu.
 	[Fact]
