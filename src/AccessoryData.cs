@@ -89,4 +89,21 @@ public class AccessoryData
 	{
 		return Def.GetStageNo(MainStage, SubStage);
 	}
+
+	/**	表の1行を読む(並びは上の項目の順。種類とシリーズは int)	*/
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		Index = stream.ReadInt();
+		AccessoryType = (ACCESSORY_TYPE)stream.ReadInt();
+		GotID = stream.ReadUTF(false);
+		Series = (Def.SERIES)stream.ReadInt();
+		EventID = stream.ReadInt();
+		CourseID = stream.ReadShort();
+		MainStage = stream.ReadInt();
+		SubStage = stream.ReadInt();
+		RelationID = stream.ReadInt();
+		AccessoryUnlockScene = stream.ReadUTF(false);
+		AnimeLayerName = stream.ReadUTF(false);
+		IsStop = stream.ReadInt();
+	}
 }

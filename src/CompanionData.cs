@@ -60,6 +60,30 @@ public class CompanionData
 		public float jumpUpTime = 0.4f;
 		// 特技のモーション
 		public string motionFile = "motions/skill00.mtn";
+
+		/**	演出を読む(SS アニメ 6 つ、効果音、コマ数 4 つ、消え方 4 つ、時間 3 つ、モーション)	*/
+		public void deserialize(JALTAROBinaryReader stream)
+		{
+			efcText = stream.ReadUTF(false);
+			efcA = stream.ReadUTF(false);
+			efcB = stream.ReadUTF(false);
+			efcC = stream.ReadUTF(false);
+			efcD = stream.ReadUTF(false);
+			efcBack = stream.ReadUTF(false);
+			soundName = stream.ReadUTF(false);
+			efcDelayA = stream.ReadInt();
+			efcDelayB = stream.ReadInt();
+			efcDelayC = stream.ReadInt();
+			efcDelayD = stream.ReadInt();
+			for (int i = 0; i < fadeType.Length; i++)
+			{
+				fadeType[i] = stream.ReadInt();
+			}
+			jumpDownTime = stream.ReadFloat();
+			actionTime = stream.ReadFloat();
+			jumpUpTime = stream.ReadFloat();
+			motionFile = stream.ReadUTF(false);
+		}
 	}
 
 	/**	モーションの分類(Constants.Partner.MOTIONTYPE)	*/
@@ -77,6 +101,30 @@ public class CompanionData
 	/**	特技の段階ごとの効果の番号と演出(0 から)	*/
 	public int[] skillFunc = new int[0];
 	public SkillEffect[] skillEffect = new SkillEffect[0];
+
+	/**	表の1行を読む(番号から特技の演出まで、上の項目の順。配列は数のあとに並ぶ)	*/
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		index = stream.ReadInt();
+		name = stream.ReadUTF(false);
+		iconName = stream.ReadUTF(false);
+		maxLevel = stream.ReadInt();
+		category = stream.ReadInt();
+		motionType = stream.ReadInt();
+		baseIndex = stream.ReadInt();
+		tall = stream.ReadBool();
+		modelKeys = stream.ReadUTFArray();
+		skillNameKeys = stream.ReadUTFArray();
+		skillDescKeys = stream.ReadUTFArray();
+		skillSubDescKeys = stream.ReadUTFArray();
+		skillFunc = stream.ReadIntArray();
+		skillEffect = new SkillEffect[stream.ReadInt()];
+		for (int i = 0; i < skillEffect.Length; i++)
+		{
+			skillEffect[i] = new SkillEffect();
+			skillEffect[i].deserialize(stream);
+		}
+	}
 
 	public int ModelCount
 	{

@@ -34,9 +34,14 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public string mDebugDailyChallengeSheetSetName = string.Empty;
 	public long mDebugDailyChallengeEndTime = -1;
 
-	/**	デイリーチャレンジのシートの組を読む(Resources の a_path)。名前の無いもの(ファイルが無い)は入れない	*/
+	/**	デイリーチャレンジの報酬の表(シートの報酬 ID → アクセサリ番号)。シートと同じフォルダのこの名前	*/
+	public const string DAILY_CHALLENGE_REWARD_LIST = "DailyChallengeRewardListSetting";
+	public DailyChallengeRewardListSetting mDailyChallengeRewardList;
+
+	/**	デイリーチャレンジのシートの組と報酬の表を読む(Resources の a_path)。名前の無いもの(ファイルが無い)は入れない	*/
 	public void LoadDailyChallenge(string a_path)
 	{
+		mDailyChallengeRewardList = Resources.Load<DailyChallengeRewardListSetting>(a_path.Substring(0, a_path.LastIndexOf('/') + 1) + DAILY_CHALLENGE_REWARD_LIST);
 		DailyChallengeSheet sheet = Resources.Load<DailyChallengeSheet>(a_path);
 		if (sheet == null || string.IsNullOrEmpty(sheet.SheetName) || mDailyChallengeData.Contains(sheet))
 		{

@@ -64,6 +64,13 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return game.mEventPageData.TryGetValue(game.mPlayer.Data.CurrentEventID, out data) ? data : null;
 	}
 
+	/**	アクセサリの表を読む。受け取る場面が "MAP" のものはマップに置くアクセサリにもする	*/
+	public void LoadAccessoryData(string a_path)
+	{
+		LoadTableList(a_path, mAccessoryData, (AccessoryData data, JALTAROBinaryReader stream) => data.deserialize(stream));
+		mMapAccessoryData = mAccessoryData.FindAll((AccessoryData x) => x.AccessoryUnlockScene == "MAP");
+	}
+
 	/**	番号のアクセサリ(無ければ null)	*/
 	public AccessoryData GetAccessoryData(int a_index)
 	{

@@ -135,11 +135,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	private static System.Collections.Generic.Dictionary<string, GameObject> mParticlePrefabs = new System.Collections.Generic.Dictionary<string, GameObject>();
 	private static System.Collections.Generic.List<GameObject> mParticles = new System.Collections.Generic.List<GameObject>();
 
-	// 表のファイル(マップモードの表は行のクラスがまだないので、ファイルの中身を持つ)
-	private System.Collections.Generic.Dictionary<string, byte[]> mTableFiles = new System.Collections.Generic.Dictionary<string, byte[]>();
-	// 今使っているパズルの盤の表(アドベンチャーなら TileAdv)
-	private string mTileDataPath = null;
-	private string mAdvTileDataPath = null;
+	// マップとアドベンチャーのパズルの盤の表(SwitchTileData がどちらかを mTileData にする)
+	private System.Collections.Generic.List<TileData> mMapTileData = new System.Collections.Generic.List<TileData>();
+	private System.Collections.Generic.List<TileData> mAdvTileData = new System.Collections.Generic.List<TileData>();
 	public bool mIsAdvTileData = false;
 
 	// 読み込み中の表示
@@ -213,6 +211,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public System.Collections.Generic.List<BoosterData> mBoosterData = new System.Collections.Generic.List<BoosterData>();
 	public System.Collections.Generic.List<TileData> mTileData = new System.Collections.Generic.List<TileData>();
 	public System.Collections.Generic.List<CompanionData> mCompanionData = new System.Collections.Generic.List<CompanionData>();
+	// トロフィーで交換できる品、持っているアクセサリの代わりの報酬の表
+	public System.Collections.Generic.List<TrophyItemData> mTrophyItemData = new System.Collections.Generic.List<TrophyItemData>();
+	public System.Collections.Generic.List<SMAlternateRewardData> mAlternateRewardData = new System.Collections.Generic.List<SMAlternateRewardData>();
 	// 選んでいるパートナー
 	public int mCompanionIndex = 0;
 	// イベントの終わりの時刻(イベント番号 → 時刻)
@@ -324,54 +325,80 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	//--------------------------------------------------------------
 	// 設定と表の読み込み
 	//--------------------------------------------------------------
-	// マップモードの表(ブースター、盤、ショップ、イベント、...)のファイルを読む。無ければ読まない
-	private void LoadTableFile(string a_path)
+	// 表の行を順に読んで a_list を作り直す(a_deserialize が1行を読む)
+	private static void LoadTableList<T>(string a_path, System.Collections.Generic.List<T> a_list, System.Action<T, JALTAROBinaryReader> a_deserialize) where T : new()
 	{
-		TextAsset asset = Resources.Load<TextAsset>(a_path);
-		if (asset == null)
-		{
-			mTableFiles.Remove(a_path);
-			return;
-		}
-		mTableFiles[a_path] = asset.bytes;
+		a_list.Clear();
+		LoadAdvTable(a_path, (JALTAROBinaryReader stream, int i) =>
+			{
+				T data = new T();
+				a_deserialize(data, stream);
+				a_list.Add(data);
+			});
 	}
 
-	// 読んだ表のファイルの中身(無ければ null)
-	public byte[] GetTableFile(string a_path)
+	public void LoadBoosterData(string a_path)
 	{
-		byte[] bytes;
-		return mTableFiles.TryGetValue(a_path, out bytes) ? bytes : null;
+		LoadTableList(a_path, mBoosterData, (BoosterData data, JALTAROBinaryReader stream) => data.deserialize(stream));
 	}
 
-	public void LoadBoosterData(string a_path) { LoadTableFile(a_path); }
-	public void LoadShopData(string a_path) { LoadTableFile(a_path); }
-	public void LoadEventData(string a_path) { LoadTableFile(a_path); }
-	public void LoadTrophyExchangeData(string a_path) { LoadTableFile(a_path); }
-	public void LoadSpecialDailyData(string a_path) { LoadTableFile(a_path); }
-	public void LoadAlternateRewardData(string a_path) { LoadTableFile(a_path); }
+	public void LoadCompanionData(string a_path)
+	{
+		LoadTableList(a_path, mCompanionData, (CompanionData data, JALTAROBinaryReader stream) => data.deserialize(stream));
+	}
+
+	public void LoadTrophyExchangeData(string a_path)
+	{
+		LoadTableList(a_path, mTrophyItemData, (TrophyItemData data, JALTAROBinaryReader stream) => data.deserialize(stream));
+	}
+
+	public void LoadSpecialDailyData(string a_path)
+	{
+		LoadTableList(a_path, mSpecialDailyEventData, (SpecialDailyEventData data, JALTAROBinaryReader stream) => data.deserialize(stream));
+	}
+
+	public void LoadAlternateRewardData(string a_path)
+	{
+		LoadTableList(a_path, mAlternateRewardData, (SMAlternateRewardData data, JALTAROBinaryReader stream) => data.Deserialize(stream));
+	}
+
+	public void LoadShopData(string a_path)
+	{
+		mShopItemData.Clear();
+		LoadAdvTable(a_path, (JALTAROBinaryReader stream, int i) =>
+			{
+				ShopItemData data = new ShopItemData();
+				data.deserialize(stream);
+				mShopItemData[data.Index] = data;
+			});
+	}
+
+	// 期間限定イベントの終わりの時刻の表(行は イベント番号 int, 終わりの時刻 long の UNIX 秒)
+	public void LoadEventData(string a_path)
+	{
+		mSeasonEventEndTime.Clear();
+		LoadAdvTable(a_path, (JALTAROBinaryReader stream, int i) =>
+			{
+				int eventID = stream.ReadInt();
+				mSeasonEventEndTime[eventID] = DateTimeUtil.UnixTimeStampToDateTime(stream.ReadLong(), true);
+			});
+	}
 
 	public void LoadTileData(string a_path)
 	{
-		mTileDataPath = a_path;
-		LoadTableFile(a_path);
+		LoadTableList(a_path, mMapTileData, (TileData data, JALTAROBinaryReader stream) => data.deserialize(stream));
 	}
 
 	public void LoadAdvTileData(string a_path)
 	{
-		mAdvTileDataPath = a_path;
-		LoadTableFile(a_path);
+		LoadTableList(a_path, mAdvTileData, (TileData data, JALTAROBinaryReader stream) => data.deserialize(stream));
 	}
 
 	// パズルの盤の表を切り替える(true ならアドベンチャーの盤)
 	public void SwitchTileData(bool a_adv)
 	{
 		mIsAdvTileData = a_adv;
-	}
-
-	// 今の盤の表のファイルの中身
-	public byte[] GetCurrentTileData()
-	{
-		return GetTableFile(mIsAdvTileData ? mAdvTileDataPath : mTileDataPath);
+		mTileData = a_adv ? mAdvTileData : mMapTileData;
 	}
 
 	// 保存ファイルのパス(端末の保存フォルダの下)
@@ -1252,7 +1279,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	}
 
 	// 表のファイルを開き、行数を読んで1行ずつ a_read に渡す(a_read の第2引数は行の番号)
-	private static void LoadAdvTable(string a_path, System.Action<JALTAROBinaryReader, int> a_read)
+	public static void LoadAdvTable(string a_path, System.Action<JALTAROBinaryReader, int> a_read)
 	{
 		using (JALTAROBinaryReader stream = new JALTAROResourceBinaryReader(a_path))
 		{

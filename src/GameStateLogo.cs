@@ -790,6 +790,8 @@ public class GameStateLogo : GameState
 				mGame.LoadTrophyExchangeData("Data/TrophyExchange.bin");
 				mGame.LoadSpecialDailyData("Data/Event/SpecialDailyData.bin");
 				mGame.LoadAlternateRewardData("Data/AlternateRewardData.bin");
+				mGame.LoadCompanionData("Data/Companion.bin");
+				mGame.LoadAccessoryData("Data/Accessory.bin");
 				mGame.LoadDailyChallenge( "ScriptableObject/DailyChallenge/DailyChallenge" );
 				MissionManager.LoadMissionData();
 

@@ -73,6 +73,28 @@ public class JALTAROBinaryReader : IDisposable
 		return Encoding.UTF8.GetString(ReadExact(len));
 	}
 
+	/**	数(int)と、その数の文字列(存在フラグ無し)	*/
+	public string[] ReadUTFArray()
+	{
+		string[] a = new string[ReadInt()];
+		for (int i = 0; i < a.Length; i++)
+		{
+			a[i] = ReadUTF(false);
+		}
+		return a;
+	}
+
+	/**	数(int)と、その数の int	*/
+	public int[] ReadIntArray()
+	{
+		int[] a = new int[ReadInt()];
+		for (int i = 0; i < a.Length; i++)
+		{
+			a[i] = ReadInt();
+		}
+		return a;
+	}
+
 	/**	count バイトを buf の offset 以降に読む	*/
 	public int ReadRaw(byte[] buf, int offset, int count)
 	{

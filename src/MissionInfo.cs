@@ -19,6 +19,22 @@ public class MissionInfo
 		public int mMaxStep;		// 段の数
 		public int[] mStepSize;		// 段ごとのゲージの長さ
 		public int[] mReward;		// 段ごとの報酬(トロフィー)
+
+		/**	表の1行を読む(番号, 種類, 名前, 段の数, 段ごとに (長さ, 報酬))	*/
+		public void deserialize(JALTAROBinaryReader stream)
+		{
+			mID = stream.ReadInt();
+			mType = stream.ReadInt();
+			mName = stream.ReadUTF(false);
+			mMaxStep = stream.ReadInt();
+			mStepSize = new int[mMaxStep];
+			mReward = new int[mMaxStep];
+			for (int i = 0; i < mMaxStep; i++)
+			{
+				mStepSize[i] = stream.ReadInt();
+				mReward[i] = stream.ReadInt();
+			}
+		}
 	}
 
 	public MissionData mData;

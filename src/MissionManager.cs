@@ -11,58 +11,24 @@ public class MissionManager
 	// ミッションの表のファイル(Resources の下)
 	public const string MISSION_DATA_PATH = "Data/Mission.bin";
 
-	// 表のファイルの中身(無ければ null。行はミッションのクラスが入る時に読む)
-	private static byte[] mMissionData = null;
+	// 読んだミッション(キーは番号)
+	private static Dictionary<int, MissionInfo> mMissionInfo = new Dictionary<int, MissionInfo>();
 
 	public static void LoadMissionData()
 	{
-		UnityEngine.TextAsset asset = UnityEngine.Resources.Load<UnityEngine.TextAsset>(MISSION_DATA_PATH);
-		mMissionData = (asset != null) ? asset.bytes : null;
-		mMissionInfo = null;
-	}
-
-	// 読んだミッション(キーは番号)。表の行は: 数、行ごとに 番号, 種類, 名前, 段の数, 段ごとに (長さ, 報酬)
-	private static Dictionary<int, MissionInfo> mMissionInfo = null;
-
-	private static Dictionary<int, MissionInfo> MissionInfos
-	{
-		get
-		{
-			if (mMissionInfo == null)
+		mMissionInfo.Clear();
+		GameMain.LoadAdvTable(MISSION_DATA_PATH, (JALTAROBinaryReader stream, int i) =>
 			{
-				mMissionInfo = new Dictionary<int, MissionInfo>();
-				if (mMissionData != null)
-				{
-					using (JALTAROMemoryBinaryReader reader = new JALTAROMemoryBinaryReader(mMissionData))
-					{
-						int count = reader.ReadInt();
-						for (int i = 0; i < count; i++)
-						{
-							MissionInfo.MissionData data = new MissionInfo.MissionData();
-							data.mID = reader.ReadInt();
-							data.mType = reader.ReadInt();
-							data.mName = reader.ReadUTF(false);
-							data.mMaxStep = reader.ReadInt();
-							data.mStepSize = new int[data.mMaxStep];
-							data.mReward = new int[data.mMaxStep];
-							for (int j = 0; j < data.mMaxStep; j++)
-							{
-								data.mStepSize[j] = reader.ReadInt();
-								data.mReward[j] = reader.ReadInt();
-							}
-							mMissionInfo[data.mID] = new MissionInfo { mData = data };
-						}
-					}
-				}
-			}
-			return mMissionInfo;
-		}
+				MissionInfo.MissionData data = new MissionInfo.MissionData();
+				data.deserialize(stream);
+				mMissionInfo[data.mID] = new MissionInfo { mData = data };
+			});
 	}
 
 	/**	種類 a_type のミッションを a_num 進める(今回増えた分に足す)	*/
 	public static void UpdateMission(Mission.TYPE a_type, int a_num)
 	{
-		foreach (MissionInfo info in MissionInfos.Values)
+		foreach (MissionInfo info in mMissionInfo.Values)
 		{
 			if (info.mData.mType == (int)a_type)
 			{
@@ -75,7 +41,7 @@ public class MissionManager
 	public static MissionInfo GetMissionInfo(int a_id)
 	{
 		MissionInfo info;
-		return MissionInfos.TryGetValue(a_id, out info) ? info : null;
+		return mMissionInfo.TryGetValue(a_id, out info) ? info : null;
 	}
 
 	//------------------------------------------------------------------------------

@@ -33,4 +33,24 @@ public class ShopItemData
 	public bool DialogShowBanner;
 	// 中身
 	public ShopItemDetail ItemDetail = new ShopItemDetail();
+
+	// 表の1行を読む(並びは上の項目の順、最後に中身)
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		Index = stream.ReadInt();
+		Name = stream.ReadUTF(false);
+		Desc = stream.ReadUTF(false);
+		SupplementKey = stream.ReadUTF(false);
+		IconName = stream.ReadUTF(false);
+		SaleIconName = stream.ReadUTF(false);
+		GemAmount = stream.ReadInt();
+		GemDefaultAmount = stream.ReadInt();
+		DefaultNum = stream.ReadInt();
+		SaleNum = stream.ReadInt();
+		IsSetBundle = stream.ReadBool();
+		DialogSpriteBack = stream.ReadUTF(false);
+		DialogSpriteTitle = stream.ReadUTF(false);
+		DialogShowBanner = stream.ReadBool();
+		ItemDetail.deserialize(stream);
+	}
 }

@@ -61,4 +61,15 @@ public class ShopItemDetail
 		}
 		return IsBoosterInclude(a_kind);
 	}
+
+	// 中身を読む(数、道具ごとに 種類, 数)
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		int num = stream.ReadInt();
+		for (int i = 0; i < num; i++)
+		{
+			ItemKind kind = (ItemKind)stream.ReadInt();
+			BundleItems[kind] = stream.ReadInt();
+		}
+	}
 }

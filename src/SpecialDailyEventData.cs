@@ -16,4 +16,16 @@ public class SpecialDailyEventData
 	public List<int> BackImageRGBA = new List<int>();
 	/**	カードごとの報酬(1枚目から順に)	*/
 	public List<SpecialDailyRewardData> RewardList = new List<SpecialDailyRewardData>();
+
+	/**	表の1行を読む(番号、絵、色の数と色、報酬の数と報酬のアクセサリ番号)	*/
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		ID = stream.ReadInt();
+		ImageID = stream.ReadInt();
+		BackImageRGBA.AddRange(stream.ReadIntArray());
+		foreach (int reward in stream.ReadIntArray())
+		{
+			RewardList.Add(new SpecialDailyRewardData { RewardID = reward });
+		}
+	}
 }

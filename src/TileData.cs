@@ -41,4 +41,16 @@ public class TileData
 			a_info[i].spriteName = images[i];
 		}
 	}
+
+	/**	表の1行を読む(画像の組の数と組ごとの画像名、アニメ名、パーツ名の順)	*/
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		DropImageNames = new string[stream.ReadInt()][];
+		for (int i = 0; i < DropImageNames.Length; i++)
+		{
+			DropImageNames[i] = stream.ReadUTFArray();
+		}
+		DropAnimeNames = stream.ReadUTFArray();
+		DropPartNames = stream.ReadUTFArray();
+	}
 }

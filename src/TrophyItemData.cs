@@ -19,4 +19,16 @@ public class TrophyItemData
 	public int UseTrophy;
 	// 中身
 	public TrophyItemDetail ItemDetail = new TrophyItemDetail();
+
+	// 表の1行を読む(並びは上の項目の順、最後に中身)
+	public void deserialize(JALTAROBinaryReader stream)
+	{
+		Category = stream.ReadInt();
+		ItemId = stream.ReadInt();
+		Name = stream.ReadUTF(false);
+		Desc = stream.ReadUTF(false);
+		IconName = stream.ReadUTF(false);
+		UseTrophy = stream.ReadInt();
+		ItemDetail.deserialize(stream);
+	}
 }

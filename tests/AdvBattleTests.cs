@@ -9,13 +9,10 @@ public class AdvBattleTests
 
 	public AdvBattleTests()
 	{
-		mGame = CreateGame("advbattle");
-		// the scene's "Network" object (achievements go through it)
-		new GameObject("Network").AddComponent<SocialManager>();
-		mGame.mPlayer.AdvSaveData = AdvSaveData.InitAdvData();
+		// the booted start: its "Network" object (achievements go through it) and the shipped partners,
 		// partner 0 (level limit 5) and partner 1, a second look of partner 0
-		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
-		mGame.mCompanionData.Add(new CompanionData { index = 1, name = "Partner01", iconName = "icon_chara01", maxLevel = 5, baseIndex = 0, modelKeys = new string[] { "PARTNER01" } });
+		mGame = Boot("advbattle");
+		mGame.mPlayer.AdvSaveData = AdvSaveData.InitAdvData();
 	}
 
 	// The pause dialog toggles BGM and SE (and saves the options on close); give-up asks first and
@@ -72,7 +69,7 @@ public class AdvBattleTests
 	public void GetPartnerDialogAddsThePartnerAndSaves()
 	{
 		mGame.mPlayer.UnlockCompanion(0);
-		AccessoryData data = new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "1" };
+		AccessoryData data = mGame.GetAccessoryData(1446);
 		GetPartnerDialog dialog = Open<GetPartnerDialog>();
 		dialog.Init(data, GetPartnerDialog.PLACE.ADV);
 		int calls = 0;
@@ -86,7 +83,7 @@ public class AdvBattleTests
 
 		mGame.LoadPlayerData();
 		Assert.True(mGame.mPlayer.IsCompanionUnlock(1));
-		Assert.True(mGame.mPlayer.IsAccessoryUnlock(7));
+		Assert.True(mGame.mPlayer.IsAccessoryUnlock(1446));
 	}
 
 	// Select picks the partner, confirm answers PLAY, and the result raises its level by one,

@@ -174,7 +174,9 @@ public class DebugTests
 [Collection("Engine")]
 public class DebugBootTests
 {
-	// With USE_DEBUG_STATE on, the logo leads to the DEBUG state, which shows DebugDialog.
+	// With USE_DEBUG_STATE on, the logo leads to the DEBUG state, which shows DebugDialog. Its partner
+	// page starts on the first shipped partner; up selects the next by name, and unlock gives that
+	// partner to the player.
 	[Fact]
 	public void LogoGoesToDebugStateWhichShowsDebugDialog()
 	{
@@ -193,6 +195,18 @@ public class DebugBootTests
 			}
 			RunUntil(() => gsm.CurrentState == GameStateManager.GAME_STATE.DEBUG);
 			RunUntil(() => GameObject.Find("DebugDialog") != null && !GameObject.Find("DebugDialog").GetComponent<DebugDialog>().GetBusy());
+
+			UICamera.Tap(GameObject.Find("PageButton_7"));
+			EngineHost.RunFrames(2);
+			UILabel name = GameObject.Find("SelectPartner").GetComponent<DebugDialogParam>().mDesc;
+			Assert.Equal(Localization.Get("Partner_00"), name.text);
+			UICamera.Tap(GameObject.Find("SelectPartner").transform.Find("UpButton").gameObject);
+			EngineHost.RunFrames(2);
+			Assert.Equal(Localization.Get("Partner_01"), name.text);
+			Assert.False(GameMain.Instance.mPlayer.IsCompanionUnlock(1));
+			UICamera.Tap(GameObject.Find("SelectPartnerUnlock").transform.Find("PushButton").gameObject);
+			EngineHost.RunFrames(2);
+			Assert.True(GameMain.Instance.mPlayer.IsCompanionUnlock(1));
 		}
 		finally
 		{

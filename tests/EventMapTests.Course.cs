@@ -38,13 +38,12 @@ public partial class EventMapTests
 		};
 	}
 
-	// ラリーのステージ 3 の前のロードブロックを星で開くものにする(鍵のアクセサリ 101 を a_owned なら持っている)
+	// ラリーのステージ 3 の前のロードブロック(出荷データでは星 6 つで開く。鍵のアクセサリ 101 を a_owned なら持っている)
 	private static Action<GameMain> StarGatedRally(bool a_owned)
 	{
 		return (GameMain a_game) =>
 		{
 			ClearedFirstStage(1, Def.EVENT_TYPE.SM_RALLY)(a_game);
-			a_game.LoadEventPageData(1).GetRoadBlock(3, 0, 0).UnlockStars = 6;
 			if (a_owned)
 			{
 				a_game.mPlayer.UnlockAccessory(101);

@@ -129,11 +129,10 @@ public partial class EventMapTests : IDisposable
 
 	private GameMain StartRoadBlockGame(int a_gem)
 	{
-		GameMain game = CreateGame("eventmap");
+		GameMain game = Boot("eventmap");
 		game.mPlayer = new Player();
 		game.mPlayer.SetPlayableMaxLevel(Def.SERIES.SM_FIRST, Def.GetStageNo(40, 0));
 		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.MAP_LEVEL31_2);
-		game.mCompanionData.Add(new CompanionData { index = 0, iconName = "icon_chara00" });
 		// ゲームサーバーの代わりを立ててつなぐ(ジェム a_gem 個の新しいユーザー)
 		mServer = StartServer(new GameServer { StartFreeGem = a_gem });
 		UserDataInfo.Instance.ReCreateAuthKey(false);
@@ -158,7 +157,6 @@ public partial class EventMapTests : IDisposable
 			GiftItemData help = new GiftItemData { FromID = 1000 + i, ItemCategory = (int)Def.ITEM_CATEGORY.ROADBLOCK_RES, ItemKind = (int)Def.SERIES.SM_FIRST, ItemID = Def.GetStageNo(31, 0), Quantity = 1, GiftSource = GiftMailType.SUPPORT };
 			game.mPlayer.Gifts["help" + i] = new GiftItem { Data = help };
 		}
-		game.mShopItemData[7] = new ShopItemData { Index = 7, Name = "Road block", GemAmount = 10, GemDefaultAmount = 10 };
 		game.mSegmentProfile.RoadBlockItem = 7;
 		List<RoadBlockDialog.SELECT_ITEM> closed = new List<RoadBlockDialog.SELECT_ITEM>();
 		RoadBlockDialog dialog = OpenRoadBlock(game, closed);
@@ -230,9 +228,8 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void EventCompDialog_ShowsThePartnerAndClosesWithOk()
 	{
-		GameMain game = CreateGame("eventmap");
+		GameMain game = Boot("eventmap");
 		game.mPlayer = new Player();
-		game.mCompanionData.Add(new CompanionData { index = 0, iconName = "icon_chara00" });
 		List<EventCompDialog.SELECT_ITEM> closed = new List<EventCompDialog.SELECT_ITEM>();
 		EventCompDialog dialog = Open<EventCompDialog>();
 		dialog.Init(0, "EVENTHUD", Def.EVENT_TYPE.SM_RALLY);
@@ -251,13 +248,8 @@ public partial class EventMapTests : IDisposable
 	[Fact]
 	public void EventRewardDialog_ListsStarGoalsAndMarksThoseReached()
 	{
-		GameMain game = CreateGame("eventmap");
+		GameMain game = Boot("eventmap");
 		game.mPlayer = new Player();
-		int[] gems = { 5, 10, 30 };
-		for (int i = 0; i < 3; i++)
-		{
-			game.mAccessoryData.Add(new AccessoryData { Index = 310 + i, GotID = gems[i].ToString() });
-		}
 		int closed = 0;
 		EventRewardDialog dialog = Open<EventRewardDialog>();
 		dialog.Init(game.LoadEventPageData(3), 6);

@@ -13,9 +13,8 @@ public class LabyrinthBingoTests
 
 	public LabyrinthBingoTests()
 	{
-		mGame = CreateGame("laby");
+		mGame = Boot("laby");
 		mDir = Application.persistentDataPath;
-		mGame.mCamera = Util.CreateGameObject("Camera", mGame.mRoot.gameObject).AddComponent<Camera>();
 	}
 
 	// The shipped labyrinth event (4) as the current event, course 0, playing stage 1.
@@ -203,7 +202,6 @@ public class LabyrinthBingoTests
 	private T StartState<T>(int a_eventID) where T : GameStateSMMapBase
 	{
 		mGame.mPlayer.Data.CurrentEventID = a_eventID;
-		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
 		T state = new GameObject(typeof(T).Name).AddComponent<T>();
 		for (int i = 0; i < 600 && !state.isLoadFinished(); i++)
 		{
@@ -250,9 +248,9 @@ public class LabyrinthBingoTests
 		private void OnReLotteryButtonPushed() { Got.Add("OnReLotteryButtonPushed"); }
 	}
 
-	// The cockpit shows how many gems are still wanted for the next reward; stage select shows the
-	// restart and back-to-course buttons, course select the back-to-map button; restart and reward
-	// list go to the state.
+	// The cockpit shows the event's partner and how many gems are still wanted for the next reward;
+	// stage select shows the restart and back-to-course buttons, course select the back-to-map
+	// button; restart and reward list go to the state.
 	[Fact]
 	public void LabyrinthCockpitShowsTheGemsSwitchesModesAndSendsItsButtonsOn()
 	{
@@ -261,6 +259,7 @@ public class LabyrinthBingoTests
 		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
 		StateMessages got = state.gameObject.AddComponent<StateMessages>();
 		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
+		Assert.Same(mGame.mCompanionData[state.EventPageData.CharacterMapSetting.EventCockpitCharaID_1], Assert.Single(state.MapPageRoot.GetComponentsInChildren<Partner>()).mData);
 		// the shipped rewards come at 50, 150 and 300 gems: 70 more for the next
 		Assert.Equal(string.Format(Localization.Get("Labyrinth_CharacterIncentive_02"), 70), FindAny(FindAny(root, "Progress"), "Label").GetComponent<UILabel>().text);
 		Assert.False(FindAny(root, "Restart").activeSelf);
@@ -279,6 +278,38 @@ public class LabyrinthBingoTests
 		Assert.False(FindAny(root, "Restart").activeSelf);
 		Assert.False(FindAny(root, "Back2").activeSelf);
 		Assert.True(FindAny(root, "Back").activeSelf);
+	}
+
+	// The reward list of the labyrinth loads its pictures, then lists the shipped rewards (at 50, 150
+	// and 300 gems) under the gems collected.
+	[Fact]
+	public void RewardListDialogListsTheLabyrinthRewards()
+	{
+		StartLabyrinth().LabyrinthData.JewelAmount = 80;
+		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
+		RewardListDialog dialog = Open<RewardListDialog>();
+		RunUntil(() => !dialog.IsBusy);
+		List<string> points = new List<string>();
+		foreach (Transform jewel in dialog.GetComponentsInChildren<Transform>())
+		{
+			if (jewel.name == "Jewel")
+			{
+				points.Add(jewel.parent.Find("Label").GetComponent<UILabel>().text);
+			}
+		}
+		Assert.Equal(new List<string> { "50", "150", "300" }, points);
+		Assert.NotNull(FindAny(FindAny(dialog.gameObject, "PossessFrame"), "Label"));
+	}
+
+	// The episode collection of an event opens its list and shows its return button.
+	[Fact]
+	public void DemoCollectionDialogOpensTheEventsEpisodes()
+	{
+		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
+		DemoCollectionDialog dialog = Open<DemoCollectionDialog>();
+		dialog.Init(state, state.EventPageData);
+		RunUntil(() => Find(dialog.gameObject, "ButtonCancel") != null);
+		Assert.NotNull(Find(dialog.gameObject, "episode"));
 	}
 
 	// An animation of a_frames frames whose part "change_btnXX_Mroot" is where the clear ends,
@@ -357,12 +388,6 @@ public class LabyrinthBingoTests
 	{
 		StartLabyrinth();
 		mGame.mPlayer.Data.CurrentSeries = Def.SERIES.SM_EV;
-		foreach (string key in new string[] { "MAP_EV4_ACCESSORY_1", "MAP_EV4_ACCESSORY_1_TAP", "MAP_EV4_ACCESSORY_1_TAPLOCK", "MAP_EV4_ACCESSORY_1_LOCK",
-			"MAP_EV4_ROADBLOCK", "MAP_EV4_ROADBLOCK_UNLOCK", "MAP_EV4_ROADBLOCK_UNLOCKED", "MAP_EV4_MASK_1", "MAP_MOVE_EV4_1_bird" })
-		{
-			Res.ResSsAnimationDict[key] = new Res.SsAnimDictInfo("SsAnimations/" + key + "_ssa", "", false);
-		}
-		mGame.mMapAccessoryData.Add(new AccessoryData { Index = 901, Series = Def.SERIES.SM_EV, EventID = 4, CourseID = 0, AnimeLayerName = "acc1" });
 		GameStateSMMapBase state = StartState<GameStateSMMapBase>(4);
 
 		SMMapSsData route = new SMMapSsData();
@@ -383,14 +408,15 @@ public class LabyrinthBingoTests
 		Assert.NotNull(FindAny(state.MapPageRoot, "MovableObject"));
 	}
 
-	// The bingo state's cockpit shows the total bingo count in two digits and the re-lottery button,
-	// which goes to the state while enabled.
+	// The bingo state's cockpit shows the event's partner, the total bingo count in two digits and the
+	// re-lottery button, which goes to the state while enabled.
 	[Fact]
 	public void BingoCockpitShowsTheTotalBingoCountAndTheReLotteryButton()
 	{
 		GameStateEventBingo state = StartState<GameStateEventBingo>(5);
 		StateMessages got = state.gameObject.AddComponent<StateMessages>();
 		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
+		Assert.Same(mGame.mCompanionData[state.EventPageData.BingoMapSetting.EventCockpitCharaID], Assert.Single(state.MapPageRoot.GetComponentsInChildren<Partner>()).mData);
 		Assert.Equal("event01_num0", FindAny(root, "Mole1").GetComponent<UISprite>().spriteName);
 		Assert.Null(FindAny(root, "Mole10"));
 

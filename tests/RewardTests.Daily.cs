@@ -15,7 +15,6 @@ public partial class RewardTests
 	[InlineData(5, DailyChallengeSheetItem.SHEET_COMPLETE)]
 	public void DailyChallengeDialogPlaysTheClearThenUnlocksOrOpensTheBox(int a_stage, int a_stay)
 	{
-		mGame.LoadDailyChallenge("ScriptableObject/DailyChallenge/DailyChallenge");
 		GlobalVariables.Instance.SelectedDailyChallengeSetting = new DailyChallengeSetting { SheetName = "DC01", EndTime = 2000000000 };
 		mGame.mPlayer.Data.DailyChallengeStayStage[1] = a_stay;
 		if (a_stay != DailyChallengeSheetItem.SHEET_COMPLETE)
@@ -46,14 +45,14 @@ public partial class RewardTests
 		}
 	}
 
-	// Init hands the accessory over (gems here) and saves: the reloaded save has it.
+	// Init hands the accessory over (the shipped 5 gems) and saves: the reloaded save has it.
 	[Fact]
 	public void GetAccessoryDialogInitAddsTheAccessoryAndSaves()
 	{
 		GetAccessoryDialog dialog = Open<GetAccessoryDialog>();
-		dialog.Init(new AccessoryData { Index = 77, AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" }, 1);
+		dialog.Init(mGame.GetAccessoryData(10), 1);
 		mGame.LoadPlayerData();
 		Assert.Equal(5, mGame.mPlayer.Data.Dollar);
-		Assert.True(mGame.mPlayer.IsAccessoryUnlock(77));
+		Assert.True(mGame.mPlayer.IsAccessoryUnlock(10));
 	}
 }

@@ -14,13 +14,9 @@ public partial class RewardTests
 
 	public RewardTests()
 	{
-		mGame = CreateGame("reward");
+		mGame = Boot("reward");
 		mDir = Application.persistentDataPath;
 		mGame.mPlayer = new Player();
-		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
-		{
-			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "buy_" + kind, iconNameOff = "off_" + kind });
-		}
 	}
 
 	// Gift rows sort newest first; a category-18 gift counts down to its expiry every frame, and a
@@ -43,36 +39,21 @@ public partial class RewardTests
 		Assert.EndsWith(Util.MakeLText("FriendHelpBeRequest_Time", 0, 0), help.message.text);
 	}
 
-	// The substitute-reward record reads back what it writes; the reward list setting gives the
-	// stored accessory of an ID, or -1.
+	// The daily challenge sheet's reward ID leads through the shipped reward list to its accessory,
+	// a partner; an ID the list lacks gives -1.
 	[Fact]
-	public void AlternateRewardDataRoundTripsAndRewardListFindsTheAccessory()
+	public void DailyChallengeRewardListGivesTheSheetRewardsAccessory()
 	{
-		SMAlternateRewardData data = new SMAlternateRewardData { BaseAccessoryID = 42, RewardList = new List<int> { 7, 9 } };
-		string path = Path.Combine(mDir, "alt.bin");
-		using (JALTAROFileBinaryWriter writer = new JALTAROFileBinaryWriter(path))
-		{
-			data.Serialize(writer);
-		}
-		SMAlternateRewardData back = new SMAlternateRewardData();
-		using (JALTAROFileBinaryReader reader = new JALTAROFileBinaryReader(path))
-		{
-			back.Deserialize(reader);
-		}
-		Assert.Equal(data.GetString(), back.GetString());
-
-		DailyChallengeRewardListSetting setting = ScriptableObject.CreateInstance<DailyChallengeRewardListSetting>();
-		setting.Set(new DailyChallengeRewardData { ID = 3, AccessoryID = 1446 });
-		setting.Set(new DailyChallengeRewardData { ID = 4, AccessoryID = null });
-		Assert.Equal(1446, setting.GetAccessoryID(3));
-		Assert.Equal(-1, setting.GetAccessoryID(4));
+		int id = mGame.mDailyChallengeData[0][0].GetRewardID(0);
+		AccessoryData reward = mGame.GetAccessoryData(mGame.mDailyChallengeRewardList.GetAccessoryID(id));
+		Assert.Equal(AccessoryData.ACCESSORY_TYPE.PARTNER, reward.AccessoryType);
+		Assert.Equal(-1, mGame.mDailyChallengeRewardList.GetAccessoryID(99));
 	}
 
-	private TrophyItemListItem MakeTrophyItem(int a_use, int a_num)
+	// the shipped trophy item: 3 rainbows for 30 trophies
+	private TrophyItemListItem TrophyItem(int a_limit)
 	{
-		TrophyItemData data = new TrophyItemData { Category = 1, ItemId = (int)Def.BOOSTER_KIND.RAINBOW, Name = "TrophyItem", Desc = "TrophyItemDesc", IconName = "icon_item", UseTrophy = a_use };
-		data.ItemDetail.BundleItems.Add(TrophyItemDetail.ItemKind.RAINBOW, a_num);
-		return new TrophyItemListItem { limit = 1, data = data };
+		return new TrophyItemListItem { limit = a_limit, data = mGame.mTrophyItemData[0] };
 	}
 
 	// The detail dialog offers Exchange only when the trophies cover the price; a tap on it
@@ -83,7 +64,7 @@ public partial class RewardTests
 	public void TrophyDetailDialogOffersExchangeOnlyWhenTrophiesCoverThePrice(int a_trophy, bool a_offered)
 	{
 		mGame.mPlayer.Data.TrophyNum = a_trophy;
-		TrophyItemListItem item = MakeTrophyItem(30, 1);
+		TrophyItemListItem item = TrophyItem(1);
 		TrophyDetailDialog dialog = Open<TrophyDetailDialog>();
 		dialog.Init(item);
 		TrophyItemListItem gotItem = null;
@@ -107,41 +88,29 @@ public partial class RewardTests
 	public void TrophyExchangeDialogShowsTheBundleGot()
 	{
 		TrophyExchangeDialog dialog = Open<TrophyExchangeDialog>();
-		dialog.Init(MakeTrophyItem(30, 3));
+		dialog.Init(TrophyItem(1));
 		EngineHost.RunFrames(40);
-		Assert.Equal("buy_RAINBOW", FindAny(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
-		string name = Localization.Get("BoosterRAINBOW");
+		Assert.Equal("icon_booster_rainbow", FindAny(dialog.gameObject, "IconImage").GetComponent<UISprite>().spriteName);
+		string name = Localization.Get("Booster_RAINBOW");
 		Assert.Equal(string.Format(Localization.Get("GetAccessory_Item_DescA"), name, 3), FindAny(dialog.gameObject, "Desc").GetComponent<UILabel>().text);
 	}
 
-	// The mission gauge dialog builds one row per mission from MissionManager.GetMissionInfo: a
-	// play that passes a step fills the gauge and moves the row to the next step's reward.
+	// The mission gauge dialog builds one row per mission from MissionManager.GetMissionInfo: two
+	// partner levels pass the shipped mission's first step, fill it and move the row to the next
+	// step's reward.
 	[Fact]
 	public void MissionGaugeUpDialogFillsItsGaugesFromTheMissionInfo()
 	{
-		string res = Path.Combine(mDir, "res");
-		Directory.CreateDirectory(Path.Combine(res, "Data"));
-		using (JALTAROFileBinaryWriter writer = new JALTAROFileBinaryWriter(Path.Combine(res, "Data", "Mission.bin")))
-		{
-			writer.WriteInt(1);
-			writer.WriteInt(5); writer.WriteInt(0); writer.WriteUTF("Mission_Clear", false); writer.WriteInt(2);
-			writer.WriteInt(10); writer.WriteInt(3);
-			writer.WriteInt(20); writer.WriteInt(8);
-		}
-		EngineHost.ResourcesFolder = res;
-		MissionManager.LoadMissionData();
-		MissionInfo info = MissionManager.GetMissionInfo(5);
-		info.mValue = 8;
-		info.mAddValue = 4;
-		List<ShowGuageInfo> steps = MissionManager.GetShowGuageInfo(info);
+		MissionManager.UpdateMission(Mission.TYPE.HERO, 2);
+		List<ShowGuageInfo> steps = MissionManager.GetShowGuageInfo(MissionManager.GetMissionInfo(1));
 		Assert.Equal(2, steps.Count);
-		Assert.Equal(new[] { 8, 2, 3 }, new[] { steps[0].mCurrentValue, steps[0].mChangeValue, steps[0].mReward });
-		Assert.Equal(new[] { 0, 2, 8 }, new[] { steps[1].mCurrentValue, steps[1].mChangeValue, steps[1].mReward });
+		Assert.Equal(new[] { 0, 1, 3 }, new[] { steps[0].mCurrentValue, steps[0].mChangeValue, steps[0].mReward });
+		Assert.Equal(new[] { 0, 1, 8 }, new[] { steps[1].mCurrentValue, steps[1].mChangeValue, steps[1].mReward });
 
 		MissionGaugeUpDialog dialog = Open<MissionGaugeUpDialog>();
-		dialog.Init(new List<int> { 5 }, MissionGaugeUpDialog.CLEARDATA.FIRSTWIN);
+		dialog.Init(new List<int> { 1 }, MissionGaugeUpDialog.CLEARDATA.FIRSTWIN);
 		EngineHost.RunFrames(40);
-		Assert.Equal("Mission_Clear", FindAny(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
+		Assert.Equal("Mission_Hero", FindAny(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
 		dialog.OnSkipPushed();
 		EngineHost.RunFrames(30);
 		Assert.Equal("8", FindAny(dialog.gameObject, "Price").GetComponent<UILabel>().text);
@@ -161,20 +130,17 @@ public partial class RewardTests
 		Assert.True((bool)typeof(WebViewObject).GetField("mVisible", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(web));
 	}
 
-	// The substitute dialog lists one cell per substitute accessory, with its icon and count.
+	// The substitute dialog lists one cell per substitute accessory of the shipped table (gems,
+	// then 2 rainbows), with its icon and count.
 	[Fact]
 	public void AlternateRewardDialogListsTheSubstituteItems()
 	{
-		List<AccessoryData> data = new List<AccessoryData>
-		{
-			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" },
-			new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.BOOSTER, GotID = (int)Def.BOOSTER_KIND.RAINBOW + ",2" },
-		};
+		List<AccessoryData> data = mGame.mAlternateRewardData[0].RewardList.ConvertAll(mGame.GetAccessoryData);
 		AlternateRewardDialog dialog = Open<AlternateRewardDialog>();
 		dialog.Init(data);
 		EngineHost.RunFrames(40);
 		Assert.Equal("icon_84jem", FindAny(dialog.gameObject, "Board_0").GetComponent<UISprite>().spriteName);
-		Assert.Equal("off_RAINBOW", FindAny(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_booster_rainbow_off", FindAny(dialog.gameObject, "Board_1").GetComponent<UISprite>().spriteName);
 		Assert.Equal(string.Format(Localization.Get("Gift_Number"), 2), FindAny(FindAny(dialog.gameObject, "Board_1"), "RewardNum").GetComponent<UILabel>().text);
 	}
 
@@ -183,11 +149,10 @@ public partial class RewardTests
 	[Fact]
 	public void TrophyPartnerKindsOfferExchangeOrSoldOut()
 	{
-		mGame.mCompanionData.Add(new CompanionData { index = 0, name = "Partner00", iconName = "icon_chara00", maxLevel = 5, modelKeys = new string[] { "PARTNER00" } });
-		AccessoryData partner = new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.PARTNER, GotID = "0" };
+		AccessoryData partner = mGame.GetAccessoryData(1446);
 		mGame.mPlayer.Data.TrophyNum = 30;
 		TrophyDetailPartnerDialog detail = Open<TrophyDetailPartnerDialog>();
-		detail.Init(partner, MakeTrophyItem(30, 1));
+		detail.Init(partner, TrophyItem(1));
 		TrophyDetailPartnerDialog.SELECT_ITEM got = TrophyDetailPartnerDialog.SELECT_ITEM.CANCEL;
 		detail.SetClosedCallback(i => got = i);
 		EngineHost.RunFrames(40);
@@ -195,8 +160,7 @@ public partial class RewardTests
 		EngineHost.RunFrames(60);
 		Assert.Equal(TrophyDetailPartnerDialog.SELECT_ITEM.BUY, got);
 
-		TrophyItemListItem soldOut = MakeTrophyItem(30, 1);
-		soldOut.limit = 0;
+		TrophyItemListItem soldOut = TrophyItem(0);
 		TrophyAlreadyPartnerDialog already = Open<TrophyAlreadyPartnerDialog>();
 		already.Init(partner, soldOut);
 		EngineHost.RunFrames(40);
@@ -210,18 +174,11 @@ public partial class RewardTests
 	public void GetSPStampDialogPlaysItsStamps()
 	{
 		mGame.EventProfile.SDailyEvent = new EventProfile.SDailyEventInfo { SpecialEventID = 0, HowToUrl = "http://127.0.0.1/howto" };
-		SpecialDailyEventData ev = new SpecialDailyEventData { ID = 0, ImageID = 2, BackImageRGBA = new List<int> { 244, 243, 224, 255 } };
-		for (int i = 0; i < 5; i++)
-		{
-			ev.RewardList.Add(new SpecialDailyRewardData { RewardID = 100 + i });
-			mGame.mAccessoryData.Add(new AccessoryData { Index = 100 + i, AccessoryType = AccessoryData.ACCESSORY_TYPE.GEM, GotID = "5" });
-		}
-		mGame.mSpecialDailyEventData.Add(ev);
 		mGame.mPlayer.Data.SPDailyCount[0] = 24;
 		ResourceManager.LoadSsAnimation("EFFECT_STAMP_DAILY").SsAnime.PartList = new SsPartRes[] { new SsPartRes { Name = "stamp" } };
 
 		GetSPStampDialog dialog = Open<GetSPStampDialog>();
-		dialog.Init(new AccessoryData { AccessoryType = AccessoryData.ACCESSORY_TYPE.SP_DAILY, GotID = "3" });
+		dialog.Init(mGame.GetAccessoryData(12));
 		int after = -1;
 		AccessoryData reward = null;
 		dialog.SetClosedCallback((i, a) => { after = i; reward = a; });
@@ -236,7 +193,7 @@ public partial class RewardTests
 		UICamera.Tap(FindAny(dialog.gameObject, "ButtonOK"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(0, after);
-		Assert.Equal(100, reward.Index);
+		Assert.Equal(mGame.mSpecialDailyEventData[0].RewardList[0].RewardID, reward.Index);
 	}
 
 	private static int CountNamed(GameObject a_root, string a_name)

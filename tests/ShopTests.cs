@@ -15,12 +15,8 @@ public class ShopTests : IDisposable
 
 	public ShopTests()
 	{
-		mGame = CreateGame("shop");
+		mGame = Boot("shop");
 		mGame.mPlayer = new Player();
-		for (int i = 0; i <= (int)Def.BOOSTER_KIND.ALL_CRUSH; i++)
-		{
-			mGame.mBoosterData.Add(new BoosterData { iconBuy = "icon_booster" + i, useMessage = "use" + i, useNgMessage = "cannot use" + i });
-		}
 	}
 
 	public void Dispose()
@@ -39,12 +35,10 @@ public class ShopTests : IDisposable
 		mGame.InitNetwork();
 	}
 
-	// A sale item of 30 gems holding 3 wave bombs, 2 left to buy, on sale for one more day.
+	// The shipped sale item of 30 gems holding 3 wave bombs, 2 left to buy, on sale for one more day.
 	private BuyBoosterDialog OpenBuyBooster(out GameObject go, List<BuyBoosterDialog.SELECT_ITEM> closed)
 	{
-		ShopItemData item = new ShopItemData { Index = ITEM, Name = "Wave bombs", Desc = "Three wave bombs", GemAmount = 30, GemDefaultAmount = 30, SaleNum = 1, IsSetBundle = true };
-		item.ItemDetail.BundleItems[ShopItemDetail.ItemKind.WAVE_BOMB] = 3;
-		mGame.mShopItemData[ITEM] = item;
+		ShopItemData item = mGame.mShopItemData[ITEM];
 		DateTime end = DateTime.Now.AddDays(1);
 		mGame.SegmentProfile.ShopItemList.Add(new ShopLimitedTime { ShopItemID = ITEM, ShopCount = 4, ShopItemLimit = 2, EndTime = DateTimeUtil.DateTimeToUnixTimeStamp(end, true) });
 		go = Util.CreateGameObject("BuyBoosterDialog", mGame.mAnchor.gameObject);
@@ -70,7 +64,7 @@ public class ShopTests : IDisposable
 		OpenBuyBooster(out go, closed);
 		Assert.True(GameMain.mUserAuthSucceed);
 		Assert.Equal(100, mGame.mPlayer.Dollar);
-		Assert.Equal("Wave bombs", Text(go, "Title"));
+		Assert.Equal(Localization.Get("ShopItem_WaveBomb3"), Text(go, "Title"));
 		Assert.Equal("30", Text(go, "Price"));
 		Assert.Equal("2 left", Text(go, "LimitDesc"));
 		Assert.StartsWith("Sale ends " + DateTime.Now.AddDays(1).Month + "/" + DateTime.Now.AddDays(1).Day, Text(go, "RedDesc"));
@@ -156,7 +150,7 @@ public class ShopTests : IDisposable
 		dialog.Init(Def.BOOSTER_KIND.BLOCK_CRUSH, false, () => got.Add("trigger"));
 		dialog.SetClosedCallback((k, c) => got.Add(k + " " + c));
 		EngineHost.RunFrames(40);
-		Assert.Equal("use9", Text(go, "Desc"));
+		Assert.Equal(Localization.Get("BoosterUse_BLOCK_CRUSH"), Text(go, "Desc"));
 		Tap(go, "Enter");
 		RunUntil(() => got.Count == 1);
 		Assert.Equal("BLOCK_CRUSH False", got[0]);
@@ -167,7 +161,7 @@ public class ShopTests : IDisposable
 		dialog.Init(Def.BOOSTER_KIND.WAVE_BOMB, false, () => got.Add("trigger"), false);
 		dialog.SetClosedCallback((k, c) => got.Add(k + " " + c));
 		EngineHost.RunFrames(40);
-		Assert.Equal("cannot use1", Text(go, "Desc"));
+		Assert.Equal(Localization.Get("BoosterUseNg_WAVE_BOMB"), Text(go, "Desc"));
 		Assert.Null(Find(go, "Enter"));
 		Tap(go, "ButtonCancel");
 		RunUntil(() => got.Count == 2);

@@ -15,19 +15,7 @@ public class SocialTests : IDisposable
 
 	public SocialTests()
 	{
-		mGame = CreateGame("social");
-		// The scene's "Network" object holds the SNS services and the network base.
-		GameObject network = new GameObject("Network");
-		network.AddComponent<SocialManager>();
-		network.AddComponent<Network>();
-		for (int i = 0; i < 3; i++)
-		{
-			CompanionData c = new CompanionData();
-			c.index = i;
-			c.iconName = "icon_chara0" + i;
-			mGame.mCompanionData.Add(c);
-		}
-		EngineHost.RunFrame();
+		mGame = Boot("social");
 	}
 
 	public void Dispose()
@@ -93,6 +81,9 @@ public class SocialTests : IDisposable
 			mGame.mPlayer.Data.HiveId = 500;
 			mGame.InitNetwork();
 			AddFriend(501, "Pal", 100, 0);
+			// the boot saved the player: only a save after the removal counts
+			string saved = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
+			File.Delete(saved);
 
 			FriendListDialog dialog = Open<FriendListDialog>();
 			EngineHost.RunFrames(60);
@@ -104,7 +95,6 @@ public class SocialTests : IDisposable
 
 			string title = Localization.Get(a_serverUp ? "Reary_DestroyAF_Title" : "Gift_Error_Title");
 			RunUntil(() => AnchorShows(title));
-			string saved = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
 			if (a_serverUp)
 			{
 				Assert.Empty(mGame.mPlayer.Friends);

@@ -11,13 +11,9 @@ public class StageDialogTests
 
 	public StageDialogTests()
 	{
-		mGame = CreateGame("stage");
-		// The stage being played, and the tables the dialogs read.
+		mGame = Boot("stage");
+		// The stage being played.
 		mGame.mCurrentStage = new SMStageDataImpl { StageNumber = 1200, WinType = Def.STAGE_WIN_CONDITION.SCORE, BronzeScore = 1000, SilverScore = 5000, GoldScore = 20000 };
-		foreach (Def.BOOSTER_KIND kind in Enum.GetValues(typeof(Def.BOOSTER_KIND)))
-		{
-			mGame.mBoosterData.Add(new BoosterData { name = "Booster" + kind, iconBuy = "icon_" + kind, recommendMessage = "Tip" + kind });
-		}
 	}
 
 	private PuzzleManager MakePuzzleManager(int a_score)
@@ -82,10 +78,6 @@ public class StageDialogTests
 	[Fact]
 	public void StageCharaDialogListsThePartnersAndReturnsTheChosenOne()
 	{
-		for (int i = 0; i < 3; i++)
-		{
-			mGame.mCompanionData.Add(new CompanionData { index = i, iconName = "icon_chara" + i, maxLevel = 5 });
-		}
 		mGame.mPlayer.Data.CompanionLevel[2] = 1;
 		StageCharaDialog dialog = Open<StageCharaDialog>();
 		int calls = 0;
@@ -93,7 +85,7 @@ public class StageDialogTests
 		EngineHost.RunFrames(30);
 
 		Assert.Equal("icon_chara_question", FindAny(dialog.gameObject, "Icon_0").GetComponent<UISprite>().spriteName);
-		Assert.Equal("icon_chara2", FindAny(dialog.gameObject, "Icon_2").GetComponent<UISprite>().spriteName);
+		Assert.Equal("icon_chara02", FindAny(dialog.gameObject, "Icon_2").GetComponent<UISprite>().spriteName);
 		UICamera.Tap(FindAny(dialog.gameObject, "Icon_2"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
@@ -149,16 +141,12 @@ public class StageDialogTests
 	[InlineData(Def.TILE_KIND.PRESENTBOX3, true)]
 	public void CollectPresentFliesTheTileToItsTarget(Def.TILE_KIND kind, bool stays)
 	{
-		for (int i = 0; i <= (int)Def.TILE_KIND.TALISMAN2_2; i++)
-		{
-			mGame.mTileData.Add(new TileData { DropImageNames = new string[][] { new string[] { "tile" + i } } });
-		}
 		GameObject stayParent = Util.CreateGameObject("Goal", mGame.mAnchor.gameObject);
 		CollectPresent present = Util.CreateGameObject("Present", mGame.mAnchor.gameObject).AddComponent<CollectPresent>();
 		int calls = 0;
 		present.SetFinishedCallback(k => { calls++; Assert.Equal(kind, k); });
 		present.Init(new Vector3(0f, 0f, 0f), new Vector3(300f, 200f, 0f), new PuzzleTile { Kind = kind }, false, false, 0f, stayParent);
-		Assert.Equal("tile" + (int)kind, present.GetComponentInChildren<UISprite>().spriteName);
+		Assert.Equal(string.Format("tile_{0:00}", (int)kind), present.GetComponentInChildren<UISprite>().spriteName);
 
 		EngineHost.RunFrames(20);
 		Assert.Equal(0, calls);
@@ -212,14 +200,6 @@ public class StageDialogTests
 		Assert.True(dialog.endAnimed);
 	}
 
-	private void AddTileData()
-	{
-		for (int i = 0; i <= (int)Def.TILE_KIND.TALISMAN2_2; i++)
-		{
-			mGame.mTileData.Add(new TileData { DropImageNames = new string[][] { new string[] { "tile" + i } } });
-		}
-	}
-
 	// The score, the stars one by one and the collected items (an accessory turns into its icon);
 	// once shown, replay answers REPLAY and next answers MAP, as does the back key.
 	[Theory]
@@ -228,21 +208,19 @@ public class StageDialogTests
 	[InlineData(null, WinDialog.SELECT_ITEM.MAP)]
 	public void WinDialogShowsScoreStarsAndItemsAndAnswers(string button, WinDialog.SELECT_ITEM expected)
 	{
-		AddTileData();
-		mGame.mAccessoryData.Add(new AccessoryData { Index = 7, AccessoryType = AccessoryData.ACCESSORY_TYPE.HEART });
 		MakePuzzleManager(25000);
 		WinDialog dialog = Open<WinDialog>();
 		dialog.Init(3, new SpecialSpawnData[]
 		{
 			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX0, Def.ITEM_CATEGORY.CONSUME, 1, Def.UNLOCK_TYPE.NONE, 0),
-			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX1, Def.ITEM_CATEGORY.ACCESSORY, 7, Def.UNLOCK_TYPE.NONE, 0),
+			new SpecialSpawnData(Def.TILE_KIND.PRESENTBOX1, Def.ITEM_CATEGORY.ACCESSORY, 5, Def.UNLOCK_TYPE.NONE, 0),
 		});
 		int calls = 0;
 		WinDialog.SELECT_ITEM got = (WinDialog.SELECT_ITEM)(-1);
 		dialog.SetClosedCallback(i => { calls++; got = i; });
 		EngineHost.RunFrames(30);
 		Assert.Equal(25000, FindAny(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
-		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX1, FindAny(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
+		Assert.Equal(string.Format("tile_{0:00}", (int)Def.TILE_KIND.PRESENTBOX1), FindAny(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
 		// Buttons wait for the animations.
 		UICamera.Tap(FindAny(dialog.gameObject, "ButtonNext"));
 		EngineHost.RunFrames(150);
@@ -254,7 +232,7 @@ public class StageDialogTests
 			gold += sprite.spriteName == "star_gold" ? 1 : 0;
 		}
 		Assert.Equal(3, gold);
-		Assert.Equal("tile" + (int)Def.TILE_KIND.PRESENTBOX0, FindAny(dialog.gameObject, "Box0").GetComponent<UISprite>().spriteName);
+		Assert.Equal(string.Format("tile_{0:00}", (int)Def.TILE_KIND.PRESENTBOX0), FindAny(dialog.gameObject, "Box0").GetComponent<UISprite>().spriteName);
 		Assert.Equal("icon_heart", FindAny(dialog.gameObject, "Box1").GetComponent<UISprite>().spriteName);
 		if (button == null)
 		{
@@ -418,7 +396,7 @@ public class StageDialogTests
 	{
 		string save = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
 		File.Delete(save);
-		AccessoryData heart = new AccessoryData { Index = 5, AccessoryType = AccessoryData.ACCESSORY_TYPE.HEART, GotID = "0,3" };
+		AccessoryData heart = mGame.GetAccessoryData(5);
 		GoodJobDialog dialog = Open<GoodJobDialog>();
 		dialog.Init(heart, 0);
 		Assert.Equal(3, mGame.mPlayer.LifeCount);

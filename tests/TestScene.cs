@@ -69,6 +69,24 @@ public static class TestScene
 		return game.AddComponent<GameStateManager>();
 	}
 
+	// the start's scene once its boot has loaded (the shipped tables read by the boot's own step), against a
+	// server stand-in that stops when the boot is done
+	public static GameMain Boot(string a_prefix)
+	{
+		GameServer server = StartServer(new GameServer());
+		try
+		{
+			CreateStart(NewFolder(a_prefix));
+			RunUntil(() => GameMain.IsLoaded);
+		}
+		finally
+		{
+			server.Stop();
+			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
+		}
+		return GameMain.Instance;
+	}
+
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
 	// with its tutorials done
 	public static GameStateManager StartAdvMenu(string a_dir)

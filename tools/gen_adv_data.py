@@ -1,26 +1,12 @@
 #!/usr/bin/env python3
-# Writes the adventure tables into src/Data/Resources/Data/ in the JALTARO binary format
-# (big-endian; UTF = [1-byte present flag if nullable] + u16 length + UTF-8). Each file: int row count, then rows
-# in the order the class's deserialize reads them.
-import struct, os, sys
+# Writes the adventure tables into src/Data/Resources/Data/ in the JALTARO binary format (tools/jbin.py).
+# Each file: int row count, then rows in the order the class's deserialize reads them.
+import os, sys
 OUT = sys.argv[1] if len(sys.argv) > 1 else os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'src', 'Data', 'Resources', 'Data')
 
-class W:
-    def __init__(s): s.b = bytearray()
-    def byte(s, v): s.b += struct.pack('>B', v)
-    def short(s, v): s.b += struct.pack('>h', v)
-    def int(s, v): s.b += struct.pack('>i', v)
-    def long(s, v): s.b += struct.pack('>q', v)
-    def float(s, v): s.b += struct.pack('>f', v)
-    def utf(s, v, nullable=True):
-        if nullable: s.byte(1)
-        e = v.encode('utf-8'); s.b += struct.pack('>H', len(e)) + e
+from jbin import write_table
 
-def table(name, rows, write):
-    w = W(); w.int(len(rows))
-    for r in rows: write(w, r)
-    os.makedirs(OUT, exist_ok=True)
-    open(os.path.join(OUT, name), 'wb').write(bytes(w.b))
+def table(name, rows, write): write_table(OUT, name, rows, write)
 
 # AdvDungeonData: index, name, difficulty, dungeonId, unlockdungeon, eventId, eventType, eventName
 # (index, name, unlockdungeon[, eventId, eventType, eventName]): dungeon 2 opens when dungeon 1 is cleared,

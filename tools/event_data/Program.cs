@@ -50,7 +50,7 @@ public static class Program
 		// road block before stage 3: opens with the key accessory (id*100+1), or gems/tickets/stars/friends
 		SMEventRoadBlockSetting rb = new SMEventRoadBlockSetting();
 		rb.RoadBlockID = 1; rb.RoadBlockLevel = 1; rb.mStageNo = 3; rb.mSubNo = 0; rb.mCourseNo = 0;
-		rb.UnlockSD = 10; rb.UnlockTicket = 1; rb.UnlockStars = (type == Def.EVENT_TYPE.SM_STAR) ? 6 : 0; rb.UnlockFriends = 3;
+		rb.UnlockSD = 10; rb.UnlockTicket = 1; rb.UnlockStars = 6; rb.UnlockFriends = 3;
 		rb.UnlockAccessory = id * 100 + 1; rb.AccessoryIDOnOpened = id * 100 + 2;
 		d.AddRoadBlockData(rb);
 		int[] goals = { 3, 6, 12 };
