@@ -6,7 +6,7 @@
 //------------------------------------------------------------------------------
 public class TrophyItemData
 {
-	// 品の分類(1: ブースター、ItemId が GameMain.mBoosterData の添字)
+	// 品の分類(1: ブースター、ItemId が GameMain.mBoosterData の添字。2: パートナー、ItemId がそのアクセサリの番号)
 	public int Category;
 	// 品の番号
 	public int ItemId;

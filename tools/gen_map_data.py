@@ -39,14 +39,15 @@ def shop(w, r):
 table('Shop.bin', [(7, 'RoadBlock', 'icon_roadblock', 10, 1, 0, []),
                    (501, 'WaveBomb3', 'icon_booster_wave_bomb', 30, 3, 1, [(1, 3)])], shop)
 
-# TrophyExchange.bin (TrophyItemData): Category (1: booster), ItemId (the BOOSTER_KIND), Name, Desc, IconName,
-# UseTrophy, bundle (kind, num)
+# TrophyExchange.bin (TrophyItemData): Category (1: booster, 2: partner), ItemId (the BOOSTER_KIND, or the
+# partner's accessory), Name, Desc, IconName, UseTrophy, bundle (kind, num; the partner: one of kind NONE)
 def trophy(w, r):
-    kind, use, num = r
-    w.int(1); w.int(kind)
-    for s in ('TrophyItem_' + BOOSTERS[kind], 'TrophyItemDesc_' + BOOSTERS[kind], 'icon_booster_' + BOOSTERS[kind].lower()): w.utf(s, False)
-    w.int(use); w.int(1); w.int(kind); w.int(num)
-table('TrophyExchange.bin', [(3, 30, 3), (1, 10, 1)], trophy)
+    cat, item, use, num = r
+    name = BOOSTERS[item] if cat == 1 else 'Partner%d' % item
+    w.int(cat); w.int(item)
+    for s in ('TrophyItem_' + name, 'TrophyItemDesc_' + name, 'icon_booster_' + name.lower() if cat == 1 else 'icon_chara01'): w.utf(s, False)
+    w.int(use); w.int(1); w.int(item if cat == 1 else 0); w.int(num)
+table('TrophyExchange.bin', [(1, 3, 30, 3), (1, 1, 10, 1), (2, 1446, 50, 1)], trophy)
 
 # Event/EventData.bin: the end time (int event, long UNIX seconds) of the shipped events 1-5: 2100-01-01
 table(os.path.join('Event', 'EventData.bin'), [1, 2, 3, 4, 5], lambda w, e: (w.int(e), w.long(4102444800)))
