@@ -242,12 +242,6 @@ public partial class GameStateAdvMenuParent : GameState
 		
 		mModeTitle = _label;
 		
-		// トロフィー交換へ(OnTrophyPushed)
-		Vector2 _trophyPos = UIChildAnchor.CalculateLocalPos(mGame.mRoot.manualHeight, mGame.mRoot.manualWidth, UIAnchor.Side.TopRight, mScreenOrientation);
-		UIButton _trophybutton = Util.CreateJellyImageButton("TrophyButton", mTopBarGO.gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(_trophybutton, "icon_ranking_trophy", "icon_ranking_trophy", "icon_ranking_trophy", mBaseDepth + 1, new Vector3(_trophyPos.x - 52, -150f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(_trophybutton, this, "OnTrophyPushed", UIButtonMessage.Trigger.OnClick);
-		
 		if (GameMain.USE_DEBUG_DIALOG && !GameMain.HIDDEN_DEBUG_BUTTON)
 		{
 			Vector2 _pos = UIChildAnchor.CalculateLocalPos(mGame.mRoot.manualHeight, mGame.mRoot.manualWidth, UIAnchor.Side.TopLeft,

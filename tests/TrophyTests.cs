@@ -18,15 +18,15 @@ public class TrophyTests : IDisposable
 		mServer.Stop();
 	}
 
-	// The adventure menu's home, then its trophy button. Nothing gives trophies yet (the accessory
-	// grant is another issue's), so the player's count is set.
+	// The adventure menu's home, then its trophy button's message (no first-commit screen holds the
+	// button). Nothing gives trophies yet (the accessory grant is another issue's), so the count is set.
 	private void OpenTrophy(int a_trophy)
 	{
 		mManager = StartAdvMenu(mDir);
 		mGame = GameMain.Instance;
 		RunUntil(() => mManager.mGameState is GameStateAdvMenuParent menu && menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
 		mGame.mPlayer.Data.TrophyNum = a_trophy;
-		UICamera.Tap(GameObject.Find("TrophyButton"));
+		((GameStateAdvMenuParent)mManager.mGameState).OnTrophyPushed();
 		RunUntil(() => mManager.mGameState is GameStateTrophy && GameObject.Find("Item_2") != null);
 	}
 
