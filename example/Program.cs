@@ -26,6 +26,7 @@ public static class Program
 		{
 			Frames(DEFAULT_FRAMES);
 			Console.Write(Tree());
+			EngineHost.Quit();
 			return 0;
 		}
 		string line;
@@ -46,12 +47,14 @@ public static class Program
 				Console.Write(Tree());
 				break;
 			case "quit":
+				EngineHost.Quit();
 				return 0;
 			default:
 				Console.WriteLine("unknown command: " + parts[0]);
 				break;
 			}
 		}
+		EngineHost.Quit();
 		return 0;
 	}
 

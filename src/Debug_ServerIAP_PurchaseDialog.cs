@@ -28,6 +28,7 @@ public class Debug_ServerIAP_PurchaseDialog : DialogBase
 		}
 		manager.onPurchaseCompleteAwaitingVerificationEventFunc = OnPurchaseCompleteAwaitingVerification;
 		manager.onPurchaseFailedEventFunc = OnPurchaseFailed;
+		manager.onConsumePurchaseSucceededEventFunc = OnPurchaseCanceled;
 		ServerIAP.CurrencyChargeEvent += OnCurrencyCharge;
 	}
 
@@ -115,6 +116,13 @@ public class Debug_ServerIAP_PurchaseDialog : DialogBase
 		mSelectItem = null;
 	}
 
+	// ユーザーが取り消した(取り消した状態の購入が消費の答えで来る)。サーバーには何も送らない
+	private void OnPurchaseCanceled(Prime31.GooglePurchase a_purchase, int a_state, PItem a_item)
+	{
+		SetResult("PURCHASE CANCEL");
+		mSelectItem = null;
+	}
+
 	private void OnCurrencyCharge(int a_result, object a_ret)
 	{
 		SetResult("MC_Charge result=" + a_result);
@@ -126,6 +134,7 @@ public class Debug_ServerIAP_PurchaseDialog : DialogBase
 		PurchaseManager manager = PurchaseManager.instance;
 		manager.onPurchaseCompleteAwaitingVerificationEventFunc = null;
 		manager.onPurchaseFailedEventFunc = null;
+		manager.onConsumePurchaseSucceededEventFunc = null;
 		ServerIAP.CurrencyChargeEvent -= OnCurrencyCharge;
 
 		if (mCallback != null)

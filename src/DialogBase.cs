@@ -107,6 +107,12 @@ public class DialogBase : MonoBehaviour
 		{
 			mJelly = gameObject.AddComponent<JellySecondDialog>();
 		}
+		else
+		{
+			// NONE: 動きなし。すぐ開き、すぐ閉じる
+			mJelly = gameObject.AddComponent<JellyDialog>();
+			mOpenImmediate = mCloseImmediate = true;
+		}
 
 		// Both maintenance flags start cleared. MaintenanceCheckOnStart sets them later, and it
 		// only works while the state is still INIT.

@@ -25,7 +25,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	// サーバーへの保存の途中か(途中ならアプリを終えない)
 	public static bool IsServerSaving { get; set; }
 
-	// 今のシリーズのマップのページデータ(読んでいなければ null)
+	// 読んだマップのページデータ(イベントのマップが読む。読んでいなければ null)
 	public SMMapPageData mCurrentMapPageData = null;
 
 	// 壁紙(ビジュアルコレクション)の設定
@@ -46,10 +46,21 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public int dbgMakeCount = 1;
 	public GameObject dbgParent = null;
 
-	/**	今のシリーズのマップのページデータ(無ければ null)	*/
+	/**	今のシリーズのマップのページデータ。読んだものが別のシリーズ(または無い)なら、今のシリーズのマップ 1 枚
+		(遊べる最大レベルはゲームの設定の MaxLevel)	*/
 	public static SMMapPageData GetCurrentMapPageData()
 	{
-		return Instance.mCurrentMapPageData;
+		GameMain game = Instance;
+		SMMapPageData data = game.mCurrentMapPageData;
+		if (data == null || data.Series != game.mPlayer.Data.CurrentSeries)
+		{
+			data = new SMMapPageData();
+			data.Series = game.mPlayer.Data.CurrentSeries;
+			SMMapSetting map = new SMMapSetting();
+			map.AvailableMaxLevel = map.ModuleMaxLevel = (short)game.mGameProfile.MaxLevel;
+			data.AddMapData(map);
+		}
+		return data;
 	}
 
 	/**	プレイヤーのデータを新しくして保存する。a_complete でなければサーバーのアカウント(ユーザー番号など)は残す	*/

@@ -69,6 +69,15 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		mOptions = Options.CreateForNewPlayer();
 	}
 
+	// GameStateManager があとから付いた時(Awake の後、最初のフレームの前)
+	private void Start()
+	{
+		if (mGameStateManager == null)
+		{
+			mGameStateManager = GetComponent<GameStateManager>();
+		}
+	}
+
 	private void Update()
 	{
 		mBackKeyTrg = Input.GetKeyDown(KeyCode.Escape);
@@ -549,6 +558,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public System.Collections.Generic.List<SNS> InitSocialPlugin()
 	{
 		SocialManager.Instance.Init(gameObject, this);
+		// Init は作り直した SNS を止めたままにするので、要求の受け付けを始める
+		SocialManager.Instance.Start();
 		System.Collections.Generic.List<SNS> list = new System.Collections.Generic.List<SNS>();
 		foreach (SNS sns in System.Enum.GetValues(typeof(SNS)))
 		{
@@ -669,7 +680,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public MaintenanceProfile mMaintenanceProfile = new MaintenanceProfile();
 	public GameProfile mGameProfile = new GameProfile();
 	public GameProfile GameProfile { get { return mGameProfile; } }
-	// データ引き継ぎの ID とパスワード(TransferPasswordDialog が出す)
+	// データ引き継ぎの ID とパスワード(ユーザー認証の答え。TransferPasswordDialog が出す)
 	public UserUniqueID mUserUniqueID = new UserUniqueID();
 	// 他人のセーブデータを読んだ時、CX ファイルも読めたか
 	public static bool mGetSaveDataOfOthersCXSucceed = false;
@@ -687,8 +698,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		{
 			GameObject go = new GameObject("Network");
 			go.AddComponent<Network>();
-			// SNS の係も同じオブジェクトに付く(SocialManager.Instance が "Network" から探す)
+			// SNS と課金の係も同じオブジェクトに付く(SocialManager.Instance、ServerIAP.Instance が "Network" から探す)
 			go.AddComponent<SocialManager>();
+			go.AddComponent<ServerIAP>();
 		}
 		// お知らせの係(InformationManager.Instance)
 		InformationManager.CreateInstance();
@@ -794,6 +806,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 				mPlayer.Data.HiveId = res.hiveid;
 				mPlayer.Data.SearchID = res.searchid;
 				mUserAuthTransfered = (res.is_transfered != 0);
+				mUserUniqueID.TransferId = res.transfer_id;
+				mUserUniqueID.TransferPass = res.transfer_pass;
 				SyncNetworkUser();
 			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
@@ -1000,7 +1014,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			});
 	}
 
-	// サーバーに預けたアドベンチャーの保存データを読む。あればプレイヤーのものにする
+	// サーバーに預けたアドベンチャーの保存データを読む。あればプレイヤーのものにし、端末にも書く(次の起動が読む)
 	public bool Network_AdvGetSaveData()
 	{
 		mAdvGetSaveDataCheckDone = false;
@@ -1014,6 +1028,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 				{
 					mPlayer.AdvSaveData = ParseResponse<AdvSaveData>(data);
 				}
+				SaveAdvData();
 			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{

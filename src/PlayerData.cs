@@ -78,6 +78,9 @@ public partial class PlayerData : SMJsonData
 	public int GotFriends { get; set; }
 	// おすすめのプレイヤーに出したフレンド申請の数
 	public int ApplyRandomUserNum { get; set; }
+	// 終えたチュートリアルと、チームのチュートリアルを終えたか(TutorialManager が読み書きする)
+	public List<Def.TUTORIAL_INDEX> TutorialCompleted { get; set; } = new List<Def.TUTORIAL_INDEX>();
+	public bool TeamAdvTutorialCompleted { get; set; }
 
 	public PlayerData()
 	{

@@ -186,19 +186,25 @@ public class Server
 	//--------------------------------------------------------------
 	// フレンド
 	//--------------------------------------------------------------
-	// フレンドの一覧を取る。答えは GetFriendsEvent(result, code, {"results":[...]} の JSON)
+	// 通信の結果と答えのコードを合わせた結果(コードがエラーなら失敗)
+	private static int Result(int a_result, int a_code)
+	{
+		return a_code == (int)ErrorCode.SUCCESS ? a_result : Network.RESULT_ERROR;
+	}
+
+	// フレンドの一覧を取る。答えは GetFriendsEvent(result。答えのコードがエラーなら失敗, code, {"results":[...]} の JSON)
 	public static bool GetFriends()
 	{
 		return Request(EventType.GET_FRIENDS, "friend/list", null, delegate(int a_result, int a_code, string a_json)
 		{
 			if (GetFriendsEvent != null)
 			{
-				GetFriendsEvent(a_result, a_code, a_json);
+				GetFriendsEvent(Result(a_result, a_code), a_code, a_json);
 			}
 		});
 	}
 
-	// フレンドを外す(a_uuid が -1 なら全員)。答えは RemoveFriendEvent(result, code)
+	// フレンドを外す(a_uuid が -1 なら全員)。答えは RemoveFriendEvent(result。答えのコードがエラーなら失敗, code)
 	public static bool RemoveFriend(int a_uuid)
 	{
 		Dictionary<string, object> param = new Dictionary<string, object>();
@@ -207,7 +213,7 @@ public class Server
 		{
 			if (RemoveFriendEvent != null)
 			{
-				RemoveFriendEvent(a_result, a_code);
+				RemoveFriendEvent(Result(a_result, a_code), a_code);
 			}
 		});
 	}
@@ -226,7 +232,7 @@ public class Server
 		{
 			if (GiveGiftEvent != null)
 			{
-				GiveGiftEvent(a_code == (int)ErrorCode.SUCCESS ? a_result : Network.RESULT_ERROR, a_code);
+				GiveGiftEvent(Result(a_result, a_code), a_code);
 			}
 		});
 	}

@@ -13,16 +13,21 @@ public class TutorialManager
 		return mPlaying;
 	}
 
-	// 再生中のチュートリアルと終えたチュートリアル
+	// 再生中のチュートリアル
 	private Def.TUTORIAL_INDEX mCurrent = Def.TUTORIAL_INDEX.NONE;
-	private System.Collections.Generic.HashSet<Def.TUTORIAL_INDEX> mCompleted = new System.Collections.Generic.HashSet<Def.TUTORIAL_INDEX>();
+
+	// 終えたチュートリアルはプレイヤーの保存データに持つ(保存で書かれ、起動で読まれる)
+	private static PlayerData Data
+	{
+		get { return SingletonMonoBehaviour<GameMain>.Instance.mPlayer.Data; }
+	}
 
 	/// <summary>
 	/// 終えたチュートリアルか。a_check は呼び出し側の指定のまま受ける(結果は変えない)
 	/// </summary>
 	public bool IsTutorialCompleted(Def.TUTORIAL_INDEX a_index, bool a_check = true)
 	{
-		return mCompleted.Contains(a_index);
+		return Data.TutorialCompleted.Contains(a_index);
 	}
 
 	public Def.TUTORIAL_INDEX GetCurrentTutorial()
@@ -35,7 +40,10 @@ public class TutorialManager
 	/// </summary>
 	public Def.TUTORIAL_INDEX TutorialComplete(Def.TUTORIAL_INDEX a_index)
 	{
-		mCompleted.Add(a_index);
+		if (!Data.TutorialCompleted.Contains(a_index))
+		{
+			Data.TutorialCompleted.Add(a_index);
+		}
 		if (mCurrent == a_index)
 		{
 			mPlaying = false;
@@ -74,15 +82,14 @@ public class TutorialManager
 	}
 
 	// チームのチュートリアル(最初の報酬の受け取りと編成)を終えたか
-	private bool mTeamAdvTutorialCompleted = false;
 	public bool IsTeamAdvTutorialCompleted()
 	{
-		return mTeamAdvTutorialCompleted;
+		return Data.TeamAdvTutorialCompleted;
 	}
 
 	public void TeamAdvTutorialComplete()
 	{
-		mTeamAdvTutorialCompleted = true;
+		Data.TeamAdvTutorialCompleted = true;
 	}
 
 	// チュートリアルの説明が閉じた時、終わった時に呼ぶ

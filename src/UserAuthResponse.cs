@@ -11,4 +11,6 @@ public class UserAuthResponse
 	public int hiveid;
 	public string searchid;
 	public int is_transfered;	// 1 ならデータがほかの端末へ引き継がれた
+	public string transfer_id;		// データ引き継ぎの ID とパスワード
+	public string transfer_pass;
 }

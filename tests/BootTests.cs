@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -21,15 +23,44 @@ public class BootTests : IDisposable
 		return (go != null && go.activeInHierarchy) ? go.GetComponent<UISprite>().spriteName : null;
 	}
 
-	private GameStateManager BootToTitle()
+	private GameStateManager BootToTitle(string a_dir = null)
 	{
-		GameStateManager gsm = CreateStart(mDir);
+		GameStateManager gsm = CreateStart(a_dir ?? mDir);
 		RunUntil(() => SpriteName("Attention") != null, 200);
 		// the caution screen takes taps after half a second
 		EngineHost.RunFrames(60);
 		TapScreen();
 		RunUntil(() => gsm.CurrentState != GameStateManager.GAME_STATE.LOGO);
 		return gsm;
+	}
+
+	// the start with the debug state on (GAME_DEBUG_STATE=1), its DebugDialog idle on page a_page
+	private void BootToDebug(int a_page)
+	{
+		GameMain.USE_DEBUG_STATE = true;
+		try
+		{
+			BootToTitle();
+		}
+		finally
+		{
+			GameMain.USE_DEBUG_STATE = false;
+		}
+		RunUntil(() => GameObject.Find("DebugDialog") != null && !GameObject.Find("DebugDialog").GetComponent<DebugDialog>().GetBusy());
+		UICamera.Tap(GameObject.Find("PageButton_" + a_page));
+		EngineHost.RunFrames(2);
+	}
+
+	// a tap on a debug page's row button
+	private static void TapParam(string a_param, string a_button)
+	{
+		UICamera.Tap(GameObject.Find(a_param).transform.Find(a_button).gameObject);
+		EngineHost.RunFrames(2);
+	}
+
+	private static bool Shows(string a_text)
+	{
+		return UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text == a_text);
 	}
 
 	// The program starts in GameStateLogo: the caution screen waits for a tap, then the logos show.
@@ -47,9 +78,10 @@ public class BootTests : IDisposable
 	}
 
 	// A first run loads, signs in to the server stand-in through the whole chain and sets TITLE with
-	// UserDataInfo.IsInstalled; the next run reads the saved files.
+	// UserDataInfo.IsInstalled; the next two runs read the files it saved: the same player and server
+	// user, and the tutorial finished in the adventure menu (the data has no team rewards).
 	[Fact]
-	public void BootRunsServerStepsAndSetsTitleThenReadsSavesNextTime()
+	public void BootRunsServerStepsAndSetsTitleThenNextRunsKeepThePlayer()
 	{
 		GameStateManager gsm = BootToTitle();
 		Assert.Equal(GameStateManager.GAME_STATE.TITLE, gsm.CurrentState);
@@ -60,12 +92,18 @@ public class BootTests : IDisposable
 		Assert.True(GameMain.mAdvGetSaveDataSucceed && GameMain.mAdvCheckMasterTableVerSucceed && GameMain.mAdvGetAllItemSucceed);
 		Assert.True(UserDataInfo.Instance.mShowInheriting);
 
-		game.Save();
-		game.SaveAdvData(false, false, false);
-		BootToTitle();
-		Assert.Equal(UserDataInfo.DATA_STATE.LOADED, UserDataInfo.Instance.mDataState);
-		Assert.Equal(UserDataInfo.DATA_STATE.LOADED, UserDataInfo.Instance.mAdvDataState);
-		Assert.Single(mServer.Users);
+		int uuid = game.mPlayer.UUID;
+		gsm.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+		RunUntil(() => game.mTutorialManager.IsTeamAdvTutorialCompleted());
+		for (int i = 0; i < 2; i++)
+		{
+			BootToTitle();
+			Assert.Equal(UserDataInfo.DATA_STATE.LOADED, UserDataInfo.Instance.mDataState);
+			Assert.Equal(UserDataInfo.DATA_STATE.LOADED, UserDataInfo.Instance.mAdvDataState);
+			Assert.Equal(uuid, GameMain.Instance.mPlayer.UUID);
+			Assert.Single(mServer.Users);
+			Assert.True(GameMain.Instance.mTutorialManager.IsTeamAdvTutorialCompleted());
+		}
 	}
 
 	// Maintenance shows the retry dialog and checks again on retry; the boot then goes on.
@@ -97,5 +135,155 @@ public class BootTests : IDisposable
 		GameStateManager gsm = BootToTitle();
 		Assert.Equal(GameStateManager.GAME_STATE.SERVICE_FINISH, gsm.CurrentState);
 		Assert.Empty(mServer.Users);
+	}
+
+	// The SNS page's post goes to the device: Twitter takes the request and hands the message to the
+	// device's app, which this device lacks, so the post then fails with the error dialog.
+	[Fact]
+	public void SnsPagePostReachesTheDevice()
+	{
+		BootToDebug(10);
+		List<string> log = new List<string>();
+		Application.LogCallback onLog = (a_condition, a_stack, a_type) => log.Add(a_condition);
+		Application.logMessageReceived += onLog;
+		try
+		{
+			TapParam("POST", "PushButton");
+			RunUntil(() => GameObject.Find("TwitterButton") != null && !GameObject.Find("PostDialog").GetComponent<PostDialog>().GetBusy());
+			UICamera.Tap(GameObject.Find("TwitterButton"));
+			EngineHost.RunFrame();
+			Assert.True(SocialManager.Instance[SNS.Twitter].IsNetworking);
+			RunUntil(() => Shows(Localization.Get("Post_Error_Title")));
+			Assert.Contains(log, l => l.StartsWith("@@@ SNS @@@ SNSInvokeTwitterWithMessageAndImage"));
+		}
+		finally
+		{
+			Application.logMessageReceived -= onLog;
+		}
+	}
+
+	// The SERVER_IAP page's Birthday_Set command reaches the server through ServerIAP.
+	[Fact]
+	public void ServerIapPageRunsBirthdaySet()
+	{
+		BootToDebug(9);
+		for (int i = 0; i < 6; i++)
+		{
+			TapParam("COMMANDS", "UpButton");
+		}
+		TapParam("RUN", "PushButton");
+		GameServer.User user = mServer.Users.Values.Single();
+		RunUntil(() => user.Birthday != string.Empty);
+		Assert.Equal(DateTime.Now.AddYears(-10).ToString("yyyyMMdd"), user.Birthday);
+	}
+
+	// The MAP page is built for the current (main) series and runs its commands.
+	[Fact]
+	public void MapPageRunsItsCommands()
+	{
+		BootToDebug(8);
+		TapParam("AllStray", "PushButton");
+		Assert.True(GameMain.Instance.AllStray);
+	}
+
+	// The purchase test dialog (SERVER_IAP page, MC) buys a pack: the billing stand-in answers a
+	// cancel, which the dialog reports; nothing is paid.
+	[Fact]
+	public void PurchaseTestDialogGetsTheCancel()
+	{
+		BootToDebug(9);
+		TapParam("MC", "PushButton");
+		RunUntil(() => GameObject.Find("Item_0") != null && !GameObject.Find("Debug_ServerIAP_PurchaseDialog").GetComponent<DialogBase>().GetBusy());
+		UICamera.Tap(GameObject.Find("Item_0"));
+		RunUntil(() => Shows("PURCHASE CANCEL"));
+		Assert.Equal(0, mServer.Users.Values.Single().PaidGem);
+	}
+
+	// TransferPasswordDialog shows the transfer ID and the password the user auth brought, and closes
+	// on OK.
+	[Fact]
+	public void TransferPasswordDialogShowsIdAndPassword()
+	{
+		BootToTitle();
+		GameMain game = GameMain.Instance;
+		TransferPasswordDialog dialog = Open<TransferPasswordDialog>();
+		int closed = 0;
+		dialog.Init(() => closed++);
+		RunUntil(() => Find(dialog.gameObject, "Password") != null && !dialog.GetBusy());
+		Assert.Equal(game.mPlayer.SearchID, Text(dialog.gameObject, "UserID"));
+		string pass = game.mUserUniqueID.TransferPass;
+		Assert.Equal(16, pass.Length);
+		Assert.Equal(string.Join("-", pass.Substring(0, 4), pass.Substring(4, 4), pass.Substring(8, 4), pass.Substring(12, 4)), Text(dialog.gameObject, "Password"));
+		Tap(dialog.gameObject, "ButtonPositive");
+		RunUntil(() => closed == 1);
+	}
+
+	// this device's user, with the friend the stand-in gave it (a first device's user) synced by GameFriendManager
+	private int BootWithFriend()
+	{
+		BootToTitle(NewFolder("boot_other"));
+		BootToTitle();
+		SyncFriends();
+		return GameMain.Instance.mPlayer.Friends.Keys.Single();
+	}
+
+	private static void SyncFriends()
+	{
+		GameFriendManager manager = new GameFriendManager(GameMain.Instance, GameFriendManager.MODE.LITE);
+		Assert.True(manager.Start());
+		RunUntil(() => { manager.Update(); return manager.IsFinished(); });
+	}
+
+	// A removal the server refuses (the friendship already ended there) is reported as a failure, on
+	// which FriendListDialog keeps the friend.
+	[Fact]
+	public void FriendRemovalRefusedByTheServerFails()
+	{
+		int friend = BootWithFriend();
+		mServer.Users[GameMain.Instance.mPlayer.UUID].Friends.Remove(friend);
+		int result = -1;
+		Action<int, int> onRemove = (a_result, a_code) => result = a_result;
+		Server.RemoveFriendEvent += onRemove;
+		try
+		{
+			Assert.True(Server.RemoveFriend(friend));
+			RunUntil(() => result != -1);
+		}
+		finally
+		{
+			Server.RemoveFriendEvent -= onRemove;
+		}
+		Assert.Equal(Network.RESULT_ERROR, result);
+	}
+
+	// A friend sync answered with maintenance keeps the friends and is not counted as one: the next
+	// sync asks again at once.
+	[Fact]
+	public void FriendSyncDuringMaintenanceIsNotCounted()
+	{
+		int friend = BootWithFriend();
+		mServer.MaintenanceMode = true;
+		SyncFriends();
+		Assert.True(GameMain.Instance.mPlayer.Friends.ContainsKey(friend));
+		Assert.Equal(DateTimeUtil.UnitLocalTimeEpoch, GameMain.Instance.mPlayer.Data.LastGetFriendTime);
+	}
+
+	// AdvSkillGoDialog (a dialog with no open animation) opens over the adventure menu for a
+	// character of the loaded table and answers CANCEL on its close button.
+	[Fact]
+	public void AdvSkillGoDialogOpensAndAnswers()
+	{
+		GameStateManager manager = StartAdvMenu(mDir);
+		RunUntil(() => manager.mGameState is GameStateAdvMenuParent);
+		GameMain game = GameMain.Instance;
+		AdvCharacter chara = new AdvCharacter(game.mAdvCharactersDataDict.Values.First(), AdvBelong.BELONG.ME);
+		AdvCharacterInstance ci = AdvCharacterInstance.Make(game.mAnchor.gameObject, "Chara", chara, 0, Vector3.zero, 10, null, null);
+		AdvSkillGoDialog dialog = AdvSkillGoDialog.Make(game.mAnchor.gameObject, "AdvSkillGoDialog", ci, Vector3.zero, 50, null, true);
+		List<AdvSkillGoDialog.SELECT_ITEM> got = new List<AdvSkillGoDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(a_item => got.Add(a_item));
+		RunUntil(() => Find(dialog.gameObject, "ButtonCancel") != null && !dialog.GetBusy());
+		Tap(dialog.gameObject, "ButtonCancel");
+		RunUntil(() => got.Count == 1);
+		Assert.Equal(AdvSkillGoDialog.SELECT_ITEM.CANCEL, got[0]);
 	}
 }

@@ -22,9 +22,10 @@ public static class TestScene
 		return dir;
 	}
 
-	// an empty scene; the images and animations cached by an earlier test went with its scene
+	// an empty scene; the earlier test's app has quit, and the images and animations it cached went with its scene
 	private static void ClearScene()
 	{
+		EngineHost.Quit();
 		EngineHost.Reset();
 		ResourceManager.UnloadImageAll(true);
 		ResourceManager.UnloadSsAnimationAll(true);

@@ -425,6 +425,9 @@ public class GameServer
 		ans["hiveid"] = user.HiveId;
 		ans["searchid"] = user.SearchID;
 		ans["is_transfered"] = 0;
+		// the transfer id is the search id; the password (16 characters) comes from the user's auth key
+		ans["transfer_id"] = user.SearchID;
+		ans["transfer_pass"] = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(user.AuthKey ?? string.Empty))).Substring(0, 16);
 		return ans;
 	}
 

@@ -45,6 +45,12 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) RunFrame();
 		}
 
+		// The app quits: every behaviour gets OnApplicationQuit (the host calls it as it stops).
+		public static void Quit()
+		{
+			EngineScene.RunMessage("OnApplicationQuit");
+		}
+
 		// Destroys every object at once, clears coroutines, resets Time and input (for tests).
 		public static void Reset()
 		{
