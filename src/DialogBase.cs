@@ -109,9 +109,7 @@ public class DialogBase : MonoBehaviour
 		}
 		else
 		{
-			// NONE: 動きなし。すぐ開き、すぐ閉じる
 			mJelly = gameObject.AddComponent<JellyDialog>();
-			mOpenImmediate = mCloseImmediate = true;
 		}
 
 		// Both maintenance flags start cleared. MaintenanceCheckOnStart sets them later, and it
