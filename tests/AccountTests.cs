@@ -115,29 +115,6 @@ public class AccountTests
 		Assert.Equal(new[] { expected }, got);
 	}
 
-	// The ID and the password in four groups are shown; the back key does not close it, OK does.
-	[Fact]
-	public void TransferPasswordDialogShowsTheIdAndPasswordAndClosesOnlyThroughOk()
-	{
-		mGame.mUserUniqueID.TransferId = "ID12345";
-		mGame.mUserUniqueID.TransferPass = "abcdEFGH1234wxyz";
-		TransferPasswordDialog dialog = Open<TransferPasswordDialog>();
-		int calls = 0;
-		dialog.Init(() => calls++);
-		EngineHost.RunFrames(30);
-		Assert.Equal("ID12345", Text(dialog.gameObject, "UserID"));
-		Assert.Equal(string.Format(Localization.Get("Transfer_ShowPassword_PassFormat"), "abcd", "EFGH", "1234", "wxyz"), Text(dialog.gameObject, "Password"));
-
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.RunFrames(60);
-		Assert.Equal(0, calls);
-		Assert.False(dialog.IsClosing());
-
-		UICamera.Tap(FindAny(dialog.gameObject, "ButtonPositive"));
-		EngineHost.RunFrames(60);
-		Assert.Equal(1, calls);
-	}
-
 	// The red notice is there only when the companion CX file was not read.
 	[Theory]
 	[InlineData(false)]

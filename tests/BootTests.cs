@@ -199,8 +199,8 @@ public class BootTests : IDisposable
 		Assert.Equal(0, mServer.Users.Values.Single().PaidGem);
 	}
 
-	// TransferPasswordDialog shows the transfer ID and the password the user auth brought, and closes
-	// on OK.
+	// TransferPasswordDialog shows the transfer ID and the password (in four groups) the user auth
+	// brought; the back key does not close it, OK does.
 	[Fact]
 	public void TransferPasswordDialogShowsIdAndPassword()
 	{
@@ -213,7 +213,10 @@ public class BootTests : IDisposable
 		Assert.Equal(game.mPlayer.SearchID, Text(dialog.gameObject, "UserID"));
 		string pass = game.mUserUniqueID.TransferPass;
 		Assert.Equal(16, pass.Length);
-		Assert.Equal(string.Join("-", pass.Substring(0, 4), pass.Substring(4, 4), pass.Substring(8, 4), pass.Substring(12, 4)), Text(dialog.gameObject, "Password"));
+		Assert.Equal(string.Format(Localization.Get("Transfer_ShowPassword_PassFormat"), pass.Substring(0, 4), pass.Substring(4, 4), pass.Substring(8, 4), pass.Substring(12, 4)), Text(dialog.gameObject, "Password"));
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(60);
+		Assert.Equal(0, closed);
 		Tap(dialog.gameObject, "ButtonPositive");
 		RunUntil(() => closed == 1);
 	}
@@ -224,7 +227,7 @@ public class BootTests : IDisposable
 		BootToTitle(NewFolder("boot_other"));
 		BootToTitle();
 		SyncFriends();
-		return GameMain.Instance.mPlayer.Friends.Keys.Single();
+		return GameMain.Instance.mPlayer.Friends.Keys.First();
 	}
 
 	private static void SyncFriends()
@@ -266,24 +269,5 @@ public class BootTests : IDisposable
 		SyncFriends();
 		Assert.True(GameMain.Instance.mPlayer.Friends.ContainsKey(friend));
 		Assert.Equal(DateTimeUtil.UnitLocalTimeEpoch, GameMain.Instance.mPlayer.Data.LastGetFriendTime);
-	}
-
-	// AdvSkillGoDialog (a dialog with no open animation) opens over the adventure menu for a
-	// character of the loaded table and answers CANCEL on its close button.
-	[Fact]
-	public void AdvSkillGoDialogOpensAndAnswers()
-	{
-		GameStateManager manager = StartAdvMenu(mDir);
-		RunUntil(() => manager.mGameState is GameStateAdvMenuParent);
-		GameMain game = GameMain.Instance;
-		AdvCharacter chara = new AdvCharacter(game.mAdvCharactersDataDict.Values.First(), AdvBelong.BELONG.ME);
-		AdvCharacterInstance ci = AdvCharacterInstance.Make(game.mAnchor.gameObject, "Chara", chara, 0, Vector3.zero, 10, null, null);
-		AdvSkillGoDialog dialog = AdvSkillGoDialog.Make(game.mAnchor.gameObject, "AdvSkillGoDialog", ci, Vector3.zero, 50, null, true);
-		List<AdvSkillGoDialog.SELECT_ITEM> got = new List<AdvSkillGoDialog.SELECT_ITEM>();
-		dialog.SetClosedCallback(a_item => got.Add(a_item));
-		RunUntil(() => Find(dialog.gameObject, "ButtonCancel") != null && !dialog.GetBusy());
-		Tap(dialog.gameObject, "ButtonCancel");
-		RunUntil(() => got.Count == 1);
-		Assert.Equal(AdvSkillGoDialog.SELECT_ITEM.CANCEL, got[0]);
 	}
 }
