@@ -246,7 +246,7 @@ public class GameServer
 				ans["InfoURL"] = urls;
 				ans["InfoCount"] = urls.Count;
 				ans["InfoDataURL"] = string.Empty;
-				ans["MaxLevel"] = 0;
+				ans["MaxLevel"] = Int(mData, "MaxLevel");
 				ans["EnableFriendHelp"] = true;
 				ans["AdvSettings"] = mData.GetProperty("AdvSettings");
 				return ans;
