@@ -119,6 +119,12 @@ public class GameStateSMMapBase : GameState
 	{
 	}
 
+	/**	コックピットの戻る: イベントを出てマップの画面へ	*/
+	public void OnEventExit()
+	{
+		GameObject.Find("GameStateManager").GetComponent<GameStateManager>().SetNextGameState(GameStateManager.GAME_STATE.MAP);
+	}
+
 	/**	ハート無制限の時間切れを片付ける: 時間切れの印を消し、残り時間の無い使用を終える	*/
 	public virtual void UpdateMugenHeartStatus()
 	{

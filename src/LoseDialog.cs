@@ -55,6 +55,13 @@ public class LoseDialog : DialogBase
 		base.Awake();
 	}
 
+	// 予約した状態(ジェム不足の案内を閉じた後の MAIN など)を確定する
+	public override void Update()
+	{
+		base.Update();
+		mState.Update();
+	}
+
 	public void Init(int continueCount, Def.STAGE_LOSE_REASON reason, bool tuxedoSkipMode, bool stageskipmode = false, int stageskipPriceIndex = 0, bool chance_announced = false)
 	{
 		mContinueCount = continueCount;

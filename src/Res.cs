@@ -285,6 +285,8 @@ public class Res
 		{ "MAP_EV4_ACCESSORY_1_TAP", new SsAnimDictInfo("SsAnimations/MAP_EV4_ACCESSORY_1_TAP_ssa", "", false) },
 		{ "MAP_EV4_ACCESSORY_1_TAPLOCK", new SsAnimDictInfo("SsAnimations/MAP_EV4_ACCESSORY_1_TAPLOCK_ssa", "", false) },
 		{ "MAP_EV4_LINE", new SsAnimDictInfo("SsAnimations/MAP_EV4_LINE_ssa", "", false) },
+		{ "MAP_EV4_IN_LINE", new SsAnimDictInfo("SsAnimations/MAP_EV4_IN_LINE_ssa", "", false) },
+		{ "MAP_EV4_IN_STAGEBUTTON", new SsAnimDictInfo("SsAnimations/MAP_EV4_IN_STAGEBUTTON_ssa", "", false) },
 		{ "MAP_EV4_MASK_1", new SsAnimDictInfo("SsAnimations/MAP_EV4_MASK_1_ssa", "", false) },
 		{ "MAP_EV4_ROADBLOCK", new SsAnimDictInfo("SsAnimations/MAP_EV4_ROADBLOCK_ssa", "", false) },
 		{ "MAP_EV4_ROADBLOCK_UNLOCK", new SsAnimDictInfo("SsAnimations/MAP_EV4_ROADBLOCK_UNLOCK_ssa", "", false) },

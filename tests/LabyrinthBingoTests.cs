@@ -75,22 +75,36 @@ public class LabyrinthBingoTests
 		Assert.Equal(0, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.DOUBLE_UP_CHANCE]);
 		Assert.Equal(5, got[LabyrinthResultDialog.CALLBACK_BREAKDOWN.FIRST_CLEAR]);
 	}
-	// A lost stage shows the gems won so far; give-up reports NONE, continue with enough gems CONTINUE.
-	[Theory]
-	[InlineData("ButtonGiveUp", LoseDialog.SELECT_ITEM.NONE)]
-	[InlineData("ButtonContinue", LoseDialog.SELECT_ITEM.CONTINUE)]
-	public void LabyrinthLoseDialogShowsTheGemsAndTheContinueOffer(string button, LoseDialog.SELECT_ITEM expected)
+	// A lost labyrinth stage shows the gems won so far. With fewer gems than the continue costs (the
+	// segment profile's continue item: 9), Continue says so; once that notice is closed both buttons answer
+	// again: Continue says so again, Give up closes the dialog with NONE.
+	[Fact]
+	public void LabyrinthLoseDialogButtonsAnswerAfterTheNotEnoughGemsNotice()
 	{
-		StartLabyrinth();
+		OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
+		// the stage as the puzzle of course 1's stage 1 has it
+		mGame.mCurrentStage = new SMStageDataImpl { Series = Def.SERIES.SM_EV, EventID = 4, StageNumber = Def.GetStageNo(0, 1, 0) };
 		LabyrinthLoseDialog dialog = Open<LabyrinthLoseDialog>();
 		dialog.Init(37, false, 0, Def.STAGE_LOSE_REASON.NO_MORE_MOVES, false);
 		List<LoseDialog.SELECT_ITEM> got = new List<LoseDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
 		Assert.Equal(37, FindAny(dialog.gameObject, "Num").GetComponent<NumberImageString>().GetNum());
-		UICamera.Tap(FindAny(dialog.gameObject, button));
+		Assert.Equal("9", FindAny(dialog.gameObject, "Price").GetComponent<UILabel>().text);
+		for (int i = 0; i < 2; i++)
+		{
+			UICamera.Tap(FindAny(dialog.gameObject, "ButtonContinue"));
+			EngineHost.RunFrames(60);
+			ConfirmDialog notice = UnityEngine.Object.FindObjectOfType<ConfirmDialog>();
+			Assert.Equal(Localization.Get("NoMoreSD_Title"), FindAny(notice.gameObject, "Title").GetComponent<UILabel>().text);
+			UICamera.Tap(FindAny(notice.gameObject, "ButtonPositive"));
+			EngineHost.RunFrames(60);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ConfirmDialog>());
+		}
+		Assert.Empty(got);
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonGiveUp"));
 		EngineHost.RunFrames(60);
-		Assert.Equal(new List<LoseDialog.SELECT_ITEM> { expected }, got);
+		Assert.Equal(new List<LoseDialog.SELECT_ITEM> { LoseDialog.SELECT_ITEM.NONE }, got);
 	}
 
 	// The retry question on a labyrinth stage shows the gems at stake and answers yes or no.
@@ -118,7 +132,7 @@ public class LabyrinthBingoTests
 	public void StageStartDialogOnALabyrinthStageAsksThroughLabyrinthRetryDialog(string button, StageStartDialog.SELECT_ITEM expected)
 	{
 		StartLabyrinth();
-		StartState<GameStateEventLabyrinth>(4);
+		OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
 		StageStartDialog dialog = Open<StageStartDialog>();
 		dialog.Init(25, StageStartDialog.MODE.MOVE_PAUSE);
 		List<StageStartDialog.SELECT_ITEM> got = new List<StageStartDialog.SELECT_ITEM>();
@@ -198,39 +212,118 @@ public class LabyrinthBingoTests
 		Assert.Contains((short)200, back.LabyrinthData.ClearedStages[0]);
 	}
 
-	// The game state as GameStateManager makes it (an object of its own; Start loads it), waited until loaded.
-	private T StartState<T>(int a_eventID) where T : GameStateSMMapBase
+	// The event's state as the missing map opens it: the player's current event, then GameStateManager;
+	// waited until loaded and its cockpit answers.
+	private T OpenEvent<T>(int a_eventID, GameStateManager.GAME_STATE a_state) where T : GameStateSMMapBase
 	{
+		GameStateManager manager = GameObject.Find("GameStateManager").GetComponent<GameStateManager>();
+		GameState before = manager.mGameState;
 		mGame.mPlayer.Data.CurrentEventID = a_eventID;
-		T state = new GameObject(typeof(T).Name).AddComponent<T>();
-		for (int i = 0; i < 600 && !state.isLoadFinished(); i++)
-		{
-			EngineHost.RunFrame();
-		}
+		manager.SetNextGameState(a_state);
+		RunUntil(() => manager.mGameState != before && manager.mGameState is T && manager.mGameState.isLoadFinished());
+		Cockpit cockpit = manager.mGameState.GetComponentInChildren<Cockpit>();
+		RunUntil(() => cockpit == null || cockpit.IsMain());
 		EngineHost.RunFrames(5);
-		return state;
+		return (T)manager.mGameState;
 	}
 
-	// The course map shows each course with its saved status (course 1 cleared, course 2 locked with
-	// the hint bubble, the line between locked); UnlockCourse opens course 2.
-	[Fact]
-	public void LabyrinthStateShowsTheCourseMapAndUnlockCourseOpensTheNext()
+	// taps a course on the labyrinth's course map and waits for its stage map
+	private SMEventLabyrinthPageB TapCourse(GameStateEventLabyrinth a_state, int a_course)
 	{
-		PlayerEventData data = StartLabyrinth();
-		data.LabyrinthData.CourseStageStatus[100] = Player.STAGE_STATUS.CLEAR;
-		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
-		SMEventLabyrinthPageA page = state.Page;
-		MapStageButton first = page.GetStageButton(100);
-		EventLabyrinthCourseButton second = page.GetStageButton(200) as EventLabyrinthCourseButton;
-		Assert.Equal(Player.STAGE_STATUS.CLEAR, first.Mode);
-		Assert.Equal(Player.STAGE_STATUS.LOCK, second.Mode);
-		Assert.NotNull(FindAny(second.gameObject, "Fukidashi"));
-		Assert.Null(FindAny(first.gameObject, "Fukidashi"));
-		Assert.IsType<EventLabyrinthCourseLine>(page.GetLine(100));
+		UICamera.Tap(a_state.Page.GetStageButton(Def.GetStageNo(a_course, 0)).gameObject);
+		RunUntil(() => Find(mGame.mRoot.gameObject, "Back2") != null);
+		return a_state.MapPageRoot.GetComponentInChildren<SMEventLabyrinthPageB>();
+	}
 
-		RunRoutine(page, page.UnlockCourse(200));
-		Assert.Equal(Player.STAGE_STATUS.UNLOCK, second.Mode);
-		Assert.Null(FindAny(second.gameObject, "Fukidashi"));
+	// A course tap on the labyrinth's course map selects that course and shows its stages: the first open,
+	// the rest locked, the lines to them locked. The cockpit then shows the course (x1.5 bonus), the restart
+	// (nothing to restart yet) and the way back to the courses. The locked course 2 does not answer.
+	[Fact]
+	public void LabyrinthCourseTapSelectsTheCourseAndShowsItsStages()
+	{
+		GameStateEventLabyrinth state = OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
+		UICamera.Tap(state.Page.GetStageButton(200).gameObject);
+		EngineHost.RunFrames(5);
+		Assert.True(state.IsInCourseSelect);
+
+		SMEventLabyrinthPageB page = TapCourse(state, 1);
+		Assert.False(state.IsInCourseSelect);
+		Assert.False(state.IsNewCourseUnlocked);
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, page.GetStageButton(100).Mode);
+		for (int main = 2; main <= 4; main++)
+		{
+			Assert.Equal(Player.STAGE_STATUS.LOCK, page.GetStageButton(Def.GetStageNo(main, 0)).Mode);
+			Assert.Equal(Player.STAGE_STATUS.LOCK, ((EventLabyrinthLine)page.GetLine(Def.GetStageNo(main, 0))).mStatus);
+		}
+		Assert.IsType<EventLabyrinthButton>(page.GetStageButton(100));
+		Assert.False(state.Page.gameObject.activeSelf);
+		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
+		Assert.Equal("1.5", FindAny(root, "Value").GetComponent<UILabel>().text);
+		Assert.False(FindAny(root, "Restart").GetComponent<JellyImageButton>().IsEnable());
+		Assert.False(FindAny(root, "Back").activeSelf);
+	}
+
+	// The labyrinth cockpit's buttons, after a run through course 1's four stages: the reward list lists the
+	// rewards at 50, 150 and 300 gems; Back2 goes back to the courses and, the course being cleared, records
+	// it cleared and course 2 open (saved) and opens it, so course 2 can be chosen (x1.0, nothing to restart);
+	// Restart on course 1 clears the run, its stage 2 locked again; Back leaves for the map state.
+	[Fact]
+	public void LabyrinthCockpitButtonsDoWhatTheirNamesSay()
+	{
+		GameStateEventLabyrinth state = OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
+		PlayerEventData data;
+		mGame.mPlayer.Data.GetMapData(Def.SERIES.SM_EV, 4, out data);
+		// what the four stage results of the run record (LabyrinthResultDialog)
+		for (int main = 1; main <= 4; main++)
+		{
+			data.LabyrinthData.ClearStageProcess(0, Def.GetStageNo(main, 0));
+		}
+		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
+		SMEventLabyrinthPageB page = TapCourse(state, 1);
+		Assert.Equal(Player.STAGE_STATUS.CLEAR, page.GetStageButton(400).Mode);
+		Assert.True(state.IsNewCourseUnlocked);
+		Assert.True(FindAny(root, "Restart").GetComponent<JellyImageButton>().IsEnable());
+
+		UICamera.Tap(FindAny(root, "RewardImage"));
+		RewardListDialog list = null;
+		RunUntil(() => (list = UnityEngine.Object.FindObjectOfType<RewardListDialog>()) != null && !list.IsBusy);
+		List<string> points = new List<string>();
+		foreach (Transform jewel in list.GetComponentsInChildren<Transform>())
+		{
+			if (jewel.name == "Jewel")
+			{
+				points.Add(jewel.parent.Find("Label").GetComponent<UILabel>().text);
+			}
+		}
+		Assert.Equal(new List<string> { "50", "150", "300" }, points);
+		UnityEngine.Object.Destroy(list.gameObject);
+
+		UICamera.Tap(FindAny(root, "Back2"));
+		Assert.True(state.IsInCourseSelect);
+		Assert.False(state.IsNewCourseUnlocked);
+		Assert.True(FindAny(root, "Back").activeSelf);
+		RunUntil(() => state.Page.GetStageButton(200).Mode == Player.STAGE_STATUS.UNLOCK);
+		mGame.mPlayer.Data.GetMapData(Def.SERIES.SM_EV, 4, out data);
+		Assert.Equal(Player.STAGE_STATUS.CLEAR, data.LabyrinthData.CourseStageStatus[100]);
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, data.LabyrinthData.CourseStageStatus[200]);
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, data.LabyrinthData.CourseLineStatus[100]);
+
+		TapCourse(state, 2);
+		Assert.Equal(1, data.CourseID);
+		Assert.Equal(1, GlobalVariables.Instance.GetLabyrinthData(4).LabyrinthSelectedCourseID);
+		Assert.Equal("1.0", FindAny(root, "Value").GetComponent<UILabel>().text);
+		Assert.False(FindAny(root, "Restart").GetComponent<JellyImageButton>().IsEnable());
+		UICamera.Tap(FindAny(root, "Back2"));
+
+		TapCourse(state, 1);
+		UICamera.Tap(FindAny(root, "Restart"));
+		RunUntil(() => !FindAny(root, "Restart").GetComponent<JellyImageButton>().IsEnable());
+		Assert.False(data.LabyrinthData.CurrentClearedStages.ContainsKey(0));
+		Assert.Equal(Player.STAGE_STATUS.LOCK, state.MapPageRoot.GetComponentInChildren<SMEventLabyrinthPageB>().GetStageButton(200).Mode);
+
+		UICamera.Tap(FindAny(root, "Back2"));
+		UICamera.Tap(FindAny(root, "Back"));
+		RunUntil(() => GameObject.Find("GameStateManager").GetComponent<GameStateManager>().mGameState is GameStateSMMap);
 	}
 
 	private static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator a_routine, Action a_done)
@@ -239,73 +332,11 @@ public class LabyrinthBingoTests
 		a_done();
 	}
 
-	// Records the messages the cockpit's buttons send to the game state's object.
-	private class StateMessages : MonoBehaviour
-	{
-		public List<string> Got = new List<string>();
-		private void OnRestartCourse() { Got.Add("OnRestartCourse"); }
-		private void OnRewardList() { Got.Add("OnRewardList"); }
-		private void OnReLotteryButtonPushed() { Got.Add("OnReLotteryButtonPushed"); }
-	}
-
-	// The cockpit shows the event's partner and how many gems are still wanted for the next reward;
-	// stage select shows the restart and back-to-course buttons, course select the back-to-map
-	// button; restart and reward list go to the state.
-	[Fact]
-	public void LabyrinthCockpitShowsTheGemsSwitchesModesAndSendsItsButtonsOn()
-	{
-		PlayerEventData data = StartLabyrinth();
-		data.LabyrinthData.JewelAmount = 80;
-		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
-		StateMessages got = state.gameObject.AddComponent<StateMessages>();
-		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
-		Assert.Same(mGame.mCompanionData[state.EventPageData.CharacterMapSetting.EventCockpitCharaID_1], Assert.Single(state.MapPageRoot.GetComponentsInChildren<Partner>()).mData);
-		// the shipped rewards come at 50, 150 and 300 gems: 70 more for the next
-		Assert.Equal(string.Format(Localization.Get("Labyrinth_CharacterIncentive_02"), 70), FindAny(FindAny(root, "Progress"), "Label").GetComponent<UILabel>().text);
-		Assert.False(FindAny(root, "Restart").activeSelf);
-		Assert.True(FindAny(root, "Back").activeSelf);
-
-		state.Cockpit.SetStageSelectMode(true);
-		Assert.True(FindAny(root, "Restart").activeSelf);
-		Assert.True(FindAny(root, "Back2").activeSelf);
-		Assert.False(FindAny(root, "Back").activeSelf);
-		UICamera.Tap(FindAny(root, "Restart"));
-		UICamera.Tap(FindAny(root, "RewardImage"));
-		EngineHost.RunFrames(2);
-		Assert.Equal(new List<string> { "OnRestartCourse", "OnRewardList" }, got.Got);
-
-		state.Cockpit.SetCourseSelectMode();
-		Assert.False(FindAny(root, "Restart").activeSelf);
-		Assert.False(FindAny(root, "Back2").activeSelf);
-		Assert.True(FindAny(root, "Back").activeSelf);
-	}
-
-	// The reward list of the labyrinth loads its pictures, then lists the shipped rewards (at 50, 150
-	// and 300 gems) under the gems collected.
-	[Fact]
-	public void RewardListDialogListsTheLabyrinthRewards()
-	{
-		StartLabyrinth().LabyrinthData.JewelAmount = 80;
-		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
-		RewardListDialog dialog = Open<RewardListDialog>();
-		RunUntil(() => !dialog.IsBusy);
-		List<string> points = new List<string>();
-		foreach (Transform jewel in dialog.GetComponentsInChildren<Transform>())
-		{
-			if (jewel.name == "Jewel")
-			{
-				points.Add(jewel.parent.Find("Label").GetComponent<UILabel>().text);
-			}
-		}
-		Assert.Equal(new List<string> { "50", "150", "300" }, points);
-		Assert.NotNull(FindAny(FindAny(dialog.gameObject, "PossessFrame"), "Label"));
-	}
-
 	// The episode collection of an event opens its list and shows its return button.
 	[Fact]
 	public void DemoCollectionDialogOpensTheEventsEpisodes()
 	{
-		GameStateEventLabyrinth state = StartState<GameStateEventLabyrinth>(4);
+		GameStateEventLabyrinth state = OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
 		DemoCollectionDialog dialog = Open<DemoCollectionDialog>();
 		dialog.Init(state, state.EventPageData);
 		RunUntil(() => Find(dialog.gameObject, "ButtonCancel") != null);
@@ -388,7 +419,7 @@ public class LabyrinthBingoTests
 	{
 		StartLabyrinth();
 		mGame.mPlayer.Data.CurrentSeries = Def.SERIES.SM_EV;
-		GameStateSMMapBase state = StartState<GameStateSMMapBase>(4);
+		GameStateSMMapBase state = OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
 
 		SMMapSsData route = new SMMapSsData();
 		route.MapAccessoryPosList["accessory_acc1_0"] = new SsMapEntity { Name = "accessory_acc1", AnimeKey = "acc1", Scale = Vector3.one, EnableDisplay = true };
@@ -408,28 +439,32 @@ public class LabyrinthBingoTests
 		Assert.NotNull(FindAny(state.MapPageRoot, "MovableObject"));
 	}
 
-	// The bingo state's cockpit shows the event's partner, the total bingo count in two digits and the
-	// re-lottery button, which goes to the state while enabled.
+	// The bingo map's cockpit shows the bingos made: none for a new player, one once the sheet's first row
+	// (stages 1-3) is cleared. The re-lottery button asks through ReLotteryDialog (no hearts: with the heart
+	// shop), held until the answer; No frees it again.
 	[Fact]
-	public void BingoCockpitShowsTheTotalBingoCountAndTheReLotteryButton()
+	public void BingoMapShowsTheBingoTotalAndTheReLotteryButtonAsks()
 	{
-		GameStateEventBingo state = StartState<GameStateEventBingo>(5);
-		StateMessages got = state.gameObject.AddComponent<StateMessages>();
-		GameObject root = FindAny(mGame.mRoot.gameObject, "CockpitRoot");
-		Assert.Same(mGame.mCompanionData[state.EventPageData.BingoMapSetting.EventCockpitCharaID], Assert.Single(state.MapPageRoot.GetComponentsInChildren<Partner>()).mData);
-		Assert.Equal("event01_num0", FindAny(root, "Mole1").GetComponent<UISprite>().spriteName);
-		Assert.Null(FindAny(root, "Mole10"));
+		GameStateEventBingo state = OpenEvent<GameStateEventBingo>(5, GameStateManager.GAME_STATE.EVENT_BINGO);
+		Assert.Equal("event01_num0", Find(mGame.mRoot.gameObject, "Mole1").GetComponent<UISprite>().spriteName);
+		PlayerEventData data;
+		mGame.mPlayer.Data.GetMapData(Def.SERIES.SM_EV, 5, out data);
+		// the clears the stages' results record
+		for (int main = 1; main <= 3; main++)
+		{
+			data.CourseData[0].StageClearData.Add(new PlayerEventClearData { StageNo = Def.GetStageNo(main, 0), GotStars = 1, EventID = 5 });
+		}
+		state = OpenEvent<GameStateEventBingo>(5, GameStateManager.GAME_STATE.EVENT_BINGO);
+		Assert.Equal("event01_num1", Find(mGame.mRoot.gameObject, "Mole1").GetComponent<UISprite>().spriteName);
 
-		state.Cockpit.SetTotalBingoNum(23);
-		state.Cockpit.CreateEventTitleBoard();
-		EngineHost.RunFrames(2);
-		Assert.Equal("event01_num3", FindAny(root, "Mole1").GetComponent<UISprite>().spriteName);
-		Assert.Equal("event01_num2", FindAny(root, "Mole10").GetComponent<UISprite>().spriteName);
-
-		UICamera.Tap(FindAny(root, "ReLottery"));
-		EngineHost.RunFrames(2);
-		Assert.Equal(new List<string> { "OnReLotteryButtonPushed" }, got.Got);
-		state.Cockpit.UpdateReLotteryButton(false);
-		Assert.False(FindAny(root, "ReLottery").GetComponent<BoxCollider>().enabled);
+		GameObject button = Find(mGame.mRoot.gameObject, "ReLottery");
+		UICamera.Tap(button);
+		EngineHost.RunFrames(60);
+		ReLotteryDialog dialog = UnityEngine.Object.FindObjectOfType<ReLotteryDialog>();
+		Assert.Equal(string.Format(Localization.Get("BINGO_ReLot_Desc03_A"), 0), FindAny(dialog.gameObject, "Nanko").GetComponent<UILabel>().text);
+		Assert.False(button.GetComponent<BoxCollider>().enabled);
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonNG"));
+		RunUntil(() => button.GetComponent<BoxCollider>().enabled);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ReLotteryDialog>());
 	}
 }

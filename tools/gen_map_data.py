@@ -27,7 +27,7 @@ for name in ('Tile.bin', 'TileAdv.bin'): table(name, list(range(53)), tile)
 
 # Shop.bin (ShopItemData): Index, Name, Desc, SupplementKey, IconName, SaleIconName, GemAmount, GemDefaultAmount,
 # DefaultNum, SaleNum, IsSetBundle, DialogSpriteBack, DialogSpriteTitle, DialogShowBanner, bundle (kind, num).
-# 7 unlocks a road block, 501 is a sale set of 3 wave bombs
+# 7 unlocks a road block, 501 is a sale set of 3 wave bombs, 502 a continue (the segment profile's ContinueItemList)
 def shop(w, r):
     idx, name, icon, gem, num, sale, bundle = r
     w.int(idx)
@@ -37,7 +37,8 @@ def shop(w, r):
     w.int(len(bundle))
     for k, n in bundle: w.int(k); w.int(n)
 table('Shop.bin', [(7, 'RoadBlock', 'icon_roadblock', 10, 1, 0, []),
-                   (501, 'WaveBomb3', 'icon_booster_wave_bomb', 30, 3, 1, [(1, 3)])], shop)
+                   (501, 'WaveBomb3', 'icon_booster_wave_bomb', 30, 3, 1, [(1, 3)]),
+                   (502, 'Continue', 'icon_continue', 9, 1, 0, [])], shop)
 
 # TrophyExchange.bin (TrophyItemData): Category (1: booster), ItemId (the BOOSTER_KIND), Name, Desc, IconName,
 # UseTrophy, bundle (kind, num)

@@ -256,6 +256,7 @@ public class GameServer
 			ans["IAPSaleList"] = Sales(List(mData, "GemPacks"), user.Created);
 			ans["ShopItemList"] = Sales(List(mData, "ShopSales"), user.Created);
 			ans["RoadBlockItem"] = Int(mData, "RoadBlockItem");
+			ans["ContinueItemList"] = mData.GetProperty("ContinueItemList");
 			return ans;
 		case "game/data":
 			return ans;

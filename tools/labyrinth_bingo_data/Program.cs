@@ -8,7 +8,8 @@ using UnityEngine;
 	@brief	ラビリンス(イベント 4)とビンゴ(イベント 5)の最小のイベントデータを作る。
 			ラリーのデータ(EventData_1.bin)を SMEventPageData で読み、イベントの種類と番号、
 			コース・ラビリンスのステージ・キャラ・ビンゴの設定を替えて SMEventPageData.Serialize で書く。
-			ラビリンスのコースを選ぶマップのルート(MapRoute_EV4_0.bin)も SMMapSsData.Deserialize の形で書く。
+			ラビリンスのコースを選ぶマップのルート(MapRoute_EV4_0.bin)と、コースの中のマップのルート
+			(コース 0 は MapRoute_EV4_1.bin、コース 1 は _2.bin)も SMMapSsData.Deserialize の形で書く。
 			使い方: dotnet run --project tools/labyrinth_bingo_data -- src/Data
 */
 //------------------------------------------------------------------------------
@@ -26,6 +27,7 @@ public static class Program
 		labyrinth.EventSetting.EventType = Def.EVENT_TYPE.SM_LABYRINTH;
 		labyrinth.EventSetting.MapAtlasKey = "EVENTLABYRINTH";
 		labyrinth.EventCourseList.Clear();
+		labyrinth.MapDataList.Clear();
 		for (short course = 0; course < 2; course++)
 		{
 			SMEventCourseSetting c = new SMEventCourseSetting();
@@ -34,6 +36,10 @@ public static class Program
 			c.EventParams.Add(course == 0 ? 15 : 10);
 			c.EventParams.Add(10);
 			labyrinth.AddCourseData(c);
+			SMEventMapSetting map = new SMEventMapSetting();
+			map.mCourseNo = course; map.AvailableMaxLevel = 4; map.ModuleMaxLevel = 4; map.ModuleMaxPageNum = 1;
+			labyrinth.AddMapData(map);
+			WriteRoute(Path.Combine(outFolder, "MapRoute_EV4_" + (course + 1) + ".bin"), 4, 2);
 			for (short main = 1; main <= 4; main++)
 			{
 				SMEventLabyrinthStageSetting s = new SMEventLabyrinthStageSetting();
@@ -61,7 +67,7 @@ public static class Program
 		labyrinth.CharacterMapSetting.CharacterGetNum_3 = 300;
 		labyrinth.CharacterMapSetting.CharacterGetNum_4 = 400;
 		Write(labyrinth, Path.Combine(outFolder, "EventData_4.bin"));
-		WriteCourseRoute(Path.Combine(outFolder, "MapRoute_EV4_0.bin"));
+		WriteRoute(Path.Combine(outFolder, "MapRoute_EV4_0.bin"), 2, 1);
 
 		// ビンゴ: シート 1 枚、3 ビンゴと 6 ビンゴでキャラ
 		SMEventPageData bingo = new SMEventPageData("Data/EventData_1.bin");
@@ -82,8 +88,9 @@ public static class Program
 		Write(bingo, Path.Combine(outFolder, "EventData_5.bin"));
 	}
 
-	// コースを選ぶマップ: マップ 1 枚、コース 1 と 2 のボタン、その間のライン 1 本。他の置き物は無し
-	private static void WriteCourseRoute(string a_path)
+	// マップ 1 枚: ボタン 1～a_num を下から上へ、ボタン j から j+1 へのライン(順番は a_firstLine から)。
+	// コースを選ぶマップはコース 1 と 2 にライン 1、コースの中はステージ 1～4 にライン 2～4。他の置き物は無し
+	private static void WriteRoute(string a_path, int a_num, int a_firstLine)
 	{
 		using (JALTAROFileBinaryWriter w = new JALTAROFileBinaryWriter(a_path))
 		{
@@ -93,11 +100,11 @@ public static class Program
 			// CP
 			w.WriteInt(0);
 			// ステージ(キー、順番、x, y, z、マップ番号、数)
-			w.WriteInt(2);
-			for (int i = 1; i <= 2; i++)
+			w.WriteInt(a_num);
+			for (int i = 1; i <= a_num; i++)
 			{
 				w.WriteUTF("stage_" + i, false); w.WriteUTF(i.ToString(), false);
-				w.WriteFloat(0f); w.WriteFloat(-300f + 400f * i); w.WriteFloat(0f);
+				w.WriteFloat(0f); w.WriteFloat(-500f + 200f * i); w.WriteFloat(0f);
 				w.WriteShort(0); w.WriteInt(0);
 			}
 			// アクセサリ、ロードブロック、イベントのロードブロック、マップ切り替え、置き物、エミッタ、
@@ -107,12 +114,16 @@ public static class Program
 				w.WriteInt(0);
 			}
 			// ライン(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度、始まりと終わり)
-			w.WriteInt(1);
-			w.WriteUTF("line_1", false); w.WriteUTF("1", false);
-			w.WriteFloat(0f); w.WriteFloat(300f); w.WriteFloat(0f);
-			w.WriteShort(0); w.WriteInt(0);
-			w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(90f);
-			w.WriteUTF("1", false); w.WriteUTF("2", false);
+			w.WriteInt(a_num - 1);
+			for (int j = 1; j < a_num; j++)
+			{
+				string order = (a_firstLine + j - 1).ToString();
+				w.WriteUTF("line_" + order, false); w.WriteUTF(order, false);
+				w.WriteFloat(0f); w.WriteFloat(-400f + 200f * j); w.WriteFloat(0f);
+				w.WriteShort(0); w.WriteInt(0);
+				w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(90f);
+				w.WriteUTF(j.ToString(), false); w.WriteUTF((j + 1).ToString(), false);
+			}
 		}
 	}
 
