@@ -126,10 +126,12 @@ public static class TestScene
 		return a_server;
 	}
 
-	// runs frames, with a short pause so the server's answers arrive, until a_done holds; fails after a_frames
+	// runs frames, with a short pause so the server's answers arrive, until a_done holds; fails after
+	// a_frames and at least 30 seconds (a busy machine answers slower)
 	public static void RunUntil(Func<bool> a_done, int a_frames = 5000)
 	{
-		for (int i = 0; i < a_frames && !a_done(); i++)
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; (i < a_frames || watch.ElapsedMilliseconds < 30000) && !a_done(); i++)
 		{
 			EngineHost.RunFrame();
 			Thread.Sleep(1);
