@@ -8,7 +8,8 @@ using UnityEngine;
 	@file	Cockpit.cs
 	@brief	マップ画面のコックピット(画面の上下に重ねるボタン・表示)の基底。
 			UI ルートの下に画面の端ごとのアンカーを作り、INIT で各部を作って MAIN へ進む。
-			ショップの袋(セール)と無限ハートのボタンは、セール中の商品があるときだけ出す
+			ショップの袋(セール)と無限ハートのボタンは作る派生(CreateSaleItem / CreateMugenHeart)が
+			持ち、MAIN の間セール中の商品があるときだけ出す
 */
 //------------------------------------------------------------------------------
 public abstract class Cockpit : MonoBehaviour
@@ -210,12 +211,12 @@ public abstract class Cockpit : MonoBehaviour
 		mCockpitButtons.Add(mButtonDebug);
 	}
 
-	/**	ショップの袋(セール)のボタンを作る	*/
+	/**	ショップの袋(セール)のボタンを作る(基底は作らない)	*/
 	protected virtual void CreateSaleItem(int baseDepth)
 	{
 	}
 
-	/**	無限ハートのボタンを作る	*/
+	/**	無限ハートのボタンを作る(基底は作らない)	*/
 	protected virtual void CreateMugenHeart(int baseDepth)
 	{
 	}

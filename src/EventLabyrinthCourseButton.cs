@@ -85,7 +85,7 @@ public class EventLabyrinthCourseButton : MapStageButton
 		mBoxCollider.size = new Vector3(mColliderSize, mColliderSize, 0.0f);
 		if (!mFirstInitialized)
 		{
-			mEventTrigger.onPress.Add(new EventDelegate(this, "OnButtonPushed"));
+			AddButtonEvents();
 		}
 		mFirstInitialized = true;
 	}

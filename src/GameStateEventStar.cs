@@ -4,7 +4,8 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateEventStar.cs
-	@brief	イベント(スター)の画面。今のコースの SMEventStarPage を作り、カメラの近くの部品を置く
+	@brief	イベント(スター)の画面。今のコースの SMEventStarPage を作り、カメラの近くの部品と
+			コックピットを置く
 */
 //------------------------------------------------------------------------------
 public class GameStateEventStar : GameStateSMMapBase
@@ -22,6 +23,8 @@ public class GameStateEventStar : GameStateSMMapBase
 		mPage.SetGameState(this);
 		yield return StartCoroutine(mPage.Init(Def.SERIES.SM_EV, CurrentEventID, CurrentCourseID, GetPlayableMaxLevel(),
 			OnLevelPushed, OnAccessoryPushed, OnRoadBlockPushed, OnStrayUserPushed, OnChangeMapPushed, mEventPageData));
+		mPage.DisplayAllAccessory();
 		yield return StartCoroutine(mPage.ActiveObjectInCamera(0.0f));
+		CreateEventCockpit();
 	}
 }

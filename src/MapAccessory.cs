@@ -47,6 +47,30 @@ public class MapAccessory : MapEntity
 	{
 	}
 
+	/**	タップを受ける当たり	*/
+	public override void Awake()
+	{
+		base.Awake();
+		gameObject.AddComponent<BoxCollider>();
+	}
+
+	/**	タッチを指を離した時にまだ上で終えた(MapEntity が決める)なら押された	*/
+	public override void Update()
+	{
+		base.Update();
+		if (mCallCallback)
+		{
+			mCallCallback = false;
+			Pushed();
+		}
+	}
+
+	/**	NGUI のタップ	*/
+	public void OnClick()
+	{
+		Pushed();
+	}
+
 	/// <summary>
 	/// タップされた。未取得なら呼び出し元へ伝える
 	/// </summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	MapStageButton.cs
-	@brief	マップ上のステージボタン。ロック・解放・クリアの表示と星の数を持ち、押されるとステージ番号を伝える
+	@brief	マップ上のステージボタン。ロック・解放・クリアの表示と星の数を持ち、押す間は小さくなり、タップでステージ番号を伝える
 */
 //------------------------------------------------------------------------------
 public class MapStageButton : MapEntity
@@ -13,6 +13,8 @@ public class MapStageButton : MapEntity
 	public delegate void OnPushed(int a_stageNo);
 
 	public float DEFAULT_SCALE = 1.0f;
+	// 押している間の大きさ
+	protected const float PRESSED_SCALE = 0.9f;
 
 	protected OnPushed mPushedCallback;
 	protected GameStateSMMapBase mGameState;
@@ -95,9 +97,17 @@ public class MapStageButton : MapEntity
 		mBoxCollider.size = new Vector3(mColliderSize, mColliderSize, 0.0f);
 		if (!mFirstInitialized)
 		{
-			mEventTrigger.onPress.Add(new EventDelegate(this, "OnButtonPushed"));
+			AddButtonEvents();
 		}
 		mFirstInitialized = true;
+	}
+
+	// 押す・離す・タップを受ける(初めての Init で一度だけ呼ぶ)
+	protected void AddButtonEvents()
+	{
+		mEventTrigger.onPress.Add(new EventDelegate(this, "OnButtonPushed"));
+		mEventTrigger.onRelease.Add(new EventDelegate(this, "OnButtonReleased"));
+		mEventTrigger.onClick.Add(new EventDelegate(this, "OnButtonClicked"));
 	}
 
 	protected static string GetModeSuffix(Player.STAGE_STATUS a_mode)
@@ -148,9 +158,25 @@ public class MapStageButton : MapEntity
 	}
 
 	/// <summary>
-	/// 押された。ロック中でなければステージ番号を伝える
+	/// 押された: 押した絵(少し小さく)にする
 	/// </summary>
 	public void OnButtonPushed()
+	{
+		transform.localScale = new Vector3(PRESSED_SCALE, PRESSED_SCALE, 1.0f);
+	}
+
+	/// <summary>
+	/// 離された: 元の大きさに戻す
+	/// </summary>
+	public void OnButtonReleased()
+	{
+		transform.localScale = Vector3.one;
+	}
+
+	/// <summary>
+	/// タップされた。ロック中でなければステージ番号を伝える
+	/// </summary>
+	public void OnButtonClicked()
 	{
 		if (mMode == Player.STAGE_STATUS.LOCK || mMode == Player.STAGE_STATUS.NOOPEN)
 		{

@@ -70,7 +70,16 @@ public class SMEventPage : SMMapPage
 				yield return 0;
 			}
 		}
-		NewMapSsDataEntity.Load(mMaxModulePage, mSeries, routeKey);
+		// 出荷したルート(Data/MapRoute_*.bin)があればそれを使う
+		SMMapSsData shippedRoute = mGame.GetMapRouteData(a_series, a_eventID, a_courseID, mGame.GetMapSize(eventPageData.EventSetting.EventType));
+		if (shippedRoute != null)
+		{
+			NewMapSsDataEntity = shippedRoute;
+		}
+		else
+		{
+			NewMapSsDataEntity.Load(mMaxModulePage, mSeries, routeKey);
+		}
 		// Page counts are one more than the zero-based map index, so a stage on index 2 gives
 		// three pages.
 		mMaxPage = NewMapSsDataEntity.GetMapIndex(a_maxLevel) + 1;

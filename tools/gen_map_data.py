@@ -63,9 +63,11 @@ def accessory(w, r):
     w.int(main); w.int(0); w.int(0); w.utf(scene, False); w.utf(layer, False); w.int(0)
 ACCESSORIES = [(5, 4, '0,3'), (10, 2, '5'), (11, 3, '3,2'), (12, 20, '3'), (1446, 1, '1'),
                (401, 2, '10', 4, 0, 'MAP', 'acc1')]
-# events 1-3: the road block key (x01, before stage 3), what opening it gives (x02), the star rewards (x10-x12)
+# events 1-3: the road block key (x01, before stage 3), what opening it gives (x02), a wave bomb on the map at
+# stage 2 (x03, route layer acc1), the star rewards (x10-x12)
 for e in (1, 2, 3):
-    ACCESSORIES += [(e * 100 + 1, 18, '1', e, 3, 'CLEAR', ''), (e * 100 + 2, 2, '5', e, 3, 'CLEAR', '')]
+    ACCESSORIES += [(e * 100 + 1, 18, '1', e, 3, 'CLEAR', ''), (e * 100 + 2, 2, '5', e, 3, 'CLEAR', ''),
+                    (e * 100 + 3, 3, '1,1', e, 2, 'MAP', 'acc1')]
     ACCESSORIES += [(e * 100 + 10 + i, 2, str(g), e, 0, 'CLEAR', '') for i, g in enumerate((5, 10, 30))]
 table('Accessory.bin', ACCESSORIES, accessory)
 

@@ -8,7 +8,8 @@ using System.IO;
 			SMEventPageData をコードで組み立て、SMEventPageData.Serialize で
 			src/Data/Resources/Data/EventData_<番号>.bin に書く(4 ステージ、ステージ 3 の前にロードブロック、
 			星 3/6/12 個の報酬)。コース 0 のマップのルート(MapRoute_EV<番号>_0.bin)も
-			SMMapSsData.Deserialize の形で書く。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
+			SMMapSsData.Deserialize の形で書き、ステージの盤(Stages/6_<番号>_<ステージ>.json)を
+			SaveToJson の形で書く。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
 */
 //------------------------------------------------------------------------------
 public static class Program
@@ -83,13 +84,21 @@ public static class Program
 			d.Serialize(w);
 		}
 		Console.WriteLine(path);
-		WriteRoute(Path.Combine(dir, "MapRoute_EV" + d.EventID + "_0.bin"));
+		WriteRoute(Path.Combine(dir, "MapRoute_EV" + d.EventID + "_0.bin"), d.EventSetting.EventType);
+		// ステージの盤: 大きさだけの空の盤(SaveToJson の形の最小のもの)
+		for (int i = 1; i <= 4; i++)
+		{
+			string name = (int)Def.SERIES.SM_EV + "_" + d.EventID + "_" + Def.GetStageNo(i, 0);
+			File.WriteAllText(Path.Combine(dir, "..", "Stages", name + ".json"), "{\"EventID\": " + d.EventID + ", \"FormatVersion\": 1, \"GridData\": {\"Height\": 6, \"Width\": 7}, \"Series\": 6, \"StageNumber\": " + Def.GetStageNo(i, 0) + "}");
+		}
 	}
 
 	// コース 0 のマップ 1 枚: ステージ 1～4 を下から上へ、ステージ 2～4 へのライン、ステージ 3 の前の
-	// イベントのロードブロック、看板 1 つ。他の置き物は無し
-	static void WriteRoute(string path)
+	// ロードブロック(タップで開ける)、アクセサリ 1 つ。ラリーはロードブロックの所にイベントのロードブロックと
+	// 看板 1 つも置く(ラリーのマップだけが読む)。他の置き物は無し
+	static void WriteRoute(string path, Def.EVENT_TYPE type)
 	{
+		bool rally = type == Def.EVENT_TYPE.SM_RALLY;
 		using (JALTAROFileBinaryWriter w = new JALTAROFileBinaryWriter(path))
 		{
 			// マップの倍率
@@ -105,26 +114,40 @@ public static class Program
 				w.WriteFloat(0f); w.WriteFloat(-450f + 200f * i); w.WriteFloat(0f);
 				w.WriteShort(0); w.WriteInt(i);
 			}
-			// アクセサリ、ロードブロック: 無し
-			w.WriteInt(0);
-			w.WriteInt(0);
-			// イベントのロードブロック(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度)
+			// アクセサリ(キー、アクセサリのレイヤー名、x, y、マップ番号、数、倍率 x, y)
 			w.WriteInt(1);
-			w.WriteUTF("erb_3", false); w.WriteUTF("3", false);
-			w.WriteFloat(0f); w.WriteFloat(50f); w.WriteFloat(0f);
-			w.WriteShort(0); w.WriteInt(5);
-			w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(0f);
+			w.WriteUTF("acc_1", false); w.WriteUTF("acc1", false);
+			w.WriteFloat(-150f); w.WriteFloat(-50f);
+			w.WriteShort(0); w.WriteInt(12);
+			w.WriteFloat(1f); w.WriteFloat(1f);
+			// ロードブロックとイベントのロードブロック(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度)
+			for (int i = 0; i < 2; i++)
+			{
+				if (i == 1 && !rally)
+				{
+					w.WriteInt(0);
+					continue;
+				}
+				w.WriteInt(1);
+				w.WriteUTF(i == 0 ? "rb_3" : "erb_3", false); w.WriteUTF("3", false);
+				w.WriteFloat(0f); w.WriteFloat(50f); w.WriteFloat(0f);
+				w.WriteShort(0); w.WriteInt(5 + 8 * i);
+				w.WriteFloat(1f); w.WriteFloat(1f); w.WriteFloat(0f);
+			}
 			// マップ切り替え、置き物、エミッタ、動く物、迷子、シルエット: 無し
 			for (int i = 0; i < 6; i++)
 			{
 				w.WriteInt(0);
 			}
 			// 看板(キー、順番、x, y、マップ番号、数、倍率 x, y)
-			w.WriteInt(1);
-			w.WriteUTF("sign_1", false); w.WriteUTF("1", false);
-			w.WriteFloat(150f); w.WriteFloat(-250f);
-			w.WriteShort(0); w.WriteInt(6);
-			w.WriteFloat(1f); w.WriteFloat(1f);
+			w.WriteInt(rally ? 1 : 0);
+			if (rally)
+			{
+				w.WriteUTF("sign_1", false); w.WriteUTF("1", false);
+				w.WriteFloat(150f); w.WriteFloat(-250f);
+				w.WriteShort(0); w.WriteInt(6);
+				w.WriteFloat(1f); w.WriteFloat(1f);
+			}
 			// エピソード: 無し
 			w.WriteInt(0);
 			// ライン(キー、順番、x, y, z、マップ番号、数、倍率 x, y、角度、始まりと終わり)
