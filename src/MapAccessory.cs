@@ -8,7 +8,7 @@ using UnityEngine;
 	@brief	マップ上のアクセサリ(タップで受け取る報酬)。受け取り済みはタップ後のアニメで表示する
 */
 //------------------------------------------------------------------------------
-public class MapAccessory : MapEntity
+public class MapAccessory : MapTapEntity
 {
 	public delegate void OnPushed(MapAccessory a_accessory);
 
@@ -47,34 +47,10 @@ public class MapAccessory : MapEntity
 	{
 	}
 
-	/**	タップを受ける当たり	*/
-	public override void Awake()
-	{
-		base.Awake();
-		gameObject.AddComponent<BoxCollider>();
-	}
-
-	/**	タッチを指を離した時にまだ上で終えた(MapEntity が決める)なら押された	*/
-	public override void Update()
-	{
-		base.Update();
-		if (mCallCallback)
-		{
-			mCallCallback = false;
-			Pushed();
-		}
-	}
-
-	/**	NGUI のタップ	*/
-	public void OnClick()
-	{
-		Pushed();
-	}
-
 	/// <summary>
 	/// タップされた。未取得なら呼び出し元へ伝える
 	/// </summary>
-	public virtual void Pushed()
+	public override void Pushed()
 	{
 		if (mIsUnlocked || mPushedCallback == null)
 		{

@@ -8,7 +8,7 @@ using UnityEngine;
 	@brief	マップ上のロードブロック。解除済みは解除後のアニメ、未解除はタップで呼び出し元へ伝える
 */
 //------------------------------------------------------------------------------
-public class MapRoadBlock : MapEntity
+public class MapRoadBlock : MapTapEntity
 {
 	public delegate void OnPushed(MapRoadBlock a_roadBlock);
 
@@ -49,34 +49,10 @@ public class MapRoadBlock : MapEntity
 	{
 	}
 
-	/**	タップを受ける当たり	*/
-	public override void Awake()
-	{
-		base.Awake();
-		gameObject.AddComponent<BoxCollider>();
-	}
-
-	/**	タッチを指を離した時にまだ上で終えた(MapEntity が決める)なら押された	*/
-	public override void Update()
-	{
-		base.Update();
-		if (mCallCallback)
-		{
-			mCallCallback = false;
-			Pushed();
-		}
-	}
-
-	/**	NGUI のタップ	*/
-	public void OnClick()
-	{
-		Pushed();
-	}
-
 	/// <summary>
 	/// タップされた。未解除なら呼び出し元へ伝える
 	/// </summary>
-	public virtual void Pushed()
+	public override void Pushed()
 	{
 		if (mIsUnlocked || mPushedCallback == null)
 		{
