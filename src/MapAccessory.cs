@@ -8,7 +8,7 @@ using UnityEngine;
 	@brief	マップ上のアクセサリ(タップで受け取る報酬)。受け取り済みはタップ後のアニメで表示する
 */
 //------------------------------------------------------------------------------
-public class MapAccessory : MapEntity
+public class MapAccessory : MapTapEntity
 {
 	public delegate void OnPushed(MapAccessory a_accessory);
 
@@ -50,7 +50,7 @@ public class MapAccessory : MapEntity
 	/// <summary>
 	/// タップされた。未取得なら呼び出し元へ伝える
 	/// </summary>
-	public virtual void Pushed()
+	public override void Pushed()
 	{
 		if (mIsUnlocked || mPushedCallback == null)
 		{

@@ -8,7 +8,7 @@ using UnityEngine;
 	@brief	マップ上のロードブロック。解除済みは解除後のアニメ、未解除はタップで呼び出し元へ伝える
 */
 //------------------------------------------------------------------------------
-public class MapRoadBlock : MapEntity
+public class MapRoadBlock : MapTapEntity
 {
 	public delegate void OnPushed(MapRoadBlock a_roadBlock);
 
@@ -52,7 +52,7 @@ public class MapRoadBlock : MapEntity
 	/// <summary>
 	/// タップされた。未解除なら呼び出し元へ伝える
 	/// </summary>
-	public virtual void Pushed()
+	public override void Pushed()
 	{
 		if (mIsUnlocked || mPushedCallback == null)
 		{
