@@ -67,12 +67,12 @@ public class AccessoryData
 		return GetGotIDByNum();
 	}
 
-	/**	受け取る数。"種類,数" の形なら数、そうでなければ 1	*/
+	/**	受け取る数。"種類,数" の形なら数、数だけ(ジェム・トロフィーなど)ならその数、数でなければ 1	*/
 	public int GetNum()
 	{
 		string[] parts = GotID.Split(',');
 		int num;
-		return (parts.Length > 1 && int.TryParse(parts[1], out num)) ? num : 1;
+		return int.TryParse(parts[parts.Length - 1], out num) ? num : 1;
 	}
 
 	/**	ブースターの種類と数(GotID は "種類,数")	*/

@@ -21,6 +21,9 @@ public class BoosterChanceDialog : ConfirmDialog
 
 	private CHANCE_MODE mMode;
 
+	// 満たした条件の項目(受けると、その所持ブースターを使う)
+	private SpecialChanceConditionItem mItem;
+
 	private List<UnityAction<BoosterChanceDialog.SELECT_ITEM>> mClosedEvent = new List<UnityAction<BoosterChanceDialog.SELECT_ITEM>>();
 
 	//---------------------------------------------------------------------------
@@ -37,22 +40,23 @@ public class BoosterChanceDialog : ConfirmDialog
 		{
 			return false;
 		}
-		bool achieve = false;
+		SpecialChanceConditionItem achieve = null;
 		foreach (ScriptableObject obj in res.Container.mObjects)
 		{
 			SpecialChanceConditionItem item = obj as SpecialChanceConditionItem;
 			if (item != null && item.Mode == a_mode && item.IsAchieve(a_option))
 			{
-				achieve = true;
+				achieve = item;
 				break;
 			}
 		}
-		if (!achieve)
+		if (achieve == null)
 		{
 			return false;
 		}
 		a_dialog = Util.CreateGameObject("BoosterChanceDialog", a_parent).AddComponent<BoosterChanceDialog>();
 		a_dialog.mMode = a_mode;
+		a_dialog.mItem = achieve;
 		return true;
 	}
 
@@ -64,10 +68,22 @@ public class BoosterChanceDialog : ConfirmDialog
 		base.Start();
 	}
 
-	// 「はい」はチャンスを使う、「いいえ」はやめる
+	// 「はい」はチャンスを使う(条件の所持ブースターを1つずつ使う。初めて出たチャンスなら FIRST_CONSUME)、「いいえ」はやめる
 	private void OnConfirmClosed(ConfirmDialog.SELECT_ITEM i)
 	{
-		BoosterChanceDialog.SELECT_ITEM item = (i == ConfirmDialog.SELECT_ITEM.YES) ? BoosterChanceDialog.SELECT_ITEM.CONSUME : BoosterChanceDialog.SELECT_ITEM.CANCEL;
+		BoosterChanceDialog.SELECT_ITEM item = BoosterChanceDialog.SELECT_ITEM.CANCEL;
+		if (i == ConfirmDialog.SELECT_ITEM.YES)
+		{
+			PlayerData data = mGame.mPlayer.Data;
+			foreach (Def.BOOSTER_KIND kind in mItem.PossessBooster)
+			{
+				// 無料でもらった分から使う
+				Dictionary<Def.BOOSTER_KIND, int> pool = (data.FreeBoosters.ContainsKey(kind) && data.FreeBoosters[kind] > 0) ? data.FreeBoosters : data.Boosters;
+				pool[kind] -= 1;
+			}
+			mGame.Save();
+			item = (data.ChanceCount[mMode] <= 1) ? BoosterChanceDialog.SELECT_ITEM.FIRST_CONSUME : BoosterChanceDialog.SELECT_ITEM.CONSUME;
+		}
 		foreach (UnityAction<BoosterChanceDialog.SELECT_ITEM> call in mClosedEvent)
 		{
 			call(item);

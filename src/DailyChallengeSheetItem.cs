@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -210,7 +211,7 @@ public class DailyChallengeSheetItem : MonoBehaviour
 		}
 	}
 
-	/**	報酬の箱が開く演出をして a_finished を呼ぶ	*/
+	/**	報酬の箱が開く演出をし、シートの報酬を受け取って a_finished を呼ぶ	*/
 	public void PlayOpenRewardBox(GameStateSMMapBase a_gameState, float a_delay, UnityAction a_finished)
 	{
 		StartCoroutine(PlayBox(a_delay, a_finished));
@@ -228,9 +229,24 @@ public class DailyChallengeSheetItem : MonoBehaviour
 		}
 		mBox.transform.localRotation = Quaternion.identity;
 		Util.SetSpriteImageName(mBox, "box_open", Vector3.one, false);
+		GetReward();
 		if (a_finished != null)
 		{
 			a_finished();
 		}
+	}
+
+	/**	シートの報酬(シートの組の No 枚目の報酬 ID ごとに、報酬の表のアクセサリ)を受け取って保存する	*/
+	private void GetReward()
+	{
+		string setName = mGame.mDebugDailyChallengeSheetSetName != string.Empty ? mGame.mDebugDailyChallengeSheetSetName : GlobalVariables.Instance.SelectedDailyChallengeSetting.SheetName;
+		DailyChallengeSheet set = mGame.mDailyChallengeData.FirstOrDefault(n => n.SheetName == setName);
+		DailyChallengeStage sheet = (set != null) ? set[No - 1] : null;
+		for (int i = 0; sheet != null && sheet.GetRewardID(i) != -1; i++)
+		{
+			AccessoryData data = mGame.GetAccessoryData(mGame.mDailyChallengeRewardList.GetAccessoryID(sheet.GetRewardID(i)));
+			mGame.mPlayer.AddAccessory(data, true, false, 0, GiftMailType.GIFT);
+		}
+		mGame.Save();
 	}
 }

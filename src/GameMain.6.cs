@@ -39,16 +39,36 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			return false;
 		}
 		return NetworkRequest(Server.EventType.BUY_ITEM, "item/buy", NetworkParam("itemid", a_index, "price", item.GemAmount, "retry", ConnectRetryFlg ? 1 : 0),
-			delegate(string a_json)
-			{
-				MCCheckResponse res = ParseResponse<MCCheckResponse>(a_json);
-				ApplyGem(res.mc, res.sc);
-			},
+			ApplyGemResponse,
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{
 				mBuyItemSucceed = a_succeed;
 				mBuyItemErrorCode = a_code;
 				mBuyItemCheckDone = true;
+			});
+	}
+
+	// ジェムの数の答え(有償 mc、無償 sc)をプレイヤーの所持数にする
+	private void ApplyGemResponse(string a_json)
+	{
+		MCCheckResponse res = ParseResponse<MCCheckResponse>(a_json);
+		ApplyGem(res.mc, res.sc);
+	}
+
+	public static bool mSubcurrencyRewardSetCheckDone = false;
+	public static bool mSubcurrencyRewardSetSucceed = false;
+
+	// ジェムのアクセサリ a_accessoryID で受け取った a_num 個の無償のジェムをサーバーに付け、残りをプレイヤーの所持数にする
+	public bool Network_SubcurrencyRewardSet(int a_accessoryID, int a_num)
+	{
+		mSubcurrencyRewardSetCheckDone = false;
+		mSubcurrencyRewardSetSucceed = false;
+		return NetworkRequest(Server.EventType.SET_SC_REWARD, "iap/sub-currency/reward/set", NetworkParam("rewardid", a_accessoryID, "quantity", a_num),
+			ApplyGemResponse,
+			delegate(bool a_succeed, Server.ErrorCode a_code)
+			{
+				mSubcurrencyRewardSetSucceed = a_succeed;
+				mSubcurrencyRewardSetCheckDone = true;
 			});
 	}
 

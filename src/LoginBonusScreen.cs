@@ -3,7 +3,8 @@ using UnityEngine;
 //------------------------------------------------------------------------------
 /**
 	@file	LoginBonusScreen.cs
-	@brief	ログインボーナスを一つ見せる画面。タップで閉じ、init で渡したコールバックを呼んで消える
+	@brief	ログインボーナスを一つ見せる画面。もらえる物(アクセサリ)の絵と数を出して渡し、
+			タップで閉じ、init で渡したコールバックを呼んで消える
 */
 //------------------------------------------------------------------------------
 public class LoginBonusScreen : MonoBehaviour
@@ -16,7 +17,8 @@ public class LoginBonusScreen : MonoBehaviour
 
 	//------------------------------------------------------------------------------
 	/**
-		@brief	a_bonus を出す。閉じた時に a_callback を呼ぶ
+		@brief	a_bonus を出して、もらえる物を渡して保存する。閉じた時に a_callback を呼ぶ。
+				物は分類が ACCESSORY なら kind のアクセサリ(num はその中身の数)
 	*/
 	//------------------------------------------------------------------------------
 	public void init(GetLoginBonusResponse a_bonus, OnScreenClosed a_callback)
@@ -36,7 +38,23 @@ public class LoginBonusScreen : MonoBehaviour
 		collider.size = new Vector3(1704f, 1704f, 1f);
 		UIEventListener.Get(back.gameObject).onClick = OnScreenPushed;
 		UILabel label = Util.CreateLabel("LoginBonus", base.gameObject, font);
-		Util.SetLabelInfo(label, Localization.Get("LoginBonus_Title"), 2, Vector3.zero, 28, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelInfo(label, Localization.Get("LoginBonus_Title"), 2, new Vector3(0f, 120f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
+		GameMain game = GameMain.Instance;
+		JALTAROImage hud = ResourceManager.LoadImage("HUD").Image;
+		for (int i = 0; i < a_bonus.RewardList.Count; i++)
+		{
+			LoginBonusRewardData reward = a_bonus.RewardList[i];
+			Vector3 pos = new Vector3(-60f, -100f * i, 0f);
+			UISprite icon = Util.CreateSprite("Reward" + i, base.gameObject, hud);
+			Util.SetSpriteInfo(icon, SMDImageUtil.GetLoginBonusIconKey(reward.category, reward.kind, reward.num), 2, pos, Vector3.one, false, UIWidget.Pivot.Center);
+			label = Util.CreateLabel("RewardNum" + i, base.gameObject, font);
+			Util.SetLabelInfo(label, Localization.Get("Xtext") + reward.num, 2, pos + new Vector3(120f, 0f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
+			if ((Def.ITEM_CATEGORY)reward.category == Def.ITEM_CATEGORY.ACCESSORY)
+			{
+				game.mPlayer.AddAccessory(game.GetAccessoryData(reward.kind), true, false, 0, GiftMailType.GIFT);
+			}
+		}
+		game.Save();
 	}
 
 	private void OnScreenPushed(GameObject go)

@@ -36,7 +36,7 @@ public partial class Player
 	}
 
 	/**
-	 *	アクセサリを受け取る: 受け取った記録を付け、中身(パートナー、ジェム、ハート、ブースター、成長アイテムなど)を渡す。
+	 *	アクセサリを受け取る: 受け取った記録を付け、中身(パートナー、ジェム、ハート、ブースター、成長アイテム、トロフィーなど)を渡す。
 	 *	a_add が false なら中身は渡し済みとして記録だけ付ける。a_jump・a_place・a_mailType は受け取った場面
 	 */
 	public void AddAccessory(AccessoryData a_data, bool a_add, bool a_jump, int a_place, GiftMailType a_mailType)
@@ -52,7 +52,12 @@ public partial class Player
 			UnlockCompanion(a_data.GetGotIDByNum());
 			break;
 		case AccessoryData.ACCESSORY_TYPE.GEM:
-			Data.Dollar += a_data.GetGotIDByNum();
+			// 無償のジェムはサーバーが数える。答えの数がそのまま所持数になる
+			Data.Dollar += a_data.GetNum();
+			GameMain.Instance.Network_SubcurrencyRewardSet(a_data.Index, a_data.GetNum());
+			break;
+		case AccessoryData.ACCESSORY_TYPE.TROPHY:
+			Data.TrophyNum += a_data.GetNum();
 			break;
 		case AccessoryData.ACCESSORY_TYPE.HEART:
 			AddLifeCount(a_data.GetNum());

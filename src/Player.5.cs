@@ -27,9 +27,6 @@ public partial class Player
 			a_index = (int)kind;
 			break;
 		}
-		case AccessoryData.ACCESSORY_TYPE.GEM:
-			a_amount = a_data.GetGotIDByNum();
-			break;
 		default:
 			a_amount = a_data.GetNum();
 			break;

@@ -63,6 +63,7 @@ public class Server
 		GET_WALLPAPER,
 		ADV_QUEST_START,
 		GIVE_GIFT,
+		SET_SC_REWARD,
 	}
 
 	//--- 通信の区切り(状態の通信済みフラグの添え字) ---

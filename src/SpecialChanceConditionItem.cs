@@ -29,6 +29,12 @@ public sealed class SpecialChanceConditionItem : ScriptableObject
         get { return mMode; }
     }
     
+    // 所持ブースター判定のブースター(判定を使わなければ空)。チャンスを受けるとこれを使う
+    public Def.BOOSTER_KIND [] PossessBooster
+    {
+        get { return mIsPossessBooster ? mPossessBooster : new Def.BOOSTER_KIND[0]; }
+    }
+    
     #endregion プロパティ
     
     #region フィールド

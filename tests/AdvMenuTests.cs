@@ -38,11 +38,10 @@ public class AdvMenuTests : IDisposable
 		Assert.Equal(GameStateAdvMenuParent.MODE.TEAM, menu.mMode);
 	}
 
-	// The login bonus comes once a day: the stand-in's bonus arrives on the first call only.
+	// The login bonus comes once a day: the stand-in's bonus (its data file's first day) arrives on the first call only.
 	[Fact]
 	public void LoginBonusArrivesOncePerDay()
 	{
-		mServer.LoginBonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
 		CreateStart(mDir);
 		// the logo's start loading makes a new player (with no user number) from the saves: wait till it is done
 		RunUntil(() => GameMain.IsLoaded);
@@ -53,7 +52,7 @@ public class AdvMenuTests : IDisposable
 		game.Network_LoginBonus();
 		RunUntil(() => GameMain.mLoginBonusCheckDone);
 		Assert.True(game.mLoginBonusData.HasLoginData);
-		Assert.True(game.mLoginBonusData.GetLoginBonus(3).IsDislpay);
+		Assert.True(game.mLoginBonusData.GetLoginBonus(1).IsDislpay);
 		game.Network_LoginBonus();
 		RunUntil(() => GameMain.mLoginBonusCheckDone);
 		Assert.False(game.mLoginBonusData.HasLoginData);

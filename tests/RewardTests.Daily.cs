@@ -9,7 +9,7 @@ public partial class RewardTests
 {
 	// Back from a won daily-challenge stage, the dialog shows one page per sheet of
 	// DailyChallengeStayStage, stamps the cleared stage and unlocks the next; after stage 5 it opens
-	// the sheet's reward box and, with more sheets to come, shows the new-sheet notice.
+	// the sheet's reward box, gives the sheet's reward and, with more sheets to come, shows the new-sheet notice.
 	[Theory]
 	[InlineData(2, 3)]
 	[InlineData(5, DailyChallengeSheetItem.SHEET_COMPLETE)]
@@ -41,18 +41,48 @@ public partial class RewardTests
 		else
 		{
 			Assert.Equal("box_open", FindAny(sheet.gameObject, "RewardBox").GetComponent<UISprite>().spriteName);
+			// the sheet's reward from the shipped reward list: accessory 1446, partner 1
+			Assert.True(mGame.mPlayer.IsAccessoryUnlock(1446));
+			Assert.True(mGame.mPlayer.IsCompanionUnlock(1));
 			Assert.NotNull(FindAny(mGame.mAnchor.gameObject, "FindNewSheetDialog"));
 		}
 	}
 
-	// Init hands the accessory over (the shipped 5 gems) and saves: the reloaded save has it.
+	// Init hands each shipped accessory over, shows its count and saves: 5 gems (also given on the
+	// server, so the next gem count from the server agrees), 2 rainbows and 10 trophies.
 	[Fact]
-	public void GetAccessoryDialogInitAddsTheAccessoryAndSaves()
+	public void GetAccessoryDialogGivesAndShowsGemsBoostersAndTrophies()
 	{
-		GetAccessoryDialog dialog = Open<GetAccessoryDialog>();
-		dialog.Init(mGame.GetAccessoryData(10), 1);
-		mGame.LoadPlayerData();
-		Assert.Equal(5, mGame.mPlayer.Data.Dollar);
-		Assert.True(mGame.mPlayer.IsAccessoryUnlock(10));
+		GameServer server = StartServer(new GameServer());
+		try
+		{
+			UserDataInfo.Instance.ReCreateAuthKey(false);
+			mGame.InitNetwork();
+			Assert.True(mGame.Network_UserAuth());
+			RunUntil(() => GameMain.mUserAuthCheckDone);
+			GameMain.mSubcurrencyRewardSetCheckDone = false;
+			string[] texts = { "Got 5 gems", "Got Rainbow x2", "Got Trophies x10" };
+			int[] ids = { 10, 11, 13 };
+			for (int i = 0; i < ids.Length; i++)
+			{
+				GetAccessoryDialog dialog = Open<GetAccessoryDialog>();
+				dialog.Init(mGame.GetAccessoryData(ids[i]), 1);
+				EngineHost.RunFrames(30);
+				Assert.Equal(texts[i], Text(dialog.gameObject, "Text"));
+			}
+			Assert.Equal(10, FindAny(mGame.mAnchor.gameObject, "Number").GetComponent<NumberImageString>().GetNum());
+			RunUntil(() => GameMain.mSubcurrencyRewardSetCheckDone);
+			Assert.Equal(5, server.Users[mGame.mPlayer.UUID].FreeGem);
+			Assert.True(mGame.Network_GetGemCount());
+			RunUntil(() => GameMain.mGetGemCountCheckDone);
+			Assert.Equal(5, mGame.mPlayer.Dollar);
+			mGame.LoadPlayerData();
+			Assert.Equal(2, mGame.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.RAINBOW));
+			Assert.Equal(10, mGame.mPlayer.GetTrophy());
+		}
+		finally
+		{
+			server.Stop();
+		}
 	}
 }

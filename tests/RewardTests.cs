@@ -209,36 +209,50 @@ public partial class RewardTests
 		return n;
 	}
 
-	// The adventure menu shows each login bonus of SMDLoginBonusData in a LoginBonusScreen; closing
-	// one removes it and shows the next, and the menu goes back to its home screen.
+	// The adventure menu shows each login bonus of SMDLoginBonusData in a LoginBonusScreen with its
+	// rewards, and gives them: the stand-in's first day (3 hearts, then 2 rainbows) and, when the
+	// game resumes a day later, its second (5 gems). Closing one removes it and shows the next; the
+	// menu goes back home.
 	[Fact]
-	public void CheckLoginBonusShowsEachBonusAndRemovesIt()
+	public void LoginBonusScreensShowAndGiveEachDaysRewards()
 	{
 		GameServer server = StartServer(new GameServer());
 		try
 		{
-			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 3 }, { "is_display", 1 } });
-			server.LoginBonus.Add(new Dictionary<string, object> { { "login_id", 4 }, { "is_display", 1 } });
-			GameStateManager manager = StartAdvMenu(mDir);
+			GameStateManager manager = StartAdvMenu(mDir, false);
 			GameMain game = GameMain.Instance;
-			InformationManager.CreateInstance();
-
-			foreach (int id in new[] { 3, 4 })
-			{
-				RunUntil(() => GameObject.Find("LoginBonusScreen") != null);
-				Assert.Equal(id, game.mLoginBonusData.GetLoginBonusByIndex(0).LoginID);
-				UICamera.Tap(FindAny(GameObject.Find("LoginBonusScreen"), "Back"));
-				EngineHost.RunFrames(2);
-			}
-			GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
-			RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
-			EngineHost.RunFrames(10);
-			Assert.False(game.mLoginBonusData.HasLoginData);
-			Assert.Null(GameObject.Find("LoginBonusScreen"));
+			TakeLoginBonus(manager, "LC_login_1_5", "x3", "LC_login_1_11", "x2");
+			Assert.Equal(3, game.mPlayer.LifeCount);
+			Assert.Equal(2, game.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.RAINBOW));
+			server.Users[game.mPlayer.UUID].LastLoginBonus = DateTime.Today.AddDays(-1);
+			manager.mGameState.gameObject.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
+			TakeLoginBonus(manager, "LC_login_1_10", "x5");
+			Assert.Equal(5, game.mPlayer.Dollar);
+			Assert.Equal(3, game.mPlayer.LifeCount);
 		}
 		finally
 		{
 			server.Stop();
 		}
+	}
+
+	// the adventure menu's login bonus screens, each an icon and a count, closed with a tap until it
+	// is back home
+	private void TakeLoginBonus(GameStateManager a_manager, params string[] a_iconAndNum)
+	{
+		for (int i = 0; i < a_iconAndNum.Length; i += 2)
+		{
+			GameObject screen = null;
+			RunUntil(() => (screen = GameObject.Find("LoginBonusScreen")) != null);
+			Assert.Equal(a_iconAndNum[i], Find(screen, "Reward0").GetComponent<UISprite>().spriteName);
+			Assert.Equal(a_iconAndNum[i + 1], Text(screen, "RewardNum0"));
+			Tap(screen, "Back");
+			EngineHost.RunFrames(2);
+		}
+		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)a_manager.mGameState;
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
+		EngineHost.RunFrames(10);
+		Assert.False(GameMain.Instance.mLoginBonusData.HasLoginData);
+		Assert.Null(GameObject.Find("LoginBonusScreen"));
 	}
 }

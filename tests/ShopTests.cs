@@ -208,4 +208,112 @@ public class ShopTests : IDisposable
 		Tap(button.gameObject, "JellyButton");
 		Assert.Equal(new[] { Def.SERIES.SM_S }, got);
 	}
+
+	// a stage being played (score 6000 of a 1000/5000/20000 stage) by a player with no hearts
+	private void PlayStage(Def.SERIES a_series, short a_eventID)
+	{
+		mGame.mCurrentStage = new SMStageDataImpl { Series = a_series, EventID = a_eventID, StageNumber = Def.GetStageNo(1, 0), WinType = Def.STAGE_WIN_CONDITION.SCORE, BronzeScore = 1000, SilverScore = 5000, GoldScore = 20000 };
+		PuzzleManager manager = new GameObject("PuzzleManager").AddComponent<PuzzleManager>();
+		manager.mScore = 6000;
+		manager.mFieldWidth = 3;
+		manager.mFieldHeight = 3;
+	}
+
+	// the heart dialog a_caller opened, ready for a tap on its buy button
+	private GameObject BuyHeart(GameObject a_caller, string a_button)
+	{
+		EngineHost.RunFrames(60);
+		Tap(a_caller, a_button);
+		GameObject heart = null;
+		RunUntil(() => (heart = Find(mGame.mAnchor.gameObject, "HeartDialog")) != null && !heart.GetComponent<BuyHeartDialog>().GetBusy());
+		EngineHost.RunFrames(5);
+		Assert.Equal("10", Text(heart, "Price"));
+		Tap(heart, "BuyButton");
+		return heart;
+	}
+
+	// Re-lottery with no hearts: OK opens the heart dialog; with 20 gems its buy button asks to use
+	// 10, buys the shipped 5 hearts through the server (which takes the gems), and the re-lottery
+	// dialog then counts as having hearts: OK draws again.
+	[Fact]
+	public void ReLotteryWithNoHeartsBuysHeartsWithGems()
+	{
+		StartServer(20);
+		ReLotteryDialog dialog = Open<ReLotteryDialog>();
+		dialog.Init(ReLotteryDialog.MODE.HEART_LESS, 0, string.Empty);
+		List<ReLotteryDialog.SELECT_ITEM> got = new List<ReLotteryDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		GameObject heart = BuyHeart(dialog.gameObject, "ButtonOK");
+		GameObject confirm = null;
+		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog")) != null);
+		EngineHost.RunFrames(30);
+		Assert.Equal("Use 10 gems?", Text(confirm, "Desc"));
+		Tap(confirm, "ButtonPositive");
+		RunUntil(() => heart == null);
+		Assert.Equal(5, mGame.mPlayer.LifeCount);
+		Assert.Equal(10, mGame.mPlayer.Dollar);
+		Assert.Equal(10, mServer.Users[mGame.mPlayer.UUID].FreeGem);
+		Assert.Contains(BuyHeartDialog.HEART_ITEM, mServer.Users[mGame.mPlayer.UUID].Items);
+		Assert.Empty(got);
+
+		EngineHost.RunFrames(10);
+		Tap(dialog.gameObject, "ButtonOK");
+		RunUntil(() => got.Count == 1);
+		Assert.Equal(ReLotteryDialog.SELECT_ITEM.OK, got[0]);
+	}
+
+	// A lost stage with no hearts and 5 gems: retry opens the heart dialog, whose buy button only
+	// offers to top up gems; declining buys nothing, and after cancel retry opens it again.
+	[Fact]
+	public void FinishDialogWithNoHeartsAndTooFewGemsIsRefused()
+	{
+		StartServer(5);
+		PlayStage(Def.SERIES.SM_FIRST, 0);
+		FinishDialog dialog = Open<FinishDialog>();
+		List<FinishDialog.SELECT_ITEM> got = new List<FinishDialog.SELECT_ITEM>();
+		dialog.SetClosedCallback(i => got.Add(i));
+		GameObject heart = BuyHeart(dialog.gameObject, "ButtonRetry");
+		GameObject confirm = null;
+		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "ConfirmDialog")) != null);
+		EngineHost.RunFrames(30);
+		Assert.Null(Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog"));
+		Assert.Equal(Localization.Get("NoMoreSD_Desc"), Text(confirm, "Desc"));
+		Tap(confirm, "ButtonNegative");
+		RunUntil(() => confirm == null);
+		EngineHost.RunFrames(10);
+		Tap(heart, "ButtonCancel");
+		RunUntil(() => heart == null);
+		Assert.Equal(0, mGame.mPlayer.LifeCount);
+		Assert.Equal(5, mGame.mPlayer.Dollar);
+		Assert.Empty(mServer.Users[mGame.mPlayer.UUID].Items);
+		BuyHeart(dialog.gameObject, "ButtonRetry");
+		Assert.Empty(got);
+	}
+
+	// A star-event stage won with 2 stars by a player holding the shipped star-get chance's booster
+	// (2 rainbows from the booster accessory): the chance asks, and yes takes a rainbow and sends the
+	// win dialog to the star-get play, the first time and the next.
+	[Fact]
+	public void StarGetChanceTakesABoosterTheFirstTimeAndTheNext()
+	{
+		mGame.LoadEventPageData(3);
+		mGame.mPlayer.Data.CurrentEventID = 3;
+		PlayStage(Def.SERIES.SM_EV, 3);
+		Open<GetAccessoryDialog>().Init(mGame.GetAccessoryData(11), 1);
+		for (int left = 1; left >= 0; left--)
+		{
+			WinDialog dialog = Open<WinDialog>();
+			dialog.Init(2, new SpecialSpawnData[0]);
+			List<WinDialog.SELECT_ITEM> got = new List<WinDialog.SELECT_ITEM>();
+			dialog.SetClosedCallback(i => got.Add(i));
+			GameObject chance = null;
+			RunUntil(() => (chance = Find(mGame.mAnchor.gameObject, "BoosterChanceDialog")) != null && !chance.GetComponent<BoosterChanceDialog>().GetBusy());
+			Assert.Equal(Localization.Get("Chance_Title_STAR_GET"), Text(chance, "Title"));
+			Tap(chance, "ButtonPositive");
+			RunUntil(() => got.Count == 1);
+			Assert.Equal(WinDialog.SELECT_ITEM.STARGET, got[0]);
+			Assert.Equal(left, mGame.mPlayer.GetBoosterNum(Def.BOOSTER_KIND.RAINBOW));
+			UnityEngine.Object.Destroy(dialog.gameObject);
+		}
+	}
 }

@@ -88,8 +88,9 @@ public static class TestScene
 	}
 
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
-	// with its tutorials done
-	public static GameStateManager StartAdvMenu(string a_dir)
+	// with its tutorials done; with a_takeLoginBonus run to its home screen, each of the day's login
+	// bonus screens closed with a tap
+	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true)
 	{
 		GameStateManager manager = CreateStart(a_dir);
 		RunUntil(() => GameMain.IsLoaded);
@@ -99,6 +100,19 @@ public static class TestScene
 		game.mTutorialManager.GashaAdvTutorialComplete();
 		game.mTutorialManager.TeamAdvTutorialComplete();
 		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+		if (a_takeLoginBonus)
+		{
+			RunUntil(() =>
+			{
+				GameObject screen = GameObject.Find("LoginBonusScreen");
+				if (screen != null)
+				{
+					Tap(screen, "Back");
+				}
+				GameStateAdvMenuParent menu = manager.mGameState as GameStateAdvMenuParent;
+				return screen == null && menu != null && menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN && !game.mLoginBonusData.HasLoginData;
+			});
+		}
 		return manager;
 	}
 

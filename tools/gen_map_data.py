@@ -27,7 +27,7 @@ for name in ('Tile.bin', 'TileAdv.bin'): table(name, list(range(53)), tile)
 
 # Shop.bin (ShopItemData): Index, Name, Desc, SupplementKey, IconName, SaleIconName, GemAmount, GemDefaultAmount,
 # DefaultNum, SaleNum, IsSetBundle, DialogSpriteBack, DialogSpriteTitle, DialogShowBanner, bundle (kind, num).
-# 7 unlocks a road block, 501 is a sale set of 3 wave bombs
+# 7 unlocks a road block, 8 is 5 hearts (BuyHeartDialog), 501 is a sale set of 3 wave bombs
 def shop(w, r):
     idx, name, icon, gem, num, sale, bundle = r
     w.int(idx)
@@ -36,7 +36,7 @@ def shop(w, r):
     w.bool(bool(bundle)); w.utf('', False); w.utf('', False); w.bool(False)
     w.int(len(bundle))
     for k, n in bundle: w.int(k); w.int(n)
-table('Shop.bin', [(7, 'RoadBlock', 'icon_roadblock', 10, 1, 0, []),
+table('Shop.bin', [(7, 'RoadBlock', 'icon_roadblock', 10, 1, 0, []), (8, 'Heart', 'icon_heart', 10, 5, 0, []),
                    (501, 'WaveBomb3', 'icon_booster_wave_bomb', 30, 3, 1, [(1, 3)])], shop)
 
 # TrophyExchange.bin (TrophyItemData): Category (1: booster), ItemId (the BOOSTER_KIND), Name, Desc, IconName,
@@ -54,14 +54,14 @@ table(os.path.join('Event', 'EventData.bin'), [1, 2, 3, 4, 5], lambda w, e: (w.i
 # Accessory.bin (AccessoryData): Index, AccessoryType, GotID, Series, EventID, CourseID (short), MainStage,
 # SubStage, RelationID, AccessoryUnlockScene, AnimeLayerName, IsStop.
 # Types: 1 PARTNER (GotID partner), 2 GEM (count), 3 BOOSTER ("kind,count"), 4 HEART ("kind,count"),
-# 18 ERB_KEY, 20 SP_DAILY (stamps). Series 6 is SM_EV.
+# 11 TROPHY (count), 18 ERB_KEY, 20 SP_DAILY (stamps). Series 6 is SM_EV.
 SM_EV = 6
 def accessory(w, r):
     idx, kind, got = r[:3]
     ev, main, scene, layer = r[3:] if len(r) > 3 else (0, 0, 'CLEAR', '')
     w.int(idx); w.int(kind); w.utf(got, False); w.int(SM_EV if ev else 0); w.int(ev); w.short(0)
     w.int(main); w.int(0); w.int(0); w.utf(scene, False); w.utf(layer, False); w.int(0)
-ACCESSORIES = [(5, 4, '0,3'), (10, 2, '5'), (11, 3, '3,2'), (12, 20, '3'), (1446, 1, '1'),
+ACCESSORIES = [(5, 4, '0,3'), (10, 2, '5'), (11, 3, '3,2'), (12, 20, '3'), (13, 11, '10'), (1446, 1, '1'),
                (401, 2, '10', 4, 0, 'MAP', 'acc1')]
 # events 1-3: the road block key (x01, before stage 3), what opening it gives (x02), the star rewards (x10-x12)
 for e in (1, 2, 3):

@@ -2,7 +2,7 @@
 // game's client (Server, ServerCram, ServerIAP, the GameMain Network_* calls) makes, from the
 // request's own data, its users' state and what it is given to offer, so that the code runs. It is
 // not the real server. What it offers (notices, adventure settings, gem packs and shop sales on sale,
-// campaigns, other players) comes from the plain data file GameServerData.json beside it; the users'
+// campaigns, the login bonus of each day, other players) comes from the plain data file GameServerData.json beside it; the users'
 // state lives in memory and, when SaveFile is set, in that file between runs.
 // Billing answers unpaid: a gem purchase with real money is never verified.
 using System;
@@ -38,6 +38,7 @@ public class GameServer
 		public List<int> Friends = new List<int>();
 		public string Fbid = string.Empty;
 		public DateTime LastLoginBonus = DateTime.MinValue;
+		public int LoginBonusDays;
 		public List<int> GotRewards = new List<int>();
 		public List<string> RewardGuids = new List<string>();
 		public List<Dictionary<string, object>> Mails = new List<Dictionary<string, object>>();
@@ -54,8 +55,7 @@ public class GameServer
 	public bool MaintenanceMode;
 	public bool ServiceFinished;
 	public int StartFreeGem = 0;
-	// the adventure menu's answers: the day's login bonus (none when empty) and the gachas on sale
-	public List<Dictionary<string, object>> LoginBonus = new List<Dictionary<string, object>>();
+	// the adventure menu's answer: the gachas on sale
 	public List<Dictionary<string, object>> Gasha = new List<Dictionary<string, object>>();
 
 	// the users' state is kept in this file between runs (none when null)
@@ -283,6 +283,12 @@ public class GameServer
 				ans["sc"] = user.FreeGem;
 				return ans;
 			}
+		case "iap/sub-currency/reward/set":
+			// a gem accessory's gems, given as free gems
+			user.FreeGem += Int(req, "quantity");
+			ans["mc"] = user.PaidGem;
+			ans["sc"] = user.FreeGem;
+			return ans;
 		case "iap/currency/charge":
 			// billing answers unpaid: the receipt is never verified
 			ans["code"] = CODE_ERROR;
@@ -339,11 +345,19 @@ public class GameServer
 			ans["items"] = new List<int>();
 			return ans;
 		case "adv/loginbonus/get":
-			// once a day per user
-			ans["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			ans["login_bonus"] = user.LastLoginBonus.Date == DateTime.Today ? new List<Dictionary<string, object>>() : LoginBonus;
-			user.LastLoginBonus = DateTime.Today;
-			return ans;
+			{
+				// once a day per user: the data file's next day of bonuses, from the first again after the last
+				ans["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				List<JsonElement> days = List(mData, "LoginBonus");
+				List<JsonElement> bonus = new List<JsonElement>();
+				if (user.LastLoginBonus.Date != DateTime.Today && days.Count > 0)
+				{
+					bonus.AddRange(days[user.LoginBonusDays++ % days.Count].EnumerateArray());
+				}
+				ans["login_bonus"] = bonus;
+				user.LastLoginBonus = DateTime.Today;
+				return ans;
+			}
 		case "adv/mail/get":
 			ans["mails"] = user.Mails;
 			if (Int(req, "all") != 0)

@@ -2,9 +2,11 @@
 // EngineHost.ResourcesFolder.
 //  - TextAsset: path + .bytes/.txt/.json/no extension; null when missing.
 //  - Texture2D/Texture: path + .png/.jpg; a missing one is a blank 1x1 placeholder.
-//  - GameObject: no prefab files exist here. A missing prefab is a blank placeholder object (not in the scene) named
-//    after the path, because ResourceManager instantiates what it gets at once and then looks for components on the
-//    copy (GetComponent gives null, AddComponent works). Returning null would make Instantiate fail instead.
+//  - GameObject: a prefab is path + .json: one entry per component, the component's class name and its saved fields
+//    (a scriptable object it holds is an entry whose "$type" names its class). A missing prefab is a blank placeholder
+//    object (not in the scene) named after the path, because ResourceManager instantiates what it gets at once and
+//    then looks for components on the copy (GetComponent gives null, AddComponent works). Returning null would make
+//    Instantiate fail instead.
 //  - A component type: a placeholder object holding that component. A ScriptableObject type: a new instance of it,
 //    its saved fields (public ones and [SerializeField] ones, by name; arrays, lists, [Serializable] classes) filled
 //    from path + .json when that file exists, as the engine stores such an asset.
@@ -77,7 +79,19 @@ namespace UnityEngine
 
 			// Placeholders for what is missing.
 			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1);
-			if (type == typeof(GameObject)) return new GameObject(name, true);
+			if (type == typeof(GameObject))
+			{
+				GameObject prefab = new GameObject(name, true);
+				string file = FindFile(path, new string[] { ".json" });
+				if (file != null)
+				{
+					using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+					{
+						foreach (JsonProperty p in doc.RootElement.EnumerateObject()) FillFields(prefab.AddComponent(FindType(p.Name)), p.Value);
+					}
+				}
+				return prefab;
+			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract) return null;
@@ -102,7 +116,7 @@ namespace UnityEngine
 		// Sets the saved fields of a_obj that a_json names.
 		static void FillFields(object a_obj, JsonElement a_json)
 		{
-			for (Type t = a_obj.GetType(); t != null && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+			for (Type t = a_obj.GetType(); t != null && t != typeof(ScriptableObject) && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -128,9 +142,21 @@ namespace UnityEngine
 				return arr;
 			}
 			if (a_type.IsPrimitive || a_type.IsEnum || a_type == typeof(string) || a_type == typeof(decimal)) return a_json.Deserialize(a_type);
-			object o = Activator.CreateInstance(a_type, true);
+			JsonElement named;
+			object o = a_json.TryGetProperty("$type", out named) ? ScriptableObject.CreateInstance(FindType(named.GetString())) : Activator.CreateInstance(a_type, true);
 			FillFields(o, a_json);
 			return o;
+		}
+
+		// The class of that name in the loaded assemblies.
+		static Type FindType(string a_name)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(a_name);
+				if (t != null) return t;
+			}
+			throw new TypeLoadException(a_name);
 		}
 
 		// Nothing to free; the loaded assets stay cached. Done at once.

@@ -7,7 +7,7 @@ using System.IO;
 	@brief	ラリー(イベント 1)、ラリー2(イベント 2)、スター(イベント 3)の最小のイベントデータを作る。
 			SMEventPageData をコードで組み立て、SMEventPageData.Serialize で
 			src/Data/Resources/Data/EventData_<番号>.bin に書く(4 ステージ、ステージ 3 の前にロードブロック、
-			星 3/6/12 個の報酬)。コース 0 のマップのルート(MapRoute_EV<番号>_0.bin)も
+			星 3/6/12 個の報酬、スターにはコース 9 のスターゲットのステージ 9900)。コース 0 のマップのルート(MapRoute_EV<番号>_0.bin)も
 			SMMapSsData.Deserialize の形で書く。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
 */
 //------------------------------------------------------------------------------
@@ -43,6 +43,13 @@ public static class Program
 			SMEventStageSetting st = new SMEventStageSetting();
 			st.mStageNo = s; st.mSubNo = 0; st.mCourseNo = 0; st.DisplayStageNo = s.ToString();
 			d.AddMapStageData(st);
+		}
+		if (type == Def.EVENT_TYPE.SM_STAR)
+		{
+			// スターゲットのステージ(コース 9 の 9900 番。星 2 つのクリアでチャンスが出る)
+			SMEventStageSetting sg = new SMEventStageSetting();
+			sg.mStageNo = 9900; sg.mSubNo = 0; sg.mCourseNo = 9; sg.DisplayStageNo = "9900";
+			d.AddMapStageData(sg);
 		}
 		SMEventChapterSetting ch = new SMEventChapterSetting();
 		ch.mStageNo = 1; ch.mSubNo = 4; ch.mCourseNo = 0;
