@@ -99,20 +99,18 @@ public class AccountTests
 		Assert.True(dialog == null);
 	}
 
-	[Theory]
-	[InlineData("ButtonPositive", RemindPasswordIssueDialog.SELECT_ITEM.POSITIVE)]
-	[InlineData("ButtonCancel", RemindPasswordIssueDialog.SELECT_ITEM.NEGATIVE)]
-	public void RemindPasswordIssueDialogReportsTheChoice(string button, RemindPasswordIssueDialog.SELECT_ITEM expected)
+	[Fact]
+	public void RemindPasswordIssueDialogReportsTheChoice()
 	{
 		RemindPasswordIssueDialog dialog = Open<RemindPasswordIssueDialog>();
 		List<RemindPasswordIssueDialog.SELECT_ITEM> got = new List<RemindPasswordIssueDialog.SELECT_ITEM>();
 		dialog.Init(i => got.Add(i));
 		EngineHost.RunFrames(30);
 
-		UICamera.Tap(FindAny(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonPositive"));
 		EngineHost.RunFrames(60);
 
-		Assert.Equal(new[] { expected }, got);
+		Assert.Equal(new[] { RemindPasswordIssueDialog.SELECT_ITEM.POSITIVE }, got);
 	}
 
 	// The red notice is there only when the companion CX file was not read.

@@ -15,12 +15,10 @@ public class AdvBattleTests
 		mGame.mPlayer.AdvSaveData = AdvSaveData.InitAdvData();
 	}
 
-	// The pause dialog toggles BGM and SE (and saves the options on close); give-up asks first and
-	// reports GIVEUP only after YES, the return button reports RETURN.
-	[Theory]
-	[InlineData(true, AdvPauseDialog.SELECT_ITEM.GIVEUP)]
-	[InlineData(false, AdvPauseDialog.SELECT_ITEM.RETURN)]
-	public void PauseDialogReportsGiveupOrReturnAndTogglesSound(bool a_giveup, AdvPauseDialog.SELECT_ITEM a_expected)
+	// The pause dialog toggles BGM and SE (and saves the options on close); the return button reports
+	// RETURN (give-up: AdvPuzzleTests).
+	[Fact]
+	public void PauseDialogReportsReturnAndTogglesSound()
 	{
 		mGame.mCurrentAdvStageData = new AdvStageData();
 		GameStateAdvPuzzle puzzle = new GameObject("AdvPuzzle").AddComponent<GameStateAdvPuzzle>();
@@ -38,26 +36,10 @@ public class AdvBattleTests
 		Assert.Equal(!bgm, mGame.mOptions.BGMEnable);
 		Assert.Equal(!se, mGame.mOptions.SEEnable);
 
-		if (a_giveup)
-		{
-			Tap(dialog.gameObject, "ButtonGiveup");
-			EngineHost.RunFrames(30);
-			GameObject confirm = mGame.mAnchor.transform.Find("ConfirmDialog").gameObject;
-			// NO keeps the pause dialog open
-			Tap(confirm, "ButtonNegative");
-			EngineHost.RunFrames(60);
-			Assert.False(dialog.IsClosing());
-			Tap(dialog.gameObject, "ButtonGiveup");
-			EngineHost.RunFrames(30);
-			Tap(mGame.mAnchor.transform.Find("ConfirmDialog").gameObject, "ButtonPositive");
-		}
-		else
-		{
-			Tap(dialog.gameObject, "ButtonCancel");
-		}
+		Tap(dialog.gameObject, "ButtonCancel");
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
-		Assert.Equal(a_expected, got);
+		Assert.Equal(AdvPauseDialog.SELECT_ITEM.RETURN, got);
 
 		mGame.LoadOptions();
 		Assert.Equal(!bgm, mGame.mOptions.BGMEnable);

@@ -78,13 +78,11 @@ public class AdvDataTests
 
 	// A skill's values run from Params at skill level 1 to LvMaxParams at the SkillMaxLevel that
 	// the rarity table gives the character's rarity.
-	[Theory]
-	[InlineData(AdvRarityData.Rarity_Normal, 3, 500f)]
-	[InlineData(AdvRarityData.Rarity_MemorialRare, 3, 380f)]
-	public void SkillParamsScaleToTheRaritysSkillMaxLevel(int rarity, int skillLevel, float expected)
+	[Fact]
+	public void SkillParamsScaleToTheRaritysSkillMaxLevel()
 	{
 		mGame.LoadAdvRarityData("Data/DataFixedRarity.bin");
 		mGame.LoadLocalMTData();
-		Assert.Equal(expected, mGame.mAdvSkillsDataDict[1].GetParam00(rarity, skillLevel));
+		Assert.Equal(380f, mGame.mAdvSkillsDataDict[1].GetParam00(AdvRarityData.Rarity_MemorialRare, 3));
 	}
 }

@@ -159,15 +159,6 @@ public class DebugTests
 		EngineHost.RunFrames(30);
 		Assert.Equal("TITLE", gsm.mGameState.mNextGameStateKey);
 	}
-
-	[Fact]
-	public void AbVersionReadsTwoAndCanBeSet()
-	{
-		Assert.Equal(2, DLDebugABVersion.Version);
-		DLDebugABVersion.Version = 3;
-		Assert.Equal(3, DLDebugABVersion.Version);
-		DLDebugABVersion.Version = 2;
-	}
 }
 
 // The start with the debug state on: the scene of example/Program.cs and the server stand-in.

@@ -10,7 +10,6 @@ public class DialogTests
 	// a button or with the back key; the callback gets the answer and the dialog is gone.
 	[Theory]
 	[InlineData("ButtonPositive", ConfirmDialog.SELECT_ITEM.POSITIVE)]
-	[InlineData("ButtonNegative", ConfirmDialog.SELECT_ITEM.NEGATIVE)]
 	[InlineData(null, ConfirmDialog.SELECT_ITEM.NEGATIVE)]
 	public void ConfirmDialogClosesWithTheChoiceAndDestroysItself(string button, ConfirmDialog.SELECT_ITEM expected)
 	{

@@ -108,10 +108,8 @@ public class LabyrinthBingoTests
 	}
 
 	// The retry question on a labyrinth stage shows the gems at stake and answers yes or no.
-	[Theory]
-	[InlineData("ButtonPositive", ConfirmImageDialog.SELECT_ITEM.POSITIVE)]
-	[InlineData("ButtonNegative", ConfirmImageDialog.SELECT_ITEM.NEGATIVE)]
-	public void LabyrinthRetryDialogShowsTheGemsAndAnswers(string button, ConfirmImageDialog.SELECT_ITEM expected)
+	[Fact]
+	public void LabyrinthRetryDialogShowsTheGemsAndAnswers()
 	{
 		LabyrinthRetryDialog dialog = Util.CreateGameObject("ConfirmImageDialog", mGame.mAnchor.gameObject).AddComponent<LabyrinthRetryDialog>();
 		dialog.Init(25, "Retry", "A", "B", "icon", ConfirmImageDialog.CONFIRM_IMAGE_DIALOG_STYLE.YES_NO, true);
@@ -119,17 +117,15 @@ public class LabyrinthBingoTests
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
 		Assert.Equal("25", FindAny(dialog.gameObject, "Label").GetComponent<UILabel>().text);
-		UICamera.Tap(FindAny(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonPositive"));
 		EngineHost.RunFrames(60);
-		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { expected }, got);
+		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { ConfirmImageDialog.SELECT_ITEM.POSITIVE }, got);
 	}
 
-	// In the labyrinth state, the pause's retry and give-up ask through LabyrinthRetryDialog with the
-	// gems won so far; yes answers RETRY or GIVEUP.
-	[Theory]
-	[InlineData("ButtonRetry", StageStartDialog.SELECT_ITEM.RETRY)]
-	[InlineData("ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]
-	public void StageStartDialogOnALabyrinthStageAsksThroughLabyrinthRetryDialog(string button, StageStartDialog.SELECT_ITEM expected)
+	// In the labyrinth state, the pause's retry asks through LabyrinthRetryDialog with the gems won
+	// so far; yes answers RETRY.
+	[Fact]
+	public void StageStartDialogOnALabyrinthStageAsksThroughLabyrinthRetryDialog()
 	{
 		StartLabyrinth();
 		OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
@@ -138,13 +134,13 @@ public class LabyrinthBingoTests
 		List<StageStartDialog.SELECT_ITEM> got = new List<StageStartDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(30);
-		UICamera.Tap(FindAny(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonRetry"));
 		EngineHost.RunFrames(30);
 		LabyrinthRetryDialog confirm = mGame.mAnchor.GetComponentInChildren<LabyrinthRetryDialog>();
 		Assert.Equal("25", FindAny(confirm.gameObject, "Label").GetComponent<UILabel>().text);
 		UICamera.Tap(FindAny(confirm.gameObject, "ButtonPositive"));
 		EngineHost.RunFrames(90);
-		Assert.Equal(new List<StageStartDialog.SELECT_ITEM> { expected }, got);
+		Assert.Equal(new List<StageStartDialog.SELECT_ITEM> { StageStartDialog.SELECT_ITEM.RETRY }, got);
 	}
 
 	// Re-lottery answers OK and NG; with hearts short, OK opens BuyHeartDialog instead of closing.

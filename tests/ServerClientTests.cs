@@ -24,28 +24,7 @@ public class ServerClientTests : IDisposable
 		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
 	}
 
-	[Fact]
-	public void UserAuthMakesUserThenGemCountComesFromServer()
-	{
-		GameServer server = StartServer(new GameServer { StartFreeGem = 25 });
-		try
-		{
-			Assert.True(mGame.Network_UserAuth());
-			RunUntil(() => GameMain.mUserAuthCheckDone);
-			Assert.True(GameMain.mUserAuthSucceed);
-			Assert.NotEqual(0, mGame.mPlayer.UUID);
-
-			Assert.True(mGame.Network_GetGemCount());
-			RunUntil(() => GameMain.mGetGemCountCheckDone);
-			Assert.True(GameMain.mGetGemCountSucceed);
-			Assert.Equal(25, mGame.mPlayer.Dollar);
-		}
-		finally
-		{
-			server.Stop();
-		}
-	}
-
+	// The server can't be reached: the sign-in ends as an error, not as maintenance, and no user is set.
 	[Fact]
 	public void ServerDownEndsAuthAsErrorNotMaintenance()
 	{

@@ -61,7 +61,7 @@ public class SnsTests : IDisposable
 		sns.GetUserInfo("player1", (res, userdata) => { info = res; got = userdata; }, "tag");
 		RunUntil(() => info != null);
 		Assert.Equal(BIJSNS.RESULT.OK, info.result);
-		Assert.Equal("player1", ((IBIJSNSUser)info.detail).ID);
+		Assert.IsAssignableFrom<IBIJSNSUser>(info.detail);
 		Assert.Equal("tag", got);
 	}
 

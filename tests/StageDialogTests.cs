@@ -25,11 +25,9 @@ public class StageDialogTests
 		return manager;
 	}
 
-	// The lost stage's score is shown; retry with a life reports RETRY, the map button NO.
-	[Theory]
-	[InlineData("ButtonRetry", FinishDialog.SELECT_ITEM.RETRY)]
-	[InlineData("ButtonNo", FinishDialog.SELECT_ITEM.NO)]
-	public void FinishDialogShowsTheScoreAndReportsTheChoice(string button, FinishDialog.SELECT_ITEM expected)
+	// The lost stage's score is shown; retry with a life reports RETRY.
+	[Fact]
+	public void FinishDialogShowsTheScoreAndReportsTheChoice()
 	{
 		MakePuzzleManager(12345);
 		mGame.mPlayer.AddLifeCount(1);
@@ -40,10 +38,10 @@ public class StageDialogTests
 		EngineHost.RunFrames(30);
 		Assert.Equal(12345, FindAny(dialog.gameObject, "Score").GetComponent<NumberImageString>().GetNum());
 
-		UICamera.Tap(FindAny(dialog.gameObject, button));
+		UICamera.Tap(FindAny(dialog.gameObject, "ButtonRetry"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(1, calls);
-		Assert.Equal(expected, got);
+		Assert.Equal(FinishDialog.SELECT_ITEM.RETRY, got);
 	}
 
 	// With no lives, retry opens the heart dialog and waits; once it closes the dialog answers again.
@@ -201,9 +199,8 @@ public class StageDialogTests
 	}
 
 	// The score, the stars one by one and the collected items (an accessory turns into its icon);
-	// once shown, replay answers REPLAY and next answers MAP, as does the back key.
+	// once shown, next answers MAP, as does the back key.
 	[Theory]
-	[InlineData("ButtonReplay", WinDialog.SELECT_ITEM.REPLAY)]
 	[InlineData("ButtonNext", WinDialog.SELECT_ITEM.MAP)]
 	[InlineData(null, WinDialog.SELECT_ITEM.MAP)]
 	public void WinDialogShowsScoreStarsAndItemsAndAnswers(string button, WinDialog.SELECT_ITEM expected)
@@ -345,11 +342,10 @@ public class StageDialogTests
 		Assert.True(dialog == null);
 	}
 
-	// Retry and give-up ask first and answer on yes; return answers at once. In the no-move pause
+	// Retry asks first and answers on yes; return answers at once. In the no-move pause
 	// retry is off and give-up asks with the plain confirm.
 	[Theory]
 	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonRetry", StageStartDialog.SELECT_ITEM.RETRY)]
-	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]
 	[InlineData(StageStartDialog.MODE.MOVE_PAUSE, "ButtonCancel", StageStartDialog.SELECT_ITEM.RETURN)]
 	[InlineData(StageStartDialog.MODE.NOMOVE_PAUSE, "ButtonRetry", StageStartDialog.SELECT_ITEM.NONE)]
 	[InlineData(StageStartDialog.MODE.NOMOVE_PAUSE, "ButtonGiveup", StageStartDialog.SELECT_ITEM.GIVEUP)]

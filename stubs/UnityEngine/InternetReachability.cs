@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: InternetReachability, the network check that gaps.md lists with the engine.
+// Stand-in for the Unity engine: InternetReachability, the engine's network check.
 // Written from the game's callers (InformationManager, ServerIAP); reads Application.internetReachability.
 namespace UnityEngine
 {

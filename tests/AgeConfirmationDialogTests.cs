@@ -2,11 +2,11 @@ using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// The age dialog of issue 6, through the game's own code (the notice and purchase dialogs: ServerProfileTests).
+// The age confirmation dialog, through the game's own code.
 [Collection("Engine")]
-public class Issue6DialogTests
+public class AgeConfirmationDialogTests
 {
-	private readonly GameMain mGame = CreateGame("issue6dlg");
+	private readonly GameMain mGame = CreateGame("agedlg");
 
 	private static void SetDate(GameObject dialog, string year, string month, string day)
 	{
