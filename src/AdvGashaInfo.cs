@@ -24,6 +24,7 @@ public class AdvGashaInfo
 	public string category { get; set; }	// "tutorial" はチュートリアルのガシャ
 	public long starttime { get; set; }
 	public long endtime { get; set; }
+	public int price { get; set; }		// 1回引くジェムの数
 	public Manifest manifest { get; set; }
 
 	public AdvGashaInfo()

@@ -37,6 +37,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public static bool mAdvGetGashaInfoCheckDone = false;
 	public static bool mAdvGetGashaInfoSucceed = false;
 	public static Server.ErrorCode mAdvGetGashaInfoErrorCode = Server.ErrorCode.SUCCESS;
+	public static bool mAdvGashaCheckDone = false;
+	public static bool mAdvGashaSucceed = false;
 	public static bool mAdvGetRewardInfoCheckDone = false;
 	public static bool mAdvGetRewardInfoSucceed = false;
 	public static Server.ErrorCode mAdvGetRewardInfoErrorCode = Server.ErrorCode.SUCCESS;
@@ -59,6 +61,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	public System.DateTime LastAdvGetMail = DateTimeUtil.UnitLocalTimeEpoch;
 	// ガシャの情報(ガシャの id で引く)
 	public Dictionary<int, AdvGashaInfo> mAdvGashaInfoDict = new Dictionary<int, AdvGashaInfo>();
+	// ガシャで出たキャラクター(ID、Network_AdvGasha の答え)
+	public List<int> mAdvGashaResult = new List<int>();
 	// イベントのポイント(イベントの id で引く)
 	public Dictionary<int, int> mAdvEventPointDict = new Dictionary<int, int>();
 	// 受け取り確認待ちの応援と贈り物
@@ -186,6 +190,29 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 				mAdvGetGashaInfoSucceed = a_succeed;
 				mAdvGetGashaInfoErrorCode = a_code;
 				mAdvGetGashaInfoCheckDone = true;
+			});
+	}
+
+	// ガシャ a_id を引く。サーバーがジェムを引いてキャラクターを選び(mAdvGashaResult)、残りのジェムを所持数にする
+	public bool Network_AdvGasha(int a_id)
+	{
+		mAdvGashaCheckDone = false;
+		mAdvGashaSucceed = false;
+		return NetworkRequest(Server.EventType.ADV_GASHA, "adv/gasha/play", NetworkParam("gasha_id", a_id),
+			delegate(string a_json)
+			{
+				MCCheckResponse res = ParseResponse<MCCheckResponse>(a_json);
+				ApplyGem(res.mc, res.sc);
+				mAdvGashaResult.Clear();
+				foreach (object o in ParseResponseList(a_json, "characters"))
+				{
+					mAdvGashaResult.Add(System.Convert.ToInt32(o));
+				}
+			},
+			delegate(bool a_succeed, Server.ErrorCode a_code)
+			{
+				mAdvGashaSucceed = a_succeed;
+				mAdvGashaCheckDone = true;
 			});
 	}
 

@@ -69,6 +69,15 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		mOptions = Options.CreateForNewPlayer();
 	}
 
+	// GameStateManager があとから付いた時(Awake の後、最初のフレームの前)
+	private void Start()
+	{
+		if (mGameStateManager == null)
+		{
+			mGameStateManager = GetComponent<GameStateManager>();
+		}
+	}
+
 	private void Update()
 	{
 		mBackKeyTrg = Input.GetKeyDown(KeyCode.Escape);
@@ -500,6 +509,11 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 					data.mGachaTicket_PremiumAuxiliary = r.ReadInt();
 					data.mChargeExp = r.ReadInt();
 					data.mSkillLvUpItemNum = r.ReadInt();
+					// キャラクターはキャラクターの表で作る(起動では表より先にここを読むので、まだなら読む)
+					if (mAdvCharactersDataDict.Count == 0)
+					{
+						LoadLocalMTData();
+					}
 					int num = r.ReadInt();
 					for (int i = 0; i < num; i++)
 					{

@@ -91,7 +91,9 @@ public partial class GameStateAdvMenuParent : GameState
 			}
 			break;
 		case STATE.GACHA_MENU_INIT:
-			if (InitSubGameState(MODE.GACHA_MENU))
+			// 通信の後に取るガシャのバナーも待つ(バナーの無いメニューは空になる)
+			mDialogReturnState = STATE.GACHA_MENU_INIT;
+			if (mGetGashaBannerComplete && InitSubGameState(MODE.GACHA_MENU))
 			{
 				mState.Change(STATE.GACHA_MENU_FADE_WAIT);
 			}

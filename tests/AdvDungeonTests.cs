@@ -1,11 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
 using static TestScene;
 
-// The adventure menu's dungeon select and gacha menu (SubGameStateAdvDungeon, SubGameStateAdvGachaMenu)
+// The adventure menu's dungeon select (SubGameStateAdvDungeon)
 // through GameStateAdvMenuParent in the start's scene, against the server stand-in on loopback.
 [Collection("Engine")]
 public class AdvDungeonTests : IDisposable
@@ -27,40 +26,6 @@ public class AdvDungeonTests : IDisposable
 		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)mManager.mGameState;
 		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
 		return menu;
-	}
-
-	// The bottom bar's gacha button opens the gacha menu; picking a banner there ends the menu with
-	// GOTO_GASHA and the parent goes on to the chosen gacha (mGashaIndex).
-	[Fact]
-	public void GachaMenuBannerEndsWithGotoGasha()
-	{
-		GameStateAdvMenuParent menu = StartMenu();
-		GameMain game = GameMain.Instance;
-		// the server offers one gacha (its banner download is the link-banner manager's part)
-		Dictionary<string, object> manifest = new Dictionary<string, object>();
-		manifest["sort"] = 5;
-		manifest["cpid"] = 0;
-		Dictionary<string, object> gasha = new Dictionary<string, object>();
-		gasha["id"] = 7;
-		gasha["category"] = "normal";
-		gasha["manifest"] = manifest;
-		mServer.Gasha.Add(gasha);
-		UICamera.Tap(GameObject.Find("GasyaButton"));
-		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MENU_MAIN);
-		SubGameStateAdvGachaMenu sub = GameObject.Find("SubGameStateAdvGachaMenu").GetComponent<SubGameStateAdvGachaMenu>();
-
-		Assert.True(game.mAdvGashaInfoDict.ContainsKey(7));
-		menu.mGashaImageInfoDir = new Dictionary<int, GameStateAdvMenuParent.GashaImageInfo>();
-		menu.mGashaImageInfoDir[7] = new GameStateAdvMenuParent.GashaImageInfo(7);
-		menu.mGashaImageInfoDir[7].mBanner = new Texture2D(600, 200);
-		sub.CreateGashaMenuButton(sub.mRoot, 10);
-		EngineHost.RunFrames(2);
-
-		UICamera.Tap(GameObject.Find("MenuButton7"));
-		EngineHost.RunFrame();
-		Assert.Equal(SubGameStateAdvGachaMenu.RESULT.GOTO_GASHA, sub.mResult);
-		Assert.Equal(7, menu.mGashaIndex);
-		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MAIN);
 	}
 
 	// the GO button of the listed dungeon named a_name (null if it is not listed)
@@ -151,25 +116,5 @@ public class AdvDungeonTests : IDisposable
 		UICamera.Tap(GameObject.Find("PlayButton"));
 		RunUntil(() => GameObject.Find("RewardGetDialog") != null);
 		Assert.Equal(0, game.mAfterEventPointDict[1]);
-	}
-
-	// AdvGachaResultDialog, made through its Make with the drawn characters, shows an icon for each
-	// and a NEW mark on those drawn for the first time.
-	[Fact]
-	public void GachaResultDialogListsDrawnCharactersWithNewMarks()
-	{
-		GameStateAdvMenuParent menu = StartMenu();
-		GameMain game = GameMain.Instance;
-		List<AdvCharacter> drawn = new List<AdvCharacter>();
-		drawn.Add(new AdvCharacter(game.mAdvCharactersDataDict[1], AdvBelong.BELONG.ME));
-		drawn.Add(new AdvCharacter(game.mAdvCharactersDataDict[2], AdvBelong.BELONG.ME));
-		List<SubGameStateAdvGacha.ResultInfo> infos = new List<SubGameStateAdvGacha.ResultInfo>();
-		infos.Add(new SubGameStateAdvGacha.ResultInfo { newflag = true });
-		infos.Add(new SubGameStateAdvGacha.ResultInfo { newflag = false });
-
-		AdvGachaResultDialog.Make(menu.mRoot, "GachaResultDialog", drawn, infos, Vector3.zero, 50);
-		RunUntil(() => GameObject.Find("Icon1") != null);
-		Assert.NotNull(GameObject.Find("Icon0").transform.Find("NEW"));
-		Assert.Null(GameObject.Find("Icon1").transform.Find("NEW"));
 	}
 }

@@ -9,7 +9,8 @@ using static TestScene;
 public class AdvPuzzleTests : IDisposable
 {
 	private readonly string mDir = NewFolder("advpuzzle");
-	private readonly GameServer mServer = StartServer(new GameServer());
+	// a new player's gems pay for one draw of the gacha (50 gems)
+	private readonly GameServer mServer = StartServer(new GameServer { StartFreeGem = 50 });
 	private GameStateManager mManager;
 
 	public void Dispose()
@@ -165,27 +166,24 @@ public class AdvPuzzleTests : IDisposable
 		Assert.True(game.mAdvStageDataDict[60002].SaveData.mClear);
 	}
 
-	// Stage 101: moves crush tiles, the character's charge goes into attacks on the enemies, they
-	// attack back, the first wave's win brings the boss wave and its win clears the stage: saved
+	// Stage 101, with a second character drawn from the gacha and put into the party on the team
+	// screen: moves crush tiles, the characters' charge goes into attacks on the enemies, the first
+	// wave's win brings the boss wave and its win clears the stage: saved
 	// (cleared, a win) and rewarded (the first-clear reward), the clear dialog's Next back at the menu.
 	[Fact]
 	public void Stage101IsWonWaveByWaveSavedRewardedAndBackAtTheMenu()
 	{
 		mManager = StartAdvMenu(mDir);
+		AdvGachaTeamTests.DrawIntoParty(Menu());
+		UICamera.Tap(GameObject.Find("HomeButton"));
 		GameStateAdvPuzzle puzzle = Play(101);
 		GameMain game = GameMain.Instance;
 		AdvCharacterManager chara = puzzle.mCharacterManager;
+		Assert.Equal(2, chara.mCharArray[1].character.Data.ID);
 		Assert.Equal(2, puzzle.mEnemyManager.GetCanTargetedEnemyInstances().Count);
 
-		// a move crushing red tiles charges the (red) character, whose attack fells the first enemy;
-		// the other one attacks back
-		AdvEnemyInstance first = puzzle.mEnemyManager.mEnemyArray[0];
-		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => chara.mCharArray[2].character.turnChargeCount >= 3);
-		RunUntil(() => InMain(puzzle));
-		Assert.True(first.CheckDead());
-		Assert.Equal(0, game.mCurrentWaveIndex);
-		Assert.True(chara.GetTotalHP() < chara.GetTotalMaxHP());
-
+		// moves crushing red tiles charge the characters, whose attacks fell the first wave's enemies
+		// (with two characters they may fall before attacking back: the lost stage shows the attacks)
 		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => game.mCurrentWaveIndex == 1);
 		Assert.Equal(AdvWaveData.WAVEKIND.BOSS, game.CurrentWaveData.WaveKind);
 		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => GameObject.Find("AdvClearTrophysDialog") != null);

@@ -171,6 +171,16 @@ public static class TestScene
 		UICamera.Tap(Find(a_parent, a_name));
 	}
 
+	// a finger pressed on a_from, moved and lifted over a_to: what NGUI sends the two objects
+	public static void Drag(GameObject a_from, GameObject a_to)
+	{
+		UICamera.Notify(a_from, "OnPress", true);
+		Vector3 d = a_to.transform.localPosition - a_from.transform.localPosition;
+		UICamera.Notify(a_from, "OnDrag", new Vector2(d.x, d.y));
+		UICamera.Notify(a_to, "OnDrop", a_from);
+		UICamera.Notify(a_from, "OnPress", false);
+	}
+
 	// a finger on the screen: the mouse goes down and up
 	public static void TapScreen()
 	{

@@ -2,7 +2,7 @@
 // game's client (Server, ServerCram, ServerIAP, the GameMain Network_* calls) makes, from the
 // request's own data, its users' state and what it is given to offer, so that the code runs. It is
 // not the real server. What it offers (notices, adventure settings, gem packs and shop sales on sale,
-// campaigns, other players) comes from the plain data file GameServerData.json beside it; the users'
+// campaigns, gachas, other players) comes from the plain data file GameServerData.json beside it; the users'
 // state lives in memory and, when SaveFile is set, in that file between runs.
 // Billing answers unpaid: a gem purchase with real money is never verified.
 using System;
@@ -54,9 +54,8 @@ public class GameServer
 	public bool MaintenanceMode;
 	public bool ServiceFinished;
 	public int StartFreeGem = 0;
-	// the adventure menu's answers: the day's login bonus (none when empty) and the gachas on sale
+	// the adventure menu's answers: the day's login bonus (none when empty)
 	public List<Dictionary<string, object>> LoginBonus = new List<Dictionary<string, object>>();
-	public List<Dictionary<string, object>> Gasha = new List<Dictionary<string, object>>();
 
 	// the users' state is kept in this file between runs (none when null)
 	public string SaveFile;
@@ -68,6 +67,7 @@ public class GameServer
 	private static readonly JsonSerializerOptions SAVE_OPTIONS = new JsonSerializerOptions { IncludeFields = true };
 	private readonly object mLock = new object();
 	private int mNextUUID = 100001;
+	private readonly Random mRandom = new Random();
 	private HttpListener mListener;
 	private Thread mThread;
 
@@ -160,6 +160,14 @@ public class GameServer
 					Write(ctx, "text/html", Str(n, "Text"));
 					return;
 				}
+			}
+			// the banners it links are blank images
+			if (path.StartsWith("banner/") && path.EndsWith(".png"))
+			{
+				byte[] png = new UnityEngine.Texture2D(600, 200).EncodeToPNG();
+				ctx.Response.ContentType = "image/png";
+				ctx.Response.OutputStream.Write(png, 0, png.Length);
+				return;
 			}
 			ctx.Response.StatusCode = 404;
 			return;
@@ -266,17 +274,13 @@ public class GameServer
 			return ans;
 		case "item/buy":
 			{
-				// the price comes with the request; free gems are used first
-				int price = Int(req, "price");
-				if (price < 0 || user.PaidGem + user.FreeGem < price)
+				// the price comes with the request
+				if (!Spend(user, Int(req, "price")))
 				{
 					ans["code"] = CODE_ERROR;
 				}
 				else
 				{
-					int free = Math.Min(price, user.FreeGem);
-					user.FreeGem -= free;
-					user.PaidGem -= price - free;
 					user.Items.Add(Int(req, "itemid"));
 				}
 				ans["mc"] = user.PaidGem;
@@ -352,8 +356,26 @@ public class GameServer
 			}
 			return ans;
 		case "adv/gasha/info":
-			ans["gasha"] = Gasha;
+			// the data file's gachas, their banners on this server
+			ans["gasha"] = JsonDocument.Parse(mData.GetProperty("Gasha").GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement;
 			return ans;
+		case "adv/gasha/play":
+			{
+				// one of the gacha's characters for its price in gems; an unknown gacha gives nothing
+				JsonElement g = List(mData, "Gasha").Find(e => Int(e, "id") == Int(req, "gasha_id"));
+				List<int> pool = Ints(g, "Characters");
+				if (pool.Count == 0 || !Spend(user, Int(g, "price")))
+				{
+					ans["code"] = CODE_ERROR;
+				}
+				else
+				{
+					ans["characters"] = new List<int> { pool[mRandom.Next(pool.Count)] };
+				}
+				ans["mc"] = user.PaidGem;
+				ans["sc"] = user.FreeGem;
+				return ans;
+			}
 		case "adv/reward/info":
 			{
 				List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
@@ -525,6 +547,19 @@ public class GameServer
 		user.Friends.AddRange(mPlayers.Keys);
 		Users[user.UUID] = user;
 		return user;
+	}
+
+	// takes a_price gems, free ones first; false (nothing taken) when the user has too few
+	private static bool Spend(User user, int a_price)
+	{
+		if (a_price < 0 || user.PaidGem + user.FreeGem < a_price)
+		{
+			return false;
+		}
+		int free = Math.Min(a_price, user.FreeGem);
+		user.FreeGem -= free;
+		user.PaidGem -= a_price - free;
+		return true;
 	}
 
 	// a data file's entry as sent, with StartTime and EndTime from its "Days" after a_start (0 days: no end)
