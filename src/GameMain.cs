@@ -509,6 +509,11 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 					data.mGachaTicket_PremiumAuxiliary = r.ReadInt();
 					data.mChargeExp = r.ReadInt();
 					data.mSkillLvUpItemNum = r.ReadInt();
+					// キャラクターはキャラクターの表で作る(起動では表より先にここを読むので、まだなら読む)
+					if (mAdvCharactersDataDict.Count == 0)
+					{
+						LoadLocalMTData();
+					}
 					int num = r.ReadInt();
 					for (int i = 0; i < num; i++)
 					{
