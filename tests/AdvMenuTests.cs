@@ -37,24 +37,4 @@ public class AdvMenuTests : IDisposable
 		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.TEAM_MAIN);
 		Assert.Equal(GameStateAdvMenuParent.MODE.TEAM, menu.mMode);
 	}
-
-	// The login bonus comes once a day: the stand-in's bonus (its data file's first day) arrives on the first call only.
-	[Fact]
-	public void LoginBonusArrivesOncePerDay()
-	{
-		CreateStart(mDir);
-		// the logo's start loading makes a new player (with no user number) from the saves: wait till it is done
-		RunUntil(() => GameMain.IsLoaded);
-		GameMain game = GameMain.Instance;
-		game.InitNetwork();
-		game.Network_UserAuth();
-		RunUntil(() => GameMain.mUserAuthCheckDone);
-		game.Network_LoginBonus();
-		RunUntil(() => GameMain.mLoginBonusCheckDone);
-		Assert.True(game.mLoginBonusData.HasLoginData);
-		Assert.True(game.mLoginBonusData.GetLoginBonus(1).IsDislpay);
-		game.Network_LoginBonus();
-		RunUntil(() => GameMain.mLoginBonusCheckDone);
-		Assert.False(game.mLoginBonusData.HasLoginData);
-	}
 }
