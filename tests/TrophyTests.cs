@@ -19,7 +19,7 @@ public class TrophyTests : IDisposable
 	}
 
 	// The adventure menu's home, then its trophy button's message (no first-commit screen holds the
-	// button). Nothing gives trophies yet (the accessory grant is another issue's), so the count is set.
+	// button). The count is set as a trophy accessory grant would leave it.
 	private void OpenTrophy(int a_trophy)
 	{
 		mManager = StartAdvMenu(mDir);
