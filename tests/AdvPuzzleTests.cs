@@ -154,7 +154,8 @@ public class AdvPuzzleTests : IDisposable
 		UICamera.Tap(GameObject.Find("SkillGoButton"));
 		RunUntil(() => game.mTutorialManager.IsInitialAdvTutorialCompleted());
 		RunUntil(() => puzzle.mState.GetStatus() != GameStateAdvPuzzle.STATE.SKILL_WAIT);
-		Assert.True(enemy.enemy.currentHp < hp - 100f);
+		// the skill takes over 100 HP, or all of it where the first move's cascades left less
+		Assert.True(enemy.enemy.currentHp < hp - 100f || enemy.enemy.currentHp == 0f);
 		Assert.False(chara.character.CheckSkillCharge());
 
 		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => GameObject.Find("AdvClearTrophysDialog") != null);
