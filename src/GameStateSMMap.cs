@@ -1,9 +1,17 @@
+using System.Collections;
+
 //------------------------------------------------------------------------------
 /**
 	@file	GameStateSMMap.cs
-	@brief	マップ画面。画面の中身はまだなく、GameStateSMMapBase のとおり読み込みを終えるだけ
+	@brief	マップ画面。画面の中身はまだなく、マップの親を作って読み込みを終えるだけ(イベントのページは読まない)
 */
 //------------------------------------------------------------------------------
 public class GameStateSMMap : GameStateSMMapBase
 {
+	public override IEnumerator LoadGameState()
+	{
+		yield return StartCoroutine(LoadCommonResources());
+		MapPageRoot = Util.CreateGameObject("MapPageRoot", mRoot);
+		LoadGameStateFinished();
+	}
 }

@@ -29,6 +29,8 @@ public class GameStateSMMapBase : GameState
 	protected PlayerEventData mEventData;
 	/**	イベントのコックピット(ラリー・ラリー2・スターの画面。無ければ null)	*/
 	protected EventMapCockpit mEventCockpit;
+	// イベントに入る前のマップのシリーズ(パズルから戻っても残し、イベントを出る時に戻す)
+	private static Def.SERIES mMapSeries = Def.SERIES.SM_FIRST;
 
 	/**	今のイベント	*/
 	public int CurrentEventID
@@ -74,6 +76,10 @@ public class GameStateSMMapBase : GameState
 			mEventData = new PlayerEventData();
 			mEventData.NewCreate(CurrentEventID, (short)mEventPageData.MapDataList.Count, mEventPageData.EventSetting.EventType);
 			player.Data.SetMapData(CurrentEventID, mEventData);
+		}
+		if (!Def.IsEventSeries(player.Data.CurrentSeries))
+		{
+			mMapSeries = player.Data.CurrentSeries;
 		}
 		player.Data.CurrentSeries = Def.SERIES.SM_EV;
 	}
@@ -216,6 +222,11 @@ public class GameStateSMMapBase : GameState
 		player.StageUnlockList.Clear();
 		player.LineUnlockList.Clear();
 		page.UnlockNewStage(a_playable, a_cleared, a_cleared);
+		if (page is SMEventStarPage)
+		{
+			// スターのページは開くラインを並べないので、ページのラインの開け方で並べる
+			page.UnlockNextLine(a_cleared);
+		}
 		foreach (int stage in player.StageUnlockList)
 		{
 			MapStageButton button = page.GetStageButton(stage);
@@ -247,9 +258,11 @@ public class GameStateSMMapBase : GameState
 	{
 	}
 
-	/**	コックピットの戻るボタン: マップの画面へ	*/
+	/**	コックピットの戻るボタン: イベントを出て(イベントの画面の印を消し、シリーズをマップのものに戻す)マップの画面へ	*/
 	public void OnEventExit()
 	{
+		mGame.mEventMode = false;
+		mGame.mPlayer.Data.CurrentSeries = mMapSeries;
 		GetComponentInParent<GameStateManager>().SetNextGameState(GameStateManager.GAME_STATE.MAP);
 	}
 

@@ -167,6 +167,31 @@ public partial class EventMapTests
 		Assert.Null(state.Page.GetEventRoadBlock(300));
 	}
 
+	// スターのロードブロックをジェムで開ける: ステージ 3 とそこへのラインが開いて保存され、入り直してもラインは開いた絵
+	[Fact]
+	public void StarRoadBlock_WithGemsOpensTheNextStageAndItsLine()
+	{
+		GameStateEventStar state = StartEventState<GameStateEventStar>(3, GameStateManager.GAME_STATE.EVENT_STAR, (GameMain a_game) =>
+		{
+			ClearedStages(3, Def.EVENT_TYPE.SM_STAR, 2)(a_game);
+			a_game.InitNetwork();
+		}, 30);
+		GameMain game = GameMain.Instance;
+		MapRoadBlock block = Find(state.MapPageRoot, "RB5").GetComponent<MapRoadBlock>();
+		RoadBlockDialog dialog = TapRoadBlock(block);
+		Tap(dialog.gameObject, "SDUnlock");
+		GemUseConfirmDialog confirm = null;
+		RunUntil(() => (confirm = game.mAnchor.GetComponentInChildren<GemUseConfirmDialog>()) != null && !confirm.GetBusy());
+		Tap(confirm.gameObject, "ButtonPositive");
+		RunUntil(() => block.IsUnlocked);
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, game.mPlayer.GetStageStatus(Def.SERIES.SM_EV, 3, 0, 300));
+		Assert.Equal(Player.STAGE_STATUS.UNLOCK, game.mPlayer.GetLineStatus(3, 0, 300));
+
+		state = EnterEventState<GameStateEventStar>(GameStateManager.GAME_STATE.EVENT_STAR);
+		Assert.Equal("MAP_EV3_LINE_UNLOCK_IDLE", state.Page.GetLine(300).CurrentAnimeKey);
+		Assert.Equal("MAP_EV3_LINE_LOCK_IDLE", state.Page.GetLine(400).CurrentAnimeKey);
+	}
+
 	// クリアしたステージから次のステージとラインを開く。ロードブロックの先はそのアクセサリを持つまで開かない
 	[Fact]
 	public void RallyPage_ClearedStageOpensNextStagesAndLines()
@@ -191,6 +216,26 @@ public partial class EventMapTests
 		page.UnlockNewStage(300, 200, 200);
 		Assert.Equal(Player.STAGE_STATUS.UNLOCK, player.GetStageStatus(Def.SERIES.SM_EV, 1, 0, 300));
 		Assert.Equal(new int[] { 300 }, player.LineUnlockList);
+	}
+
+	// ラリーのコックピットの戻る: イベントを出て(イベントの印を消し、シリーズはマップのもの)マップの画面はイベントを作らない。
+	// 後でラリーに入ると、また描く
+	[Fact]
+	public void EventCockpit_ExitLeavesTheEventAndALaterEntryDrawsItAgain()
+	{
+		StartEventState<GameStateEventRally>(1, GameStateManager.GAME_STATE.EVENT_RALLY, ClearedStages(1, Def.EVENT_TYPE.SM_RALLY));
+		GameMain game = GameMain.Instance;
+		RunUntil(() => Find(game.mRoot.gameObject, "Back") != null);
+		Tap(game.mRoot.gameObject, "Back");
+		RunUntil(() => mManager.mGameState is GameStateSMMap && mManager.mGameState.isLoadFinished());
+		Assert.False(game.mEventMode);
+		Assert.Equal(Def.SERIES.SM_FIRST, game.mPlayer.Data.CurrentSeries);
+		Assert.Null(((GameStateSMMap)mManager.mGameState).MapPage);
+
+		GameStateEventRally state = EnterEventState<GameStateEventRally>(GameStateManager.GAME_STATE.EVENT_RALLY);
+		Assert.True(game.mEventMode);
+		Assert.Equal(Def.SERIES.SM_EV, game.mPlayer.Data.CurrentSeries);
+		Assert.Equal("MAP_EV1_STAGEBUTTON_CLEAR", state.Page.GetStageButton(100).CurrentAnimeKey);
 	}
 
 	// 星で開くイベントのロードブロック: 鍵のアクセサリが無いうちは閉じたまま置き、あれば開いた記録を付けて
