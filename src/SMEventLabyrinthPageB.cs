@@ -21,7 +21,8 @@ public class SMEventLabyrinthPageB : SMMapPage
 		mPageData = a_data;
 		mSeries = Def.SERIES.SM_EV;
 		mCourseID = a_courseID;
-		mLevelPushedCallback = a_lvlPushedCB;
+		// 押されたステージはコース付きの番号で伝える(ステージの盤とクリアの記録はコースごと)
+		mLevelPushedCallback = (int a_stageNo) => a_lvlPushedCB(Def.GetStageNo(a_courseID, a_stageNo / Def.STAGE_NO_SUB_DIGIT, a_stageNo % Def.STAGE_NO_SUB_DIGIT));
 		mMaxModulePage = a_data.GetMap(a_courseID).ModuleMaxPageNum;
 		yield return StartCoroutine(LoadRouteData(mSeries, mGame.GetMapSize(a_data.EventSetting.EventType), a_eventID, (short)(a_courseID + 1)));
 		mMapGameObject = new GameObject[mMaxModulePage];

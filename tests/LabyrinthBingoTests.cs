@@ -322,6 +322,34 @@ public class LabyrinthBingoTests
 		RunUntil(() => GameObject.Find("GameStateManager").GetComponent<GameStateManager>().mGameState is GameStateSMMap);
 	}
 
+	// A stage of course 1 and one of course 2 each open StageStartDialog with their own board (course 1: score,
+	// target 1000; course 2: time limit, target 2000), then go to the puzzle; the puzzle's result after course 2's
+	// stage records the clear under course 2.
+	[Fact]
+	public void LabyrinthCourseStagesOpenTheirOwnBoardsAndRecordClearsUnderTheirCourse()
+	{
+		PlayerEventData data = StartLabyrinth();
+		// a player who has opened course 2 (what Back2 after a cleared course 1 records)
+		data.LabyrinthData.CourseStageStatus[200] = Player.STAGE_STATUS.UNLOCK;
+		GameStateManager manager = GameObject.Find("GameStateManager").GetComponent<GameStateManager>();
+		string[] conditions = { "LC_ClearingConditions00", "LC_ClearingConditions01" };
+		for (int course = 1; course <= 2; course++)
+		{
+			GameStateEventLabyrinth state = OpenEvent<GameStateEventLabyrinth>(4, GameStateManager.GAME_STATE.EVENT_LABYRINTH);
+			UICamera.Tap(TapCourse(state, course).GetStageButton(100).gameObject);
+			StageStartDialog dialog = null;
+			RunUntil(() => (dialog = mGame.mAnchor.GetComponentInChildren<StageStartDialog>()) != null && FindAny(dialog.gameObject, "ScoreDesc") != null);
+			Assert.Equal(conditions[course - 1], FindAny(dialog.gameObject, "spritetitle").GetComponent<UISprite>().spriteName);
+			Assert.Equal((1000 * course).ToString(), FindAny(dialog.gameObject, "ScoreDesc").GetComponent<UILabel>().text);
+			RunUntil(() => manager.mGameState is GameStatePuzzle && manager.mGameState.isLoadFinished());
+		}
+		LabyrinthResultDialog result = Open<LabyrinthResultDialog>();
+		result.Init(40, 0, 0, false, null, LabyrinthResultDialog.DISPLAY_TYPE.RESULT);
+		RunUntil(() => data.LabyrinthData.ClearedStages.ContainsKey(1));
+		Assert.Equal(new List<short> { 100 }, data.LabyrinthData.ClearedStages[1]);
+		Assert.False(data.LabyrinthData.ClearedStages.ContainsKey(0));
+	}
+
 	private static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator a_routine, Action a_done)
 	{
 		yield return a_routine;

@@ -8,7 +8,7 @@ using System.IO;
 			SMEventPageData をコードで組み立て、SMEventPageData.Serialize で
 			src/Data/Resources/Data/EventData_<番号>.bin に書く(4 ステージ、ステージ 3 の前にロードブロック、
 			星 3/6/12 個の報酬、スターにはコース 9 のスターゲットのステージ 9900)。コース 0 のマップのルート(MapRoute_EV<番号>_0.bin)も
-			SMMapSsData.Deserialize の形で書き、ステージの盤(Stages/6_<番号>_<ステージ>.json)を
+			SMMapSsData.Deserialize の形で書き、ステージの盤(Stages/6_<番号>_<ステージ>.json、クリア条件と目標付き)を
 			SaveToJson の形で書く。使い方: dotnet run --project tools/event_data -- src/Data/Resources/Data
 */
 //------------------------------------------------------------------------------
@@ -92,12 +92,20 @@ public static class Program
 		}
 		Console.WriteLine(path);
 		WriteRoute(Path.Combine(dir, "MapRoute_EV" + d.EventID + "_0.bin"), d.EventSetting.EventType);
-		// ステージの盤: 大きさだけの空の盤(SaveToJson の形の最小のもの)
+		// ステージの盤: 奇数のステージはスコア、偶数は制限時間 60 秒(目標はステージ 1000 点ずつ)
 		for (int i = 1; i <= 4; i++)
 		{
-			string name = (int)Def.SERIES.SM_EV + "_" + d.EventID + "_" + Def.GetStageNo(i, 0);
-			File.WriteAllText(Path.Combine(dir, "..", "Stages", name + ".json"), "{\"EventID\": " + d.EventID + ", \"FormatVersion\": 1, \"GridData\": {\"Height\": 6, \"Width\": 7}, \"Series\": 6, \"StageNumber\": " + Def.GetStageNo(i, 0) + "}");
+			WriteBoard(dir, d.EventID, Def.GetStageNo(i, 0), i % 2 == 1 ? Def.STAGE_WIN_CONDITION.SCORE : Def.STAGE_WIN_CONDITION.TIMER, 1000 * i);
 		}
+	}
+
+	// 大きさとクリア条件と目標(星 1 つ。星 2 つ、3 つは 2 倍、3 倍)だけの空の盤を SaveToJson の形で Stages/6_<イベント>_<ステージ>.json に書く
+	static void WriteBoard(string dir, int a_eventID, int a_stageNo, Def.STAGE_WIN_CONDITION a_win, int a_target)
+	{
+		string name = (int)Def.SERIES.SM_EV + "_" + a_eventID + "_" + a_stageNo;
+		File.WriteAllText(Path.Combine(dir, "..", "Stages", name + ".json"), "{\"BronzeScore\": " + a_target + ", \"EventID\": " + a_eventID
+			+ ", \"FormatVersion\": 1, \"GoldScore\": " + 3 * a_target + ", \"GridData\": {\"Height\": 6, \"Width\": 7}, \"LimitTimeSec\": "
+			+ (a_win == Def.STAGE_WIN_CONDITION.TIMER ? 60 : 0) + ", \"Series\": 6, \"SilverScore\": " + 2 * a_target + ", \"StageNumber\": " + a_stageNo + ", \"WinType\": " + (int)a_win + "}");
 	}
 
 	// コース 0 のマップ 1 枚: ステージ 1～4 を下から上へ、ステージ 2～4 へのライン、ステージ 3 の前の

@@ -9,7 +9,8 @@ using UnityEngine;
 			ラリーのデータ(EventData_1.bin)を SMEventPageData で読み、イベントの種類と番号、
 			コース・ラビリンスのステージ・キャラ・ビンゴの設定を替えて SMEventPageData.Serialize で書く。
 			ラビリンスのコースを選ぶマップのルート(MapRoute_EV4_0.bin)と、コースの中のマップのルート
-			(コース 0 は MapRoute_EV4_1.bin、コース 1 は _2.bin)も SMMapSsData.Deserialize の形で書く。
+			(コース 0 は MapRoute_EV4_1.bin、コース 1 は _2.bin)も SMMapSsData.Deserialize の形で書き、ラビリンスの
+			ステージの盤(Stages/6_4_<コース付きのステージ番号>.json、クリア条件と目標付き)を SaveToJson の形で書く。
 			使い方: dotnet run --project tools/labyrinth_bingo_data -- src/Data
 */
 //------------------------------------------------------------------------------
@@ -51,6 +52,12 @@ public static class Program
 				s.ItemAmount = 5 * main;
 				s.Difficulty = main;
 				labyrinth.AddLabyrinthStageData(s);
+				// ステージの盤: コース 0 はスコア、コース 1 は制限時間 60 秒。目標は 1000 点 × ステージ × (コース + 1)
+				int target = 1000 * main * (course + 1);
+				File.WriteAllText(Path.Combine(outFolder, "..", "Stages", "6_4_" + s.StageNo + ".json"), "{\"BronzeScore\": " + target
+					+ ", \"EventID\": 4, \"FormatVersion\": 1, \"GoldScore\": " + 3 * target + ", \"GridData\": {\"Height\": 6, \"Width\": 7}, \"LimitTimeSec\": "
+					+ 60 * course + ", \"Series\": 6, \"SilverScore\": " + 2 * target + ", \"StageNumber\": " + s.StageNo + ", \"WinType\": "
+					+ (int)(course == 0 ? Def.STAGE_WIN_CONDITION.SCORE : Def.STAGE_WIN_CONDITION.TIMER) + "}");
 			}
 		}
 		// 報酬は集めた宝石 50, 150, 300 個で(報酬はラリーのまま)
