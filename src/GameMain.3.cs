@@ -110,6 +110,11 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			{
 				SMDLoginBonusData data = ParseResponse<SMDLoginBonusData>(a_json);
 				data.FinishedConnect();
+				// a bonus received before and not shown yet (the adventure tutorials hold it back) stays first
+				if (mLoginBonusData != null && mLoginBonusData.HasLoginData)
+				{
+					data.login_bonus.InsertRange(0, mLoginBonusData.login_bonus);
+				}
 				mLoginBonusData = data;
 				if (data.server_time > 0)
 				{

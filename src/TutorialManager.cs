@@ -13,8 +13,9 @@ public class TutorialManager
 		return mPlaying;
 	}
 
-	// 再生中のチュートリアル
+	// 再生中のチュートリアルとその説明
 	private Def.TUTORIAL_INDEX mCurrent = Def.TUTORIAL_INDEX.NONE;
+	private TutorialMessageDialog mDialog;
 
 	// 終えたチュートリアルはプレイヤーの保存データに持つ(保存で書かれ、起動で読まれる)
 	private static PlayerData Data
@@ -46,6 +47,11 @@ public class TutorialManager
 		}
 		if (mCurrent == a_index)
 		{
+			// その段の説明が開いたままなら閉じる
+			if (mDialog != null && !mDialog.IsClosing())
+			{
+				mDialog.Close();
+			}
 			mPlaying = false;
 			mCurrent = Def.TUTORIAL_INDEX.NONE;
 		}
@@ -112,6 +118,7 @@ public class TutorialManager
 		mCurrent = a_index;
 		mPlaying = true;
 		TutorialMessageDialog dialog = Util.CreateGameObject("TutorialMessageDialog", a_parent).AddComponent<TutorialMessageDialog>();
+		mDialog = dialog;
 		dialog.Init(a_index);
 		dialog.SetOpenSeEnable(a_openSe);
 		dialog.SetClosedCallback((TutorialMessageDialog.SELECT_ITEM a_item) =>

@@ -5,7 +5,7 @@ using static TestScene;
 
 // The adventure menu's gacha (SubGameStateAdvGacha) and team (SubGameStateAdvTeam) screens in the
 // start's scene, against the server stand-in, which offers its data file's gacha 1 (character 2 for
-// 50 gems, its banner a blank image).
+// 50 gems, its banner a blank image) once the player has drawn the free tutorial gacha (character 3).
 [Collection("Engine")]
 public class AdvGachaTeamTests : IDisposable
 {
@@ -44,7 +44,7 @@ public class AdvGachaTeamTests : IDisposable
 	}
 
 	// the draw button: the character's get effect, then the result dialog once it waits for Next
-	private static AdvGachaResultDialog Draw()
+	internal static AdvGachaResultDialog Draw()
 	{
 		UICamera.Tap(GameObject.Find("DrawButton"));
 		RunUntil(() => GameObject.Find("GachaGetEffect") != null);
@@ -54,7 +54,7 @@ public class AdvGachaTeamTests : IDisposable
 		return dialog;
 	}
 
-	private static void CloseResult(GameStateAdvMenuParent a_menu, AdvGachaResultDialog a_dialog)
+	internal static void CloseResult(GameStateAdvMenuParent a_menu, AdvGachaResultDialog a_dialog)
 	{
 		Tap(a_dialog.gameObject, " NextButton");
 		RunUntil(() => GameObject.Find("AdvGachaResultDialog") == null && !a_menu.IsBusy());
@@ -66,7 +66,7 @@ public class AdvGachaTeamTests : IDisposable
 		RunUntil(() => a_menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.TEAM_MAIN && GameObject.Find("Figure1") != null);
 	}
 
-	// A new player (character 1) draws character 2 from gacha 1 and opens the team screen.
+	// A new player (characters 1 and 3) draws character 2 from gacha 1 and opens the team screen.
 	private static void DrawAndOpenTeam(GameStateAdvMenuParent a_menu)
 	{
 		OpenGacha(a_menu);
@@ -110,7 +110,7 @@ public class AdvGachaTeamTests : IDisposable
 		dialog = Draw();
 		Assert.Null(Find(dialog.gameObject, "Icon0").transform.Find("NEW"));
 		Assert.Equal(20, user.FreeGem);
-		Assert.Equal(2, game.mPlayer.AdvSaveData.CharacterDictionary.Count);
+		Assert.Equal(3, game.mPlayer.AdvSaveData.CharacterDictionary.Count);
 		Assert.Equal(2, game.mPlayer.AdvSaveData.CharacterDictionary[2].skillLevel);
 	}
 
@@ -132,7 +132,7 @@ public class AdvGachaTeamTests : IDisposable
 		Tap(confirm, "ButtonNegative");
 		RunUntil(() => GameObject.Find("ConfirmDialog") == null && !menu.IsBusy());
 		Assert.Equal(GameStateAdvMenuParent.STATE.GACHA_MAIN, menu.mState.GetStatus());
-		Assert.Single(game.mPlayer.AdvSaveData.CharacterDictionary);
+		Assert.Equal(2, game.mPlayer.AdvSaveData.CharacterDictionary.Count);
 		Assert.Equal(30, mServer.Users[game.mPlayer.Data.UUID].FreeGem);
 	}
 

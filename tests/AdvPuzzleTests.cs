@@ -126,7 +126,8 @@ public class AdvPuzzleTests : IDisposable
 	// A new player's first adventure: the menu gives the first formation (character 1 in the centre)
 	// and starts the tutorial battle, whose skill is one turn from charged. After one move the
 	// character's tap opens AdvSkillGoDialog (tutorial 2_2), GO runs the skill on the enemy and its
-	// cut-in completes the initial tutorial; the battle is won and the menu answers again.
+	// cut-in completes the initial tutorial and closes its message; the battle is won and the menu
+	// answers again; its gacha tutorial ends and the day's login bonus shows.
 	[Fact]
 	public void NewPlayerPlaysTheTutorialBattleAndSkillThenHasAWorkingMenu()
 	{
@@ -165,6 +166,9 @@ public class AdvPuzzleTests : IDisposable
 		Assert.Equal(GameStateAdvMenuParent.STATE.HOME_MAIN, menu.mState.GetStatus());
 		Assert.False(menu.IsBusy());
 		Assert.True(game.mAdvStageDataDict[60002].SaveData.mClear);
+		Assert.Null(GameObject.Find("TutorialMessageDialog"));
+		GachaTutorial(mManager);
+		RunUntil(() => GameObject.Find("LoginBonusScreen") != null);
 	}
 
 	// Stage 101, with a second character drawn from the gacha and put into the party on the team

@@ -209,8 +209,8 @@ public partial class RewardTests
 		return n;
 	}
 
-	// The adventure menu shows each login bonus of SMDLoginBonusData in a LoginBonusScreen with its
-	// rewards, and gives them: the stand-in's first day (3 hearts, then 2 rainbows) and, when the
+	// Once a new player's gacha tutorial ends, the adventure menu shows each login bonus of
+	// SMDLoginBonusData in a LoginBonusScreen with its rewards, and gives them: the stand-in's first day (3 hearts, then 2 rainbows) and, when the
 	// game resumes a day later, its second (5 gems). Closing one removes it and shows the next; the
 	// menu goes back home.
 	[Fact]
@@ -236,8 +236,7 @@ public partial class RewardTests
 		}
 	}
 
-	// the adventure menu's login bonus screens, each an icon and a count, closed with a tap until it
-	// is back home
+	// the adventure menu's login bonus screens, each an icon and a count, closed with a tap, then home
 	private void TakeLoginBonus(GameStateManager a_manager, params string[] a_iconAndNum)
 	{
 		for (int i = 0; i < a_iconAndNum.Length; i += 2)
@@ -249,8 +248,7 @@ public partial class RewardTests
 			Tap(screen, "Back");
 			EngineHost.RunFrames(2);
 		}
-		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)a_manager.mGameState;
-		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN);
+		GoHome(a_manager);
 		EngineHost.RunFrames(10);
 		Assert.False(GameMain.Instance.mLoginBonusData.HasLoginData);
 		Assert.Null(GameObject.Find("LoginBonusScreen"));

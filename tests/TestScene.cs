@@ -89,8 +89,8 @@ public static class TestScene
 	}
 
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
-	// with its tutorials done; with a_takeLoginBonus run to its home screen, each of the day's login
-	// bonus screens closed with a tap
+	// with its initial and team tutorials done; a new player then plays the menu's gacha tutorial; with
+	// a_takeLoginBonus run to its home screen, each of the day's login bonus screens closed with a tap
 	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true)
 	{
 		GameStateManager manager = CreateStart(a_dir);
@@ -98,9 +98,12 @@ public static class TestScene
 		GameMain game = GameMain.Instance;
 		game.InitNetwork();
 		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
-		game.mTutorialManager.GashaAdvTutorialComplete();
 		game.mTutorialManager.TeamAdvTutorialComplete();
 		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
+		if (!game.mTutorialManager.IsGashaAdvTutorialCompleted())
+		{
+			GachaTutorial(manager);
+		}
 		if (a_takeLoginBonus)
 		{
 			RunUntil(() =>
@@ -111,10 +114,43 @@ public static class TestScene
 					Tap(screen, "Back");
 				}
 				GameStateAdvMenuParent menu = manager.mGameState as GameStateAdvMenuParent;
-				return screen == null && menu != null && menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN && !game.mLoginBonusData.HasLoginData;
+				return screen == null && menu != null && menu.isLoadFinished() && !menu.IsBusy() && !game.mLoginBonusData.HasLoginData;
 			});
+			// the tutorial gacha's screen, opened by its banner: its free draw
+			if (((GameStateAdvMenuParent)manager.mGameState).mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MAIN)
+			{
+				AdvGachaTeamTests.CloseResult((GameStateAdvMenuParent)manager.mGameState, AdvGachaTeamTests.Draw());
+			}
+			GoHome(manager);
 		}
 		return manager;
+	}
+
+	// the menu's gacha tutorial as a new player plays it from home: the gacha button, the tutorial's
+	// message closed with OK and the tutorial gacha's banner (the only one listed), which ends it
+	public static void GachaTutorial(GameStateManager a_manager)
+	{
+		GoHome(a_manager);
+		UICamera.Tap(GameObject.Find("GasyaButton"));
+		GameObject message = null;
+		RunUntil(() => (message = GameObject.Find("TutorialMessageDialog")) != null && Find(message, "ButtonPositive") != null);
+		EngineHost.RunFrames(60);
+		Tap(message, "ButtonPositive");
+		RunUntil(() => GameObject.Find("TutorialMessageDialog") == null && !((GameStateAdvMenuParent)a_manager.mGameState).IsBusy());
+		UICamera.Tap(GameObject.Find("MenuButton2"));
+		Assert.True(GameMain.Instance.mTutorialManager.IsGashaAdvTutorialCompleted());
+	}
+
+	// the adventure menu at its home screen, through the bottom bar's home button when elsewhere
+	public static void GoHome(GameStateManager a_manager)
+	{
+		RunUntil(() => a_manager.mGameState is GameStateAdvMenuParent m && m.isLoadFinished() && !m.IsBusy());
+		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)a_manager.mGameState;
+		if (menu.mState.GetStatus() != GameStateAdvMenuParent.STATE.HOME_MAIN)
+		{
+			UICamera.Tap(GameObject.Find("HomeButton"));
+		}
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.HOME_MAIN && !menu.IsBusy());
 	}
 
 	// a dialog of type T, named after it, under the UI anchor

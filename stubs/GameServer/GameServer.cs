@@ -39,6 +39,7 @@ public class GameServer
 		public string Fbid = string.Empty;
 		public DateTime LastLoginBonus = DateTime.MinValue;
 		public int LoginBonusDays;
+		public bool TutorialGashaDrawn;
 		public List<int> GotRewards = new List<int>();
 		public List<string> RewardGuids = new List<string>();
 		public List<Dictionary<string, object>> Mails = new List<Dictionary<string, object>>();
@@ -370,8 +371,8 @@ public class GameServer
 			}
 			return ans;
 		case "adv/gasha/info":
-			// the data file's gachas, their banners on this server
-			ans["gasha"] = JsonDocument.Parse(mData.GetProperty("Gasha").GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement;
+			// the data file's gachas, their banners on this server; a tutorial gacha until the user has drawn it
+			ans["gasha"] = List(JsonDocument.Parse(mData.GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement, "Gasha").FindAll(e => Str(e, "category") != "tutorial" || !user.TutorialGashaDrawn);
 			return ans;
 		case "adv/gasha/play":
 			{
@@ -385,6 +386,7 @@ public class GameServer
 				else
 				{
 					ans["characters"] = new List<int> { pool[mRandom.Next(pool.Count)] };
+					user.TutorialGashaDrawn |= Str(g, "category") == "tutorial";
 				}
 				ans["mc"] = user.PaidGem;
 				ans["sc"] = user.FreeGem;
