@@ -227,6 +227,8 @@ public class MissionGaugeUpDialog : DialogBase {
 			TrophyMissionGuageUpListItem item = new TrophyMissionGuageUpListItem();
 			List<ShowGuageInfo> guageInfo = MissionManager.GetShowGuageInfo(info);
 			item.data = guageInfo;
+			// 見せた進みは、次からは前までの値になる
+			info.mAddValue = 0;
 			item.id = mMissionNum[i];
 			item.name = info.mData.mName;
 			item.maxMission = info.mData.mMaxStep;

@@ -39,9 +39,17 @@ public class MissionInfo
 
 	public MissionData mData;
 
-	/**	今回の前までの値(全段の合計)	*/
-	public int mValue;
+	/**	今回の前までの値(全段の合計): プレイヤーの保存データの進みから、今回増えた分を除いたもの	*/
+	public int mValue
+	{
+		get
+		{
+			int value;
+			SingletonMonoBehaviour<GameMain>.Instance.mPlayer.Data.MissionValue.TryGetValue(mData.mID, out value);
+			return value - mAddValue;
+		}
+	}
 
-	/**	今回増えた分	*/
+	/**	今回増えた分(ゲージで見せると 0 に戻る)	*/
 	public int mAddValue;
 }

@@ -25,13 +25,14 @@ public class MissionManager
 			});
 	}
 
-	/**	種類 a_type のミッションを a_num 進める(今回増えた分に足す)	*/
+	/**	種類 a_type のミッションを a_num 進める(今回増えた分に足し、進みをプレイヤーの保存データに持つ)	*/
 	public static void UpdateMission(Mission.TYPE a_type, int a_num)
 	{
 		foreach (MissionInfo info in mMissionInfo.Values)
 		{
 			if (info.mData.mType == (int)a_type)
 			{
+				SingletonMonoBehaviour<GameMain>.Instance.mPlayer.Data.MissionValue[info.mData.mID] = info.mValue + info.mAddValue + a_num;
 				info.mAddValue += a_num;
 			}
 		}

@@ -59,6 +59,8 @@ public partial class PlayerData : SMJsonData
 	public System.DateTime MugenHeartStartTime { get; set; }
 	/**	パートナーのレベル（パートナー番号 → レベル、持っていないパートナーは無い）	*/
 	public Dictionary<int, int> CompanionLevel { get; set; } = new Dictionary<int, int>();
+	/**	ミッションの進み（ミッション番号 → 全段の合計）	*/
+	public Dictionary<int, int> MissionValue { get; set; } = new Dictionary<int, int>();
 	/**	ステージのクリアデータ（シリーズ → ステージ番号 → データ）	*/
 	public Dictionary<Def.SERIES, Dictionary<int, PlayerClearData>> StageClearData { get; set; } = new Dictionary<Def.SERIES, Dictionary<int, PlayerClearData>>();
 

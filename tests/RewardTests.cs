@@ -95,26 +95,31 @@ public partial class RewardTests
 		Assert.Equal(string.Format(Localization.Get("GetAccessory_Item_DescA"), name, 3), FindAny(dialog.gameObject, "Desc").GetComponent<UILabel>().text);
 	}
 
-	// The mission gauge dialog builds one row per mission from MissionManager.GetMissionInfo: two
-	// partner levels pass the shipped mission's first step, fill it and move the row to the next
-	// step's reward.
+	// A partner raised to level 5 by GrowupResultDialog advances the HERO mission and the save keeps
+	// it: the gauge shows the shipped mission's first step (reward 3); after a restart a second
+	// partner's level 5 shows only the new step, the second (reward 8).
 	[Fact]
-	public void MissionGaugeUpDialogFillsItsGaugesFromTheMissionInfo()
+	public void PartnerAtLevel5AdvancesTheHeroMissionKeptOverARestart()
 	{
-		MissionManager.UpdateMission(Mission.TYPE.HERO, 2);
-		List<ShowGuageInfo> steps = MissionManager.GetShowGuageInfo(MissionManager.GetMissionInfo(1));
-		Assert.Equal(2, steps.Count);
-		Assert.Equal(new[] { 0, 1, 3 }, new[] { steps[0].mCurrentValue, steps[0].mChangeValue, steps[0].mReward });
-		Assert.Equal(new[] { 0, 1, 8 }, new[] { steps[1].mCurrentValue, steps[1].mChangeValue, steps[1].mReward });
+		Boot("reward", mDir);
+		Assert.Equal("3", RaiseToLevel5AndShowTheMission(0));
+		Boot("reward", mDir);
+		Assert.Equal("8", RaiseToLevel5AndShowTheMission(1));
+	}
 
+	// partner a_id, at level 4, raised by the growth result dialog; the mission gauge dialog then
+	// shows the mission, and the reward of its gauge's step is returned
+	private static string RaiseToLevel5AndShowTheMission(int a_id)
+	{
+		GameMain game = GameMain.Instance;
+		game.mPlayer.UnlockCompanion(a_id);
+		game.mPlayer.AddCompanionLevel(a_id, 3);
+		Open<GrowupResultDialog>().Init(null, a_id, true);
 		MissionGaugeUpDialog dialog = Open<MissionGaugeUpDialog>();
 		dialog.Init(new List<int> { 1 }, MissionGaugeUpDialog.CLEARDATA.FIRSTWIN);
 		EngineHost.RunFrames(40);
 		Assert.Equal("Mission_Hero", FindAny(dialog.gameObject, "Mission_Title").GetComponent<UILabel>().text);
-		dialog.OnSkipPushed();
-		EngineHost.RunFrames(30);
-		Assert.Equal("8", FindAny(dialog.gameObject, "Price").GetComponent<UILabel>().text);
-		Assert.True(FindAny(dialog.gameObject, "Fill").GetComponent<UISprite>().fillAmount > 0f);
+		return FindAny(dialog.gameObject, "Price").GetComponent<UILabel>().text;
 	}
 
 	// The daily page dialog loads its URL into the web view once open, and shows the view when

@@ -71,13 +71,13 @@ public static class TestScene
 	}
 
 	// the start's scene once its boot has loaded (the shipped tables read by the boot's own step), against a
-	// server stand-in that stops when the boot is done
-	public static GameMain Boot(string a_prefix)
+	// server stand-in that stops when the boot is done; the saves in a_dir when given (a restart)
+	public static GameMain Boot(string a_prefix, string a_dir = null)
 	{
 		GameServer server = StartServer(new GameServer());
 		try
 		{
-			CreateStart(NewFolder(a_prefix));
+			CreateStart(a_dir ?? NewFolder(a_prefix));
 			RunUntil(() => GameMain.IsLoaded);
 		}
 		finally
