@@ -89,4 +89,36 @@ public class SnsTests : IDisposable
 		Assert.Null(third);
 		Assert.True(sms.IsNetworking);
 	}
+
+	// On a device with no mail app, Mail in the debug menu's screenshot dialog and in its InviteDialog
+	// hands the message to the device plug-in (the service waits on it); the plug-in's failure comes
+	// back a moment later and the dialog shows its error dialog.
+	[Fact]
+	public void MailOfTheScreenshotAndInviteDialogsEndsInTheirErrorDialog()
+	{
+		GameMain game = CreateGame("sns");
+		game.mCamera = Util.CreateGameObject("Camera", game.mRoot.gameObject).AddComponent<Camera>();
+		new GameObject("Network").AddComponent<SocialManager>();
+		Open<DebugDialog>();
+		EngineHost.RunFrames(30);
+		UICamera.Tap(GameObject.Find("PageButton_10"));
+		EngineHost.RunFrames(2);
+		foreach (string[] page in new[] { new[] { "SCREEN_SHOT", "ScreenShotDialog", "ScreenShot_Error_Title" }, new[] { "INVITE", "InviteDialog", "Invite_Error_Title" } })
+		{
+			Tap(GameObject.Find(page[0]), "PushButton");
+			GameObject dialog = null;
+			RunUntil(() => (dialog = GameObject.Find(page[1])) != null && Find(dialog, "MailButton") != null);
+			EngineHost.RunFrames(60);
+			Tap(dialog, "MailButton");
+			Assert.True(SocialManager.Instance[SNS.Mail].IsNetworking);
+			Assert.Null(GameObject.Find("ConfirmDialog"));
+			GameObject error = null;
+			RunUntil(() => (error = GameObject.Find("ConfirmDialog")) != null && Find(error, "Title") != null);
+			Assert.Equal(Localization.Get(page[2]), Text(error, "Title"));
+			Assert.False(SocialManager.Instance[SNS.Mail].IsNetworking);
+			dialog.GetComponent<DialogBase>().Close();
+			UnityEngine.Object.Destroy(error);
+			EngineHost.RunFrames(60);
+		}
+	}
 }

@@ -1,3 +1,4 @@
+// Stand-in for the device's native plug-in JALTAROUnity: its calls answer as a device with no apps and no permissions.
 //---------------------------------------------------------------------------
 /**
  *	@file	JALTAROUnity.cs
@@ -35,6 +36,12 @@ public class JALTAROUnity
 	}
 
 	public static bool invokeTwitterWithMessage(string title, string message, string imageURL)
+	{
+		return false;
+	}
+
+	/**	端末のメールアプリに文面と画像を渡す。この端末にメールアプリは無いので false	*/
+	public static bool invokeMailWithMessage(string title, string message, string imageURL)
 	{
 		return false;
 	}
