@@ -28,6 +28,9 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 
 	// フレンドのアイコンを取る係(GameFriendManager が作る)
 	public FBUserManager mFbUserMngFriend = null;
+	// フレンドを同期する係(サインインの後に Update が作って回す)と、次に始めてよい時刻
+	private GameFriendManager mFriendManager = null;
+	private float mFriendSyncTime = 0f;
 	// 新しいフレンドが増えたか
 	public bool AddedNewFriend = false;
 	// ゲームを遊んでいる SNS の友達(SNSFriendManager が入れる)

@@ -86,6 +86,28 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		mTouchUpTrg = Input.GetMouseButtonUp(0);
 		mTouchCnd = Input.GetMouseButton(0);
 		mTouchPos = Input.mousePosition;
+		// サインインの後、フレンドを同期する(取得から GET_FRIEND_FREQ 分たつか LastGetFriendTime を戻した時。試すのは 1 分に 1 回まで)
+		if (IsLoaded && mUserAuthSucceed)
+		{
+			if (mFriendManager == null)
+			{
+				mFriendManager = new GameFriendManager(this, GameFriendManager.MODE.LITE);
+			}
+			if (mFriendManager.IsFinished() && Time.time >= mFriendSyncTime && DateTimeUtil.BetweenMinutes(mPlayer.Data.LastGetFriendTime, System.DateTime.Now) >= GET_FRIEND_FREQ)
+			{
+				mFriendSyncTime = Time.time + 60f;
+				mFriendManager.Start();
+			}
+			if (!mFriendManager.IsFinished())
+			{
+				mFriendManager.Update();
+				// 終えて変わった(新しいフレンドの知らせ、フレンドの数)なら保存する
+				if (mFriendManager.IsFinished() && mFriendManager.IsDataModified)
+				{
+					Save();
+				}
+			}
+		}
 	}
 
 	//==============================================================
