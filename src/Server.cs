@@ -173,7 +173,8 @@ public class Server
 		return Request(EventType.GET_WALLPAPER, "wallpaper/get", param, delegate(int a_result, int a_code, string a_json)
 		{
 			string url = null;
-			Dictionary<string, object> answer = a_json != null ? MiniJSON.jsonDecode(a_json, false) as Dictionary<string, object> : null;
+			// 失敗の答え(空や JSON でない文)は読まない
+			Dictionary<string, object> answer = a_result == Network.RESULT_SUCCESS ? MiniJSON.jsonDecode(a_json, false) as Dictionary<string, object> : null;
 			if (answer != null && answer.ContainsKey("url") && answer["url"] != null)
 			{
 				url = answer["url"].ToString();

@@ -2,7 +2,7 @@
 // game's client (Server, ServerCram, ServerIAP, the GameMain Network_* calls) makes, from the
 // request's own data, its users' state and what it is given to offer, so that the code runs. It is
 // not the real server. What it offers (notices, adventure settings, gem packs and shop sales on sale,
-// campaigns, the login bonus of each day, gachas, other players) comes from the plain data file GameServerData.json beside it; the users'
+// campaigns, the login bonus of each day, gachas, items' prices, wallpapers, other players) comes from the plain data file GameServerData.json beside it; the users'
 // state lives in memory and, when SaveFile is set, in that file between runs.
 // Billing answers unpaid: a gem purchase with real money is never verified.
 using System;
@@ -42,6 +42,8 @@ public class GameServer
 		public List<int> GotRewards = new List<int>();
 		public List<string> RewardGuids = new List<string>();
 		public List<Dictionary<string, object>> Mails = new List<Dictionary<string, object>>();
+		// gifts friends gave, kept until this user's next gift check
+		public List<Dictionary<string, object>> Gifts = new List<Dictionary<string, object>>();
 		public Dictionary<int, int> EventPoints = new Dictionary<int, int>();
 		// when the user was made and last signed in (UNIX seconds), the stage reached and the icon shown to friends
 		public long Created;
@@ -160,8 +162,8 @@ public class GameServer
 					return;
 				}
 			}
-			// the banners it links are blank images
-			if (path.StartsWith("banner/") && path.EndsWith(".png"))
+			// the banners and wallpapers it links are blank images
+			if ((path.StartsWith("banner/") || path.StartsWith("wallpaper/")) && path.EndsWith(".png"))
 			{
 				byte[] png = new UnityEngine.Texture2D(600, 200).EncodeToPNG();
 				ctx.Response.ContentType = "image/png";
@@ -255,7 +257,7 @@ public class GameServer
 				ans["InfoDataURL"] = string.Empty;
 				ans["MaxLevel"] = Int(mData, "MaxLevel");
 				ans["EnableFriendHelp"] = true;
-				ans["AdvSettings"] = mData.GetProperty("AdvSettings");
+				ans["AdvSettings"] = JsonDocument.Parse(mData.GetProperty("AdvSettings").GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement;
 				return ans;
 			}
 		case "segment/profile":
@@ -288,12 +290,50 @@ public class GameServer
 				return ans;
 			}
 		case "iap/sub-currency/reward/set":
-			// a gem accessory's gems, given as free gems
+		case "iap/sub-currency/set":
+			// a gem accessory's gems (or the debug page's), given as free gems
 			user.FreeGem += Int(req, "quantity");
 			ans["mc"] = user.PaidGem;
 			ans["sc"] = user.FreeGem;
 			return ans;
+		case "iap/sub-currency/reward/check":
+			// given at once by reward/set, so none is left to receive
+			ans["count"] = 0;
+			return ans;
+		case "iap/sub-currency/check":
+			// free gems are given at once, so none wait to be reflected
+			ans["targets"] = new List<int>();
+			return ans;
+		case "iap/sub-currency/charge":
+			// nothing waits to be reflected (see sub-currency/check): only an empty list is right
+			if (List(req, "targets").Count > 0)
+			{
+				ans["code"] = CODE_ERROR;
+			}
+			ans["mc"] = user.PaidGem;
+			ans["sc"] = user.FreeGem;
+			return ans;
+		case "iap/currency/spend":
+			{
+				// the item's price from the data file, taken from the user's gems
+				JsonElement item = List(mData, "SpendItems").Find(e => Int(e, "itemid") == Int(req, "itemid"));
+				if (item.ValueKind != JsonValueKind.Object || !Spend(user, Int(item, "price")))
+				{
+					ans["code"] = CODE_ERROR;
+				}
+				ans["mc"] = user.PaidGem;
+				ans["sc"] = user.FreeGem;
+				return ans;
+			}
+		case "wallpaper/get":
+			// a wallpaper the data file lists, as a page of this server (a blank image); none for another serial
+			if (List(mData, "WallPapers").Exists(e => e.GetString() == Str(req, "serial")))
+			{
+				ans["url"] = BaseUrl + "wallpaper/" + Str(req, "serial") + ".png";
+			}
+			return ans;
 		case "iap/currency/charge":
+		case "iap/currency/campaign/charge":
 			// billing answers unpaid: the receipt is never verified
 			ans["code"] = CODE_ERROR;
 			ans["mc"] = user.PaidGem;
@@ -336,6 +376,9 @@ public class GameServer
 		case "iap/user/birthday/register":
 			user.Birthday = Str(req, "birthday");
 			return ans;
+		case "iap/currency/campaign/unset":
+			// the debug page's reset: no campaign purchase is ever recorded, so nothing to clear
+			return ans;
 		case "adv/savedata/get":
 			ans["data"] = user.AdvSaveData;
 			return ans;
@@ -346,7 +389,7 @@ public class GameServer
 			ans["tables"] = new Dictionary<string, object>();
 			return ans;
 		case "adv/item/all":
-			ans["items"] = new List<int>();
+			ans["items"] = user.Items;
 			return ans;
 		case "adv/loginbonus/get":
 			{
@@ -433,7 +476,9 @@ public class GameServer
 			ans["supports"] = new List<Dictionary<string, object>>();
 			return ans;
 		case "map/gift/check":
-			ans["gifts"] = new List<Dictionary<string, object>>();
+			// the gifts given since the last check, handed over once
+			ans["gifts"] = user.Gifts;
+			user.Gifts = new List<Dictionary<string, object>>();
 			return ans;
 		case "map/support/purchase/check":
 			// no purchase ever completes, so nothing was bought for anyone
@@ -462,12 +507,25 @@ public class GameServer
 				return ans;
 			}
 		case "gift/give":
-			// only a friend can be sent a gift
-			if (!user.Friends.Contains(Int(req, "target")))
 			{
-				ans["code"] = CODE_ERROR;
+				// only a friend can be sent a gift; it is kept on the friend until their gift check
+				User to;
+				if (!user.Friends.Contains(Int(req, "target")) || !(Users.TryGetValue(Int(req, "target"), out to) || mPlayers.TryGetValue(Int(req, "target"), out to)))
+				{
+					ans["code"] = CODE_ERROR;
+					return ans;
+				}
+				Dictionary<string, object> gift = new Dictionary<string, object>();
+				gift["FromID"] = user.UUID;
+				gift["IconID"] = user.IconID;
+				gift["Message"] = Str(req, "message");
+				gift["ItemCategory"] = Int(req, "category");
+				gift["ItemKind"] = Int(req, "kind");
+				gift["ItemID"] = Int(req, "item");
+				gift["Quantity"] = Int(req, "quantity");
+				to.Gifts.Add(gift);
+				return ans;
 			}
-			return ans;
 		case "friend/remove":
 			{
 				int target = Int(req, "target");

@@ -2,7 +2,7 @@
 // (PurchaseDialog); not the maker's code. It answers unpaid: every purchase comes back as
 // cancelled by the user (purchaseFailedEvent, response 1) and never succeeds, unless a test's
 // own call sets the hook TestPurchaseSucceeds; nothing in src, stubs or the start sets it. The
-// store knows each asked product by its id only (title = id, no price). Answers come through
+// store knows each asked product by its id (title = id) and its price (StorePrices). Answers come through
 // GoogleIABManager's events on the next frame.
 using System.Collections.Generic;
 
@@ -33,7 +33,7 @@ namespace Prime31
 					GoogleSkuInfo info = new GoogleSkuInfo();
 					info.productId = skus[i];
 					info.title = skus[i];
-					info.price = string.Empty;
+					info.price = StorePrices.PRICES.TryGetValue(skus[i], out string price) ? price : string.Empty;
 					infos.Add(info);
 				}
 			}
