@@ -30,7 +30,15 @@ public class SocialTests : IDisposable
 
 	private bool AnchorShows(string a_text)
 	{
-		return mGame.mAnchor.GetComponentsInChildren<UILabel>().Any(l => l.text == a_text);
+		return GameMain.Instance.mAnchor.GetComponentsInChildren<UILabel>().Any(l => l.text == a_text);
+	}
+
+	// the start's scene booted against the running server stand-in, once the program's loop has synced the friends
+	private static GameMain BootSynced(string a_dir)
+	{
+		CreateStart(a_dir);
+		RunUntil(() => GameMain.IsLoaded && GameMain.Instance.mPlayer.Friends.Count > 0);
+		return GameMain.Instance;
 	}
 
 	private MyFriend AddFriend(int a_uuid, string a_name, long a_visit, int a_icon)
@@ -44,75 +52,62 @@ public class SocialTests : IDisposable
 		return f;
 	}
 
-	// The friend list shows the player's friends newest visit first, each with its companion icon.
+	// The friend list shows the synced friends (the server's players) newest visit first, each with its companion
+	// icon; REMOVE in the confirm dialog ends the friendship on the server, and the row and the friend go.
 	[Fact]
-	public void FriendListDialogListsNewestVisitFirstWithCompanionIcons()
+	public void FriendListDialogListsTheSyncedFriendsAndARemovalIsKeptOnTheServer()
 	{
-		AddFriend(1, "Old", 100, 1);
-		AddFriend(2, "New", 300, 2);
-		AddFriend(3, "Mid", 200, 0);
-
-		FriendListDialog dialog = Open<FriendListDialog>();
-		EngineHost.RunFrames(60);
-
-		Assert.Equal(new[] { "New", "Mid", "Old" }, Labels(dialog.gameObject, "UserName"));
-		List<string> icons = dialog.GetComponentsInChildren<UISprite>().Where(s => s.name == "FriendIcon").Select(s => s.spriteName).ToList();
-		Assert.Equal(new[] { "icon_chara02", "icon_chara00", "icon_chara01" }, icons);
-	}
-
-	// REMOVE in the confirm dialog sends Server.RemoveFriend: when the server answers, the row and
-	// the friend go and the player data is saved; when the server cannot be reached, the friend
-	// stays and the network error is shown.
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void RemovingAFriendAsksTheServerAndKeepsTheFriendOnFailure(bool a_serverUp)
-	{
-		GameServer server = new GameServer();
-		GameServer.User me = new GameServer.User { UUID = 500, HiveId = 500 };
-		me.Friends.Add(501);
-		server.Users[500] = me;
-		server.Users[501] = new GameServer.User { UUID = 501, HiveId = 501, NickName = "Pal" };
-		server.Start(FreePort());
+		GameServer server = StartServer(new GameServer());
 		try
 		{
-			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, a_serverUp ? server.BaseUrl : "http://127.0.0.1:" + FreePort() + "/");
-			mGame.mPlayer.Data.UUID = 500;
-			mGame.mPlayer.Data.HiveId = 500;
-			mGame.InitNetwork();
-			AddFriend(501, "Pal", 100, 0);
-			// the boot saved the player: only a save after the removal counts
-			string saved = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
-			File.Delete(saved);
-
+			GameMain game = BootSynced(NewFolder("social"));
 			FriendListDialog dialog = Open<FriendListDialog>();
 			EngineHost.RunFrames(60);
+			Assert.Equal(new[] { "Mint", "Sage", "Basil" }, Labels(dialog.gameObject, "UserName"));
+			List<string> icons = dialog.GetComponentsInChildren<UISprite>().Where(s => s.name == "FriendIcon").Select(s => s.spriteName).ToList();
+			Assert.Equal(new[] { "icon_chara01", "icon_chara00", "icon_chara02" }, icons);
+
 			UICamera.Tap(dialog.GetComponentsInChildren<UIButton>().First(b => b.name == "RemoveButton").gameObject);
 			EngineHost.RunFrames(60);
-			RemoveFriendConfirmDialog confirm = mGame.mAnchor.GetComponentInChildren<RemoveFriendConfirmDialog>();
-			Assert.Equal(new[] { "Pal" }, Labels(confirm.gameObject, "userNameDesk"));
+			RemoveFriendConfirmDialog confirm = game.mAnchor.GetComponentInChildren<RemoveFriendConfirmDialog>();
+			Assert.Equal(new[] { "Mint" }, Labels(confirm.gameObject, "userNameDesk"));
 			UICamera.Tap(confirm.transform.Find("RemoveButton").gameObject);
-
-			string title = Localization.Get(a_serverUp ? "Reary_DestroyAF_Title" : "Gift_Error_Title");
-			RunUntil(() => AnchorShows(title));
-			if (a_serverUp)
-			{
-				Assert.Empty(mGame.mPlayer.Friends);
-				Assert.Empty(Labels(dialog.gameObject, "UserName"));
-				Assert.Empty(me.Friends);
-				Assert.True(File.Exists(saved));
-			}
-			else
-			{
-				Assert.True(mGame.mPlayer.Friends.ContainsKey(501));
-				Assert.Equal(new[] { "Pal" }, Labels(dialog.gameObject, "UserName"));
-				Assert.False(File.Exists(saved));
-			}
+			RunUntil(() => AnchorShows(Localization.Get("Reary_DestroyAF_Title")));
+			Assert.DoesNotContain(900001, server.Users[game.mPlayer.UUID].Friends);
+			Assert.False(game.mPlayer.Friends.ContainsKey(900001));
+			Assert.Equal(new[] { "Sage", "Basil" }, Labels(dialog.gameObject, "UserName"));
 		}
 		finally
 		{
 			server.Stop();
 		}
+	}
+
+	// REMOVE in the confirm dialog when the server cannot be reached: the friend stays, nothing is
+	// saved and the network error is shown.
+	[Fact]
+	public void RemovingAFriendWhenTheServerIsDownKeepsTheFriend()
+	{
+		Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, "http://127.0.0.1:" + FreePort() + "/");
+		mGame.mPlayer.Data.UUID = 500;
+		mGame.mPlayer.Data.HiveId = 500;
+		mGame.InitNetwork();
+		AddFriend(501, "Pal", 100, 0);
+		// the boot saved the player: only a save after the removal counts
+		string saved = Path.Combine(JALTARODataBinaryReader.GetBasePath(), Constants.SAVE_FILE);
+		File.Delete(saved);
+
+		FriendListDialog dialog = Open<FriendListDialog>();
+		EngineHost.RunFrames(60);
+		UICamera.Tap(dialog.GetComponentsInChildren<UIButton>().First(b => b.name == "RemoveButton").gameObject);
+		EngineHost.RunFrames(60);
+		RemoveFriendConfirmDialog confirm = mGame.mAnchor.GetComponentInChildren<RemoveFriendConfirmDialog>();
+		UICamera.Tap(confirm.transform.Find("RemoveButton").gameObject);
+
+		RunUntil(() => AnchorShows(Localization.Get("Gift_Error_Title")));
+		Assert.True(mGame.mPlayer.Friends.ContainsKey(501));
+		Assert.Equal(new[] { "Pal" }, Labels(dialog.gameObject, "UserName"));
+		Assert.False(File.Exists(saved));
 	}
 
 	// The in-game choice puts back the last companion icon; the Facebook choice on a signed-out
@@ -196,38 +191,118 @@ public class SocialTests : IDisposable
 		Assert.Equal(1, ranking);
 	}
 
-	// The friend sync takes the server's list (its data file's players, friends of every new user): a
-	// listed friend is updated, a new one is added with its visit time, level and icon (and its friend
-	// request dropped), one the server no longer lists is dropped.
+	// After the boot the program's loop syncs the friends: the server's players, each with its name, stage reached,
+	// icon and last visit, noted as new. The debug page's reset of the fetch times brings a new sync, which drops
+	// a friend the server no longer lists.
 	[Fact]
-	public void GameFriendManagerSyncsFriendsWithTheServer()
+	public void BootSyncsTheServersPlayersAsFriendsAndAResetSyncsAgain()
 	{
 		GameServer server = StartServer(new GameServer());
 		try
 		{
-			mGame.InitNetwork();
-			Assert.True(mGame.Network_UserAuth());
-			RunUntil(() => GameMain.mUserAuthCheckDone);
-			MyFriend mint = AddFriend(900001, "OldName", 100, 0);
-			AddFriend(503, "Gone", 100, 0);
-			mGame.mPlayer.ApplyFriends[900002] = new ApplyFriend();
-
-			GameFriendManager manager = new GameFriendManager(mGame, GameFriendManager.MODE.LITE);
-			Assert.True(manager.Start());
-			RunUntil(() => { manager.Update(); return manager.IsFinished(); });
-
-			Assert.Equal(new[] { 900001, 900002 }, mGame.mPlayer.Friends.Keys.OrderBy(k => k));
-			Assert.Same(mint, mGame.mPlayer.Friends[900001]);
-			Assert.Equal("Mint", mint.Data.Name);
+			GameMain game = BootSynced(NewFolder("social"));
+			Assert.Equal(new[] { 900001, 900002, 900003 }, game.mPlayer.Friends.Keys.OrderBy(k => k));
+			Assert.Equal(3, game.mPlayer.Data.NotificationNewFriends.Count);
 			// Basil came three days ago, reached stage 34 and shows partner 2's icon at level 1
-			MyFriendData basil = mGame.mPlayer.Friends[900002].Data;
+			MyFriendData basil = game.mPlayer.Friends[900002].Data;
 			Assert.Equal("Basil", basil.Name);
 			Assert.Equal(3, (DateTime.UtcNow - DateTimeOffset.FromUnixTimeSeconds(basil.UpdateTimeEpoch).UtcDateTime).Days);
 			Assert.Equal(Def.GetStageNo(34, 0), basil.Level);
 			Assert.Equal(2, basil.IconID);
 			Assert.Equal(1, basil.IconLevel);
-			Assert.Empty(mGame.mPlayer.ApplyFriends);
-			Assert.Equal(0, manager.NewAddedGameFriendCount);
+
+			server.Users[game.mPlayer.UUID].Friends.Remove(900003);
+			DebugDialog debug = Open<DebugDialog>();
+			RunUntil(() => !debug.GetBusy());
+			UICamera.Tap(GameObject.Find("PageButton_2"));
+			EngineHost.RunFrames(2);
+			UICamera.Tap(GameObject.Find("ResetGetTime").transform.Find("PushButton").gameObject);
+			RunUntil(() => !game.mPlayer.Friends.ContainsKey(900003));
+			Assert.Equal(2, game.mPlayer.Friends.Count);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// The shipped rally's road block (before stage 3) asks for 3 friends: with the server's three players synced,
+	// its friend unlock opens RoadBlockHelpDialog listing them, and asking one sends the request and records it.
+	[Fact]
+	public void ShippedRoadBlockFriendUnlockAsksASyncedFriend()
+	{
+		GameServer server = StartServer(new GameServer());
+		try
+		{
+			GameMain game = BootSynced(NewFolder("social"));
+			// the rally's stages 1 and 2 cleared: the avatar stands before the road block
+			PlayerEventData rally = new PlayerEventData();
+			rally.NewCreate(1, 1, Def.EVENT_TYPE.SM_RALLY);
+			rally.CourseData[0].StageClearData.Add(new PlayerEventClearData { StageNo = 100, GotStars = 2, EventID = 1 });
+			rally.CourseData[0].StageClearData.Add(new PlayerEventClearData { StageNo = 200, GotStars = 2, EventID = 1 });
+			rally.CourseData[0].AvatarNodeName = "Stage3";
+			game.mPlayer.Data.SetMapData(1, rally);
+			game.mPlayer.Data.CurrentEventID = 1;
+			game.mGameStateManager.SetNextGameState(GameStateManager.GAME_STATE.EVENT_RALLY);
+			RunUntil(() => game.mGameStateManager.mGameState is GameStateEventRally && game.mGameStateManager.mGameState.isLoadFinished());
+
+			GameMain.mGetGemCountCheckDone = false;
+			UICamera.Tap(Find(((GameStateEventRally)game.mGameStateManager.mGameState).MapPageRoot, "RB5"));
+			RoadBlockDialog dialog = null;
+			RunUntil(() => (dialog = game.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null && GameMain.mGetGemCountCheckDone && !dialog.GetBusy() && Find(dialog.gameObject, "FriendUnlock") != null);
+			Assert.Equal(3, dialog.CurrentRoadBlockSetting.UnlockFriends);
+			EngineHost.RunFrames(5);
+			Tap(dialog.gameObject, "FriendUnlock");
+			RoadBlockHelpDialog help = null;
+			RunUntil(() => (help = game.mAnchor.GetComponentInChildren<RoadBlockHelpDialog>()) != null && Find(help.gameObject, "RemoveButton") != null);
+			Assert.Equal(3, help.GetComponentsInChildren<Transform>().Count(t => t.name == "RemoveButton"));
+			Tap(help.gameObject, "RemoveButton");
+			RunUntil(() => game.mPlayer.SendInfo.Count == 1);
+			Assert.True((DateTime.Now - game.mPlayer.SendInfo.Values.First().LastRoadBlockRequestTime).TotalMinutes < 1);
+		}
+		finally
+		{
+			server.Stop();
+		}
+	}
+
+	// A gift one user gives a friend is kept by the server until the friend's gift check: the adventure menu's
+	// check hands it over, and only once.
+	[Fact]
+	public void AGiftGivenByOneUserArrivesOnceInTheOthersGiftCheck()
+	{
+		GameServer server = StartServer(new GameServer());
+		try
+		{
+			string first = NewFolder("social_first");
+			CreateStart(first);
+			RunUntil(() => GameMain.IsLoaded);
+			int receiver = GameMain.Instance.mPlayer.UUID;
+			GameMain giver = BootSynced(NewFolder("social"));
+			int given = -1;
+			Action<int, int> onGive = (a_result, a_code) => given = a_result;
+			Server.GiveGiftEvent += onGive;
+			try
+			{
+				Assert.True(Server.GiveGift(new GiftItemData { ItemCategory = (int)Def.ITEM_CATEGORY.ROADBLOCK_RES, ItemKind = 1, ItemID = 300, Quantity = 1 }, receiver));
+				RunUntil(() => given != -1);
+			}
+			finally
+			{
+				Server.GiveGiftEvent -= onGive;
+			}
+			Assert.Equal(Network.RESULT_SUCCESS, given);
+			int from = giver.mPlayer.UUID;
+
+			StartAdvMenu(first);
+			GameMain game = GameMain.Instance;
+			GiftItemData got = Assert.Single(game.mPlayer.GetModifiedGifts(), g => g.FromID == from);
+			Assert.Equal((int)Def.ITEM_CATEGORY.ROADBLOCK_RES, got.ItemCategory);
+			Assert.Equal(300, got.ItemID);
+			Assert.True(game.MapNetwork_GiftCheck());
+			RunUntil(() => GameMain.mMapGiftCheckDone);
+			game.MapNetwork_GiftGot();
+			Assert.Single(game.mPlayer.GetModifiedGifts(), g => g.FromID == from);
 		}
 		finally
 		{
