@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -124,6 +126,63 @@ public class DebugTests
 		EngineHost.RunFrames(1);
 		Assert.Single(GUI.DrawnBoxes);
 		Assert.Contains("debug-log-line", GUI.DrawnBoxes[0]);
+	}
+
+	// Each command of the SERVER_IAP page is answered by the server stand-in from the user's gems: a spend of more
+	// gems than the user has is refused and takes none. WALLPAPER gets the URL of the image the server serves.
+	[Fact]
+	public void ServerIapCommandsAndWallpaperAreAnswered()
+	{
+		GameServer server = StartServer(new GameServer { StartFreeGem = 3 });
+		List<int> results = new List<int>();
+		List<object> answers = new List<object>();
+		Action<int, object> onResult = (a_result, a_answer) => { results.Add(a_result); answers.Add(a_answer); };
+		string wallpaper = null;
+		Action<int, int, string> onWallPaper = (a_result, a_code, a_url) => wallpaper = a_url;
+		ServerIAP.CurrencySpendEvent += onResult;
+		ServerIAP.CurrencyCheckEvent += onResult;
+		ServerIAP.SubcurrencyCheckEvent += onResult;
+		ServerIAP.SubcurrencyChargeEvent += onResult;
+		ServerIAP.BirthdaySetEvent += onResult;
+		ServerIAP.BirthdayGetEvent += onResult;
+		ServerIAP.ChargeCheckEvent += onResult;
+		Server.GetWallPaperEvent += onWallPaper;
+		try
+		{
+			CreateStart(NewFolder("debug"));
+			RunUntil(() => GameMain.IsLoaded);
+			OpenDialog(9);
+			Tap("COMMANDS", "UpButton");
+			// 2)MC_Spend to 8)Charge_Check, one after the other
+			for (int cmd = 2; cmd <= 8; cmd++)
+			{
+				Tap("COMMANDS", "UpButton");
+				Tap("RUN", "PushButton");
+				RunUntil(() => results.Count == cmd - 1);
+			}
+			Assert.All(results, r => Assert.Equal(Network.RESULT_SUCCESS, r));
+			MCSpendResponse spend = (MCSpendResponse)answers[0];
+			Assert.Equal((int)Server.ErrorCode.ERROR, spend.code);
+			Assert.Equal(3, spend.sc);
+			Assert.Equal(3, server.Users[GameMain.Instance.mPlayer.UUID].FreeGem);
+
+			Tap("WALLPAPER", "PushButton");
+			RunUntil(() => wallpaper != null);
+			Assert.Equal(server.BaseUrl + "wallpaper/000.png", wallpaper);
+		}
+		finally
+		{
+			ServerIAP.CurrencySpendEvent -= onResult;
+			ServerIAP.CurrencyCheckEvent -= onResult;
+			ServerIAP.SubcurrencyCheckEvent -= onResult;
+			ServerIAP.SubcurrencyChargeEvent -= onResult;
+			ServerIAP.BirthdaySetEvent -= onResult;
+			ServerIAP.BirthdayGetEvent -= onResult;
+			ServerIAP.ChargeCheckEvent -= onResult;
+			Server.GetWallPaperEvent -= onWallPaper;
+			server.Stop();
+			Environment.SetEnvironmentVariable(Network.SERVER_URL_ENV, null);
+		}
 	}
 
 	[Fact]

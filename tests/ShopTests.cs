@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -95,8 +96,8 @@ public class ShopTests : IDisposable
 		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.BUY_COMPLETE, closed[0]);
 	}
 
-	// With fewer gems than the price the buy button asks to top up; yes opens the gem shop, and
-	// leaving it unpaid buys nothing.
+	// With fewer gems than the price the buy button asks to top up; yes opens the gem shop, whose rows
+	// show the store's prices, and leaving it unpaid buys nothing.
 	[Fact]
 	public void BuyBoosterWithTooFewGemsOffersTheGemShopWhichEndsUnpaid()
 	{
@@ -121,6 +122,7 @@ public class ShopTests : IDisposable
 		GameObject shop = null;
 		RunUntil(() => (shop = Find(mGame.mAnchor.gameObject, "PurchaseFullDialog")) != null && Find(shop, "BuyButton@gem_sd1") != null && !shop.GetComponent<PurchaseDialog>().GetBusy());
 		EngineHost.RunFrames(10);
+		Assert.Equal(new[] { "¥120", "¥600", "¥1,200", "¥2,400" }, shop.GetComponentsInChildren<UILabel>().Where(l => l.name == "Price").Select(l => l.text));
 
 		Tap(shop, "ButtonCancel");
 		RunUntil(() => shop == null);
