@@ -508,11 +508,15 @@ public class GameServer
 			}
 		case "gift/give":
 			{
-				// only a friend can be sent a gift; it is kept on the friend until their gift check
+				// only a friend can be sent a gift; it is kept on the friend (one this server holds) until their gift check
 				User to;
-				if (!user.Friends.Contains(Int(req, "target")) || !(Users.TryGetValue(Int(req, "target"), out to) || mPlayers.TryGetValue(Int(req, "target"), out to)))
+				if (!user.Friends.Contains(Int(req, "target")))
 				{
 					ans["code"] = CODE_ERROR;
+					return ans;
+				}
+				if (!Users.TryGetValue(Int(req, "target"), out to) && !mPlayers.TryGetValue(Int(req, "target"), out to))
+				{
 					return ans;
 				}
 				Dictionary<string, object> gift = new Dictionary<string, object>();
