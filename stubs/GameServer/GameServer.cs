@@ -189,7 +189,9 @@ public class GameServer
 			ans = Handle(path, req);
 			if (SaveFile != null)
 			{
-				File.WriteAllText(SaveFile, JsonSerializer.Serialize(Users, SAVE_OPTIONS));
+				// written whole, then put in place: a server started on the file meanwhile never reads it half written
+				File.WriteAllText(SaveFile + ".tmp", JsonSerializer.Serialize(Users, SAVE_OPTIONS));
+				File.Move(SaveFile + ".tmp", SaveFile, true);
 			}
 		}
 		if (ans == null)
