@@ -78,7 +78,8 @@ public class GameServer
 	public void Start(int port)
 	{
 		BaseUrl = "http://127.0.0.1:" + port + "/";
-		mData = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json"))).RootElement;
+		// {BaseUrl} in the data file is this server
+		mData = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json")).Replace("{BaseUrl}", BaseUrl)).RootElement;
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		foreach (JsonElement p in List(mData, "Players"))
 		{
@@ -260,7 +261,7 @@ public class GameServer
 				ans["InfoDataURL"] = string.Empty;
 				ans["MaxLevel"] = Int(mData, "MaxLevel");
 				ans["EnableFriendHelp"] = true;
-				ans["AdvSettings"] = JsonDocument.Parse(mData.GetProperty("AdvSettings").GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement;
+				ans["AdvSettings"] = mData.GetProperty("AdvSettings");
 				return ans;
 			}
 		case "segment/profile":
@@ -417,7 +418,7 @@ public class GameServer
 			return ans;
 		case "adv/gasha/info":
 			// the data file's gachas, their banners on this server; a tutorial gacha until the user has drawn it
-			ans["gasha"] = List(JsonDocument.Parse(mData.GetRawText().Replace("{BaseUrl}", BaseUrl)).RootElement, "Gasha").FindAll(e => Str(e, "category") != "tutorial" || !user.TutorialGashaDrawn);
+			ans["gasha"] = List(mData, "Gasha").FindAll(e => Str(e, "category") != "tutorial" || !user.TutorialGashaDrawn);
 			return ans;
 		case "adv/gasha/play":
 			{
