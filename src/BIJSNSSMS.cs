@@ -50,12 +50,17 @@ public class BIJSNSSMS : BIJSNSAppSwitcher {
 		}
 	}
 
+	// Hands the text to the device's app (a subclass hands it to another app)
+	protected virtual bool InvokeApp(string title, string message, string imageURL) {
+		return JALTAROUnity.invokeSMSWithMessage(title, message, imageURL);
+	}
+
 	private void DoPostMessage(BIJSNS.OP_TYPE type, IBIJSNSPostData postdata, BIJSNS.Handler handler, object userdata) {
 		BIJSNS.dbg("@@@ SNS @@@ BIJSNSSMS.DoPostMessage: " + type);
 		// While an earlier hand-off is open the caller gets an error at once and nothing is
 		// queued.
 		if(spawn) {
-			CallCallback(handler, new BIJSNS.Response(1, "SMS already invoked.", null), userdata);
+			CallCallback(handler, new BIJSNS.Response(1, Kind + " already invoked.", null), userdata);
 			return;
 		}
 
@@ -71,17 +76,17 @@ public class BIJSNSSMS : BIJSNSAppSwitcher {
 
 			BIJSNS.dbg("@@@ SNS @@@ " + message);
 
-			bool ret = JALTAROUnity.invokeSMSWithMessage(title, message, imageURL);
+			bool ret = InvokeApp(title, message, imageURL);
 			BIJSNS.log("SNSInvokeSMSWithMessage: " + ret);
 			if(!ret) {
 				// Failure is reported through a coroutine rather than inline, so the handler never
 				// runs inside this call.
-				surrogateMonoBehaviour.StartCoroutine(BIJSNSSMS_PluginFailed(seqno, "SMS invoke failed at posting", null));
+				surrogateMonoBehaviour.StartCoroutine(BIJSNSSMS_PluginFailed(seqno, Kind + " invoke failed at posting", null));
 			}
 		}
 		else {
 			SetSpawn(0);
-			CallCallback(handler, new BIJSNS.Response(1, "SMS not requested", null), userdata);
+			CallCallback(handler, new BIJSNS.Response(1, Kind + " not requested", null), userdata);
 		}
 	}
 
