@@ -110,7 +110,7 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			{
 				SMDLoginBonusData data = ParseResponse<SMDLoginBonusData>(a_json);
 				data.FinishedConnect();
-				// a bonus received before and not shown yet (the adventure tutorials hold it back) stays first
+				// 前に受け取ってまだ見せていないボーナス(冒険のチュートリアルの間は見せない)は先に残す
 				if (mLoginBonusData != null && mLoginBonusData.HasLoginData)
 				{
 					data.login_bonus.InsertRange(0, mLoginBonusData.login_bonus);
