@@ -31,7 +31,7 @@ public partial class EventMapTests
 	}
 
 	// ステージ 1 から a_cleared までを星 2 つでクリアし、アバターはその次に立っている記録
-	private static Action<GameMain> ClearedStages(int a_eventID, Def.EVENT_TYPE a_type, int a_cleared = 1)
+	internal static Action<GameMain> ClearedStages(int a_eventID, Def.EVENT_TYPE a_type, int a_cleared = 1)
 	{
 		return (GameMain a_game) =>
 		{
@@ -54,7 +54,7 @@ public partial class EventMapTests
 	}
 
 	// ロードブロックを押して、ダイアログがジェムの数を読み終えるまで待つ
-	private static RoadBlockDialog TapRoadBlock(MapRoadBlock a_block)
+	internal static RoadBlockDialog TapRoadBlock(MapRoadBlock a_block)
 	{
 		GameMain.mGetGemCountCheckDone = false;
 		UICamera.Tap(a_block.gameObject);

@@ -236,22 +236,13 @@ public class SocialTests : IDisposable
 		{
 			GameMain game = BootSynced(NewFolder("social"));
 			// the rally's stages 1 and 2 cleared: the avatar stands before the road block
-			PlayerEventData rally = new PlayerEventData();
-			rally.NewCreate(1, 1, Def.EVENT_TYPE.SM_RALLY);
-			rally.CourseData[0].StageClearData.Add(new PlayerEventClearData { StageNo = 100, GotStars = 2, EventID = 1 });
-			rally.CourseData[0].StageClearData.Add(new PlayerEventClearData { StageNo = 200, GotStars = 2, EventID = 1 });
-			rally.CourseData[0].AvatarNodeName = "Stage3";
-			game.mPlayer.Data.SetMapData(1, rally);
+			EventMapTests.ClearedStages(1, Def.EVENT_TYPE.SM_RALLY, 2)(game);
 			game.mPlayer.Data.CurrentEventID = 1;
 			game.mGameStateManager.SetNextGameState(GameStateManager.GAME_STATE.EVENT_RALLY);
 			RunUntil(() => game.mGameStateManager.mGameState is GameStateEventRally && game.mGameStateManager.mGameState.isLoadFinished());
 
-			GameMain.mGetGemCountCheckDone = false;
-			UICamera.Tap(Find(((GameStateEventRally)game.mGameStateManager.mGameState).MapPageRoot, "RB5"));
-			RoadBlockDialog dialog = null;
-			RunUntil(() => (dialog = game.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null && GameMain.mGetGemCountCheckDone && !dialog.GetBusy() && Find(dialog.gameObject, "FriendUnlock") != null);
+			RoadBlockDialog dialog = EventMapTests.TapRoadBlock(Find(((GameStateEventRally)game.mGameStateManager.mGameState).MapPageRoot, "RB5").GetComponent<MapRoadBlock>());
 			Assert.Equal(3, dialog.CurrentRoadBlockSetting.UnlockFriends);
-			EngineHost.RunFrames(5);
 			Tap(dialog.gameObject, "FriendUnlock");
 			RoadBlockHelpDialog help = null;
 			RunUntil(() => (help = game.mAnchor.GetComponentInChildren<RoadBlockHelpDialog>()) != null && Find(help.gameObject, "RemoveButton") != null);
