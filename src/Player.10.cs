@@ -9,8 +9,11 @@ using System.Collections.Generic;
 //---------------------------------------------------------------------------
 public partial class Player
 {
-	/**	相手のユーザー番号 → こちらから送ったものの記録	*/
-	public Dictionary<int, PlayerSendData> SendInfo = new Dictionary<int, PlayerSendData>();
+	/**	相手のユーザー番号 → こちらから送ったものの記録(保存データの分)	*/
+	public Dictionary<int, PlayerSendData> SendInfo
+	{
+		get { return Data.SendInfo; }
+	}
 
 	/**	パートナーを持っているか(レベルが 1 以上)	*/
 	public bool IsCompanionUnlock(int a_index)

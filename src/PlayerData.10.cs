@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+
 //---------------------------------------------------------------------------
 /**
  *	@file	PlayerData.10.cs
- *	@brief	保存データのうちデバッグダイアログが使う分: 取得・送信の時刻、シリーズのマップの記録
+ *	@brief	保存データのうちデバッグダイアログが使う分: 取得・送信の時刻、相手ごとの送信記録、シリーズのマップの記録
  */
 //---------------------------------------------------------------------------
 public partial class PlayerData
@@ -10,6 +12,8 @@ public partial class PlayerData
 	public System.DateTime LastSentFriendHelpTime { get; set; }
 	public System.DateTime LastGetApplyTime { get; set; }
 	public System.DateTime LastGiftExpiredCheckTime { get; set; }
+	/**	相手のユーザー番号 → こちらから送ったものの記録(Player.SendInfo)	*/
+	public Dictionary<int, PlayerSendData> SendInfo { get; set; } = new Dictionary<int, PlayerSendData>();
 
 	/**	シリーズのマップの記録(遊べる最大レベルは PlayStage から)。記録が無ければ false で 1-0 から	*/
 	public bool GetMapData(Def.SERIES a_series, out PlayerMapData a_data)

@@ -227,34 +227,44 @@ public class SocialTests : IDisposable
 	}
 
 	// The shipped rally's road block (before stage 3) asks for 3 friends: with the server's three players synced,
-	// its friend unlock opens RoadBlockHelpDialog listing them, and asking one sends the request and records it.
+	// its friend unlock opens RoadBlockHelpDialog listing them, and asking one sends the request and records it;
+	// after a restart the same day the dialog lists only the two others.
 	[Fact]
-	public void ShippedRoadBlockFriendUnlockAsksASyncedFriend()
+	public void ShippedRoadBlockFriendUnlockAsksASyncedFriendOnceADay()
 	{
 		GameServer server = StartServer(new GameServer());
 		try
 		{
-			GameMain game = BootSynced(NewFolder("social"));
-			// the rally's stages 1 and 2 cleared: the avatar stands before the road block
-			EventMapTests.ClearedStages(1, Def.EVENT_TYPE.SM_RALLY, 2)(game);
-			game.mPlayer.Data.CurrentEventID = 1;
-			game.mGameStateManager.SetNextGameState(GameStateManager.GAME_STATE.EVENT_RALLY);
-			RunUntil(() => game.mGameStateManager.mGameState is GameStateEventRally && game.mGameStateManager.mGameState.isLoadFinished());
-
-			RoadBlockDialog dialog = EventMapTests.TapRoadBlock(Find(((GameStateEventRally)game.mGameStateManager.mGameState).MapPageRoot, "RB5").GetComponent<MapRoadBlock>());
-			Assert.Equal(3, dialog.CurrentRoadBlockSetting.UnlockFriends);
-			Tap(dialog.gameObject, "FriendUnlock");
-			RoadBlockHelpDialog help = null;
-			RunUntil(() => (help = game.mAnchor.GetComponentInChildren<RoadBlockHelpDialog>()) != null && Find(help.gameObject, "RemoveButton") != null);
+			string dir = NewFolder("social");
+			RoadBlockHelpDialog help = OpenRoadBlockHelp(dir);
 			Assert.Equal(3, help.GetComponentsInChildren<Transform>().Count(t => t.name == "RemoveButton"));
 			Tap(help.gameObject, "RemoveButton");
-			RunUntil(() => game.mPlayer.SendInfo.Count == 1);
-			Assert.True((DateTime.Now - game.mPlayer.SendInfo.Values.First().LastRoadBlockRequestTime).TotalMinutes < 1);
+			RunUntil(() => GameMain.Instance.mPlayer.SendInfo.Count == 1);
+			Assert.True((DateTime.Now - GameMain.Instance.mPlayer.SendInfo.Values.First().LastRoadBlockRequestTime).TotalMinutes < 1);
+			help = OpenRoadBlockHelp(dir);
+			Assert.Equal(2, help.GetComponentsInChildren<Transform>().Count(t => t.name == "RemoveButton"));
 		}
 		finally
 		{
 			server.Stop();
 		}
+	}
+
+	// the start booted and synced with the saves in a_dir, the rally's stages 1 and 2 cleared (the avatar before
+	// the road block), the road block's friend unlock tapped: its RoadBlockHelpDialog once it lists the friends
+	private static RoadBlockHelpDialog OpenRoadBlockHelp(string a_dir)
+	{
+		GameMain game = BootSynced(a_dir);
+		EventMapTests.ClearedStages(1, Def.EVENT_TYPE.SM_RALLY, 2)(game);
+		game.mPlayer.Data.CurrentEventID = 1;
+		game.mGameStateManager.SetNextGameState(GameStateManager.GAME_STATE.EVENT_RALLY);
+		RunUntil(() => game.mGameStateManager.mGameState is GameStateEventRally && game.mGameStateManager.mGameState.isLoadFinished());
+		RoadBlockDialog dialog = EventMapTests.TapRoadBlock(Find(((GameStateEventRally)game.mGameStateManager.mGameState).MapPageRoot, "RB5").GetComponent<MapRoadBlock>());
+		Assert.Equal(3, dialog.CurrentRoadBlockSetting.UnlockFriends);
+		Tap(dialog.gameObject, "FriendUnlock");
+		RoadBlockHelpDialog help = null;
+		RunUntil(() => (help = game.mAnchor.GetComponentInChildren<RoadBlockHelpDialog>()) != null && Find(help.gameObject, "RemoveButton") != null);
+		return help;
 	}
 
 	// A gift one user gives a friend is kept by the server until the friend's gift check: the adventure menu's
