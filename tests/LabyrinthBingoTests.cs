@@ -122,8 +122,8 @@ public class LabyrinthBingoTests
 		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { ConfirmImageDialog.SELECT_ITEM.POSITIVE }, got);
 	}
 
-	// In the labyrinth state, the pause's retry asks through LabyrinthRetryDialog with the gems won
-	// so far; yes answers RETRY.
+	// In the labyrinth state, the pause's title is the labyrinth's and its retry asks through
+	// LabyrinthRetryDialog with the gems won so far; yes answers RETRY.
 	[Fact]
 	public void StageStartDialogOnALabyrinthStageAsksThroughLabyrinthRetryDialog()
 	{
@@ -134,6 +134,7 @@ public class LabyrinthBingoTests
 		List<StageStartDialog.SELECT_ITEM> got = new List<StageStartDialog.SELECT_ITEM>();
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(30);
+		Assert.Equal("Labyrinth1", Text(dialog.gameObject, "Title"));
 		UICamera.Tap(FindAny(dialog.gameObject, "ButtonRetry"));
 		EngineHost.RunFrames(30);
 		LabyrinthRetryDialog confirm = mGame.mAnchor.GetComponentInChildren<LabyrinthRetryDialog>();

@@ -6,7 +6,7 @@ using UnityEngine;
 /**
 	@file	Program.cs
 	@brief	ラビリンス(イベント 4)とビンゴ(イベント 5)の最小のイベントデータを作る。
-			ラリーのデータ(EventData_1.bin)を SMEventPageData で読み、イベントの種類と番号、
+			ラリーのデータ(EventData_1.bin)を SMEventPageData で読み、イベントの種類と番号と名前、
 			コース・ラビリンスのステージ・キャラ・ビンゴの設定を替えて SMEventPageData.Serialize で書く。
 			ラビリンスのコースを選ぶマップのルート(MapRoute_EV4_0.bin)と、コースの中のマップのルート
 			(コース 0 は MapRoute_EV4_1.bin、コース 1 は _2.bin)も SMMapSsData.Deserialize の形で書き、ラビリンスの
@@ -26,6 +26,7 @@ public static class Program
 		SMEventPageData labyrinth = new SMEventPageData("Data/EventData_1.bin");
 		labyrinth.EventSetting.EventID = 4;
 		labyrinth.EventSetting.EventType = Def.EVENT_TYPE.SM_LABYRINTH;
+		labyrinth.EventSetting.Title = "Labyrinth";
 		labyrinth.EventSetting.MapAtlasKey = "EVENTLABYRINTH";
 		labyrinth.EventCourseList.Clear();
 		labyrinth.MapDataList.Clear();
@@ -80,6 +81,7 @@ public static class Program
 		SMEventPageData bingo = new SMEventPageData("Data/EventData_1.bin");
 		bingo.EventSetting.EventID = 5;
 		bingo.EventSetting.EventType = Def.EVENT_TYPE.SM_BINGO;
+		bingo.EventSetting.Title = "Bingo";
 		bingo.EventSetting.MapAtlasKey = "EVENTBINGO";
 		bingo.BingoMapSetting.SheetNum = 1;
 		bingo.BingoMapSetting.FirstGetBingoNum = 3;
