@@ -37,7 +37,8 @@ public class TutorialManager
 	}
 
 	/// <summary>
-	/// 終えた印を付け、再生中ならそれを終える。続くチュートリアルの表は無いので NONE を返す
+	/// 終えた印を付け、再生中ならそれを終える。再生中の段を終えた時だけ続く段を返す(無ければ NONE)。
+	/// 閉じた時と終わった時の両方で呼ばれても、続く段は一度だけ始まる
 	/// </summary>
 	public Def.TUTORIAL_INDEX TutorialComplete(Def.TUTORIAL_INDEX a_index)
 	{
@@ -45,6 +46,7 @@ public class TutorialManager
 		{
 			Data.TutorialCompleted.Add(a_index);
 		}
+		Def.TUTORIAL_INDEX next = Def.TUTORIAL_INDEX.NONE;
 		if (mCurrent == a_index)
 		{
 			// その段の説明が開いたままなら閉じる
@@ -54,6 +56,22 @@ public class TutorialManager
 			}
 			mPlaying = false;
 			mCurrent = Def.TUTORIAL_INDEX.NONE;
+			next = NextTutorial(a_index);
+		}
+		return next;
+	}
+
+	// 呼び出し側が続けて始める段: ガシャ 1_0→1_1、ロードブロック 31_0→31_2、育成 9_3→9_5
+	private static Def.TUTORIAL_INDEX NextTutorial(Def.TUTORIAL_INDEX a_index)
+	{
+		switch (a_index)
+		{
+		case Def.TUTORIAL_INDEX.ADV_GASHA_1_0:
+			return Def.TUTORIAL_INDEX.ADV_GASHA_1_1;
+		case Def.TUTORIAL_INDEX.MAP_LEVEL31_0:
+			return Def.TUTORIAL_INDEX.MAP_LEVEL31_2;
+		case Def.TUTORIAL_INDEX.MAP_LEVEL9_3:
+			return Def.TUTORIAL_INDEX.MAP_LEVEL9_5;
 		}
 		return Def.TUTORIAL_INDEX.NONE;
 	}
@@ -115,6 +133,11 @@ public class TutorialManager
 	/// </summary>
 	public void TutorialStart(Def.TUTORIAL_INDEX a_index, UnityEngine.GameObject a_parent, OnTutorialClosed a_closed, OnTutorialClosed a_finished, bool a_openSe = true)
 	{
+		// 前の説明が開いたままなら閉じる(残さない)
+		if (mDialog != null && !mDialog.IsClosing())
+		{
+			mDialog.Close();
+		}
 		mCurrent = a_index;
 		mPlaying = true;
 		TutorialMessageDialog dialog = Util.CreateGameObject("TutorialMessageDialog", a_parent).AddComponent<TutorialMessageDialog>();

@@ -6,7 +6,7 @@ using static TestScene;
 // The adventure battle (GameStateAdvPuzzle) in the start's scene, entered through the adventure menu,
 // with moves made as a player makes them: a tap on a tile and a tap on its neighbour.
 [Collection("Engine")]
-public class AdvPuzzleTests : IDisposable
+public partial class AdvPuzzleTests : IDisposable
 {
 	private readonly string mDir = NewFolder("advpuzzle");
 	// a new player's gems pay for one draw of the gacha (50 gems)
@@ -125,9 +125,10 @@ public class AdvPuzzleTests : IDisposable
 
 	// A new player's first adventure: the menu gives the first formation (character 1 in the centre)
 	// and starts the tutorial battle, whose skill is one turn from charged. After one move the
-	// character's tap opens AdvSkillGoDialog (tutorial 2_2), GO runs the skill on the enemy and its
-	// cut-in completes the initial tutorial and closes its message; the battle is won and the menu
-	// answers again; its gacha tutorial ends and the day's login bonus shows.
+	// character's tap opens AdvSkillGoDialog (tutorial 2_2), cancelled and opened again, GO runs the
+	// skill on the enemy and its cut-in completes the initial tutorial and closes its message; the
+	// battle is won and the menu answers again with no tutorial message left; its
+	// gacha tutorial ends and the day's login bonus shows.
 	[Fact]
 	public void NewPlayerPlaysTheTutorialBattleAndSkillThenHasAWorkingMenu()
 	{
@@ -148,11 +149,16 @@ public class AdvPuzzleTests : IDisposable
 		AdvEnemyInstance enemy = puzzle.mEnemyManager.mEnemyArray[0];
 		float hp = enemy.enemy.currentHp;
 
-		UICamera.Tap(chara.gameObject);
-		RunUntil(() => GameObject.Find("SkillGoButton") != null);
-		EngineHost.RunFrames(60);
-		Assert.Equal(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_2, game.mTutorialManager.GetCurrentTutorial());
-		UICamera.Tap(GameObject.Find("SkillGoButton"));
+		// Cancel leaves step 2_2 playing; the second tap opens the dialog and the step's message again
+		for (int i = 0; i < 2; i++)
+		{
+			RunUntil(() => InMain(puzzle));
+			UICamera.Tap(chara.gameObject);
+			AdvSkillGoDialog skill = null;
+			RunUntil(() => (skill = UnityEngine.Object.FindObjectOfType<AdvSkillGoDialog>()) != null && skill.StateStatus == AdvSkillGoDialog.STATE.MAIN);
+			TutorialMessage(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_2);
+			Tap(skill.gameObject, i == 0 ? "ButtonCancel" : "SkillGoButton");
+		}
 		RunUntil(() => game.mTutorialManager.IsInitialAdvTutorialCompleted());
 		RunUntil(() => puzzle.mState.GetStatus() != GameStateAdvPuzzle.STATE.SKILL_WAIT);
 		// the skill takes over 100 HP, or all of it where the first move's cascades left less

@@ -126,19 +126,29 @@ public static class TestScene
 		return manager;
 	}
 
-	// the menu's gacha tutorial as a new player plays it from home: the gacha button, the tutorial's
-	// message closed with OK and the tutorial gacha's banner (the only one listed), which ends it
+	// the menu's gacha tutorial as a new player plays it from home: the gacha button, its first message
+	// (1_0) closed with OK, then its second (1_1) with the finger on the tutorial gacha's banner (the only
+	// one listed), whose tap ends it
 	public static void GachaTutorial(GameStateManager a_manager)
 	{
 		GoHome(a_manager);
 		UICamera.Tap(GameObject.Find("GasyaButton"));
-		GameObject message = null;
-		RunUntil(() => (message = GameObject.Find("TutorialMessageDialog")) != null && Find(message, "ButtonPositive") != null);
-		EngineHost.RunFrames(60);
-		Tap(message, "ButtonPositive");
-		RunUntil(() => GameObject.Find("TutorialMessageDialog") == null && !((GameStateAdvMenuParent)a_manager.mGameState).IsBusy());
-		UICamera.Tap(GameObject.Find("MenuButton2"));
+		Tap(TutorialMessage(Def.TUTORIAL_INDEX.ADV_GASHA_1_0).gameObject, "ButtonPositive");
+		TutorialMessage(Def.TUTORIAL_INDEX.ADV_GASHA_1_1);
+		GameObject banner = GameObject.Find("MenuButton2");
+		Assert.Equal(banner.transform.position.x, GameObject.Find("TutorialFinger").transform.position.x, 3);
+		UICamera.Tap(banner);
+		RunUntil(() => GameObject.Find("TutorialMessageDialog") == null);
 		Assert.True(GameMain.Instance.mTutorialManager.IsGashaAdvTutorialCompleted());
+	}
+
+	// the open message of tutorial step a_index once it answers taps (the step before's may still be closing)
+	public static TutorialMessageDialog TutorialMessage(Def.TUTORIAL_INDEX a_index)
+	{
+		TutorialMessageDialog message = null;
+		RunUntil(() => GameMain.Instance.mTutorialManager.GetCurrentTutorial() == a_index
+			&& (message = Array.Find(UnityEngine.Object.FindObjectsOfType<TutorialMessageDialog>(), (TutorialMessageDialog d) => !d.IsClosing())) != null && !message.GetBusy());
+		return message;
 	}
 
 	// the adventure menu at its home screen, through the bottom bar's home button when elsewhere
