@@ -37,4 +37,13 @@ public class AdvMenuTests : IDisposable
 		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.TEAM_MAIN);
 		Assert.Equal(GameStateAdvMenuParent.MODE.TEAM, menu.mMode);
 	}
+
+	// A new player's first entry home opens the menu's notice (StartAdvMenu closes it): the stand-in's
+	// adventure settings count one notice, which its close keeps as seen.
+	[Fact]
+	public void FirstEntryHomeOpensTheNoticeAndKeepsItSeen()
+	{
+		StartAdvMenu(mDir);
+		Assert.Equal(1, GameMain.Instance.mPlayer.AdvSaveData.LastEventInfoID);
+	}
 }

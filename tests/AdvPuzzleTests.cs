@@ -127,7 +127,7 @@ public partial class AdvPuzzleTests : IDisposable
 	// and starts the tutorial battle, whose skill is one turn from charged. After one move the
 	// character's tap opens AdvSkillGoDialog (tutorial 2_2), cancelled and opened again, GO runs the
 	// skill on the enemy and its cut-in completes the initial tutorial and closes its message; the
-	// battle is won and the menu answers again with no tutorial message left; its
+	// battle is won and the menu, its notice closed, answers again with no tutorial message left; its
 	// gacha tutorial ends and the day's login bonus shows.
 	[Fact]
 	public void NewPlayerPlaysTheTutorialBattleAndSkillThenHasAWorkingMenu()
@@ -168,6 +168,7 @@ public partial class AdvPuzzleTests : IDisposable
 		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => GameObject.Find("AdvClearTrophysDialog") != null);
 		TapNext();
 		GameStateAdvMenuParent menu = Menu();
+		CloseAdvNotice();
 		EngineHost.RunFrames(30);
 		Assert.Equal(GameStateAdvMenuParent.STATE.HOME_MAIN, menu.mState.GetStatus());
 		Assert.False(menu.IsBusy());

@@ -89,8 +89,9 @@ public static class TestScene
 	}
 
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
-	// with its initial and team tutorials done; a new player then plays the menu's gacha tutorial; with
-	// a_takeLoginBonus run to its home screen, each of the day's login bonus screens closed with a tap
+	// with its initial and team tutorials done; a new player then closes the notice that the first entry
+	// home opens and plays the menu's gacha tutorial; with a_takeLoginBonus run to its home screen, each of
+	// the day's login bonus screens closed with a tap
 	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true)
 	{
 		GameStateManager manager = CreateStart(a_dir);
@@ -102,6 +103,7 @@ public static class TestScene
 		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
 		if (!game.mTutorialManager.IsGashaAdvTutorialCompleted())
 		{
+			CloseAdvNotice();
 			GachaTutorial(manager);
 		}
 		if (a_takeLoginBonus)
@@ -149,6 +151,15 @@ public static class TestScene
 		RunUntil(() => GameMain.Instance.mTutorialManager.GetCurrentTutorial() == a_index
 			&& (message = Array.Find(UnityEngine.Object.FindObjectsOfType<TutorialMessageDialog>(), (TutorialMessageDialog d) => !d.IsClosing())) != null && !message.GetBusy());
 		return message;
+	}
+
+	// the adventure menu's notice, opened on entering home, closed with its close button once it answers
+	public static void CloseAdvNotice()
+	{
+		WebViewMultiPageDialog notice = null;
+		RunUntil(() => (notice = UnityEngine.Object.FindObjectOfType<WebViewMultiPageDialog>()) != null && !notice.IsBusy && Find(notice.gameObject, "CloseButton") != null);
+		Tap(notice.gameObject, "CloseButton");
+		RunUntil(() => notice == null);
 	}
 
 	// the adventure menu at its home screen, through the bottom bar's home button when elsewhere
