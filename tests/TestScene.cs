@@ -89,8 +89,9 @@ public static class TestScene
 	}
 
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
-	// with its initial and team tutorials done; a new player then plays the menu's gacha tutorial; with
-	// a_takeLoginBonus run to its home screen, each of the day's login bonus screens closed with a tap
+	// with its initial and team tutorials done; a new player then closes the notice that the first entry
+	// home opens and plays the menu's gacha tutorial; with a_takeLoginBonus run to its home screen, each of
+	// the day's login bonus screens closed with a tap
 	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true)
 	{
 		GameStateManager manager = CreateStart(a_dir);
@@ -102,6 +103,7 @@ public static class TestScene
 		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
 		if (!game.mTutorialManager.IsGashaAdvTutorialCompleted())
 		{
+			CloseAdvNotice();
 			GachaTutorial(manager);
 		}
 		if (a_takeLoginBonus)
@@ -126,19 +128,38 @@ public static class TestScene
 		return manager;
 	}
 
-	// the menu's gacha tutorial as a new player plays it from home: the gacha button, the tutorial's
-	// message closed with OK and the tutorial gacha's banner (the only one listed), which ends it
+	// the menu's gacha tutorial as a new player plays it from home: the gacha button, its first message
+	// (1_0) closed with OK, then its second (1_1) with the finger on the tutorial gacha's banner (the only
+	// one listed), whose tap ends it
 	public static void GachaTutorial(GameStateManager a_manager)
 	{
 		GoHome(a_manager);
 		UICamera.Tap(GameObject.Find("GasyaButton"));
-		GameObject message = null;
-		RunUntil(() => (message = GameObject.Find("TutorialMessageDialog")) != null && Find(message, "ButtonPositive") != null);
-		EngineHost.RunFrames(60);
-		Tap(message, "ButtonPositive");
-		RunUntil(() => GameObject.Find("TutorialMessageDialog") == null && !((GameStateAdvMenuParent)a_manager.mGameState).IsBusy());
-		UICamera.Tap(GameObject.Find("MenuButton2"));
+		Tap(TutorialMessage(Def.TUTORIAL_INDEX.ADV_GASHA_1_0).gameObject, "ButtonPositive");
+		TutorialMessage(Def.TUTORIAL_INDEX.ADV_GASHA_1_1);
+		GameObject banner = GameObject.Find("MenuButton2");
+		Assert.Equal(banner.transform.position.x, GameObject.Find("TutorialFinger").transform.position.x, 3);
+		UICamera.Tap(banner);
+		RunUntil(() => GameObject.Find("TutorialMessageDialog") == null);
 		Assert.True(GameMain.Instance.mTutorialManager.IsGashaAdvTutorialCompleted());
+	}
+
+	// the open message of tutorial step a_index once it answers taps (the step before's may still be closing)
+	public static TutorialMessageDialog TutorialMessage(Def.TUTORIAL_INDEX a_index)
+	{
+		TutorialMessageDialog message = null;
+		RunUntil(() => GameMain.Instance.mTutorialManager.GetCurrentTutorial() == a_index
+			&& (message = Array.Find(UnityEngine.Object.FindObjectsOfType<TutorialMessageDialog>(), (TutorialMessageDialog d) => !d.IsClosing())) != null && !message.GetBusy());
+		return message;
+	}
+
+	// the adventure menu's notice, opened on entering home, closed with its close button once it answers
+	public static void CloseAdvNotice()
+	{
+		WebViewMultiPageDialog notice = null;
+		RunUntil(() => (notice = UnityEngine.Object.FindObjectOfType<WebViewMultiPageDialog>()) != null && !notice.IsBusy && Find(notice.gameObject, "CloseButton") != null);
+		Tap(notice.gameObject, "CloseButton");
+		RunUntil(() => notice == null);
 	}
 
 	// the adventure menu at its home screen, through the bottom bar's home button when elsewhere
