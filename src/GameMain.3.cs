@@ -626,13 +626,14 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return result.Count > 0 ? result.ToArray() : null;
 	}
 
-	// 受け取れると分かった報酬(まだ受け取っていないもの)。無ければ null
+	// 受け取れると分かった報酬(まだ受け取っていないもの)。無ければ null。
+	// 初回クリアの報酬は、それを持つステージがクリアと保存されている時だけ
 	public int[] InitBonusGetFigure()
 	{
 		List<int> list = new List<int>();
 		foreach (AdvRewardListData data in mAdvRewardListDict.Values)
 		{
-			if (data.CanReceive && !mPlayer.AdvSaveData.AdvGotRewardList.Contains(data.ID) && mCheckedRewards.Contains(data.ID))
+			if (data.CanReceive && !mPlayer.AdvSaveData.AdvGotRewardList.Contains(data.ID) && mCheckedRewards.Contains(data.ID) && IsFirstClearRewardEarned(data.ID))
 			{
 				list.Add(data.ID);
 			}
@@ -642,6 +643,25 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	}
 	// Network_AdvGetRewardInfo で問い合わせた報酬
 	private List<int> mCheckedRewards = new List<int>();
+
+	// a_id がどのステージの初回クリアの報酬でもないか、それを持つステージのどれかがクリアと保存されているか
+	private bool IsFirstClearRewardEarned(int a_id)
+	{
+		bool first = false;
+		foreach (AdvStageData stage in mAdvStageDataDict.Values)
+		{
+			AdvStageSaveData save;
+			if (stage.FirstClearTropy == a_id)
+			{
+				if (mPlayer.AdvSaveData.AdvStageSaveDatas.TryGetValue(stage.index, out save) && save.mClear)
+				{
+					return true;
+				}
+				first = true;
+			}
+		}
+		return !first;
+	}
 
 	//--- ポイントイベントのダンジョンの保存データ ---
 	private AdvPGEventDungeonSaveData GetPGEventDungeonSaveData(int a_dungeonIndex)

@@ -6,7 +6,7 @@ using static TestScene;
 // The adventure battle (GameStateAdvPuzzle) in the start's scene, entered through the adventure menu,
 // with moves made as a player makes them: a tap on a tile and a tap on its neighbour.
 [Collection("Engine")]
-public class AdvPuzzleTests : IDisposable
+public partial class AdvPuzzleTests : IDisposable
 {
 	private readonly string mDir = NewFolder("advpuzzle");
 	// a new player's gems pay for one draw of the gacha (50 gems)
