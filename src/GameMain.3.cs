@@ -110,17 +110,24 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			{
 				SMDLoginBonusData data = ParseResponse<SMDLoginBonusData>(a_json);
 				data.FinishedConnect();
-				// 前に受け取ってまだ見せていないボーナス(冒険のチュートリアルの間は見せない)は先に残す
-				if (mLoginBonusData != null && mLoginBonusData.HasLoginData)
+				// 見せるボーナスは、見せて渡すまで保存データにも残す(渡した時に LoginBonusScreen が消す)
+				List<GetLoginBonusResponse> held = mPlayer.Data.LoginBonusHeld;
+				List<GetLoginBonusResponse> fresh = data.HasLoginData ? data.login_bonus.FindAll(b => b.IsDislpay) : new List<GetLoginBonusResponse>();
+				// 前に受け取ってまだ見せていないボーナス(冒険のチュートリアルの間は見せない)は先に残す。
+				// 起動して初めての時は保存データに残したもの
+				List<GetLoginBonusResponse> before = (mLoginBonusData != null && mLoginBonusData.HasLoginData) ? mLoginBonusData.login_bonus : held;
+				if (before.Count > 0)
 				{
-					data.login_bonus.InsertRange(0, mLoginBonusData.login_bonus);
+					data.login_bonus.InsertRange(0, before);
 				}
+				held.AddRange(fresh);
 				mLoginBonusData = data;
 				if (data.server_time > 0)
 				{
 					mServerTimeDiff = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - data.server_time;
 				}
 				mPlayer.Data.LastLoginBonusTime = System.DateTime.Now;
+				Save();
 			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{

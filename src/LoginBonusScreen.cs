@@ -17,7 +17,7 @@ public class LoginBonusScreen : MonoBehaviour
 
 	//------------------------------------------------------------------------------
 	/**
-		@brief	a_bonus を出して、もらえる物を渡して保存する。閉じた時に a_callback を呼ぶ。
+		@brief	a_bonus を出して、もらえる物を渡し、保存データに残したボーナスから消して保存する。閉じた時に a_callback を呼ぶ。
 				物は分類が ACCESSORY なら kind のアクセサリ(num はその中身の数)
 	*/
 	//------------------------------------------------------------------------------
@@ -54,6 +54,7 @@ public class LoginBonusScreen : MonoBehaviour
 				game.mPlayer.AddAccessory(game.GetAccessoryData(reward.kind), true, false, 0, GiftMailType.GIFT);
 			}
 		}
+		game.mPlayer.Data.LoginBonusHeld.Remove(a_bonus);
 		game.Save();
 	}
 

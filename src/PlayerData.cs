@@ -52,6 +52,8 @@ public partial class PlayerData : SMJsonData
 	public System.DateTime LastGetGiftTime { get; set; }
 	public System.DateTime LastGetSupportPurchaseTime { get; set; }
 	public System.DateTime LastLoginBonusTime { get; set; }
+	// 受け取って、まだ見せて渡していないログインボーナス(冒険のチュートリアルの間は見せない)
+	public List<GetLoginBonusResponse> LoginBonusHeld { get; set; } = new List<GetLoginBonusResponse>();
 	// 今遊んでいるシリーズ
 	public Def.SERIES CurrentSeries { get; set; }
 

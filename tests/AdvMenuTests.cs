@@ -6,7 +6,7 @@ using static TestScene;
 // The adventure menu (GameStateAdvMenuParent) through GameStateManager, in the start's scene, against
 // the server stand-in on loopback.
 [Collection("Engine")]
-public class AdvMenuTests : IDisposable
+public partial class AdvMenuTests : IDisposable
 {
 	private readonly string mDir = NewFolder("advmenu");
 	private readonly GameServer mServer = StartServer(new GameServer());
