@@ -110,17 +110,24 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 			{
 				SMDLoginBonusData data = ParseResponse<SMDLoginBonusData>(a_json);
 				data.FinishedConnect();
-				// 前に受け取ってまだ見せていないボーナス(冒険のチュートリアルの間は見せない)は先に残す
-				if (mLoginBonusData != null && mLoginBonusData.HasLoginData)
+				// 見せるボーナスは、見せて渡すまで保存データにも残す(渡した時に LoginBonusScreen が消す)
+				List<GetLoginBonusResponse> held = mPlayer.Data.LoginBonusHeld;
+				List<GetLoginBonusResponse> fresh = data.HasLoginData ? data.login_bonus.FindAll(b => b.IsDislpay) : new List<GetLoginBonusResponse>();
+				// 前に受け取ってまだ見せていないボーナス(冒険のチュートリアルの間は見せない)は先に残す。
+				// 起動して初めての時は保存データに残したもの
+				List<GetLoginBonusResponse> before = (mLoginBonusData != null && mLoginBonusData.HasLoginData) ? mLoginBonusData.login_bonus : held;
+				if (before.Count > 0)
 				{
-					data.login_bonus.InsertRange(0, mLoginBonusData.login_bonus);
+					data.login_bonus.InsertRange(0, before);
 				}
+				held.AddRange(fresh);
 				mLoginBonusData = data;
 				if (data.server_time > 0)
 				{
 					mServerTimeDiff = DateTimeUtil.DateTimeToUnixTimeStamp(System.DateTime.Now, true) - data.server_time;
 				}
 				mPlayer.Data.LastLoginBonusTime = System.DateTime.Now;
+				Save();
 			},
 			delegate(bool a_succeed, Server.ErrorCode a_code)
 			{
@@ -626,13 +633,14 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 		return result.Count > 0 ? result.ToArray() : null;
 	}
 
-	// 受け取れると分かった報酬(まだ受け取っていないもの)。無ければ null
+	// 受け取れると分かった報酬(まだ受け取っていないもの)。無ければ null。
+	// 初回クリアの報酬は、それを持つステージがクリアと保存されている時だけ
 	public int[] InitBonusGetFigure()
 	{
 		List<int> list = new List<int>();
 		foreach (AdvRewardListData data in mAdvRewardListDict.Values)
 		{
-			if (data.CanReceive && !mPlayer.AdvSaveData.AdvGotRewardList.Contains(data.ID) && mCheckedRewards.Contains(data.ID))
+			if (data.CanReceive && !mPlayer.AdvSaveData.AdvGotRewardList.Contains(data.ID) && mCheckedRewards.Contains(data.ID) && IsFirstClearRewardEarned(data.ID))
 			{
 				list.Add(data.ID);
 			}
@@ -642,6 +650,25 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 	}
 	// Network_AdvGetRewardInfo で問い合わせた報酬
 	private List<int> mCheckedRewards = new List<int>();
+
+	// a_id がどのステージの初回クリアの報酬でもないか、それを持つステージのどれかがクリアと保存されているか
+	private bool IsFirstClearRewardEarned(int a_id)
+	{
+		bool first = false;
+		foreach (AdvStageData stage in mAdvStageDataDict.Values)
+		{
+			AdvStageSaveData save;
+			if (stage.FirstClearTropy == a_id)
+			{
+				if (mPlayer.AdvSaveData.AdvStageSaveDatas.TryGetValue(stage.index, out save) && save.mClear)
+				{
+					return true;
+				}
+				first = true;
+			}
+		}
+		return !first;
+	}
 
 	//--- ポイントイベントのダンジョンの保存データ ---
 	private AdvPGEventDungeonSaveData GetPGEventDungeonSaveData(int a_dungeonIndex)
