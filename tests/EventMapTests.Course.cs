@@ -56,12 +56,9 @@ public partial class EventMapTests
 	// ロードブロックを押して、ダイアログがジェムの数を読み終えるまで待つ
 	internal static RoadBlockDialog TapRoadBlock(MapRoadBlock a_block)
 	{
-		GameMain.mGetGemCountCheckDone = false;
 		UICamera.Tap(a_block.gameObject);
 		RoadBlockDialog dialog = null;
-		RunUntil(() => (dialog = GameMain.Instance.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null
-			&& GameMain.mGetGemCountCheckDone && !dialog.GetBusy() && Find(dialog.gameObject, "KeyUnlock") != null);
-		EngineHost.RunFrames(5);
+		RunUntil(() => (dialog = GameMain.Instance.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null && ShopTests.Answers(dialog, RoadBlockDialog.STATE.MAIN));
 		return dialog;
 	}
 

@@ -121,9 +121,7 @@ public partial class EventMapTests : IDisposable
 		RoadBlockDialog dialog = Open<RoadBlockDialog>();
 		dialog.Init(setting);
 		dialog.SetClosedCallback((RoadBlockDialog.SELECT_ITEM i) => a_closed.Add(i));
-		GameMain.mGetGemCountCheckDone = false;
-		RunUntil(() => GameMain.mGetGemCountCheckDone && !dialog.GetBusy() && Find(dialog.gameObject, "KeyUnlock") != null);
-		EngineHost.RunFrames(5);
+		RunUntil(() => ShopTests.Answers(dialog, RoadBlockDialog.STATE.MAIN));
 		return dialog;
 	}
 

@@ -45,10 +45,8 @@ public class ServerProfileTests : IDisposable
 		Find(age, "Input_2").GetComponent<UIInput>().value = "7";
 		Tap(age, "AgeButton");
 		EngineHost.RunFrames(30);
-		GameMain.mSetBirthdayCheckDone = false;
 		Tap(age, "ButtonPositive");
-		RunUntil(() => GameMain.mSetBirthdayCheckDone && !shop.GetComponent<PurchaseDialog>().GetBusy());
-		EngineHost.RunFrames(60);
+		RunUntil(() => ShopTests.Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
 
 		GameMain.mBuyGemCheckDone = false;
 		Tap(shop, "BuyButton@gem_sd1");
@@ -62,8 +60,7 @@ public class ServerProfileTests : IDisposable
 		Assert.Equal(0, mServer.Users[game.mPlayer.UUID].PaidGem);
 		// back on the list: another tap asks the server again
 		Tap(message, "ButtonPositive");
-		RunUntil(() => message == null);
-		EngineHost.RunFrames(60);
+		RunUntil(() => message == null && ShopTests.Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
 		GameMain.mChargeCheckCheckDone = false;
 		Tap(shop, "BuyButton@gem_sd1");
 		RunUntil(() => GameMain.mChargeCheckCheckDone);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -41,6 +42,13 @@ public class ShopTests : IDisposable
 		RunUntil(() => GameMain.mSegmentProfileCheckDone);
 	}
 
+	// a_dialog is open and in a_state (its own mState), e.g. its server step done: it answers taps
+	internal static bool Answers<T>(T a_dialog, object a_state) where T : DialogBase
+	{
+		object state = typeof(T).GetField("mState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_dialog);
+		return !a_dialog.GetBusy() && a_state.Equals(state.GetType().GetMethod("GetStatus").Invoke(state, null));
+	}
+
 	// The shipped sale item of 30 gems holding 3 wave bombs; the server sells it with 2 left to buy for one day.
 	private BuyBoosterDialog OpenBuyBooster(out GameObject go, List<BuyBoosterDialog.SELECT_ITEM> closed)
 	{
@@ -49,10 +57,7 @@ public class ShopTests : IDisposable
 		BuyBoosterDialog dialog = go.AddComponent<BuyBoosterDialog>();
 		dialog.Init(item);
 		dialog.SetClosedCallback((d, i) => closed.Add(i));
-		GameMain.mGetGemCountCheckDone = false;
-		GameObject g = go;
-		RunUntil(() => GameMain.mGetGemCountCheckDone && Find(g, "BuyButton") != null && !dialog.GetBusy());
-		EngineHost.RunFrames(5);
+		RunUntil(() => Answers(dialog, BuyBoosterDialog.STATE.MAIN));
 		return dialog;
 	}
 
@@ -120,13 +125,11 @@ public class ShopTests : IDisposable
 		Assert.Equal(Localization.Get("NoMoreSD_Desc"), Text(confirm, "Desc"));
 		Tap(confirm, "ButtonPositive");
 		GameObject shop = null;
-		RunUntil(() => (shop = Find(mGame.mAnchor.gameObject, "PurchaseFullDialog")) != null && Find(shop, "BuyButton@gem_sd1") != null && !shop.GetComponent<PurchaseDialog>().GetBusy());
-		EngineHost.RunFrames(10);
+		RunUntil(() => (shop = Find(mGame.mAnchor.gameObject, "PurchaseFullDialog")) != null && Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
 		Assert.Equal(new[] { "¥120", "¥600", "¥1,200", "¥2,400" }, shop.GetComponentsInChildren<UILabel>().Where(l => l.name == "Price").Select(l => l.text));
 
 		Tap(shop, "ButtonCancel");
-		RunUntil(() => shop == null);
-		EngineHost.RunFrames(10);
+		RunUntil(() => shop == null && Answers(dialog, BuyBoosterDialog.STATE.MAIN));
 		Assert.Equal(10, mGame.mPlayer.Dollar);
 		Assert.False(GameMain.mBuyItemCheckDone);
 		Assert.Empty(mServer.Users[mGame.mPlayer.UUID].Items);
@@ -227,8 +230,7 @@ public class ShopTests : IDisposable
 		EngineHost.RunFrames(60);
 		Tap(a_caller, a_button);
 		GameObject heart = null;
-		RunUntil(() => (heart = Find(mGame.mAnchor.gameObject, "HeartDialog")) != null && !heart.GetComponent<BuyHeartDialog>().GetBusy());
-		EngineHost.RunFrames(5);
+		RunUntil(() => (heart = Find(mGame.mAnchor.gameObject, "HeartDialog")) != null && Answers(heart.GetComponent<BuyHeartDialog>(), BuyHeartDialog.STATE.MAIN));
 		Assert.Equal("10", Text(heart, "Price"));
 		Tap(heart, "BuyButton");
 		return heart;
