@@ -58,7 +58,7 @@ public partial class EventMapTests
 	{
 		UICamera.Tap(a_block.gameObject);
 		RoadBlockDialog dialog = null;
-		RunUntil(() => (dialog = GameMain.Instance.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null && ShopTests.Answers(dialog, RoadBlockDialog.STATE.MAIN));
+		RunUntil(() => (dialog = GameMain.Instance.mAnchor.GetComponentInChildren<RoadBlockDialog>()) != null && Answers(dialog, RoadBlockDialog.STATE.MAIN));
 		return dialog;
 	}
 

@@ -121,7 +121,7 @@ public partial class EventMapTests : IDisposable
 		RoadBlockDialog dialog = Open<RoadBlockDialog>();
 		dialog.Init(setting);
 		dialog.SetClosedCallback((RoadBlockDialog.SELECT_ITEM i) => a_closed.Add(i));
-		RunUntil(() => ShopTests.Answers(dialog, RoadBlockDialog.STATE.MAIN));
+		RunUntil(() => Answers(dialog, RoadBlockDialog.STATE.MAIN));
 		return dialog;
 	}
 

@@ -46,7 +46,7 @@ public class ServerProfileTests : IDisposable
 		Tap(age, "AgeButton");
 		EngineHost.RunFrames(30);
 		Tap(age, "ButtonPositive");
-		RunUntil(() => ShopTests.Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
+		RunUntil(() => Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
 
 		GameMain.mBuyGemCheckDone = false;
 		Tap(shop, "BuyButton@gem_sd1");
@@ -60,7 +60,7 @@ public class ServerProfileTests : IDisposable
 		Assert.Equal(0, mServer.Users[game.mPlayer.UUID].PaidGem);
 		// back on the list: another tap asks the server again
 		Tap(message, "ButtonPositive");
-		RunUntil(() => message == null && ShopTests.Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
+		RunUntil(() => message == null && Answers(shop.GetComponent<PurchaseDialog>(), PurchaseDialog.STATE.TIER_SELECT));
 		GameMain.mChargeCheckCheckDone = false;
 		Tap(shop, "BuyButton@gem_sd1");
 		RunUntil(() => GameMain.mChargeCheckCheckDone);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -40,13 +39,6 @@ public class ShopTests : IDisposable
 		RunUntil(() => GameMain.mUserAuthCheckDone);
 		Assert.True(mGame.Network_GetSegmentProfile(string.Empty, string.Empty));
 		RunUntil(() => GameMain.mSegmentProfileCheckDone);
-	}
-
-	// a_dialog is open and in a_state (its own mState), e.g. its server step done: it answers taps
-	internal static bool Answers<T>(T a_dialog, object a_state) where T : DialogBase
-	{
-		object state = typeof(T).GetField("mState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_dialog);
-		return !a_dialog.GetBusy() && a_state.Equals(state.GetType().GetMethod("GetStatus").Invoke(state, null));
 	}
 
 	// The shipped sale item of 30 gems holding 3 wave bombs; the server sells it with 2 left to buy for one day.

@@ -210,6 +210,13 @@ public static class TestScene
 		Assert.True(a_done());
 	}
 
+	// a_dialog is open and in a_state (its own mState), e.g. its server step done: it answers taps
+	public static bool Answers<T>(T a_dialog, object a_state) where T : DialogBase
+	{
+		object state = typeof(T).GetField("mState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(a_dialog);
+		return !a_dialog.GetBusy() && a_state.Equals(state.GetType().GetMethod("GetStatus").Invoke(state, null));
+	}
+
 	// the first active object of that name in a_parent's tree (a_parent included)
 	public static GameObject Find(GameObject a_parent, string a_name)
 	{
