@@ -11,15 +11,8 @@ public partial class AdvMenuTests
 	[Fact]
 	public void LoginBonusHeldBeforeTheGachaTutorialIsGivenOnceAfterARestart()
 	{
-		GameStateManager manager = CreateStart(mDir);
-		RunUntil(() => GameMain.IsLoaded);
-		GameMain game = GameMain.Instance;
-		game.InitNetwork();
-		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
-		game.mTutorialManager.TeamAdvTutorialComplete();
-		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
-		GoHome(manager);
-		Assert.True(game.mLoginBonusData.HasLoginData);
+		GoHome(StartAdvMenu(mDir, false, false));
+		Assert.True(GameMain.Instance.mLoginBonusData.HasLoginData);
 		Assert.Null(GameObject.Find("LoginBonusScreen"));
 
 		for (int i = 0; i < 2; i++)

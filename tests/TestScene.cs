@@ -89,10 +89,10 @@ public static class TestScene
 	}
 
 	// the start's scene, once the logo has read the saves and connected, sent to the adventure menu
-	// with its initial and team tutorials done; a new player then closes the notice that the first entry
-	// home opens and plays the menu's gacha tutorial; with a_takeLoginBonus run to its home screen, each of
-	// the day's login bonus screens closed with a tap
-	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true)
+	// with its initial and team tutorials done; a new player then (with a_gachaTutorial) closes the notice
+	// that the first entry home opens and plays the menu's gacha tutorial; with a_takeLoginBonus run to its
+	// home screen, each of the day's login bonus screens closed with a tap
+	public static GameStateManager StartAdvMenu(string a_dir, bool a_takeLoginBonus = true, bool a_gachaTutorial = true)
 	{
 		GameStateManager manager = CreateStart(a_dir);
 		RunUntil(() => GameMain.IsLoaded);
@@ -101,7 +101,7 @@ public static class TestScene
 		game.mTutorialManager.TutorialComplete(Def.TUTORIAL_INDEX.ADV_INITIAL_PUZZLE_2_3);
 		game.mTutorialManager.TeamAdvTutorialComplete();
 		manager.SetNextGameState(GameStateManager.GAME_STATE.ADVMENU);
-		if (!game.mTutorialManager.IsGashaAdvTutorialCompleted())
+		if (a_gachaTutorial && !game.mTutorialManager.IsGashaAdvTutorialCompleted())
 		{
 			CloseAdvNotice();
 			GachaTutorial(manager);
