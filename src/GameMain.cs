@@ -559,6 +559,25 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 						stage.DeserializeFromBinary(r);
 						data.AdvStageSaveDatas[key] = stage;
 					}
+					num = r.ReadInt();
+					for (int i = 0; i < num; i++)
+					{
+						data.AdvGotRewardList.Add(r.ReadLong());
+					}
+					data.LastEventInfoID = r.ReadInt();
+					data.LastEventInfoDisplayTime = r.ReadDateTime();
+					data.LastPlayTime = r.ReadDateTime();
+					data.LastPGETryInfoDisplayTime = r.ReadDateTime();
+					num = r.ReadInt();
+					for (int i = 0; i < num; i++)
+					{
+						short key = r.ReadShort();
+						AdvEventShowInfo info = new AdvEventShowInfo();
+						info.mEventId = r.ReadShort();
+						info.mShowInfo = r.ReadBool();
+						data.mAdvEventShowInfoSaveDict[key] = info;
+					}
+					data.GuideDialogDispCount = r.ReadInt();
 					adv = data;
 					state = UserDataInfo.DATA_STATE.LOADED;
 				}
@@ -1286,7 +1305,8 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 
 	/// <summary>
 	/// アドベンチャーの保存データを端末に書く。引数は呼び出し側の指定のまま受ける(端末に書くのは同じ)
-	/// 版、スタミナ、チケット、チャージ経験値、スキルアイテム、キャラクター、編成、ダンジョンとステージの順
+	/// 版、スタミナ、チケット、チャージ経験値、スキルアイテム、キャラクター、編成、ダンジョンとステージ、
+	/// 受け取った報酬、お知らせの数と時刻、遊んだ時刻、挑戦の案内の時刻、イベントの説明、案内の回数の順
 	/// </summary>
 	public void SaveAdvData(bool a_flag0 = false, bool a_flag1 = false, bool a_flag2 = false)
 	{
@@ -1318,6 +1338,23 @@ public partial class GameMain : SingletonMonoBehaviour<GameMain>
 				w.WriteInt(kv.Key);
 				kv.Value.SerializeToBinary(w);
 			}
+			w.WriteInt(adv.AdvGotRewardList.Count);
+			foreach (long id in adv.AdvGotRewardList)
+			{
+				w.WriteLong(id);
+			}
+			w.WriteInt(adv.LastEventInfoID);
+			w.WriteDateTime(adv.LastEventInfoDisplayTime);
+			w.WriteDateTime(adv.LastPlayTime);
+			w.WriteDateTime(adv.LastPGETryInfoDisplayTime);
+			w.WriteInt(adv.mAdvEventShowInfoSaveDict.Count);
+			foreach (System.Collections.Generic.KeyValuePair<short, AdvEventShowInfo> kv in adv.mAdvEventShowInfoSaveDict)
+			{
+				w.WriteShort(kv.Key);
+				w.WriteShort(kv.Value.mEventId);
+				w.WriteBool(kv.Value.mShowInfo);
+			}
+			w.WriteInt(adv.GuideDialogDispCount);
 		}
 	}
 

@@ -16,6 +16,7 @@ public class TutorialManager
 	// 再生中のチュートリアルとその説明
 	private Def.TUTORIAL_INDEX mCurrent = Def.TUTORIAL_INDEX.NONE;
 	private TutorialMessageDialog mDialog;
+	private bool mHasHandler;
 
 	// 終えたチュートリアルはプレイヤーの保存データに持つ(保存で書かれ、起動で読まれる)
 	private static PlayerData Data
@@ -38,7 +39,9 @@ public class TutorialManager
 
 	/// <summary>
 	/// 終えた印を付け、再生中ならそれを終える。再生中の段を終えた時だけ続く段を返す(無ければ NONE)。
-	/// 閉じた時と終わった時の両方で呼ばれても、続く段は一度だけ始まる
+	/// 閉じた時と終わった時の両方で呼ばれても、続く段は一度だけ始まる。
+	/// 閉じた時の呼び先のある段の説明がまだ開く途中なら(出した画面がすぐ印を付けた時)、読めるよう残し、
+	/// その段は説明を閉じた時(呼び先が終える)に終わる。説明だけの段は印を付けた時に閉じる
 	/// </summary>
 	public Def.TUTORIAL_INDEX TutorialComplete(Def.TUTORIAL_INDEX a_index)
 	{
@@ -52,6 +55,10 @@ public class TutorialManager
 			// その段の説明が開いたままなら閉じる
 			if (mDialog != null && !mDialog.IsClosing())
 			{
+				if (mDialog.GetBusy() && mHasHandler)
+				{
+					return next;
+				}
 				mDialog.Close();
 			}
 			mPlaying = false;
@@ -140,6 +147,7 @@ public class TutorialManager
 		}
 		mCurrent = a_index;
 		mPlaying = true;
+		mHasHandler = a_closed != null || a_finished != null;
 		TutorialMessageDialog dialog = Util.CreateGameObject("TutorialMessageDialog", a_parent).AddComponent<TutorialMessageDialog>();
 		mDialog = dialog;
 		dialog.Init(a_index);

@@ -68,6 +68,22 @@ public class AdvBattleTests
 		Assert.True(mGame.mPlayer.IsAccessoryUnlock(1446));
 	}
 
+	// At map level 900 the confirm dialog plays the growth tutorial: 9_3's message, whose OK brings 9_5's,
+	// which stays readable beside the finger on the growth button that the dialog then makes (9_5 marked done).
+	[Fact]
+	public void GrowupConfirmAtLevel900ShowsTutorial93Then95BesideTheGrowthButton()
+	{
+		mGame.mPlayer.UnlockCompanion(0);
+		mGame.mPlayer.SetPlayableMaxLevel(Def.SERIES.SM_FIRST, 900);
+		Open<GrowupPartnerConfirmDialog>().Init(null, 0, false, AccessoryData.ACCESSORY_TYPE.GROWUP);
+		Tap(TutorialMessage(Def.TUTORIAL_INDEX.MAP_LEVEL9_3).gameObject, "ButtonPositive");
+		TutorialMessageDialog message = TutorialMessage(Def.TUTORIAL_INDEX.MAP_LEVEL9_5);
+		EngineHost.RunFrames(30);
+		Assert.False(message.IsClosing());
+		Assert.True(mGame.mTutorialManager.IsTutorialCompleted(Def.TUTORIAL_INDEX.MAP_LEVEL9_5));
+		Assert.Equal(GameObject.Find("ButtonPlay").transform.position.x, GameObject.Find("TutorialFinger").transform.position.x, 3);
+	}
+
 	// Select picks the partner, confirm answers PLAY, and the result raises its level by one,
 	// spends one growth item and saves.
 	[Fact]

@@ -88,7 +88,8 @@ public class AdvDungeonTests : IDisposable
 
 	// On the course of point-get event 1 (dungeon 4): after losing on its stage the area resets and
 	// the screen opens AdvPointTryDialog; after points were won the gauge moves and the screen opens
-	// AdvRewardGetDialog with the reward reached (500 points: reward 3).
+	// AdvRewardGetDialog with the reward reached (500 points: reward 3). After a restart the event's help
+	// is still recorded as shown.
 	[Fact]
 	public void EventDungeonOpensPointTryAndRewardGetDialogs()
 	{
@@ -116,5 +117,8 @@ public class AdvDungeonTests : IDisposable
 		UICamera.Tap(GameObject.Find("PlayButton"));
 		RunUntil(() => GameObject.Find("RewardGetDialog") != null);
 		Assert.Equal(0, game.mAfterEventPointDict[1]);
+
+		StartMenu();
+		Assert.True(GameMain.Instance.mPlayer.AdvSaveData.mAdvEventShowInfoSaveDict[1].mShowInfo);
 	}
 }

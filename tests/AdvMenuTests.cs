@@ -38,12 +38,33 @@ public partial class AdvMenuTests : IDisposable
 		Assert.Equal(GameStateAdvMenuParent.MODE.TEAM, menu.mMode);
 	}
 
-	// A new player's first entry home opens the menu's notice (StartAdvMenu closes it): the stand-in's
-	// adventure settings count one notice, which its close keeps as seen.
+	// A new player's first entry home opens the menu's notice (StartAdvMenu closes it, its "don't show
+	// again today" box ticked as it opens): the stand-in's adventure settings count one notice, which its
+	// close keeps as seen; a restart the same day enters home without it.
 	[Fact]
-	public void FirstEntryHomeOpensTheNoticeAndKeepsItSeen()
+	public void FirstEntryHomeOpensTheNoticeAndKeepsItSeenOverARestart()
 	{
 		StartAdvMenu(mDir);
 		Assert.Equal(1, GameMain.Instance.mPlayer.AdvSaveData.LastEventInfoID);
+
+		StartAdvMenu(mDir);
+		EngineHost.RunFrames(30);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<WebViewMultiPageDialog>());
+		Assert.Equal(1, GameMain.Instance.mPlayer.AdvSaveData.LastEventInfoID);
+	}
+
+	// The guide to the adventure counts its showings in the adventure save: closed with its cancel
+	// button, it is counted once, and still after a restart.
+	[Fact]
+	public void GuideToTheAdventureCountIsKeptOverARestart()
+	{
+		Boot("advmenu", mDir);
+		LeadToADVDialog guide = Open<LeadToADVDialog>();
+		guide.Init(null);
+		RunUntil(() => !guide.GetBusy());
+		Tap(guide.gameObject, "ButtonCancel");
+		RunUntil(() => guide == null);
+		Boot("advmenu", mDir);
+		Assert.Equal(1, GameMain.Instance.mPlayer.AdvSaveData.GuideDialogDispCount);
 	}
 }

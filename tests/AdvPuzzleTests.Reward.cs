@@ -6,7 +6,8 @@ public partial class AdvPuzzleTests
 {
 	// The dungeon screen asks the server about the first-clear reward (1) of the stages not cleared
 	// (101 and 102); stage 102 is then lost before ever cleared: the menu after the battle gives no
-	// reward 1, neither on the server nor in the player's list; the later clear of stage 101 gives it.
+	// reward 1, neither on the server nor in the player's list; the later clear of stage 101 gives it,
+	// still in the list after a restart.
 	[Fact]
 	public void LostUnclearedStageGivesNoFirstClearRewardAClearDoes()
 	{
@@ -28,5 +29,7 @@ public partial class AdvPuzzleTests
 		Menu();
 		Assert.Contains(1L, game.mPlayer.AdvSaveData.AdvGotRewardList);
 		Assert.Contains(1, mServer.Users[game.mPlayer.Data.UUID].GotRewards);
+		StartAdvMenu(mDir);
+		Assert.Contains(1L, GameMain.Instance.mPlayer.AdvSaveData.AdvGotRewardList);
 	}
 }
