@@ -794,13 +794,12 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		int num2 = data.ReadInt();
 		AdvBelong.BELONG _belong = (AdvBelong.BELONG)data.ReadByte();
 		int num3 = data.ReadInt();
-		int num4 = data.ReadInt();
-		int num5 = data.ReadInt();
 		AdvCharacterData data2 = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
 		AdvCharacter advCharacter = new AdvCharacter(data2, _belong)
 		{
 			level = num,
 			experience = 0,
+
 			skillLevel = num3,
 			skillExp = 0
 		};
