@@ -102,10 +102,11 @@ public partial class AdvCharacterInstance : AdvCharacterBaseInstance
 			mSkillTime -= Time.deltaTime;
 			if( mSkillTime <= 0.0f ){
 				for( int i=0; i<mSkillDamageList.Count; i++ ){
-					AdvDamage aDamage = mSkillDamageList[0];
+					AdvDamage aDamage = mSkillDamageList[i];
 					aDamage.TargetInstance.HitDamage( aDamage, new Vector3(0.0f, 0.0f, 0.0f) );	//ダメージ受ける
 				}
-				// The list is not cleared in this state.
+				// The list is cleared once every queued damage has been applied.
+				mSkillDamageList.Clear();
 				skillstate = AdvCharacterInstance.SKILL_STATE.FINISH;
 				goto case SKILL_STATE.FINISH;
 			}
