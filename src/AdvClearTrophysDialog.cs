@@ -523,6 +523,7 @@ public class AdvClearTrophysDialog : DialogBase
 	
 	private void ShowNetworkErrorDialog()
 	{
+		mPrevStateError = mState.GetStatus();
 		mState.Reset(STATE.WAIT, true);
 		
 		mErrorDialog = Util.CreateGameObject( "StoreError" , ParentGameObject).AddComponent<ConfirmDialog>();
