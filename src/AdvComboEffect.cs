@@ -112,7 +112,7 @@ public class AdvComboEffect : MonoBehaviour
 		
 		tmpCPI [1] = new CHANGE_PART_INFO ();
 		tmpCPI [1].partName = "num1";
-		tmpCPI [1].spriteName = num1st == 0? "null" : NumNameTbl [num1st];
+		tmpCPI [1].spriteName = (num1st == 0 && num2nd == 0)? "null" : NumNameTbl [num1st];
 		
 		tmpCPI [2] = new CHANGE_PART_INFO ();
 		tmpCPI [2].partName = "num0";
