@@ -187,9 +187,9 @@ public class AdvEnemyLive2D :
     public void ForceAlpha(float alpha)
     {
         if(mL2DInstance == null || !mL2DInstance.IsLoadFinished()){return;}
-        // Every channel except alpha is left at zero, so the base colour also turns black, not
-        // only transparent.
-        Color _color = new Color();
+        // The colour channels are kept at white, the base colour given at Init, so only the
+        // transparency changes.
+        Color _color = new Color(1, 1, 1);
         _color.a = alpha;
         mL2DInstance.SetBaseColor(_color);
     }
