@@ -194,6 +194,7 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 	
 	public bool ForceChangeAnime(string name)
 	{
+		mCurrentAnimation = name;
 		ResSsAnimation rsa = ResourceManager.LoadSsAnimation(name);
 		SsAnimation sa = rsa.SsAnime;
 		return ChangeAnime(sa);
@@ -452,7 +453,11 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 		if (this._sprite != null)
 		{
 			SsPart[] parts = this._sprite.GetParts();
-			// GetParts is not null-checked here, unlike in CleanupAnimation.
+			// GetParts is null-checked here, as in CleanupAnimation.
+			if (parts == null)
+			{
+				return;
+			}
 			for (int i = 0; i < parts.Length; i++)
 			{
 				parts[i].ForceAlpha(alpha);
