@@ -364,7 +364,9 @@ public class AdvGachaGetEffect : ScSpriteObject{
 		//ゲーム専用シェーダ設定
 		mMeshRenderer.sharedMaterial.shader = targetShader;
 		//アトラス切り替え
-		SwitchAtlas(mCharacterAtlas, new String[] { "char", "char_flash00", "char_flash01" }, changePartsMap);
+		if(changePartsMap != null) {
+			SwitchAtlas(mCharacterAtlas, new String[] { "char", "char_flash00", "char_flash01" }, changePartsMap);
+		}
 		
 		_sprite.Play();
 		_sprite.ForcePartsUpdate();
@@ -383,8 +385,8 @@ public class AdvGachaGetEffect : ScSpriteObject{
 	}
 	
 	/// <summary>
-	/// a_changeDict must be non-null when the sprite has parts; ChangeAnime passes null when no
-	/// change list is given, and TryGetValue would then throw.
+	/// a_changeDict must be non-null when the sprite has parts; ChangeAnime skips this call when no
+	/// change list is given.
 	/// </summary>
 	protected void SwitchAtlas(JALTAROImage a_atlas, String[] layers, Dictionary<Int32, CHANGE_PART_INFO> a_changeDict) {
 		// The first pass resizes each matching part's picture area and origin from the atlas; the
