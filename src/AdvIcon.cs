@@ -723,15 +723,18 @@ public class AdvIconInstanceDragShadow : AdvIconInstance
 	protected override void BuildIcon()
 	{
 		base.BuildIcon();
-		// Alpha is forced back to 1 for the shadow copy. mIconSprite is set after the load, so
-		// this runs before it exists.
+	}
+
+	protected override void OnLoadImage()
+	{
+		// Alpha is forced back to 1 for the shadow copy once mIconSprite exists after the load.
 		mIconSprite.color = new Color(1,1,1,1f);
 	}
 }
 
 /// <summary>
 /// Empty team slot: it shows only a numbered frame and never loads a face, so it stays in
-/// STATE_LOAD_WAIT.
+/// STATE_WAIT.
 /// </summary>
 public class AdvIconInstanceTeamIconSlot : AdvIconInstance
 {
@@ -781,5 +784,7 @@ public class AdvIconInstanceTeamIconSlot : AdvIconInstance
 		{
 			NGUITools.AddWidgetCollider(this.gameObject);
 		}
+
+		mState.Change(STATE_WAIT);
 	}
 }
