@@ -165,6 +165,10 @@ public class AdvMenuDialog : DialogBase
 			mGame.PlaySe("SE_POSITIVE", -1);
 			mSelectItem = SELECT_MENU.MAP;
 			Close();
+			if (mOptionChanged)
+			{
+				mGame.SaveOptions();
+			}
 		}
 	}
 
@@ -180,6 +184,10 @@ public class AdvMenuDialog : DialogBase
 			mGame.PlaySe("SE_POSITIVE", -1);
 			mSelectItem = SELECT_MENU.NOTICE;
 			Close();
+			if (mOptionChanged)
+			{
+				mGame.SaveOptions();
+			}
 		}
 	}
 
