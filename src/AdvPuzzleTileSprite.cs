@@ -208,7 +208,7 @@ public class AdvPuzzleTileSprite : MonoBehaviour
 				}
 				x = 0f;
 				y = 0f;
-				base.gameObject.SetActive(value: false);
+				mTileSprite.gameObject.SetActive(value: false);
 				mState.Change(STATE.KILL);
 				mMoveFinishedCallback(mKind);
 			}
@@ -221,7 +221,7 @@ public class AdvPuzzleTileSprite : MonoBehaviour
 				UnityEngine.Object.Destroy(base.gameObject);
 				mTileSprite = null;
 			}
-			return;
+			break;
 		}
 		mState.Update();
 		if (mParticleKillTimer > 0f)
