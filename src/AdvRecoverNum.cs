@@ -219,9 +219,9 @@ public class AdvRecoverNum : MonoBehaviour
                 UISprite _mSprite = Util.CreateSprite("Num",
                     gameObject, mNumAtlas);
 
-                // A newly made sprite uses 30 per half-digit in the offset, but an existing one is
-                // repositioned with NUM_WIDTH (16), so a digit can shift on its next update.
-                Util.SetSpriteInfo(_mSprite, string.Format(NumKeyFormat, _numberValue), mDepth, new Vector3(30.0f * (_digit / 2.0f) - 10 - NUM_WIDTH * _num, 0, 0), Vector3.one);
+                // A newly made sprite uses NUM_WIDTH per half-digit in the offset, the same as an
+                // existing one that is repositioned below.
+                Util.SetSpriteInfo(_mSprite, string.Format(NumKeyFormat, _numberValue), mDepth, new Vector3(NUM_WIDTH * (_digit / 2.0f) - 10 - NUM_WIDTH * _num, 0, 0), Vector3.one);
                 mEraseCheckArray[_num] = true;
                 mNumbers.Add(_mSprite);
             }
