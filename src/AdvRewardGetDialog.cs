@@ -112,7 +112,7 @@ public class AdvRewardGetDialog : DialogBase
 		{
 			foreach (var item in mListData)
 			{
-				var data = ScrollItem.Make(item, font, 24, mBaseDepth + 2, (int kind)=> { return mGame.mAdvCharactersDataDict[kind]; });
+				var data = ScrollItem.Make(item, font, 24, mBaseDepth + 2, (int kind)=> { return mGame.mAdvCharactersDataDict.ContainsKey(kind) ? mGame.mAdvCharactersDataDict[kind] : null; });
 
 				if (data == null)
 				{

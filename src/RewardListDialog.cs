@@ -629,9 +629,13 @@ public class RewardListDialog : DialogBase
 					{
 						// ADVキャラアイコン
 						float icon_scale = 0.5203252f;
-						AdvCharacterData advCharacterData = mGame.mAdvCharactersDataDict[advReward.Kind];
-						AdvIconInstance instance = AdvIconInstance.Make(fn_item_go, "Icon", advCharacterData, new Vector3(0, -10), mBaseDepth + 3, true);
-						instance.transform.localScale = new Vector3(icon_scale, icon_scale);
+						AdvCharacterData advCharacterData;
+						if (mGame.mAdvCharactersDataDict.TryGetValue(advReward.Kind, out advCharacterData))
+						{
+							AdvIconInstance instance = AdvIconInstance.Make(fn_item_go, "Icon", advCharacterData, new Vector3(0, -10), mBaseDepth + 3, true);
+							instance.transform.localScale = new Vector3(icon_scale, icon_scale);
+						}
+
 					}
 
 					if (advReward.CanReceive == false)
