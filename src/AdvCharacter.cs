@@ -1306,12 +1306,13 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// <summary>
 	/// The gauge drop per level uses integer division before it is stored in the float. Example:
 	/// GaugeCount 10, GaugeCountMax 4, MaxSkillLevel 4 gives 6 / 3 = 2 per level, so level 2 gives
-	/// 10 - 4 = 6. MaxSkillLevel 1 divides by zero.
+	/// 10 - 4 = 6. MaxSkillLevel 1 gives no drop.
 	/// </summary>
 	public int GetSkillTurn(int _level)
 	{
 		int num = this.skillData.GaugeCount - this.skillData.GaugeCountMax;
-		float num2 = (float)(num / (this.MaxSkillLevel - 1));
+		float num2 = (this.MaxSkillLevel == 1) ? 0f : (float)(num / (this.MaxSkillLevel - 1));
+
 		return this.skillData.GaugeCount - (int)num2 * _level;
 	}
 

@@ -650,12 +650,17 @@ public class AdvSkillData : DataFixedSkill
 	/// <summary>
 	/// Maps a level onto 0..1 across the rarity's level range: level 1 gives 0 and the max level
 	/// gives 1. For example, a max level of 10 and level 4 give 3 / 9 = 0.333. Levels above the max
-	/// give more than 1 and level 0 gives a negative value. With a max level of 1 the divisor is
-	/// zero, and float division then gives NaN instead of throwing.
+	/// give more than 1 and level 0 gives a negative value. With a max level of 1 the ratio is 0,
+	/// so the level-1 values are used.
 	/// </summary>
 	public float GetLvPer(int _rarity, int _level)
 	{
-		float result = (float)(_level - 1) / (float)(this.GetMaxLevel(_rarity) - 1);
+		int maxLevel = this.GetMaxLevel(_rarity);
+		if (maxLevel == 1)
+		{
+			return 0f;
+		}
+		float result = (float)(_level - 1) / (float)(maxLevel - 1);
 		return result;
 	}
 
