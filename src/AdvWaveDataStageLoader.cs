@@ -4,13 +4,14 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Loads the stage data for a list of waves in parallel and raises loadingComplete once every wave
-/// has its mStageData.
+/// has its mStageData or every load has finished.
 /// </summary>
 public class AdvWaveDataStageLoader :MonoBehaviour {
 	
 	public	bool	loading = false;
 	public	bool	loadingComplete = false;
 	public	bool	isTutoriarlStageLoad;		// チュートリアルステージ読み込み
+	private	int		_finishedLoadCount = 0;
 	
 	public void	StartLoadStageDataAll(Def.SERIES _series,List<AdvWaveData>	_AdvWaveDataList)
 	{
@@ -21,6 +22,7 @@ public class AdvWaveDataStageLoader :MonoBehaviour {
 	{
 		loading = true;
 		loadingComplete = false;
+		_finishedLoadCount = 0;
 		for (int i = 0; i < _AdvWaveDataList.Count; i++)
 		{
 			AdvWaveData wd = _AdvWaveDataList[i];
@@ -35,9 +37,9 @@ public class AdvWaveDataStageLoader :MonoBehaviour {
 			for (int i = 0; i < _AdvWaveDataList.Count; i++)
 			{
 				AdvWaveData wd = _AdvWaveDataList[i];
-				// A failed load never sets mStageData, so this loop keeps waiting and
-				// loadingComplete stays false.
-				if (!wd.IsLoadComplete)
+				// A failed load never sets mStageData, so this loop also stops once every
+				// load has finished.
+				if (!wd.IsLoadComplete && _finishedLoadCount < _AdvWaveDataList.Count)
 				{
 					_stage_load_finished = false;
 					break;
@@ -100,6 +102,7 @@ public class AdvWaveDataStageLoader :MonoBehaviour {
 		{
 			yield return 0;
 		}
+		_finishedLoadCount++;
 		Server.ManualConnecting = false;
 	}
 }
