@@ -632,7 +632,7 @@ public class BuyBoosterDialog : DialogBase
 					Server.ErrorCode mAdvGetAllItemErrorCode = GameMain.mAdvGetAllItemErrorCode;
 					if (mAdvGetAllItemErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
 					{
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, 20, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, (int)BuyBoosterDialog.STATE.NETWORK_02_2_5, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 					}
 					else
 					{
@@ -1463,7 +1463,7 @@ public class BuyBoosterDialog : DialogBase
 	public override void OnOpenFinished()
 	{
 		ShopLimitedTime shopLimit = this.mGame.SegmentProfile.ShopItemList.FirstOrDefault((ShopLimitedTime n) => n.ShopItemID == this.mItemData.Index);
-		if (this.mItemData.DialogShowBanner || (shopLimit != null && !string.IsNullOrEmpty(shopLimit.SaleDialogBannerURL)))
+		if (this.MainBoard != null && (this.mItemData.DialogShowBanner || (shopLimit != null && !string.IsNullOrEmpty(shopLimit.SaleDialogBannerURL))))
 		{
 			GameObject a_parent = Util.CreateGameObject("Banner", this.MainBoard.gameObject);
 			base.StartCoroutine(this.Routine_OnAttachBanner(a_parent, this.mItemData.Index));
@@ -1546,6 +1546,7 @@ public class BuyBoosterDialog : DialogBase
 
 	public void OnSaleTimeOutClosed(ConfirmDialog.SELECT_ITEM item)
 	{
+		this.mSelectItem = BuyBoosterDialog.SELECT_ITEM.CANCEL;
 		this.mState.Change(STATE.MAIN);
 		this.Close();
 	}
@@ -1624,6 +1625,7 @@ public class BuyBoosterDialog : DialogBase
 		}
 		else
 		{
+			this.mSelectItem = BuyBoosterDialog.SELECT_ITEM.CANCEL;
 			this.Close();
 		}
 	}
