@@ -199,8 +199,8 @@ public class CollectPresent : MonoBehaviour {
 			if (mParticle == null) {
 				Destroy( gameObject );
 			}
-			// Returning skips the particle timer and mState.Update below.
-			return;				// 一応抜けとく
+			// Breaking lets the particle timer below run so the particle is released.
+			break;				// 一応抜けとく
 		default:
 			break;
 
