@@ -79,5 +79,6 @@ public sealed class DailyChallengeSheet : ScriptableObject
             mCache = null;
         }
         mItems[id] = item;
+        mCache = null;
     }
 }
