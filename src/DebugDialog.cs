@@ -1366,7 +1366,7 @@ public class DebugDialog : DialogBase {
 		
 		// Event series have no single map data, so only a placeholder control is built for them
 		// and OnUpdate_Map skips the same branch.
-		if(!Def.IsEventSeries(mGame.mPlayer.Data.CurrentSeries))
+		if(!Def.IsEventSeries(mGame.mPlayer.Data.CurrentSeries) && pageData != null)
 		{
 			int stageNo, col;
 			PlayerMapData Maps;
@@ -1431,7 +1431,7 @@ public class DebugDialog : DialogBase {
 	
 	private void OnUpdate_Map(DebugDialog self)
 	{
-		if(!Def.IsEventSeries(mGame.mPlayer.Data.CurrentSeries))
+		if(!Def.IsEventSeries(mGame.mPlayer.Data.CurrentSeries) && GameObject.Find("MapMaxLevel") != null)
 		{	
 			DebugDialogParam param = GameObject.Find("MapMaxLevel").GetComponent<DebugDialogParam>();
 			MaxLevel = (int)param.mParamValue;
@@ -1465,9 +1465,9 @@ public class DebugDialog : DialogBase {
 			param = GameObject.Find("TutoComp").GetComponent<DebugDialogParam>();
 			if(param != null && param.IsChanged == true)
 			{
-				// Connects accessory 204; this runs on every frame in which the control reports a
-				// change.
+				// Connects accessory 204 once per press; DoProcess marks the change as handled.
 				mGame.AddAccessoryConnect(204);
+				param.DoProcess();
 			}
 		}
 		
