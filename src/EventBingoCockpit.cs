@@ -475,11 +475,11 @@ public class EventBingoCockpit : EventCockpit
         //スクリプト上でメッセージをいじらなくて良いようにリアルタイムで残り回数をチェック
         if (mTotalBingoCount < mapdata.BingoMapSetting.FirstGetBingoNum )
         {
-            AtoNanBingo = mapdata.BingoMapSetting.FirstGetBingoNum;
+            AtoNanBingo = mapdata.BingoMapSetting.FirstGetBingoNum - mTotalBingoCount;
         }
         else if (mTotalBingoCount < mapdata.BingoMapSetting.SecondGetBingoNum )
         {
-            AtoNanBingo = mapdata.BingoMapSetting.SecondGetBingoNum;
+            AtoNanBingo = mapdata.BingoMapSetting.SecondGetBingoNum - mTotalBingoCount;
         }
 
         if (AtoNanBingo > 0)
