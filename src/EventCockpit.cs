@@ -241,11 +241,13 @@ public abstract class EventCockpit : Cockpit
 					break;
 
 				case OldEventContinueDialog.SELECT_ITEM.NEGATIVE:
+					this.mState.Change(STATE.MAIN);
 					if (on_move != null) on_move();
 					break;
 
 				// On error the player stays on the map as with staying.
 				case OldEventContinueDialog.SELECT_ITEM.ERROR:
+					this.mState.Change(STATE.MAIN);
 					if (on_stay != null) on_stay();
 					break;
 			}
