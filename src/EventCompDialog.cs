@@ -358,7 +358,7 @@ public class EventCompDialog : DialogBase
 
 	/// <summary>
 	/// Passing true re-enters MAIN, which builds the OK button and moves on to MAIN2. Passing false
-	/// jumps straight to MAIN2.
+	/// moves to WAIT, where close input is ignored.
 	/// </summary>
 	public void SetInputEnabled(bool _enable)
 	{
@@ -368,7 +368,7 @@ public class EventCompDialog : DialogBase
 		}
 		else {
 			// 入力不可に変更
-			mState.Reset(STATE.MAIN2,true);
+			mState.Reset(STATE.WAIT,true);
 		}
 	}
 

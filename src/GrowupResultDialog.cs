@@ -485,11 +485,11 @@ public class GrowupResultDialog : DialogBase {
 	
 	public void SetInputEnabled(bool _enable) {
 		// Enabling input goes back to MAIN, which rebuilds the OK button; disabling it parks the
-		// dialog in MAIN2.
+		// dialog in WAIT, where close input is ignored.
 		if (_enable) {
 			mState.Reset(STATE.MAIN, true);
 		} else {
-			mState.Reset(STATE.MAIN2, true);
+			mState.Reset(STATE.WAIT, true);
 		}
 	}
 
