@@ -448,7 +448,7 @@ public class EventIntroCharacterDialog : DialogBase
 		}
 		else {
 			// 入力不可に変更
-			mState.Reset(STATE.MAIN2,true);
+			mState.Reset(STATE.WAIT,true);
 		}
 	}
 }
