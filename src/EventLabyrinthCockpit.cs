@@ -211,13 +211,13 @@ public class EventLabyrinthCockpit : EventCockpit
 	private void UpdateHUD()
 	{
 		// Refreshes when the amount changed after TriggerUpdateJewel, or once on the first frame
-		// via mForceUpdateJewel. On that forced frame mPlayerEventData is dereferenced without the
-		// null checks above, so it must already be loaded.
-		if ((mPlayerEventData != null &&
+		// via mForceUpdateJewel. Both cases require mPlayerEventData and its labyrinth data to
+		// be loaded.
+		if (mPlayerEventData != null &&
 				mPlayerEventData.LabyrinthData != null &&
-				mPlayerEventData.LabyrinthData.JewelAmount != mCacheJewelAmount &&
+				((mPlayerEventData.LabyrinthData.JewelAmount != mCacheJewelAmount &&
 				mCanUpdateJewel) ||
-			mForceUpdateJewel)
+			mForceUpdateJewel))
 		{
 			// Difference since the last refresh, used to animate the gauge. On the forced first
 			// frame the cache usually already holds the amount, so this is 0 and the gauge is set
@@ -426,7 +426,7 @@ public class EventLabyrinthCockpit : EventCockpit
 				UnityEngine.Object.Destroy(mAnimNextStage.gameObject);
 				mAnimNextStage = null;
 			}
-			else if (data.IsNewCourseUnlocked && mAnimNextStage == null)
+			else if (!data.IsInCourseSelect && data.IsNewCourseUnlocked && mAnimNextStage == null)
 			{
 				float posY = 100.0f;
 				float scale = 1.0f;
