@@ -167,6 +167,12 @@ public class FriendListDialog : DialogBase
 				for (int i = this.mFriendIconCheckData.Count - 1; i >= 0; i--)
 				{
 					FriendIconCheckData friendIconCheckData = this.mFriendIconCheckData[i];
+					// An entry whose row has been destroyed has nothing to attach to and is dropped.
+					if (null == friendIconCheckData.boardImage)
+					{
+						this.mFriendIconCheckData.RemoveAt(i);
+						continue;
+					}
 					FBUserData.STATE iconStatus = this.mFBUserManager.GetIconStatus(friendIconCheckData.uuid);
 					// Both SUCCESS and FAILURE end the wait. A failed or empty download falls back
 					// to the generic avatar sprite, so each entry is handled exactly once.
