@@ -20,8 +20,8 @@ public partial class GameStateAdvMenuParent : GameState
 			{
 			case GetGashaInfoState.GASHAINFO_GET:
 				// A second request while one is in flight is refused: the state just drops to
-				// idle, and the in-flight flag is cleared only on an empty result or when retries
-				// run out.
+				// idle, and the in-flight flag is cleared only on an empty result, before a retry,
+				// or when retries run out.
 				if (GetGashaInfoNow == true)
 				{
 					mGetGashaInfoState.Change(GetGashaInfoState.GASHAINFO_WAIT);
@@ -107,6 +107,7 @@ public partial class GameStateAdvMenuParent : GameState
 						if (retryCount < 5)
 						{
 							retryCount++;
+							GetGashaInfoNow = false;
 							mGetGashaInfoState.Change(GetGashaInfoState.GASHAINFO_GET);
 						}
 						else
