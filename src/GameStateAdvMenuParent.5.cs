@@ -40,9 +40,26 @@ public partial class GameStateAdvMenuParent : GameState
 		mConfirmDialog = Util.CreateGameObject("ConfirmDialog", mRoot).AddComponent<ConfirmDialog>();
 		string message = string.Format(Localization.Get("Network_Error_Desc"));
 		mConfirmDialog.Init(Localization.Get("Network_Error_Title"), message, ConfirmDialog.CONFIRM_DIALOG_STYLE.RETRY_CLOSE, true, true);
-		mConfirmDialog.SetClosedCallback(OnConfirmDialogClosed);
+		mConfirmDialog.SetClosedCallback(OnNoticeErrorDialogClosed);
 		// The depth keeps the error dialog above the multi-page notice dialog.
 		mConfirmDialog.SetBaseDepth(70);
+	}
+
+	private void OnNoticeErrorDialogClosed(ConfirmDialog.SELECT_ITEM item)
+	{
+		if (null != mWebViewMultiPageDialog)
+		{
+			switch (item)
+			{
+			case ConfirmDialog.SELECT_ITEM.POSITIVE:
+				mWebViewMultiPageDialog.Reload();
+				break;
+			case ConfirmDialog.SELECT_ITEM.NEGATIVE:
+				mWebViewMultiPageDialog.Close();
+				break;
+			}
+		}
+		mConfirmDialog = null;
 	}
 
 	private void OnMultiPageWebViewClosed(WebViewMultiPageDialog.SELECT_ITEM item, int page)
