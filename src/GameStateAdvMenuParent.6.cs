@@ -195,9 +195,9 @@ public partial class GameStateAdvMenuParent : GameState
                 Util.SetSpriteInfo(sprite, "adv_play_panel_lock", mBaseDepth + 4, new Vector3(0.0f, 0f, 0.0f), Vector3.one, false);
                 sprite.type = UIBasicSprite.Type.Sliced;
                 mGashaLockGO = sprite.gameObject;
-
-                mGachaButton.GetComponent<JellyImageButton>().SetButtonEnable(false);
             }
+
+            mGachaButton.GetComponent<JellyImageButton>().SetButtonEnable(false);
         }
         else
         {
@@ -607,11 +607,12 @@ public partial class GameStateAdvMenuParent : GameState
                 yield break;
             }
 
-            // Enabled only below maximum stamina. plus_flag is never updated, so SetButtonEnable
-            // is called every frame while stamina is full.
+            // Enabled only below maximum stamina. SetButtonEnable is called only when this
+            // changes.
             bool by_enable = mGame.mPlayer.AdvStamina < mGame.mPlayer.AdvMaxStamina;
             if (plus_flag != by_enable)
             {
+                plus_flag = by_enable;
                 StaminaPlus.GetComponent<JellyImageButton>().SetButtonEnable(by_enable);
             }
 
