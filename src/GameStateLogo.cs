@@ -389,6 +389,7 @@ public class GameStateLogo : GameState
 		{
 			first_device_token = 0f;
 			isRestartAfterTransfer = false;
+			mIsInitGameStepFinished = true;
 		}
 
 		_start = Time.realtimeSinceStartup;
