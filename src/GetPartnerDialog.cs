@@ -273,7 +273,10 @@ public class GetPartnerDialog : DialogBase
 			titleFrame.type = UIBasicSprite.Type.Sliced;
 			titleFrame.SetDimensions(499, 42);
 			
-			if (mLvOpenFlg == false)
+			if (mCompanionData == null)
+			{
+			}
+			else if (mLvOpenFlg == false)
 			{
 				label = Util.CreateLabel("SkillName", titleFrame.gameObject, font);
 				
