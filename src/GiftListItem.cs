@@ -22,18 +22,24 @@ public class GiftListItem : SMVerticalListItem, System.IComparable
 	public int CompareTo (GiftListItem _obj)
 	{
 		try{
-			// A null, mismatched or throwing comparison returns int.MinValue, so this item sorts
-			// before the other.
+			// A null comparison returns int.MinValue, so this item sorts before the other.
+			// Gift items sort before friend-only items; a throwing comparison counts as equal.
 			if(_obj == null)
 				return int.MinValue;
+			if(ReferenceEquals(this, _obj))
+				return 0;
 			if(gift != null && _obj.gift != null)
 				return -(int)(gift.CreateTimeEpoch - _obj.gift.CreateTimeEpoch);
+			if((gift != null) != (_obj.gift != null))
+				return gift != null ? -1 : 1;
 			if(friend != null && _obj.friend != null)
 				return -(int)(friend.Data.UpdateTimeEpoch - _obj.friend.Data.UpdateTimeEpoch);
+			if((friend != null) != (_obj.friend != null))
+				return friend != null ? -1 : 1;
 		}
 		catch(Exception){
 		}
-		return int.MinValue;
+		return 0;
 	}
 
 	public static GiftListItem Make(GiftItem a_gift, MyFriend a_friend, DateTime? expired = null)
