@@ -216,10 +216,10 @@ public class GridDataConverter : IMiniJSONConverter
 						if( data.Contains("WarpOutPosY") ) { if( (obj=data["WarpOutPosY"]) is double ) { int val = (int)(double)obj; info.WarpOutPosY = val; } }
 						if( data.Contains("MakeObstacleArea") ) { if( (obj=data["MakeObstacleArea"]) is bool ) { bool val = (bool)obj; info.MakeObstacleArea = val; } }
 						if( data.Contains("TileAttribute2_FAMILIAR_SPIRIT") ) { if( (obj=data["TileAttribute2_FAMILIAR_SPIRIT"]) is bool ) { bool val = (bool)obj; info.TileAttribute2_FAMILIAR_SPIRIT = val; } }
-						// These two fields are read only when the decoded value is boxed as a
-						// byte; otherwise they keep their defaults.
-						if( data.Contains("FamiliarSpiritID") ) { if( (obj=data["FamiliarSpiritID"]) is byte ) { byte val = (byte)obj; info.FamiliarSpiritID = val; } }
-						if( data.Contains("DianaWayKindNum") ) { if( (obj=data["DianaWayKindNum"]) is byte ) { byte val = (byte)obj; info.DianaWayKindNum = val; } }
+						// These two fields arrive as double and are narrowed to byte; other types
+						// keep their defaults.
+						if( data.Contains("FamiliarSpiritID") ) { if( (obj=data["FamiliarSpiritID"]) is double ) { byte val = (byte)(double)obj; info.FamiliarSpiritID = val; } }
+						if( data.Contains("DianaWayKindNum") ) { if( (obj=data["DianaWayKindNum"]) is double ) { byte val = (byte)(double)obj; info.DianaWayKindNum = val; } }
 
 						newData.SetTileInfo(i, j, info);
 					}
