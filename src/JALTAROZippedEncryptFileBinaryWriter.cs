@@ -117,7 +117,7 @@ public class JALTAROZippedEncryptFileBinaryWriter : JALTAROBinaryWriter
 		}
 
 		// Runs after the zip stream is finished so the full archive is encrypted; write errors are
-		// swallowed, so Close never reports a failed save.
+		// passed on to the caller, so Close reports a failed save.
 		if (null != mStream)
 		{
 			try
@@ -128,7 +128,11 @@ public class JALTAROZippedEncryptFileBinaryWriter : JALTAROBinaryWriter
 				System.IO.File.WriteAllBytes(mPath, enc);
 				mStream.Close();
 			}
-			catch (System.Exception) { }
+			catch (System.Exception)
+			{
+				mStream = null;
+				throw;
+			}
 			mStream = null;
 		}
 	}
