@@ -230,10 +230,10 @@ public class JellyDialog : MonoBehaviour {
 		mCustomOpenSpeed = speed;
 	}
 	/// <summary>
-	/// The default speed here is 1, not -1, so unless a speed is given a custom close moves 1
-	/// degree per second and takes 90 s.
+	/// The default speed here is -1, so unless a speed is given a custom close moves at the
+	/// standard close speed.
 	/// </summary>
-	public void SetCustomCloseEvent(System.Action<float> callback, float speed = 1)
+	public void SetCustomCloseEvent(System.Action<float> callback, float speed = -1)
 	{
 		mCustomCloseEvent = callback;
 		mCustomCloseSpeed = speed;
