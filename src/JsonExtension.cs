@@ -42,8 +42,10 @@ public static class JsonExtension
 		{
 			(new MiniJSONSerializer(JsonExtension.DEFAULT_MAPPER)).Populate<SMStageDataImpl>(ref data, json);
         }
-		catch( System.Exception )
+		catch( System.Exception e )
 		{
+			JALTAROLog.E( "Error Load From Json:" + e.Message );
+			throw;
 		}
 		// Read but not compared with reqVersion.
 		int formatVersion = data.FormatVersion;
@@ -53,7 +55,8 @@ public static class JsonExtension
 	/**	JSONデータからデータをロード	*/
 	public static void LoadFromJsonFile(this SMStageDataImpl data, string path, int reqVersion)
 	{
-		// StreamReader throws if the file is missing; that is outside the swallowed parse error.
+		// StreamReader throws if the file is missing, and LoadFromJson rethrows a parse error.
+
 		using( StreamReader reader = new StreamReader(path) )
 		{
 			string json = reader.ReadToEnd();

@@ -60,7 +60,16 @@ public class SMStageData
 					continue;
 				}
 				SMStageDataImpl impl = new SMStageDataImpl();
-				impl.LoadFromJson(text.text, impl.FormatVersion);
+				try
+				{
+					impl.LoadFromJson(text.text, impl.FormatVersion);
+				}
+				catch (System.Exception)
+				{
+					// A broken file is passed over like a missing one.
+					continue;
+				}
+
 				data = impl;
 				cache[p] = data;
 			}
