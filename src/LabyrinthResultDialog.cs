@@ -664,7 +664,7 @@ public class LabyrinthResultDialog : DialogBase
 
             // RESULT also adds the first-clear amount to that upper bound so the digit row fits
             // the largest final total.
-            multipliedCourseBonus = GetMultipliedCourseBonus(2.0f, stage_setting.ItemAmount);
+            multipliedCourseBonus = GetMultipliedCourseBonus(2.0f, (stage_setting != null) ? stage_setting.ItemAmount : 0);
         }
         else if (mDisplayType == DISPLAY_TYPE.COURSE_CLEAR || mDisplayType == DISPLAY_TYPE.STAGE_ALL_CLEAR)
         {
