@@ -481,11 +481,15 @@ public class LinkBannerRequest
 
     public void Pause()
     {
-        // Only a download is cancelled; Resume does nothing, so WAIT_DL_BANNER sees the missing
-        // WWW handle on its next Update.
+        // Only a download is cancelled; the request goes back to GET_BANNER, so the download
+        // starts again once Resume allows downloads.
+
         if( mState == STATE.WAIT_DL_BANNER )
         {
-            CancelDownloadBanner();
+            if( CancelDownloadBanner() == true )
+            {
+                mState = STATE.GET_BANNER;
+            }
         }
     }
     public void Resume()
