@@ -46,7 +46,7 @@ public class EventLabyrinthCourseLine : MapLine
 		
 		// _name must be a numeric string; Parse throws on any other text. The number is a route
 		// order that is turned into a stage number.
-		float n = float.Parse(_name);
+		float n = float.Parse(_name, System.Globalization.CultureInfo.InvariantCulture);
 		
 		float z = Def.MAP_LINE_Z;
 		_pos = new Vector3(x, y, z);

@@ -143,7 +143,7 @@ public class MapLine : MapEntity
 		float z = Def.MAP_LINE_Z;
 
 		// The name must be a number (the route order); float.Parse throws on anything else.
-		float t_routeOrder = float.Parse(_name);
+		float t_routeOrder = float.Parse(_name, System.Globalization.CultureInfo.InvariantCulture);
 
 		this._pos = new Vector3(x, y, z);
 

@@ -254,7 +254,7 @@ public class SMEventLabyrinthPartA : SMMapPart
 
 				// The roadblock AnimeKey holds a route order as a number. float.Parse throws if
 				// the key is not numeric, which stops this coroutine.
-				float order = float.Parse (entity.AnimeKey);
+				float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
 
 				bool isUnlocked = true;
 				int roadLevel = Def.GetStageNoByRouteOrder(order);

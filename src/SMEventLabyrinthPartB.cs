@@ -255,7 +255,7 @@ public class SMEventLabyrinthPartB : SMMapPart
 
 				// The roadblock's AnimeKey holds its route order as a number; float.Parse throws
 				// if it is not numeric.
-				float order = float.Parse(entity.AnimeKey);
+				float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
 				bool isUnlocked = true;
 				int roadLevel = Def.GetStageNoByRouteOrder(order);
 

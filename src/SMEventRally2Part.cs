@@ -247,7 +247,7 @@ public class SMEventRally2Part : SMMapPart
 				
 				// The key holds the route order as a number, so a non-numeric key throws here and
 				// stops the whole load.
-				float order = float.Parse(entity.AnimeKey);
+				float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
 				bool isUnlocked = true;
 				
 				int level = Def.GetStageNoByRouteOrder(order);

@@ -253,7 +253,7 @@ public class SMEventRallyPart : SMMapPart
                 SsMapEntity entity = mapRBList[i];
                 // The road-block entity's anime key holds a route order number. float.Parse throws
                 // if the key is not numeric.
-                float order = float.Parse(entity.AnimeKey);
+                float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
                 bool isUnlocked = true;
 
                 int road_level = Def.GetStageNoByRouteOrder(order);
@@ -325,7 +325,7 @@ public class SMEventRallyPart : SMMapPart
             for (int i = 0; i < mapERBList.Count; i++)
             {
                 SsMapEntity entity = mapERBList[i];
-                float order = float.Parse(entity.AnimeKey);
+                float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
 
                 SMEventPageData eventPageData = mSMMapPageData as SMEventPageData;
                 // Event road blocks are matched on the full stage number against the settings for

@@ -289,7 +289,7 @@ public class SMEventStarPart : SMMapPart
 
                 // A road block entity's AnimeKey holds its route order as text. Non-numeric text
                 // makes float.Parse throw FormatException.
-                float order = float.Parse(entity.AnimeKey);
+                float order = float.Parse(entity.AnimeKey, System.Globalization.CultureInfo.InvariantCulture);
                 bool isUnlocked = true;
 
                 int roadLevel = Def.GetStageNoByRouteOrder(order);

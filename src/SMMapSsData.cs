@@ -1670,9 +1670,9 @@ public class SMMapSsData
 			// record.
 			int cnt = a_data.ReadInt();
 
-            // Here the key holds the final order already. No StageNum offset is added, and
-            // float.Parse uses the current culture.
-            float num = float.Parse(animkey);
+            // Here the key holds the final order already. No StageNum offset is added.
+
+            float num = float.Parse(animkey, System.Globalization.CultureInfo.InvariantCulture);
 			string[] nameSplit = key.Split('_');
             switch (nameSplit[0])
 			{
@@ -1703,7 +1703,7 @@ public class SMMapSsData
 			float z = a_data.ReadFloat();
 			short a_mapIndex = a_data.ReadShort();
 			int cnt = a_data.ReadInt();
-            float num = float.Parse(animkey);
+            float num = float.Parse(animkey, System.Globalization.CultureInfo.InvariantCulture);
 			
 			string[] nameSplit = key.Split('_');
             switch (nameSplit[0])
@@ -1809,7 +1809,7 @@ public class SMMapSsData
 			string[] nameSplit = Name.Split('_');
 			string[] rbnameSplit = nameSplit[1].Split('-');
 			rb = float.Parse(rbnameSplit[0]);
-			float num = float.Parse(animkey);
+			float num = float.Parse(animkey, System.Globalization.CultureInfo.InvariantCulture);
 			if (rbnameSplit.Length == 2)
 			{
 				// Sub RB nodes are inserted with no parent node, unlike the parse path.
@@ -2128,7 +2128,7 @@ public class SMMapSsData
             if (string.IsNullOrEmpty(start_no)) { start_no = string.Empty; }
             if (string.IsNullOrEmpty(end_no)) { end_no = string.Empty; }
 
-            float num = float.Parse(animkey);
+            float num = float.Parse(animkey, System.Globalization.CultureInfo.InvariantCulture);
             char[] delimiter = { '_' };
             string[] nameSplit = key.Split(delimiter);
             switch (nameSplit[0])
