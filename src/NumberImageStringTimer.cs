@@ -86,7 +86,7 @@ public class NumberImageStringTimer : MonoBehaviour {
 			posx = keta * w/ 2 -w/2;
 			break;
 		case UIWidget.Pivot.Left:
-			posx = keta * w +w/2;
+			posx = keta * w -w/2;
 			break;
 		case UIWidget.Pivot.Right:
 			posx = -w/2;
