@@ -310,6 +310,12 @@ public class PlayerEventData : SMJsonData, System.ICloneable {
 
         //Courseデータ
         CourseData.Clear();
+        CourseClearFlag.Clear();
+        CourseCompleteFlag.Clear();
+        EventNoticeFlag.Clear();
+        ShowDemoIDList.Clear();
+        LabyrinthData = null;
+
         int clearDataCount = data.ReadInt();
         for(int i=0; i<clearDataCount; i++){
             short key = data.ReadShort();
