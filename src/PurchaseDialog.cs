@@ -421,6 +421,7 @@ public class PurchaseDialog : DialogBase
 							// Setting this to null is the signal to the check below that the entry
 							// was matched.
 							lastOnePLog = null;
+							break;
 						}
 					}
 					if (lastOnePLog != null)
@@ -714,10 +715,11 @@ public class PurchaseDialog : DialogBase
 			this.mState.Change(PurchaseDialog.STATE.WAIT);
 			break;
 		}
-		// Centering runs on two frames, with the center item shifted up 25 units during each
-		// CenterOn call and put back right after. On the third frame centering is turned off, and
-		// the counter then stays above 2, so none of this runs again.
-		if (this.mTierSelectList != null && this.mTierSelectList.IsContentsCreated && this.mCenterScrollCount < 2)
+		// Centering runs on two frames, if the list has a row at mCenterIndex, with the center
+		// item shifted up 25 units during each CenterOn call and put back right after. On the
+		// third frame centering is turned off, and the counter then stays above 2, so none of this
+		// runs again.
+		if (this.mTierSelectList != null && this.mTierSelectList.IsContentsCreated && this.mCenterGameobject != null && this.mCenterScrollCount < 2)
 		{
 			float num2 = 25f;
 			this.mCenterGameobject.transform.localPosition -= new Vector3(0f, -num2, 0f);
@@ -822,8 +824,9 @@ public class PurchaseDialog : DialogBase
 		float cellWidth = this.mTierSelectList.mList.cellWidth;
 		float cellHeight = this.mTierSelectList.mList.cellHeight;
 		TierSelectListItem tierSelectListItem = (TierSelectListItem)item;
-		// Centering needs this object. Centering runs only after IsContentsCreated, so it expects
-		// the list to reach this index.
+		// Centering needs this object. With fewer rows than mCenterIndex + 1 it stays null and
+		// Update skips centering.
+
 		if (index == this.mCenterIndex)
 		{
 			this.mCenterGameobject = itemGO;
