@@ -80,7 +80,7 @@ public class PuzzleBackGrounds : MonoBehaviour
 		"footstamp_grid02",
 		"footstamp_grid01",
 		"footstamp_grid00",
-		"footstamp_grid00",
+		"footstamp_grid03",
 		"footstamp_grid01",
 		"footstamp_grid03",
 		"footstamp_grid03",
