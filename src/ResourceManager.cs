@@ -649,7 +649,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 				resSsAnimation.SsAnime = LoadResourceFromAssetBundle<SsAnimation>(pf, bundleName);
 
 				//テクスチャのマテリアルを弄る
-				CheckSsAnimeMatShaderLink(resSsAnimation);
+				if (resSsAnimation.SsAnime != null) CheckSsAnimeMatShaderLink(resSsAnimation);
 			}
 			else
 			{
@@ -658,7 +658,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 				var go = Resources.Load(fileName, typeof(SsAnimation)) as SsAnimation;
 				// Resources.Load returns the shared asset, so a copy is kept; unloading destroys
 				// that copy and not the original.
-				resSsAnimation.SsAnime = Instantiate(go) as SsAnimation;
+				resSsAnimation.SsAnime = (go != null) ? Instantiate(go) as SsAnimation : null;
 			}
 
 			resSsAnimation.LoadState = ResourceInstance.LOADSTATE.DONE;
@@ -841,7 +841,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 		// アセットバンドルロード時に作成されたSsAnimeMatLink情報をリセットした分、情報を再び再構築
 		foreach (ResSsAnimation res in SsAnimationDict.Values)
 		{
-			CheckSsAnimeMatShaderLink(res);
+			if (res.SsAnime != null) CheckSsAnimeMatShaderLink(res);
 		}
 	}
 
@@ -904,7 +904,8 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 				isUseAssetBundle = true;
 				//モデルバンドルデータロード
 				textAsset = LoadResourceFromAssetBundle<TextAsset>(pf, bundleName);
-				// textAsset is null if the bundle load failed, and this line would then throw.
+				// textAsset is null if the bundle load failed, and then no model is returned.
+				if (textAsset == null) { return null; }
 				bis = new JALTAROMemoryBinaryReader(textAsset.bytes);
 			}
 
@@ -1017,7 +1018,8 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 						if (!isUseAssetBundle)
 						{
 							var go = Resources.Load<Texture2D>(texPath);
-							resLive2DAnimation.Textures[j] = GameObject.Instantiate(go) as Texture2D;
+							resLive2DAnimation.Textures[j] = (go != null) ? GameObject.Instantiate(go) as Texture2D : null;
+
 						}
 						else
 						{
@@ -1127,9 +1129,8 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 			res.ModelSetting = null;
 			res.ModelData = null;
 			res.PhysicsData = null;
-			// The model data dictionaries and the texture array are assumed to exist. They are
-			// created only for fully loaded models, so an entry made by isCreate or not yet filled
-			// by the background loader would throw here.
+			// The constructor creates the model data dictionaries and an empty texture array, so
+			// an entry made by isCreate or not yet filled by the background loader is cleared too.
 			res.MotionDataDict.Clear();
 			res.ExpressionDataDict.Clear();
 			for (int i = 0; i < res.Textures.Length; i++)
@@ -1296,7 +1297,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 			{
 				//アプリ内リソースからロード
 				var go = Resources.Load(fileName) as AudioClip;
-				resSound.mAudioClip = Instantiate(go) as AudioClip;
+				resSound.mAudioClip = (go != null) ? Instantiate(go) as AudioClip : null;
 			}
 			resSound.LoadState = ResourceInstance.LOADSTATE.DONE;
 			//登録中にゲーム終了が来た場合に問題出るかも？
@@ -2047,12 +2048,12 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 			ResourceDLUtils.dbg1("LOAD = " + res.mAssetBundleName, true);
 			// Each bundle is loaded to completion before the next one starts. The callback writes
 			// the error text to the shared AssetBundleError, and an empty string means success.
+			SingletonMonoBehaviour<ResourceManager>.Instance.AssetBundleError = string.Empty;
 			yield return StartCoroutine(LoadAssetBundle(res.mAssetBundleName, (ab, arg) =>
             {
                 SingletonMonoBehaviour<ResourceManager>.Instance.AssetBundleError = arg;
             }));
-			// A failed bundle stops the remaining requests. AssetBundleError keeps the last error
-			// until a later load writes over it.
+			// A failed bundle stops the remaining requests.
 			if (SingletonMonoBehaviour<ResourceManager>.Instance.AssetBundleError != string.Empty)
 			{
 				// 失敗 一つ失敗したら終わる
@@ -2196,12 +2197,14 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 		if (AlreadyLoading(key))
 		{
 			// 既にロード中ならロード終了まで待つ
-			while (!AlreadyLoaded(key))
+			while (AlreadyLoading(key) && !AlreadyLoaded(key))
 			{
 				ResourceDLUtils.dbg1("AlreadyLoading AB name=" + a_bundleName, true);
 				yield return null;
 			}
 			ResourceDLUtils.dbg1("AlreadyLoaded AB name=" + a_bundleName, true);
+			AssetBundle loaded = GetAssetBundle(key);
+			if (a_callback != null) { a_callback(loaded, (loaded != null) ? string.Empty : "error load Asset Bundle " + a_bundleName); }
 			yield break;
 		}
 
