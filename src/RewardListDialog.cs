@@ -763,7 +763,7 @@ public class RewardListDialog : DialogBase
 			SetLayout(Util.ScreenOrientation);
 
 			// 画面の真ん中より下の列に行ってる時はリストの一番下にする
-			int count = currentEventData.EventRewardList.Keys.Count(n => eventData.LabyrinthData.JewelAmount >= n);
+			int count = (eventData != null && eventData.LabyrinthData != null) ? currentEventData.EventRewardList.Keys.Count(n => eventData.LabyrinthData.JewelAmount >= n) : 0;
 			// With 10 rewards, reaching 5 or more jumps to the bottom (1.0). Fewer than that
 			// starts at the top (0.0).
 			if (count >= currentEventData.EventRewardList.Keys.Count / 2)
