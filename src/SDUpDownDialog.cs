@@ -185,6 +185,7 @@ public class SDUpDownDialog : MonoBehaviour {
 			}
 			else
 			{
+				mLabel.text = "" + displayNum;
 				gamestate = 65536+8192;
 				goto case 65536+8192;
 			}
@@ -298,8 +299,8 @@ public class SDUpDownDialog : MonoBehaviour {
 
 		// Cost
 		UILabel label = Util.CreateLabel( "Cost", gameObject, atlasFont );
-		// displayNum is still 0 when this runs; the label only shows real values after the first
-		// step in Update.
+		// displayNum is still 0 when this runs; the label only shows real values once Update
+		// sets it.
 		Util.SetLabelInfo( label, "" + displayNum, mBaseDepth+4, new Vector3(50, 0 , -1), 28, 0, 0, UIWidget.Pivot.Center );
 		DialogBase.SetDialogLabelEffect( label );
 		mLabel = label;
