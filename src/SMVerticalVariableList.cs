@@ -282,10 +282,9 @@ public class SMVerticalVariableList : MonoBehaviour
         switch (mState.GetStatus())
         {
             case STATE.INIT:
-                // mLoadCount counts every entry passed to Make, including null entries that were
-                // skipped, while mInfo only grows as the image and banner coroutines register
-                // entries. A null entry or an entry without an ItemInfo therefore keeps the list
-                // in INIT, so IsBusy stays true and clicks are ignored.
+                // mLoadCount counts the non-null entries passed to Make, while mInfo only grows as
+                // the image and banner coroutines register entries. An entry without an ItemInfo
+                // therefore keeps the list in INIT, so IsBusy stays true and clicks are ignored.
                 if (mLoadCount == mInfo.Count && mInfo.All(n => n.IsLoaded))
                     mState.Change(STATE.MAIN);
                 else
@@ -339,8 +338,8 @@ public class SMVerticalVariableList : MonoBehaviour
                             if (setting.BannerList.Count > 0)
                             {
                                 // LoadBannerAsync decrements this counter once for each banner it
-                                // places. A banner whose download fails is never placed, so the
-                                // counter does not reach zero for it.
+                                // places or finds failed.
+
                                 mLoadingBannerCount = setting.BannerList.Count;
 
                                 // The listener is attached only once for each request object,
@@ -913,9 +912,9 @@ public class SMVerticalVariableList : MonoBehaviour
         //config.Itemの分だけ処理を行う。
         if (config.Item != null)
         {
-            // Counts every element, nulls included. INIT compares this count with the number of
+            // Counts every non-null element. INIT compares this count with the number of
             // entries registered.
-            obj.mLoadCount = config.Item.Length;
+            obj.mLoadCount = config.Item.Count(n => n != null);
             //offsetを下に下げて行くために0からスタート
             var pos_y = 0.0f;
             foreach (var item in config.Item)
@@ -1314,11 +1313,13 @@ public class SMVerticalVariableList : MonoBehaviour
                 break;
             }
 
-            // When a banner failed to load, the loop stops without marking the entry loaded and
-            // without decrementing the counter, so the list never reaches MAIN.
+            // When a banner failed to load, the entry is marked loaded without an image and the
+            // counter is decremented, so the list can still reach MAIN.
             if (bnrInfo != null && bnrInfo.banner == null)
             {
                 // 画像のロードに失敗したっぽい
+                item.IsLoaded = true;
+                mLoadingBannerCount--;
                 break;
             }
 
