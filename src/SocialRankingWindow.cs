@@ -265,6 +265,13 @@ public class SocialRankingWindow : MonoBehaviour
 			ap = stageData.HightScore;
 			stars = stageData.GotStars;
 		}
+        for (int i = 0; i < ranking.Count; i++)
+        {
+            if (ranking[i].uuid == mGame.mPlayer.UUID)
+            {
+                mMyItemIndex = i;
+            }
+        }
         // True gives a horizontal strip along the bottom, scrolling sideways. False gives a
         // vertical strip on the right side, 205 wide, scrolling up and down.
         if (mScreen == true)
@@ -605,6 +612,7 @@ public class SocialRankingWindow : MonoBehaviour
 	                }
 					#endregion
 					#region コンパニオン画像
+                    iconID = data.iconid - 10000;
                     if (iconID >= mGame.mCompanionData.Count)
                     {
                         iconID = 0;
