@@ -563,6 +563,11 @@ public sealed class SpecialChanceConditionItem : ScriptableObject
                     return false;
                 }
                 
+                if (this.mIsPlaySituation[(int)ps] == false)
+                {
+                    continue;
+                }
+                
                 var playcondition = this.mPlaySituation[(int)ps];
             
                 switch (ps)
