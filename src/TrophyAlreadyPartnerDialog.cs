@@ -104,8 +104,8 @@ public class TrophyAlreadyPartnerDialog : DialogBase
 			return;
 		}
 		// IsChanged is true only on the first frame in MAIN, so the shadow is created once.
-		// Companion index 10 gets no shadow.
-		if (this.mBaseState.GetStatus() == DialogBase.BASE_STATE.MAIN && this.mBaseState.IsChanged() && this.mCompanionData.index != 10)
+		// Companion index 10 gets no shadow, nor does a dialog whose Init found no companion.
+		if (this.mBaseState.GetStatus() == DialogBase.BASE_STATE.MAIN && this.mBaseState.IsChanged() && this.mCompanionData != null && this.mCompanionData.index != 10)
 		{
 			this.mShadow = Util.CreateSprite("Shadow", base.gameObject, this.atlas);
 			Util.SetSpriteInfo(this.mShadow, "character_foot2", this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
@@ -124,6 +124,10 @@ public class TrophyAlreadyPartnerDialog : DialogBase
 	{
 		// The Live2D model has to finish loading here because BuildDialog creates its instance
 		// synchronously from the same key.
+		if (this.mCompanionData == null)
+		{
+			yield break;
+		}
 		ResLive2DAnimation anim = ResourceManager.LoadLive2DAnimationAsync(this.mCompanionData.GetModelKey(0));
 		while (anim.LoadState != ResourceInstance.LOADSTATE.DONE)
 		{
@@ -253,8 +257,13 @@ public class TrophyAlreadyPartnerDialog : DialogBase
 	{
 		base.OnOpening();
 		this.mTexture = Util.CreateGameObject("Texture", base.gameObject).AddComponent<UITexture>();
-		// Assumes mL2DRender was created in BuildDialog; with no companion this dereferences null.
-		this.mTexture.mainTexture = this.mL2DRender.RenderTexture;
+		// Uses the mL2DRender made by BuildDialog; with no companion it is null and the texture
+		// is left empty.
+		if (this.mL2DRender != null)
+		{
+			this.mTexture.mainTexture = this.mL2DRender.RenderTexture;
+		}
+
 		this.mTexture.SetDimensions(500, 500);
 		this.mTexture.transform.localPosition = new Vector3(0f, 66f, -50f);
 		this.mTexture.depth = this.mBaseDepth + 10;

@@ -83,9 +83,9 @@ public class TrophyDetailPartnerDialog : DialogBase
 		// created once per open.
 		if (base.mBaseState.GetStatus() == DialogBase.BASE_STATE.MAIN && base.mBaseState.IsChanged())
 		{
-			// Companion index 10 gets no foot shadow; this dereferences mCompanionData, which Init
-			// leaves null for a bad index.
-			if (this.mCompanionData.index != 10)
+			// Companion index 10 gets no foot shadow; no shadow is made either when Init left
+			// mCompanionData null for a bad index.
+			if (this.mCompanionData != null && this.mCompanionData.index != 10)
 			{
 				this.mShadow = Util.CreateSprite("Shadow", base.gameObject, this.atlas);
 				Util.SetSpriteInfo(this.mShadow, "character_foot2", this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
@@ -105,6 +105,10 @@ public class TrophyDetailPartnerDialog : DialogBase
 	{
 		// The model must be fully loaded before BuildDialog, since Live2DInstance.Init uses the
 		// same model key.
+		if (this.mCompanionData == null)
+		{
+			yield break;
+		}
 		ResLive2DAnimation anim = ResourceManager.LoadLive2DAnimationAsync(mCompanionData.GetModelKey(0));
 		while (anim.LoadState != ResourceInstance.LOADSTATE.DONE)
 		{
@@ -171,15 +175,14 @@ public class TrophyDetailPartnerDialog : DialogBase
 		uisprite.type = UIBasicSprite.Type.Sliced;
 		uisprite.SetDimensions(499, 42);
 		uiLabel = Util.CreateLabel("SkillName", uisprite.gameObject, atlasFont);
-		// Skill text reads the companion list directly by mChara_index, which is only
-		// range-checked in Init when the data is a partner.
-		text = this.mGame.mCompanionData[this.mChara_index].GetSkillName(1);
+		// Skill text reads the companion data found in Init, and is empty when none was found.
+		text = (this.mCompanionData != null) ? this.mCompanionData.GetSkillName(1) : string.Empty;
 		// Line breaks are stripped so the skill name fits the single-line title bar.
 		text = text.Replace("\n", string.Empty);
 		Util.SetLabelInfo(uiLabel, text, this.mBaseDepth + 6, new Vector3(0f, 0f, 0f), 24, 0, 0, UIWidget.Pivot.Center);
 		uiLabel.effectStyle = UILabel.Effect.Shadow;
 		uiLabel = Util.CreateLabel("SkillDesc", gameObject.gameObject, atlasFont);
-		text = this.mGame.mCompanionData[this.mChara_index].GetSkillDesc(1) + this.mGame.mCompanionData[this.mChara_index].GetSkillSubDesc(1);
+		text = (this.mCompanionData != null) ? (this.mCompanionData.GetSkillDesc(1) + this.mCompanionData.GetSkillSubDesc(1)) : string.Empty;
 		Util.SetLabelInfo(uiLabel, text, this.mBaseDepth + 6, new Vector3(0f, -8f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 		uiLabel.color = new Color(0.2509804f, 0.20784314f, 0.07058824f);
 		uiLabel.spacingY = 7;
@@ -265,9 +268,12 @@ public class TrophyDetailPartnerDialog : DialogBase
 	{
 		base.OnOpening();
 		this.mTexture = Util.CreateGameObject("Texture", base.gameObject).AddComponent<UITexture>();
-		// Relies on BuildDialog having created mL2DRender; it is null when no companion data was
-		// found.
-		this.mTexture.mainTexture = this.mL2DRender.RenderTexture;
+		// Uses the mL2DRender made by BuildDialog; it is null when no companion data was
+		// found, and the texture is then left empty.
+		if (this.mL2DRender != null)
+		{
+			this.mTexture.mainTexture = this.mL2DRender.RenderTexture;
+		}
 		this.mTexture.SetDimensions(450, 450);
 		this.mTexture.transform.localPosition = new Vector3(0f, 105f, -50f);
 		this.mTexture.depth = this.mBaseDepth + 10;
