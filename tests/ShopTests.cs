@@ -132,6 +132,58 @@ public class ShopTests : IDisposable
 		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.CANCEL, closed[0]);
 	}
 
+	// The sale ends while the item is open: the buy button then says the sale is over, and closing
+	// that message closes the item reporting cancelled, with no gems spent.
+	[Fact]
+	public void BuyBoosterAfterTheSaleEndedReportsCancelled()
+	{
+		StartServer(100);
+		// the server's one-day sale of the item ends 2 seconds from now
+		long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
+		mServer.Users[mGame.mPlayer.UUID].Created = end - 86400;
+		Assert.True(mGame.Network_GetSegmentProfile(string.Empty, string.Empty));
+		RunUntil(() => GameMain.mSegmentProfileCheckDone);
+		List<BuyBoosterDialog.SELECT_ITEM> closed = new List<BuyBoosterDialog.SELECT_ITEM>();
+		GameObject go;
+		OpenBuyBooster(out go, closed);
+		RunUntil(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > end);
+
+		Tap(go, "BuyButton");
+		GameObject confirm = null;
+		RunUntil(() => (confirm = Find(mGame.mAnchor.gameObject, "ConfirmDialog")) != null && !confirm.GetComponent<ConfirmDialog>().GetBusy());
+		Assert.Null(Find(mGame.mAnchor.gameObject, "GemUseConfirmDialog"));
+		Assert.Equal(Localization.Get("ShopItemTitle_BuySale_Timeout"), Text(confirm, "Title"));
+		Tap(confirm, "ButtonPositive");
+		RunUntil(() => closed.Count == 1);
+		Assert.Equal(BuyBoosterDialog.SELECT_ITEM.CANCEL, closed[0]);
+		Assert.Equal(100, mGame.mPlayer.Dollar);
+		Assert.Empty(mServer.Users[mGame.mPlayer.UUID].Items);
+	}
+
+	// The gem shop with only two packs on sale lists both, and a tap on a pack's buy button goes on
+	// to the purchase, which the store answers as cancelled.
+	[Fact]
+	public void GemShopWithTwoPacksBuys()
+	{
+		StartServer(10);
+		mGame.InitPurchase();
+		RunUntil(() => PurchaseManager.instance.IsInitialized);
+		PurchaseManager.LogData = new PurchaseLog();
+		Assert.True(mGame.Network_SetBirthday("19850307"));
+		RunUntil(() => GameMain.mSetBirthdayCheckDone);
+		// the server stand-in sells four packs (three once the last one's week is over): only the first two stay on sale
+		mGame.SegmentProfile.IAPSaleList.RemoveRange(2, mGame.SegmentProfile.IAPSaleList.Count - 2);
+		PurchaseDialog shop = PurchaseDialog.CreatePurchaseDialog(mGame.mAnchor.gameObject);
+		RunUntil(() => Answers(shop, PurchaseDialog.STATE.TIER_SELECT));
+		Assert.Equal(new[] { "¥120", "¥600" }, shop.GetComponentsInChildren<UILabel>().Where(l => l.name == "Price").Select(l => l.text));
+
+		Tap(shop.gameObject, "BuyButton@gem_sd0");
+		GameObject message = null;
+		RunUntil(() => (message = Find(mGame.mAnchor.gameObject, "ConfirmDialog")) != null && !message.GetComponent<ConfirmDialog>().GetBusy());
+		Assert.Equal(Localization.Get("Purchase cancel"), Text(message, "Desc"));
+		Assert.Equal(10, mServer.Users[mGame.mPlayer.UUID].FreeGem);
+	}
+
 	// The board-clearing booster shows its use message with a confirm button; an unusable one
 	// shows the cannot-use message, and cancel fires the cancel trigger and reports cancelled.
 	[Fact]
