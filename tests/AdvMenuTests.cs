@@ -53,6 +53,29 @@ public partial class AdvMenuTests : IDisposable
 		Assert.Equal(1, GameMain.Instance.mPlayer.AdvSaveData.LastEventInfoID);
 	}
 
+	// A restart's gacha info fetch fails once (the server is down for maintenance while it answers):
+	// the menu sends it again and gets it, and the gacha button later fetches it and opens the gacha menu.
+	[Fact]
+	public void GachaInfoIsFetchedAgainAfterAFailedFetch()
+	{
+		StartAdvMenu(mDir);
+		GameStateManager manager = StartAdvMenu(mDir, false, false);
+		RunUntil(() => manager.mGameState is GameStateAdvMenuParent m && m.mGetGashaInfoState.GetStatus() == GameStateAdvMenuParent.GetGashaInfoState.GASHAINFO_GET);
+		GameStateAdvMenuParent menu = (GameStateAdvMenuParent)manager.mGameState;
+		mServer.MaintenanceMode = true;
+		RunUntil(() => menu.mGetGashaInfoState.GetStatus() == GameStateAdvMenuParent.GetGashaInfoState.GASHAINFO_GET_WAIT);
+		// the server answers between frames, before the menu's own maintenance check comes
+		System.Threading.Thread.Sleep(1000);
+		RunUntil(() => GameMain.mAdvGetGashaInfoCheckDone);
+		Assert.False(GameMain.mAdvGetGashaInfoSucceed);
+		mServer.MaintenanceMode = false;
+		RunUntil(() => GameMain.mAdvGetGashaInfoCheckDone && GameMain.mAdvGetGashaInfoSucceed);
+
+		GoHome(manager);
+		UICamera.Tap(GameObject.Find("GasyaButton"));
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MENU_MAIN);
+	}
+
 	// The guide to the adventure counts its showings in the adventure save: closed with its cancel
 	// button, it is counted once, and still after a restart.
 	[Fact]

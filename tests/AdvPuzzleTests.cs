@@ -211,6 +211,20 @@ public partial class AdvPuzzleTests : IDisposable
 		Assert.Equal(1, save.mWinCount);
 	}
 
+	// Crushed tiles of the party's colour fly to its character and are gone once they arrive.
+	[Fact]
+	public void CrushedTilesAreRemovedAfterTheirMove()
+	{
+		mManager = StartAdvMenu(mDir);
+		GameStateAdvPuzzle puzzle = Play(101);
+		RunUntil(() => InMain(puzzle));
+		GameObject board = puzzle.mPuzzleManager.transform.Find("Board").gameObject;
+		PlayUntil(puzzle, Def.TILE_KIND.COLOR0, () => FindAny(board, "CrushedTile") != null);
+		RunUntil(() => InMain(puzzle));
+		EngineHost.RunFrames(60);
+		Assert.Null(FindAny(board, "CrushedTile"));
+	}
+
 	// A swap that makes no run is undone and is no move: the tiles go back and the enemies do not act.
 	[Fact]
 	public void SwapWithoutARunGoesBackAndIsNoMove()
