@@ -61,6 +61,8 @@ public class JsonTests
 		info.TimerRemain = 5;
 		info.FindType = Def.TILE_KIND.COLOR2;
 		info.FallPair = true;
+		info.DianaWayKindNum = 3;
+		info.FamiliarSpiritID = 2;
 		data.GridData.SetTileInfo(0, 1, info);
 
 		string path = System.IO.Path.GetTempFileName();
@@ -78,6 +80,8 @@ public class JsonTests
 		Assert.Equal(5, got.TimerRemain);
 		Assert.Equal(Def.TILE_KIND.COLOR2, got.FindType);
 		Assert.True(got.FallPair);
+		Assert.Equal(3, got.DianaWayKindNum);
+		Assert.Equal(2, got.FamiliarSpiritID);
 	}
 
 	[Fact]

@@ -70,4 +70,30 @@ public class UiPartsTests
 		timer.SetNum(3);
 		Assert.Equal(Color.black, digits[0].color);
 	}
+
+	// A banner download that the app's pause (sent to the background) cuts short starts again on
+	// resume and finishes: the banner that can't be fetched is left out of the list the caller gets.
+	[Fact]
+	public void LinkBannerDownloadPausedAndResumedStillFinishes()
+	{
+		TestScene.CreateGame("uiparts");
+		// a loopback address that takes the connection and never answers: the download stays going
+		System.Net.Sockets.TcpListener host = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		host.Start();
+		LinkBannerRequest req = new LinkBannerRequest();
+		req.SetHighPriority(true);
+		LinkBannerSetting setting = new LinkBannerSetting();
+		setting.BaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)host.LocalEndpoint).Port + "/";
+		setting.BannerList.Add(new LinkBannerDetail { FileName = "b1.png", Action = LinkBannerInfo.ACTION.NOP.ToString() });
+		List<LinkBannerInfo> got = null;
+		LinkBannerManager.Instance.GetLinkBannerRequest(req, setting, l => got = l);
+		TestScene.RunUntil(() => host.Pending());
+
+		LinkBannerManager.Instance.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrames(2);
+		host.Stop();
+		LinkBannerManager.Instance.gameObject.SendMessage("OnApplicationPause", false, SendMessageOptions.DontRequireReceiver);
+		TestScene.RunUntil(() => got != null);
+		Assert.Empty(got);
+	}
 }
