@@ -629,9 +629,13 @@ public class RewardListDialog : DialogBase
 					{
 						// ADVキャラアイコン
 						float icon_scale = 0.5203252f;
-						AdvCharacterData advCharacterData = mGame.mAdvCharactersDataDict[advReward.Kind];
-						AdvIconInstance instance = AdvIconInstance.Make(fn_item_go, "Icon", advCharacterData, new Vector3(0, -10), mBaseDepth + 3, true);
-						instance.transform.localScale = new Vector3(icon_scale, icon_scale);
+						AdvCharacterData advCharacterData;
+						if (mGame.mAdvCharactersDataDict.TryGetValue(advReward.Kind, out advCharacterData))
+						{
+							AdvIconInstance instance = AdvIconInstance.Make(fn_item_go, "Icon", advCharacterData, new Vector3(0, -10), mBaseDepth + 3, true);
+							instance.transform.localScale = new Vector3(icon_scale, icon_scale);
+						}
+
 					}
 
 					if (advReward.CanReceive == false)
@@ -759,7 +763,7 @@ public class RewardListDialog : DialogBase
 			SetLayout(Util.ScreenOrientation);
 
 			// 画面の真ん中より下の列に行ってる時はリストの一番下にする
-			int count = currentEventData.EventRewardList.Keys.Count(n => eventData.LabyrinthData.JewelAmount >= n);
+			int count = (eventData != null && eventData.LabyrinthData != null) ? currentEventData.EventRewardList.Keys.Count(n => eventData.LabyrinthData.JewelAmount >= n) : 0;
 			// With 10 rewards, reaching 5 or more jumps to the bottom (1.0). Fewer than that
 			// starts at the top (0.0).
 			if (count >= currentEventData.EventRewardList.Keys.Count / 2)
