@@ -3,7 +3,7 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 /**
-	@file	GameMain.5.cs
+	@file	GameMain.PreviousStage.cs
 	@brief	GameMain のうちステージ・パズルのダイアログの分: オプションの切り替え、
 			前に遊んだステージ、開催中のイベントの設定
 */

@@ -4,7 +4,7 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 /**
-	@file	SubGameStateAdvDungeon.4.cs
+	@file	SubGameStateAdvDungeon.TypesAndInit.cs
 	@brief	ADVメニューのダンジョン選択画面(サブステート)の残り: 状態の値、部品、
 			初期化、画面の組み立て、ボタン、ダンジョン解放の演出、ポイントゲージ。
 			親(GameStateAdvMenuParent)が DUNGEON_INIT で作る。

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /**
- * @file  AdvCharacterInstance.cs
+ * @file  AdvCharacterInstance.SkillUpdate.cs
  * @brief アドベンチャーモード用キャラクター動作クラス
  **/
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 //---------------------------------------------------------------------------
 /**
- *	@file	PlayerMapData.9.cs
+ *	@file	PlayerMapData.ProgressAndSerialization.cs
  *	@brief	マップ(イベントのコース)の記録のうち、ステージとラインの開放状態、アバターの位置、
  *			ロードブロックの記録とバイナリ保存
  */

@@ -3,7 +3,7 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 /**
-	@file	GameMain.9.cs
+	@file	GameMain.EventMapData.cs
 	@brief	GameMain のうちイベントマップの分: イベントのページデータ、アクセサリの設定、
 			マップのルート情報
 */

@@ -3,7 +3,7 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 /**
-	@file	AdvCharacterInstance.6.cs
+	@file	AdvCharacterInstance.CreateAndUpdate.cs
 	@brief	AdvCharacterInstance の作成、毎フレームの処理(updateFunc)、ドロップ変化の依頼、タッチの受け口
 */
 //------------------------------------------------------------------------------

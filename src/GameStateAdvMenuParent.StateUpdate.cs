@@ -2,7 +2,7 @@ using UnityEngine;
 
 //------------------------------------------------------------------------------
 /**
-	@file	GameStateAdvMenuParent.9.cs
+	@file	GameStateAdvMenuParent.StateUpdate.cs
 	@brief	ADVメニュー画面親ステートの毎フレームの処理(STATE の状態機械)。
 			読み込みの終わりを GameStateManager へ知らせ、最初の通信(INIT)の後に
 			メニューを出し、各画面(サブステート)を作って切り替える。

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 //---------------------------------------------------------------------------
 /**
- *	@file	Player.10.cs
+ *	@file	Player.CompanionsAndLevels.cs
  *	@brief	プレイヤーのうちデバッグダイアログが使う分: パートナーの開放とレベル、
  *			アイテム数、ユーザー番号、遊べる最大レベル、相手ごとの送信記録
  */
