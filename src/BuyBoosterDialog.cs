@@ -239,14 +239,13 @@ public class BuyBoosterDialog : DialogBase
 					Server.ErrorCode mUserAuthErrorCode = GameMain.mUserAuthErrorCode;
 					if (mUserAuthErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
 					{
-						// 4 is the state to re-enter on retry, which is NETWORK_00, so a retry
-						// repeats the login step from the start.
-						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 4, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), null);
+						// A retry re-enters NETWORK_00, so it repeats the login step from the start.
+						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)BuyBoosterDialog.STATE.NETWORK_00, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), null);
 						this.mState.Change(BuyBoosterDialog.STATE.WAIT);
 					}
 					else
 					{
-						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 4, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorAuthAbandon));
+						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_00, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorAuthAbandon));
 						this.mState.Change(BuyBoosterDialog.STATE.WAIT);
 					}
 				}
@@ -376,9 +375,9 @@ public class BuyBoosterDialog : DialogBase
 					switch (mBuyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
-						// 12 maps to NETWORK_02, so a retry resends the buy request itself, with
-						// ConnectRetryFlg set to true by OnConnectErrorBuyItemRetry.
-						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 12, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						// A retry resends the buy request itself, with ConnectRetryFlg set to true
+						// by OnConnectErrorBuyItemRetry.
+						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						mState.Change(BuyBoosterDialog.STATE.WAIT);
 						break;
 					case Server.ErrorCode.DUPLICATE_DATA:
@@ -390,7 +389,7 @@ public class BuyBoosterDialog : DialogBase
 							break;
 						}
 					default:
-						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_CLOSE, 12, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						mState.Change(BuyBoosterDialog.STATE.WAIT);
 						break;
 					}
@@ -523,7 +522,7 @@ public class BuyBoosterDialog : DialogBase
 					switch (mBuyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 12, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					case Server.ErrorCode.DUPLICATE_DATA:
 						{
@@ -534,10 +533,9 @@ public class BuyBoosterDialog : DialogBase
 							break;
 						}
 					default:
-						// 18 maps to NETWORK_02_2_1. A retry reissues the main ticket grant, and
-						// because mGuID is still set, the request goes out with the same id and a
-						// retry flag of 1.
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, 18, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						// A retry reissues the main ticket grant, and because mGuID is still set,
+						// the request goes out with the same id and a retry flag of 1.
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, (int)BuyBoosterDialog.STATE.NETWORK_02_2_1, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					}
 					// The jelly effect is shrunk while the error dialog is up. WATCH_DIALOG_CLOSED
@@ -590,7 +588,7 @@ public class BuyBoosterDialog : DialogBase
 					switch (mBuyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 12, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					case Server.ErrorCode.DUPLICATE_DATA:
 						{
@@ -601,9 +599,9 @@ public class BuyBoosterDialog : DialogBase
 							break;
 						}
 					default:
-						// 20 maps to NETWORK_02_2_3. A retry reissues only the sub ticket grant,
-						// not the main ticket that already succeeded.
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, 20, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						// A retry reissues only the sub ticket grant, not the main ticket that
+						// already succeeded.
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, (int)BuyBoosterDialog.STATE.NETWORK_02_2_3, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					}
 					this.mJelly.Reduce(0f);
@@ -636,7 +634,7 @@ public class BuyBoosterDialog : DialogBase
 					}
 					else
 					{
-						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 12, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
+						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 					}
 					this.mJelly.Reduce(0f);
 					this.mState.Change(STATE.WATCH_DIALOG_CLOSED);
@@ -1526,10 +1524,11 @@ public class BuyBoosterDialog : DialogBase
 		if (this.mPrice <= this.mGame.mPlayer.Dollar)
 		{
 			GemUseConfirmDialog gemUseConfirmDialog = Util.CreateGameObject("GemUseConfirmDialog", base.transform.parent.gameObject).AddComponent<GemUseConfirmDialog>();
-			// The 10 is the state the purchase flow resumes in when the player confirms
-			// (OnGemUseConfirmClosed casts it to STATE). It is MAINTENANCE_CHECK_START02, so a
-			// maintenance check always runs right before the buy request.
-			gemUseConfirmDialog.Init(this.mPrice, 10, true);
+			// The state the purchase flow resumes in when the player confirms
+			// (OnGemUseConfirmClosed casts it to STATE), so a maintenance check always runs
+			// right before the buy request.
+			gemUseConfirmDialog.Init(this.mPrice, (int)BuyBoosterDialog.STATE.MAINTENANCE_CHECK_START02, true);
+
 			gemUseConfirmDialog.SetClosedCallback(new GemUseConfirmDialog.OnDialogClosed(this.OnGemUseConfirmClosed));
 			// Reset rather than Change, so no transition is pending when the confirm dialog
 			// answers.

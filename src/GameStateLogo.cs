@@ -1256,10 +1256,10 @@ public class GameStateLogo : GameState
 							switch(GameMain.mUserAuthErrorCode)
 							{
 							case Server.ErrorCode.MAINTENANCE_MODE:
-								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 2, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
+								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)CONNECT_STATE.AUTH_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
 								break;
 							default:
-								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 2, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.AUTH_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 								break;
 							}
 							mConnectState.Change(CONNECT_STATE.WAIT);
@@ -1290,7 +1290,7 @@ public class GameStateLogo : GameState
 						{
 							isShowAuthErrorDialog = true;
 
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 4, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.NICKNAME_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							mConnectState.Change(CONNECT_STATE.WAIT);
 						}
 					}
@@ -1333,7 +1333,7 @@ public class GameStateLogo : GameState
 						// ロード画面を描画しているはず
 						mGame.FinishLoading();
 						
-						mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 6, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
+						mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GAMEINFO_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
 						mConnectState.Change(CONNECT_STATE.WAIT);
 					}
 				}
@@ -1397,11 +1397,11 @@ public class GameStateLogo : GameState
 						switch(errorSegmentState)
 						{
 						case Server.ErrorCode.MAINTENANCE_MODE:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 10, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandonToComplete));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)CONNECT_STATE.SEGMENTINFO_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandonToComplete));
 							mGame.FinishLoading();
 							break;
 						default:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 10, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.SEGMENTINFO_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry), new GameMain.OnConnectAbandon(OnConnectErrorAbandon));
 							mGame.FinishLoading();
 							break;
 						}
@@ -1432,7 +1432,7 @@ public class GameStateLogo : GameState
 						if( GameMain.IsLogoFinished == true )
 						{
 							isShowAuthErrorDialog = true;
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 12, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETGAMEDATA_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							mConnectState.Change(CONNECT_STATE.WAIT);
 						}
 					}
@@ -1476,7 +1476,7 @@ public class GameStateLogo : GameState
 								mConnectState.Change(CONNECT_STATE.WAIT);
 							break;
 							default:
-								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 14, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+								mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETGEM_CHECK, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 								mConnectState.Change(CONNECT_STATE.WAIT);
 							break;
 							}
@@ -1589,10 +1589,10 @@ public class GameStateLogo : GameState
 						switch(errorState)
 						{
 						case Server.ErrorCode.MAINTENANCE_MODE:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 18, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GET_ADV_GAMEDATA, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						default:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 18, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GET_ADV_GAMEDATA, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						}
 						mConnectState.Change(CONNECT_STATE.WAIT);	
@@ -1627,10 +1627,10 @@ public class GameStateLogo : GameState
 						switch(errorState)
 						{
 						case Server.ErrorCode.MAINTENANCE_MODE:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 20, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.CHECKMASTERTABLE, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						default:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 20, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.CHECKMASTERTABLE, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;	
 						}
 						mConnectState.Change(CONNECT_STATE.WAIT);	
@@ -1677,10 +1677,10 @@ public class GameStateLogo : GameState
 						switch(errorState)
 						{
 						case Server.ErrorCode.MAINTENANCE_MODE:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 22, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETMASTERTABLE, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						default:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 22, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETMASTERTABLE, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						}
 						mConnectState.Change(CONNECT_STATE.WAIT);	
@@ -1716,10 +1716,10 @@ public class GameStateLogo : GameState
 						switch(errorState)
 						{
 						case Server.ErrorCode.MAINTENANCE_MODE:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 24, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETALLITEM, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						default:
-							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, 24, new GameMain.OnConnectRetry(OnConnectErrorRetry));
+							mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)CONNECT_STATE.GETALLITEM, new GameMain.OnConnectRetry(OnConnectErrorRetry));
 							break;
 						}
 						mConnectState.Change(CONNECT_STATE.WAIT);	

@@ -288,9 +288,10 @@ public class PurchaseDialog : DialogBase
 					}
 					else
 					{
-						// The 1 passed here comes back through OnConnectErrorAuthRetry as a STATE
-						// value, which is AUTH_CHECK, so a retry re-runs authentication.
-						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, 1, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorAuthAbandon));
+						// The state passed here comes back through OnConnectErrorAuthRetry, so a
+						// retry re-runs authentication.
+
+						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)PurchaseDialog.STATE.AUTH_CHECK, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorAuthAbandon));
 						this.mState.Change(PurchaseDialog.STATE.WAIT);
 					}
 				}
