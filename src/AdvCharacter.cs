@@ -753,8 +753,7 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		long createTime = data.ReadLong();
 		int num4 = 1;
 		num4 = data.ReadInt();
-		int num5 = 0;
-		num5 = data.ReadInt();
+		int num5 = data.ReadInt();
 		// An ID that is not in the dictionary throws here.
 		AdvCharacterData data2 = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
 		AdvCharacter advCharacter = new AdvCharacter(data2, _belong)

@@ -283,8 +283,7 @@ public partial class AdvCharacterInstance : AdvCharacterBaseInstance
                 {
                     EraseSkillAuraPS();
 
-                    string soundName = string.Empty;
-                    soundName = character.skillData.GetSkillCutinSoundName(character.Data.Element);
+                    string soundName = character.skillData.GetSkillCutinSoundName(character.Data.Element);
                     if (!string.IsNullOrEmpty(soundName))
                     {
                         SingletonMonoBehaviour<GameMain>.Instance.PlaySe(soundName);

@@ -342,8 +342,7 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 	/// </summary>
 	public virtual void setAnim_Idle(bool isInitPos=true)
 	{
-		string label = string.Empty;
-		label = mEnemyInstance.enemy.Data.AnimeKey_Idle;
+		string label = mEnemyInstance.enemy.Data.AnimeKey_Idle;
 		ChangeAnime(label); // 施策でラベルで表示するように変更
 		// PlayCount 0 loops the idle animation; the other kinds play once, so their finish
 		// callback fires.
@@ -361,8 +360,7 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 	/// </summary>
 	public virtual void setAnim_Attack()
 	{
-		string label = string.Empty;
-		label = mEnemyInstance.enemy.Data.AnimeKey_Attack;
+		string label = mEnemyInstance.enemy.Data.AnimeKey_Attack;
 		// Empty or the literal text "null" means the enemy has no such animation, and the current
 		// one keeps playing.
 		if (label.CompareTo(string.Empty) == 0 || label.CompareTo("null") == 0)
@@ -380,8 +378,7 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 	/// </summary>
 	public virtual void setAnim_Hit()
 	{
-		string label = string.Empty;
-		label = mEnemyInstance.enemy.Data.AnimeKey_Damage;
+		string label = mEnemyInstance.enemy.Data.AnimeKey_Damage;
 		if (label.CompareTo(string.Empty) == 0 || label.CompareTo("null") == 0)
 		{
 			return;
@@ -397,8 +394,7 @@ public class AdvEnemySsAnime : ScSpriteState, IAdvEnemyDisplayInterface
 	/// </summary>
 	public virtual void setAnim_Death()
 	{
-		string label = string.Empty;
-		label = mEnemyInstance.enemy.Data.AnimeKey_Dead;
+		string label = mEnemyInstance.enemy.Data.AnimeKey_Dead;
 		if (label.CompareTo(string.Empty) == 0 || label.CompareTo("null") == 0)
 		{
 			return;

@@ -281,8 +281,7 @@ public class AdvFloatNum : MonoBehaviour
 			if ((float)mDisplayValue < Mathf.Pow(10f, mFloatDigit))
 			{
 				int zeroDigit = 0;
-				float zeroX = 0f;
-				zeroX = ((index >= mFloatDigit) ? ((float)(-32 * (index - mFloatDigit)) + 16f) : (32f * (float)(index + 1)));
+				float zeroX = ((index >= mFloatDigit) ? ((float)(-32 * (index - mFloatDigit)) + 16f) : (32f * (float)(index + 1)));
 				if (mNumbers.Count <= index)
 				{
 					UISprite zeroSprite = Util.CreateSprite("Num", base.gameObject, mAtlas);

@@ -202,8 +202,7 @@ public class AdvMenuDialog : DialogBase
 			mGame.ToggleBGM();
 			mOptionChanged = true;
 			mGame.PlaySe("SE_POSITIVE", -1);
-			string text = string.Empty;
-			text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
+			string text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
 			// The sprite is refreshed after the toggle so the icon matches the new option value.
 			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
 		}
@@ -216,8 +215,7 @@ public class AdvMenuDialog : DialogBase
 			mGame.ToggleSE();
 			mOptionChanged = true;
 			mGame.PlaySe("SE_POSITIVE", -1);
-			string text = string.Empty;
-			text = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
+			string text = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
 			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
 		}
 	}

@@ -383,8 +383,7 @@ public class MissionGaugeUpDialog : DialogBase {
 		float angle = 0;
 		int changeNum = 0;
 		float value = showguage[0].mCurrentValue;
-		float changeValue = 0;
-		changeValue = showguage[0].mChangeValue;
+		float changeValue = showguage[0].mChangeValue;
 		float maxNum = showguage[0].mGuageSize;
 		int next = 0;
 
@@ -471,8 +470,7 @@ public class MissionGaugeUpDialog : DialogBase {
 		mSkipBoolCount++;
 		float angle = 0;
 		float value = showguage[0].mCurrentValue;
-		float changeValue = 0;
-		changeValue = showguage[0].mChangeValue;
+		float changeValue = showguage[0].mChangeValue;
 		float maxNum = showguage[0].mGuageSize;
 		int next = 0;
 

@@ -99,8 +99,7 @@ public class SPDailyDialog : DialogBase
 	public override void BuildDialog()
 	{
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		string text = string.Empty;
-		text = "SeasonEvent_HowTo";
+		string text = "SeasonEvent_HowTo";
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
 		base.InitDialogTitle(Localization.Get(text), null, null, 0, 0);
 		this.mWebViewOrign = new Vector2(0f, -20f);
