@@ -262,16 +262,16 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// </summary>
 	public float AddHp(float adder)
 	{
-		float num = this.currentHp + adder;
-		if (num > this.WMaxHp)
+		float newHp = this.currentHp + adder;
+		if (newHp > this.WMaxHp)
 		{
-			num = this.WMaxHp;
+			newHp = this.WMaxHp;
 		}
-		else if (num < 0f)
+		else if (newHp < 0f)
 		{
-			num = 0f;
+			newHp = 0f;
 		}
-		this.currentHp = num;
+		this.currentHp = newHp;
 		return this.currentHp;
 	}
 
@@ -322,34 +322,34 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// </summary>
 	public int AddTurnChargeCount(int _adder)
 	{
-		int num = this.turnChargeCount + _adder;
-		if (num < 0)
+		int newChargeCount = this.turnChargeCount + _adder;
+		if (newChargeCount < 0)
 		{
-			num = 0;
+			newChargeCount = 0;
 		}
-		this.turnChargeCount = num;
+		this.turnChargeCount = newChargeCount;
 		return this.turnChargeCount;
 	}
 
 	public int AddComboAdjust(int _adder)
 	{
-		int num = this.comboAdjust + _adder;
-		if (num < 0)
+		int newComboAdjust = this.comboAdjust + _adder;
+		if (newComboAdjust < 0)
 		{
-			num = 0;
+			newComboAdjust = 0;
 		}
-		this.comboAdjust = num;
+		this.comboAdjust = newComboAdjust;
 		return this.comboAdjust;
 	}
 
 	public int AddTurnRecoverCount(int _adder)
 	{
-		int num = this.turnRecoverChargeCount + _adder;
-		if (num < 0)
+		int newRecoverChargeCount = this.turnRecoverChargeCount + _adder;
+		if (newRecoverChargeCount < 0)
 		{
-			num = 0;
+			newRecoverChargeCount = 0;
 		}
-		this.turnRecoverChargeCount = num;
+		this.turnRecoverChargeCount = newRecoverChargeCount;
 		return this.turnRecoverChargeCount;
 	}
 
@@ -470,12 +470,12 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		{
 			// The experience table is cumulative. Row [level] holds the total exp needed to leave
 			// this level, per rarity.
-			int num = SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.level].CharaExp[(int)this.Data.Rarity] - this.experience;
-			if (num < 0)
+			int expReminder = SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.level].CharaExp[(int)this.Data.Rarity] - this.experience;
+			if (expReminder < 0)
 			{
-				num = 0;
+				expReminder = 0;
 			}
-			return num;
+			return expReminder;
 		}
 		return 0;
 	}
@@ -485,12 +485,12 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		if (this.level < this.MaxLevel && this.level < this.Data.MaxLevel)
 		{
 			// Uses the row for MaxLevel - 1, which is the total needed to reach the top level.
-			int num = SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.MaxLevel - 1].CharaExp[(int)this.Data.Rarity] - this.experience;
-			if (num < 0)
+			int maxExpReminder = SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.MaxLevel - 1].CharaExp[(int)this.Data.Rarity] - this.experience;
+			if (maxExpReminder < 0)
 			{
-				num = 0;
+				maxExpReminder = 0;
 			}
-			return num;
+			return maxExpReminder;
 		}
 		return 0;
 	}
@@ -501,24 +501,24 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		{
 			return 0f;
 		}
-		float num = 0f;
+		float expInNowLevel = 0f;
 		if (this.level > 1)
 		{
-			num = (float)(this.experience - SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.level - 1].CharaExp[(int)this.Data.Rarity]);
+			expInNowLevel = (float)(this.experience - SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.level - 1].CharaExp[(int)this.Data.Rarity]);
 		}
 		else
 		{
-			num = (float)this.experience;
+			expInNowLevel = (float)this.experience;
 		}
-		if (num > this.GetExpWidth())
+		if (expInNowLevel > this.GetExpWidth())
 		{
-			num = this.GetExpWidth();
+			expInNowLevel = this.GetExpWidth();
 		}
-		if (num < 0f)
+		if (expInNowLevel < 0f)
 		{
-			num = 0f;
+			expInNowLevel = 0f;
 		}
-		return num;
+		return expInNowLevel;
 	}
 
 	public float GetExpWidth()
@@ -606,12 +606,12 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	{
 		if (this.skillLevel < this.MaxSkillLevel && this.skillLevel < this.Data.MaxSkillLevel)
 		{
-			float num = (float)(SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.skillLevel].SkillExp[(int)this.Data.Rarity] - this.skillExp);
-			if (num < 0f)
+			float skillExpReminder = (float)(SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[this.skillLevel].SkillExp[(int)this.Data.Rarity] - this.skillExp);
+			if (skillExpReminder < 0f)
 			{
-				num = 0f;
+				skillExpReminder = 0f;
 			}
-			return num;
+			return skillExpReminder;
 		}
 		return 0f;
 	}
@@ -627,24 +627,24 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		{
 			return 0f;
 		}
-		float num = 0f;
+		float skillExpInNowLevel = 0f;
 		if (_sklv > 1)
 		{
-			num = (float)(_skexp - SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[_sklv - 1].SkillExp[(int)this.Data.Rarity]);
+			skillExpInNowLevel = (float)(_skexp - SingletonMonoBehaviour<GameMain>.Instance.mAdvExperienceData[_sklv - 1].SkillExp[(int)this.Data.Rarity]);
 		}
 		else
 		{
-			num = (float)_skexp;
+			skillExpInNowLevel = (float)_skexp;
 		}
-		if (num > this.GetSkillExpWidth(_sklv))
+		if (skillExpInNowLevel > this.GetSkillExpWidth(_sklv))
 		{
-			num = this.GetSkillExpWidth(_sklv);
+			skillExpInNowLevel = this.GetSkillExpWidth(_sklv);
 		}
-		if (num < 0f)
+		if (skillExpInNowLevel < 0f)
 		{
-			num = 0f;
+			skillExpInNowLevel = 0f;
 		}
-		return num;
+		return skillExpInNowLevel;
 	}
 
 	public float GetSkillExpWidth()
@@ -744,31 +744,31 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	public static AdvCharacter Deserialize(JALTAROBinaryReader data)
 	{
 		int index = (int)data.ReadShort();
-		int num = data.ReadInt();
-		int num2 = data.ReadInt();
-		int num3 = data.ReadInt();
+		int savedLevel = data.ReadInt();
+		int savedExperience = data.ReadInt();
+		int savedWeaponID = data.ReadInt();
 		AdvBelong.BELONG _belong = (AdvBelong.BELONG)data.ReadByte();
 		int varFlag = data.ReadInt();
 		DateTime joinDate = data.ReadDateTime();
 		long createTime = data.ReadLong();
-		int num4 = 1;
-		num4 = data.ReadInt();
-		int num5 = data.ReadInt();
+		int savedSkillLevel = 1;
+		savedSkillLevel = data.ReadInt();
+		int savedSkillExp = data.ReadInt();
 		// An ID that is not in the dictionary throws here.
-		AdvCharacterData data2 = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
-		AdvCharacter advCharacter = new AdvCharacter(data2, _belong)
+		AdvCharacterData advCharacterData = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
+		AdvCharacter advCharacter = new AdvCharacter(advCharacterData, _belong)
 		{
-			level = num,
-			experience = num2,
+			level = savedLevel,
+			experience = savedExperience,
 			varFlag = varFlag,
 			joinDate = joinDate,
 			createTime = createTime,
-			skillLevel = num4,
-			skillExp = num5
+			skillLevel = savedSkillLevel,
+			skillExp = savedSkillExp
 		};
 		// Runs after level is set by the initializer, so the stats are rebuilt for the loaded
 		// level rather than level 1. An unknown weapon ID falls back to none.
-		advCharacter.EquipeWeapon(num3);
+		advCharacter.EquipeWeapon(savedWeaponID);
 		// Loaded characters always start at full equipped HP.
 		advCharacter.FullHp();
 		return advCharacter;
@@ -789,22 +789,22 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	public static AdvCharacter MetaDeserialize(short _ver, JALTAROBinaryReader data)
 	{
 		int index = (int)data.ReadShort();
-		int num = data.ReadInt();
-		int num2 = data.ReadInt();
+		int savedLevel = data.ReadInt();
+		int savedWeaponID = data.ReadInt();
 		AdvBelong.BELONG _belong = (AdvBelong.BELONG)data.ReadByte();
-		int num3 = data.ReadInt();
-		AdvCharacterData data2 = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
-		AdvCharacter advCharacter = new AdvCharacter(data2, _belong)
+		int savedSkillLevel = data.ReadInt();
+		AdvCharacterData advCharacterData = SingletonMonoBehaviour<GameMain>.Instance.mAdvCharactersDataDict[index];
+		AdvCharacter advCharacter = new AdvCharacter(advCharacterData, _belong)
 		{
-			level = num,
+			level = savedLevel,
 			experience = 0,
 
-			skillLevel = num3,
+			skillLevel = savedSkillLevel,
 			skillExp = 0
 		};
 		// Rebuilds stats for the read level. HP stays as set by the constructor, clamped to the
 		// new max.
-		advCharacter.EquipeWeapon(num2);
+		advCharacter.EquipeWeapon(savedWeaponID);
 		return advCharacter;
 	}
 
@@ -915,182 +915,182 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// </summary>
 	private int SortID(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)(_a.Data.ID - _b.Data.ID);
+			diff = (float)(_a.Data.ID - _b.Data.ID);
 		}
 		else
 		{
-			num = (float)(_b.Data.ID - _a.Data.ID);
+			diff = (float)(_b.Data.ID - _a.Data.ID);
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return 0;
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortElement(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num;
+		float diff;
 		if (!a_higher)
 		{
-			num = (float)_a.Data.Element - (float)_b.Data.Element;
+			diff = (float)_a.Data.Element - (float)_b.Data.Element;
 		}
 		else
 		{
-			num = (float)_b.Data.Element - (float)_a.Data.Element;
+			diff = (float)_b.Data.Element - (float)_a.Data.Element;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortLevel(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.level - (float)_b.level;
+			diff = (float)_a.level - (float)_b.level;
 		}
 		else
 		{
-			num = (float)_b.level - (float)_a.level;
+			diff = (float)_b.level - (float)_a.level;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortSkillLevel(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.skillLevel - (float)_b.skillLevel;
+			diff = (float)_a.skillLevel - (float)_b.skillLevel;
 		}
 		else
 		{
-			num = (float)_b.skillLevel - (float)_a.skillLevel;
+			diff = (float)_b.skillLevel - (float)_a.skillLevel;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortHP(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = _a.WMaxHp - _b.WMaxHp;
+			diff = _a.WMaxHp - _b.WMaxHp;
 		}
 		else
 		{
-			num = _b.WMaxHp - _a.WMaxHp;
+			diff = _b.WMaxHp - _a.WMaxHp;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
     private int SortAttack(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.WAtk - (float)_b.WAtk;
+			diff = (float)_a.WAtk - (float)_b.WAtk;
 		}
 		else
 		{
-			num = (float)_b.WAtk - (float)_a.WAtk;
+			diff = (float)_b.WAtk - (float)_a.WAtk;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortDefence(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.WDef - (float)_b.WDef;
+			diff = (float)_a.WDef - (float)_b.WDef;
 		}
 		else
 		{
-			num = (float)_b.WDef - (float)_a.WDef;
+			diff = (float)_b.WDef - (float)_a.WDef;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortRecover(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.WRecover - (float)_b.WRecover;
+			diff = (float)_a.WRecover - (float)_b.WRecover;
 		}
 		else
 		{
-			num = (float)_b.WRecover - (float)_a.WRecover;
+			diff = (float)_b.WRecover - (float)_a.WRecover;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortRare(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.Data.Rarity - (float)_b.Data.Rarity;
+			diff = (float)_a.Data.Rarity - (float)_b.Data.Rarity;
 		}
 		else
 		{
-			num = (float)_b.Data.Rarity - (float)_a.Data.Rarity;
+			diff = (float)_b.Data.Rarity - (float)_a.Data.Rarity;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortNewer(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.createTime - (float)_b.createTime;
+			diff = (float)_a.createTime - (float)_b.createTime;
 		}
 		else
 		{
-			num = (float)_b.createTime - (float)_a.createTime;
+			diff = (float)_b.createTime - (float)_a.createTime;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	/// <summary>
@@ -1107,74 +1107,74 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// </summary>
 	private int SortName(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)string.CompareOrdinal(_b.Data.NameKana, _a.Data.NameKana);
+			diff = (float)string.CompareOrdinal(_b.Data.NameKana, _a.Data.NameKana);
 		}
 		else
 		{
-			num = (float)string.CompareOrdinal(_a.Data.NameKana, _b.Data.NameKana);
+			diff = (float)string.CompareOrdinal(_a.Data.NameKana, _b.Data.NameKana);
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortReccomendScore(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.WReccomendScore - (float)_b.WReccomendScore;
+			diff = (float)_a.WReccomendScore - (float)_b.WReccomendScore;
 		}
 		else
 		{
-			num = (float)_b.WReccomendScore - (float)_a.WReccomendScore;
+			diff = (float)_b.WReccomendScore - (float)_a.WReccomendScore;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortSeries(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.Data.Series - (float)_b.Data.Series;
+			diff = (float)_a.Data.Series - (float)_b.Data.Series;
 		}
 		else
 		{
-			num = (float)_b.Data.Series - (float)_a.Data.Series;
+			diff = (float)_b.Data.Series - (float)_a.Data.Series;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	private int SortCharacter(AdvCharacter _a, AdvCharacter _b, bool a_higher)
 	{
-		float num = 0f;
+		float diff = 0f;
 		if (!a_higher)
 		{
-			num = (float)_a.Data.CharacterCode - (float)_b.Data.CharacterCode;
+			diff = (float)_a.Data.CharacterCode - (float)_b.Data.CharacterCode;
 		}
 		else
 		{
-			num = (float)_b.Data.CharacterCode - (float)_a.Data.CharacterCode;
+			diff = (float)_b.Data.CharacterCode - (float)_a.Data.CharacterCode;
 		}
-		if (num == 0f)
+		if (diff == 0f)
 		{
 			return this.SortID(_a, _b, a_higher);
 		}
-		return Math.Sign(num);
+		return Math.Sign(diff);
 	}
 
 	/// <summary>
@@ -1242,64 +1242,64 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 
 	public string GetSkillUpDesc()
 	{
-		string text;
+		string effectDesc;
 		switch (this.skillData.EffectiveType)
 		{
 		case AdvSkillData.EFFECTIVETYPE.ATTACK:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_MUL:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.HEAL:
 		case AdvSkillData.EFFECTIVETYPE.HEAL_FIXED:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc3");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc3");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.FEVER:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc4");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc4");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_UP:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_UP_ELEMENT:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_UP_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_UP:
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_UP_ELEMENT:
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_UP_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DELAY:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DELAY_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.DELAY:
 		case AdvSkillData.EFFECTIVETYPE.DELAY_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED_MUL:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED_ALL:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc2");
 			break;
 		default:
-			text = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
+			effectDesc = Localization.Get("AdvSkillLevelUp_Confirm_Desc7");
 			break;
 		}
-		string text2 = null;
+		string turnChangeDesc = null;
 		// Only skills whose gauge shrinks with level get the second line showing the turn change.
 		if (this.skillData.GaugeCount - this.skillData.GaugeCountMax > 0)
 		{
 			int skillTurn = this.GetSkillTurn(this.skillLevel);
-			int skillTurn2 = this.GetSkillTurn(this.skillLevel + 1);
-			if (skillTurn != skillTurn2)
+			int nextSkillTurn = this.GetSkillTurn(this.skillLevel + 1);
+			if (skillTurn != nextSkillTurn)
 			{
-				text2 = string.Format(Localization.Get("AdvSkillLevelUp_Confirm_Desc5"), skillTurn, skillTurn2);
+				turnChangeDesc = string.Format(Localization.Get("AdvSkillLevelUp_Confirm_Desc5"), skillTurn, nextSkillTurn);
 			}
 		}
-		if (text2 == null)
+		if (turnChangeDesc == null)
 		{
-			return string.Format("{0}", text);
+			return string.Format("{0}", effectDesc);
 		}
-		return string.Format("{0}\n{1}", text, text2);
+		return string.Format("{0}\n{1}", effectDesc, turnChangeDesc);
 	}
 
 	/// <summary>
@@ -1309,10 +1309,10 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	/// </summary>
 	public int GetSkillTurn(int _level)
 	{
-		int num = this.skillData.GaugeCount - this.skillData.GaugeCountMax;
-		float num2 = (this.MaxSkillLevel == 1) ? 0f : (float)(num / (this.MaxSkillLevel - 1));
+		int gaugeDropTotal = this.skillData.GaugeCount - this.skillData.GaugeCountMax;
+		float gaugeDropPerLevel = (this.MaxSkillLevel == 1) ? 0f : (float)(gaugeDropTotal / (this.MaxSkillLevel - 1));
 
-		return this.skillData.GaugeCount - (int)num2 * _level;
+		return this.skillData.GaugeCount - (int)gaugeDropPerLevel * _level;
 	}
 
 	public int level = 1;

@@ -64,14 +64,14 @@ public class AdvPauseDialog : DialogBase
 	/// </summary>
 	public override IEnumerator BuildResource()
 	{
-		ResImage image = ResourceManager.LoadImageAsync("ADVHUD");
-		ResImage image2 = ResourceManager.LoadImageAsync("ADVPUZZLEHUD");
+		ResImage advHudImage = ResourceManager.LoadImageAsync("ADVHUD");
+		ResImage advPuzzleHudImage = ResourceManager.LoadImageAsync("ADVPUZZLEHUD");
 		ResSsAnimation anim = ResourceManager.LoadSsAnimationAsync("EFFECT_SHINE");
-		while (image.LoadState != ResourceInstance.LOADSTATE.DONE)
+		while (advHudImage.LoadState != ResourceInstance.LOADSTATE.DONE)
 		{
 			yield return 0;
 		}
-		while (image2.LoadState != ResourceInstance.LOADSTATE.DONE)
+		while (advPuzzleHudImage.LoadState != ResourceInstance.LOADSTATE.DONE)
 		{
 			yield return 0;
 		}
@@ -83,30 +83,30 @@ public class AdvPauseDialog : DialogBase
 
 	public override void BuildDialog()
 	{
-		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = ResourceManager.LoadImage("ADVPUZZLEHUD").Image;
-		JALTAROImage image3 = ResourceManager.LoadImage("ADVHUD").Image;
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+		JALTAROImage advPuzzleHudImage = ResourceManager.LoadImage("ADVPUZZLEHUD").Image;
+		JALTAROImage advHudImage = ResourceManager.LoadImage("ADVHUD").Image;
 		UIFont atlasFont = GameMain.LoadFont();
-		string text = mGame.mCurrentAdvStageData.name;
+		string title = mGame.mCurrentAdvStageData.name;
 		string empty = string.Empty;
 		// The dialog frame is built before the buttons, which are placed top-down from y = 90. The
 		// attribute panel sits at 90, give-up at -50, and the audio pair at -150.
 		InitDialogFrame(DIALOG_SIZE.MEDIUM, null, null, 0, 450);
-		InitDialogTitle(text, null, null, 0, 0);
-		float num = 90f;
-		float num2 = -150f;
-		UISprite uISprite = Util.CreateSprite("AttributePanel", base.gameObject, image2);
-		Util.SetSpriteInfo(uISprite, "adv_attribute", mBaseDepth + 4, new Vector3(0f, num, 0f), Vector3.one, false);
-		num += num2;
-		UIButton uIButton = Util.CreateJellyImageButton("ButtonGiveup", base.gameObject, image3);
-		Util.SetImageButtonInfo(uIButton, "LC_button_giveup", "LC_button_giveup", "LC_button_giveup", mBaseDepth + 4, new Vector3(0f, num + 10f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(uIButton, this, "OnGiveupPushed", UIButtonMessage.Trigger.OnClick);
-		num += -90f;
-		mBgmButton = Util.CreateJellyImageButton("ButtonBgm", base.gameObject, image);
-		Util.SetImageButtonInfo(mBgmButton, "button_music_ON", "button_music_ON", "button_music_ON", mBaseDepth + 4, new Vector3(-60f, num, 0f), Vector3.one);
+		InitDialogTitle(title, null, null, 0, 0);
+		float posY = 90f;
+		float stepY = -150f;
+		UISprite attributePanel = Util.CreateSprite("AttributePanel", base.gameObject, advPuzzleHudImage);
+		Util.SetSpriteInfo(attributePanel, "adv_attribute", mBaseDepth + 4, new Vector3(0f, posY, 0f), Vector3.one, false);
+		posY += stepY;
+		UIButton giveupButton = Util.CreateJellyImageButton("ButtonGiveup", base.gameObject, advHudImage);
+		Util.SetImageButtonInfo(giveupButton, "LC_button_giveup", "LC_button_giveup", "LC_button_giveup", mBaseDepth + 4, new Vector3(0f, posY + 10f, 0f), Vector3.one);
+		Util.AddImageButtonMessage(giveupButton, this, "OnGiveupPushed", UIButtonMessage.Trigger.OnClick);
+		posY += -90f;
+		mBgmButton = Util.CreateJellyImageButton("ButtonBgm", base.gameObject, hudImage);
+		Util.SetImageButtonInfo(mBgmButton, "button_music_ON", "button_music_ON", "button_music_ON", mBaseDepth + 4, new Vector3(-60f, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(mBgmButton, this, "OnBgmPushed", UIButtonMessage.Trigger.OnClick);
-		mSeButton = Util.CreateJellyImageButton("ButtonSe", base.gameObject, image);
-		Util.SetImageButtonInfo(mSeButton, "button_sound_ON", "button_sound_ON", "button_sound_ON", mBaseDepth + 4, new Vector3(60f, num, 0f), Vector3.one);
+		mSeButton = Util.CreateJellyImageButton("ButtonSe", base.gameObject, hudImage);
+		Util.SetImageButtonInfo(mSeButton, "button_sound_ON", "button_sound_ON", "button_sound_ON", mBaseDepth + 4, new Vector3(60f, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(mSeButton, this, "OnSePushed", UIButtonMessage.Trigger.OnClick);
 		// Both audio buttons are created with the ON sprite. These calls switch them to match the
 		// current options.

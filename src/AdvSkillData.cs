@@ -260,7 +260,7 @@ public class AdvSkillData : DataFixedSkill
 	/// </summary>
 	public List<AdvCharacterStatusManager.AdvStatusEntity> GetStatusEntity(int a_rarity, int a_skillLvl)
 	{
-		List<AdvCharacterStatusManager.AdvStatusEntity> list = new List<AdvCharacterStatusManager.AdvStatusEntity>();
+		List<AdvCharacterStatusManager.AdvStatusEntity> statusEntities = new List<AdvCharacterStatusManager.AdvStatusEntity>();
 		AdvCharacterStatusManager.AdvStatus a_status = AdvCharacterStatusManager.AdvStatus.NONE;
 		int a_turn = 0;
 		float a_value = 0f;
@@ -312,7 +312,7 @@ public class AdvSkillData : DataFixedSkill
 			// Turn counts come from a float parameter and are truncated. A scaled value of 2.9
 			// gives 2 turns.
 			a_turn = (int)this.GetParam01(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_UP:
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_UP_ELEMENT:
@@ -356,7 +356,7 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_UP;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam01(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.STATUS_ALL_UP:
 		case AdvSkillData.EFFECTIVETYPE.STATUS_ALL_UP_ELEMENT:
@@ -402,11 +402,11 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_UP;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_UP;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_UP_DEFENCE_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_UP_DEFENCE_DOWN_ELEMENT:
@@ -416,36 +416,36 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_UP;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_DOWN;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DOWN_ALL:
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_DOWN;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam01(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.DEFENSE_DOWN_ALL:
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_DOWN;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam01(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DOWN_DEFENSE_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DOWN_DEFENSE_DOWN_ALL:
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_DOWN;
 			a_value = this.GetParam00(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_DOWN;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		// For attack-plus-buff types, only the buff is returned here. Its value comes from Param01
 		// and its turns from Param02, not from Param00/Param01 as in the plain ATTACK_UP case.
@@ -455,7 +455,7 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_UP;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DEFENSE_UP:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DEFENSE_UP_ELEMENT:
@@ -463,21 +463,21 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_UP;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ATTACK_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ATTACK_DOWN_ALL:
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_DOWN;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DEFENSE_DOWN:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_DEFENSE_DOWN_ALL:
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_DOWN;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ALL_ATTACK_UP:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ALL_ATTACK_UP_ELEMENT:
@@ -485,7 +485,7 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.ATTACK_UP;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ALL_DEFENSE_UP:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_ALL_DEFENSE_UP_ELEMENT:
@@ -493,10 +493,10 @@ public class AdvSkillData : DataFixedSkill
 			a_status = AdvCharacterStatusManager.AdvStatus.DEFENSE_UP;
 			a_value = this.GetParam01(a_rarity, a_skillLvl);
 			a_turn = (int)this.GetParam02(a_rarity, a_skillLvl);
-			list.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
+			statusEntities.Add(new AdvCharacterStatusManager.AdvStatusEntity(a_status, a_turn, a_value));
 			break;
 		}
-		return list;
+		return statusEntities;
 	}
 
 	/// <summary>
@@ -517,16 +517,16 @@ public class AdvSkillData : DataFixedSkill
 	/// </summary>
 	public List<string> GetSkillAnimeName(Element.ELEMENT a_element, AdvSkillAnimeData.SkillAnimeCase a_case)
 	{
-		List<string> list = new List<string>();
+		List<string> animeNames = new List<string>();
 		AdvSkillEffectData skillEffectData = this.GetSkillEffectData();
 		List<string> skillAnimeName = skillEffectData.GetSkillAnimeName(a_case);
 		Dictionary<AdvSkillAnimeData.SkillNoteType, string> skillNote = skillEffectData.GetSkillNote(a_case);
 		for (int i = 0; i < skillAnimeName.Count; i++)
 		{
-			string text = skillAnimeName[i];
-			if (string.IsNullOrEmpty(text))
+			string animeName = skillAnimeName[i];
+			if (string.IsNullOrEmpty(animeName))
 			{
-				list.Add(string.Empty);
+				animeNames.Add(string.Empty);
 			}
 			else
 			{
@@ -535,7 +535,7 @@ public class AdvSkillData : DataFixedSkill
 				// entries must follow the ELEMENT numbering.
 				if (skillNote.ContainsKey(AdvSkillAnimeData.SkillNoteType.EL) && skillNote[AdvSkillAnimeData.SkillNoteType.EL].CompareTo("1") == 0 && a_element != Element.ELEMENT.NONE)
 				{
-					text += Element.ANIME_NAME_ADD[(byte)a_element];
+					animeName += Element.ANIME_NAME_ADD[(byte)a_element];
 				}
 				// The numbered suffix goes after the element suffix and only for SKILL_ATTACK.
 				// ImageDatas[0] (IMAGEDATAINDEX.ANIME) is zero-padded to two digits, so 3 becomes
@@ -544,13 +544,13 @@ public class AdvSkillData : DataFixedSkill
 				{
 					if (this.ImageDatas[0] != 0)
 					{
-						text += string.Format("_{0:D2}", this.ImageDatas[0]);
+						animeName += string.Format("_{0:D2}", this.ImageDatas[0]);
 					}
 				}
-				list.Add(text);
+				animeNames.Add(animeName);
 			}
 		}
-		return list;
+		return animeNames;
 	}
 
 	/// <summary>
@@ -560,15 +560,15 @@ public class AdvSkillData : DataFixedSkill
 	/// </summary>
 	public string GetSkillSoundName(Element.ELEMENT a_element, AdvSkillAnimeData.SkillAnimeCase a_case)
 	{
-		string str = string.Empty;
+		string soundName = string.Empty;
 		AdvSkillEffectData skillEffectData = this.GetSkillEffectData();
-		str = skillEffectData.GetSkillSoundName(a_case);
-		if (string.IsNullOrEmpty(str))
+		soundName = skillEffectData.GetSkillSoundName(a_case);
+		if (string.IsNullOrEmpty(soundName))
 		{
 			return string.Empty;
 		}
-		str += "_EFFECT";
-		return str + string.Format("_{0}", this.ImageDatas[0]);
+		soundName += "_EFFECT";
+		return soundName + string.Format("_{0}", this.ImageDatas[0]);
 	}
 
 	/// <summary>
@@ -597,15 +597,15 @@ public class AdvSkillData : DataFixedSkill
 		{
 			return this.GetSkillSoundName(a_element, a_case);
 		}
-		string str = string.Empty;
+		string soundName = string.Empty;
 		AdvSkillEffectData skillEffectData = this.GetSkillEffectData();
-		str = skillEffectData.GetSkillSoundName(a_case);
-		if (string.IsNullOrEmpty(str))
+		soundName = skillEffectData.GetSkillSoundName(a_case);
+		if (string.IsNullOrEmpty(soundName))
 		{
 			return string.Empty;
 		}
-		str += "_LASTEFFECT";
-		return str + string.Format("_{0}", this.ImageDatas[0]);
+		soundName += "_LASTEFFECT";
+		return soundName + string.Format("_{0}", this.ImageDatas[0]);
 	}
 
 	/// <summary>
@@ -614,15 +614,15 @@ public class AdvSkillData : DataFixedSkill
 	/// </summary>
 	public string GetSkillCutinSoundName(Element.ELEMENT a_element)
 	{
-		string str = string.Empty;
+		string soundName = string.Empty;
 		AdvSkillEffectData skillEffectData = this.GetSkillEffectData();
-		str = skillEffectData.GetSkillSoundName(AdvSkillAnimeData.SkillAnimeCase.SKILL_ATTACK);
-		if (string.IsNullOrEmpty(str))
+		soundName = skillEffectData.GetSkillSoundName(AdvSkillAnimeData.SkillAnimeCase.SKILL_ATTACK);
+		if (string.IsNullOrEmpty(soundName))
 		{
 			return string.Empty;
 		}
-		str += "_CUTIN";
-		return str + string.Format("_{0}", this.ImageDatas[0]);
+		soundName += "_CUTIN";
+		return soundName + string.Format("_{0}", this.ImageDatas[0]);
 	}
 
 	/// <summary>
@@ -631,15 +631,15 @@ public class AdvSkillData : DataFixedSkill
 	/// </summary>
 	public string GetSkillFinishSoundName(Element.ELEMENT a_element, AdvSkillAnimeData.SkillAnimeCase a_case)
 	{
-		string str = string.Empty;
+		string soundName = string.Empty;
 		AdvSkillEffectData skillEffectData = this.GetSkillEffectData();
-		str = skillEffectData.GetSkillSoundName(a_case);
-		if (string.IsNullOrEmpty(str))
+		soundName = skillEffectData.GetSkillSoundName(a_case);
+		if (string.IsNullOrEmpty(soundName))
 		{
 			return string.Empty;
 		}
-		str += "_DAMAGE";
-		return str + string.Format("_{0}", this.ImageDatas[0]);
+		soundName += "_DAMAGE";
+		return soundName + string.Format("_{0}", this.ImageDatas[0]);
 	}
 
 	public int GetMaxLevel(int _rarity)
@@ -996,42 +996,42 @@ public class AdvSkillData : DataFixedSkill
 
 	public string GetFormatDescription(AdvCharacter _advchara, bool a_useLF = false)
 	{
-		string text = string.Empty;
+		string description = string.Empty;
 		// Each case fixes which arguments the description text may reference. string.Format throws
 		// FormatException if the text uses a placeholder index beyond what its case passes. The
 		// default case passes only the element name as {0}.
 		switch (this.EffectiveType)
 		{
 		default:
-			text = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]));
+			description = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]));
 			break;
 		// For ATTACK_MUL, {0} is the element name and {1} is Param01, truncated to int.
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_MUL:
 		{
-			int num = (int)this.GetParam01(_advchara.Data.Rarity, _advchara.skillLevel);
-			text = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), num);
+			int param01 = (int)this.GetParam01(_advchara.Data.Rarity, _advchara.skillLevel);
+			description = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), param01);
 			break;
 		}
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED:
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED_ALL:
 		{
-			int num = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
-			text = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), num);
+			int param00 = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
+			description = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), param00);
 			break;
 		}
 		// For ATTACK_FIXED_MUL, {1} is Param00 and {2} is Param01, both truncated.
 		case AdvSkillData.EFFECTIVETYPE.ATTACK_FIXED_MUL:
 		{
-			int num = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
-			int num2 = (int)this.GetParam01(_advchara.Data.Rarity, _advchara.skillLevel);
-			text = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), num, num2);
+			int param00 = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
+			int param01 = (int)this.GetParam01(_advchara.Data.Rarity, _advchara.skillLevel);
+			description = string.Format(this.DisplayDesciption, Localization.Get(Element.NAME_KEYS[(byte)_advchara.Data.Element]), param00, param01);
 			break;
 		}
 		// HEAL_FIXED passes no element name, so here {0} is the fixed number and not the element.
 		case AdvSkillData.EFFECTIVETYPE.HEAL_FIXED:
 		{
-			int num = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
-			text = string.Format(this.DisplayDesciption, num);
+			int param00 = (int)this.GetParam00(_advchara.Data.Rarity, _advchara.skillLevel);
+			description = string.Format(this.DisplayDesciption, param00);
 			break;
 		}
 		}
@@ -1040,13 +1040,13 @@ public class AdvSkillData : DataFixedSkill
 		// "Deal_damage" becomes "Deal\ndamage" with a_useLF and "Dealdamage" without it.
 		if (a_useLF)
 		{
-			text = text.Replace("_", "\n");
+			description = description.Replace("_", "\n");
 		}
 		else
 		{
-			text = text.Replace("_", string.Empty);
+			description = description.Replace("_", string.Empty);
 		}
-		return text;
+		return description;
 	}
 
 	/// <summary>

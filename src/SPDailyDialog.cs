@@ -99,14 +99,14 @@ public class SPDailyDialog : DialogBase
 	public override void BuildDialog()
 	{
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		string text = "SeasonEvent_HowTo";
+		string titleKey = "SeasonEvent_HowTo";
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
-		base.InitDialogTitle(Localization.Get(text), null, null, 0, 0);
+		base.InitDialogTitle(Localization.Get(titleKey), null, null, 0, 0);
 		this.mWebViewOrign = new Vector2(0f, -20f);
 		this.mWebViewSize = new Vector2(530f, 500f);
 		this.CreateCancelButton("OnNegativePushed");
-		GameObject gameObject = Util.CreateGameObject("WebView", base.gameObject);
-		this.mWebViewObject = gameObject.AddComponent<WebViewObject>();
+		GameObject webViewGameObject = Util.CreateGameObject("WebView", base.gameObject);
+		this.mWebViewObject = webViewGameObject.AddComponent<WebViewObject>();
 		this.mWebViewObject.Init(new Action<string>(this.OnWebViewObjectCallback));
 		// Kept hidden until onPageFinished, so a blank or half-loaded page is never shown over the
 		// frame.
@@ -183,15 +183,15 @@ public class SPDailyDialog : DialogBase
 	{
 		if (null != this.mWebViewObject)
 		{
-			Vector2 vector = Util.LogScreenSize();
-			Vector2 vector2 = new Vector2(vector.x - this.mWebViewSize.x, vector.y - this.mWebViewSize.y);
-			int num = (int)(Util.ToDevX(vector2.x / 2f) + Util.ToDevX(this.mWebViewOrign.x));
+			Vector2 screenSize = Util.LogScreenSize();
+			Vector2 spareSize = new Vector2(screenSize.x - this.mWebViewSize.x, screenSize.y - this.mWebViewSize.y);
+			int leftMargin = (int)(Util.ToDevX(spareSize.x / 2f) + Util.ToDevX(this.mWebViewOrign.x));
 			// The y offset is subtracted from the top and added to the bottom because screen y
 			// grows upward here while margins count down from the top.
-			int num2 = (int)(Util.ToDevY(vector2.y / 2f) - Util.ToDevY(this.mWebViewOrign.y));
-			int num3 = (int)(Util.ToDevX(vector2.x / 2f) - Util.ToDevX(this.mWebViewOrign.x));
-			int num4 = (int)(Util.ToDevY(vector2.y / 2f) + Util.ToDevY(this.mWebViewOrign.y));
-			this.mWebViewObject.SetMargins(num, num2, num3, num4);
+			int topMargin = (int)(Util.ToDevY(spareSize.y / 2f) - Util.ToDevY(this.mWebViewOrign.y));
+			int rightMargin = (int)(Util.ToDevX(spareSize.x / 2f) - Util.ToDevX(this.mWebViewOrign.x));
+			int bottomMargin = (int)(Util.ToDevY(spareSize.y / 2f) + Util.ToDevY(this.mWebViewOrign.y));
+			this.mWebViewObject.SetMargins(leftMargin, topMargin, rightMargin, bottomMargin);
 		}
 	}
 

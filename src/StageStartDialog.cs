@@ -73,10 +73,10 @@ public class StageStartDialog : DialogBase
 	{
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
 		UIFont atlasFont = GameMain.LoadFont();
-		string text;
+		string title;
 		if (this.mGame.IsDailyChallengePuzzle)
 		{
-			text = Util.MakeLText("LevelStart_Title", new object[]
+			title = Util.MakeLText("LevelStart_Title", new object[]
 			{
 				this.mGame.SelectedDailyChallengeStageNo
 			});
@@ -84,21 +84,21 @@ public class StageStartDialog : DialogBase
 			// after the daily challenge title.
 			if (this.mGame.mDebugDailyChallengeVisibleBaseStage)
 			{
-				string str = text;
-				text = str + "[sup](" + this.mGame.mCurrentStage.Series + this.mGame.mCurrentStage.DisplayStageNumber + ")[/sup]";
+				string plainTitle = title;
+				title = plainTitle + "[sup](" + this.mGame.mCurrentStage.Series + this.mGame.mCurrentStage.DisplayStageNumber + ")[/sup]";
 			}
 		}
 		else if (this.mGame.mCurrentStage.WinType == Def.STAGE_WIN_CONDITION.STARGET)
 		{
-			text = Localization.Get("StarGet");
+			title = Localization.Get("StarGet");
 		}
 		else if (this.mGame.mEventMode)
 		{
-			text = this.mGame.mEventName + this.mGame.mCurrentStage.DisplayStageNumber;
+			title = this.mGame.mEventName + this.mGame.mCurrentStage.DisplayStageNumber;
 		}
 		else
 		{
-			text = Util.MakeLText("LevelStart_Title", new object[]
+			title = Util.MakeLText("LevelStart_Title", new object[]
 			{
 				this.mGame.mCurrentStage.DisplayStageNumber
 			});
@@ -179,7 +179,7 @@ public class StageStartDialog : DialogBase
 			text2 = "LC_ClearingConditions00";
 		}
 		// The target score shown is always BronzeScore, whatever the stage type.
-		string text3 = Util.MakeLText("Score_Data", new object[]
+		string targetScoreText = Util.MakeLText("Score_Data", new object[]
 		{
 			this.mGame.mCurrentStage.BronzeScore
 		});
@@ -196,7 +196,7 @@ public class StageStartDialog : DialogBase
 				y = -15f;
 			}
 			base.InitDialogFrame(size, null, null, 0, 0);
-			base.InitDialogTitle(text, null, null, 0, 0);
+			base.InitDialogTitle(title, null, null, 0, 0);
 			JALTAROImage atlasTexture = ResourceManager.LoadImage("HUD2").Image;
 			// text2 is a sprite name in the "HUD2" atlas here; below it is reused for the
 			// "Target_score" label text.
@@ -214,7 +214,7 @@ public class StageStartDialog : DialogBase
 				uilabel.SetDimensions(200, 30);
 				uilabel.transform.localPosition = new Vector3(-80f, -126f, 0f);
 				uilabel = Util.CreateLabel("ScoreDesc", descParts.gameObject, atlasFont);
-				Util.SetLabelInfo(uilabel, text3, this.mBaseDepth + 3, Vector3.zero, 26, 0, 0, UIWidget.Pivot.Right);
+				Util.SetLabelInfo(uilabel, targetScoreText, this.mBaseDepth + 3, Vector3.zero, 26, 0, 0, UIWidget.Pivot.Right);
 				DialogBase.SetDialogLabelEffect(uilabel);
 				uilabel.SetDimensions(200, 30);
 				uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
@@ -230,9 +230,9 @@ public class StageStartDialog : DialogBase
 		else
 		{
 			base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
-			base.InitDialogTitle(text, null, null, 0, 0);
-			JALTAROImage atlasTexture2 = ResourceManager.LoadImage("HUD2").Image;
-			descParts = Util.CreateSprite("spritetitle", base.gameObject, atlasTexture2);
+			base.InitDialogTitle(title, null, null, 0, 0);
+			JALTAROImage atlasTexture = ResourceManager.LoadImage("HUD2").Image;
+			descParts = Util.CreateSprite("spritetitle", base.gameObject, atlasTexture);
 			Util.SetSpriteInfo(descParts, text2, this.mBaseDepth + 3, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			descParts.transform.localPosition = new Vector3(0f, 170f, 0f);
 			if (this.mGame.mCurrentStage.WinType == Def.STAGE_WIN_CONDITION.STARGET)
@@ -249,7 +249,7 @@ public class StageStartDialog : DialogBase
 				uilabel.SetDimensions(200, 30);
 				uilabel.transform.localPosition = new Vector3(-80f, -96f, 0f);
 				uilabel = Util.CreateLabel("ScoreDesc", descParts.gameObject, atlasFont);
-				Util.SetLabelInfo(uilabel, text3, this.mBaseDepth + 3, Vector3.zero, 30, 0, 0, UIWidget.Pivot.Right);
+				Util.SetLabelInfo(uilabel, targetScoreText, this.mBaseDepth + 3, Vector3.zero, 30, 0, 0, UIWidget.Pivot.Right);
 				DialogBase.SetDialogLabelEffect(uilabel);
 				uilabel.SetDimensions(200, 30);
 				uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
@@ -261,19 +261,19 @@ public class StageStartDialog : DialogBase
 			}
 			// Buttons stack downward 105 units at a time: retry at -10, give-up at -115, and the
 			// option row at -220.
-			float num = -10f;
-			float num2 = -105f;
-			string picture = "LC_button_replay";
+			float buttonY = -10f;
+			float buttonStepY = -105f;
+			string retryPicture = "LC_button_replay";
 			if (this.mGame.mCurrentStage.WinType == Def.STAGE_WIN_CONDITION.STARGET)
 			{
-				picture = "LC_button_replay_starget";
+				retryPicture = "LC_button_replay_starget";
 			}
 			else if (this.mGame.mPlayer.Data.mMugenHeart >= 3)
 			{
-				picture = "LC_button_replay_heartinfinite";
+				retryPicture = "LC_button_replay_heartinfinite";
 			}
 			UIButton normalButton = Util.CreateJellyImageButton("ButtonRetry", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(normalButton, picture, picture, picture, this.mBaseDepth + 4, new Vector3(0f, num, 0f), Vector3.one);
+			Util.SetImageButtonInfo(normalButton, retryPicture, retryPicture, retryPicture, this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(normalButton, this, "OnRetryPushed", UIButtonMessage.Trigger.OnClick);
 			// Retry is disabled in NOMOVE_PAUSE and on STARGET stages. OnRetryPushed checks this
 			// flag itself, so the disabled button cannot start a retry.
@@ -287,14 +287,14 @@ public class StageStartDialog : DialogBase
 			}
 			else
 			{
-				bool flag = false;
+				bool isEventExpired = false;
 				// Only event series can expire; an expired season event shows a red warning and
 				// disables retry, but give-up stays available.
 				if (Def.IsEventSeries(this.mGame.mCurrentStage.Series))
 				{
-					flag = this.mGame.IsSeasonEventExpired(this.mGame.mCurrentStage.EventID);
+					isEventExpired = this.mGame.IsSeasonEventExpired(this.mGame.mCurrentStage.EventID);
 				}
-				if (flag)
+				if (isEventExpired)
 				{
 					UILabel uilabel = Util.CreateLabel("ExpiredText", base.gameObject, atlasFont);
 					Util.SetLabelInfo(uilabel, Localization.Get("EventExpired_Title"), this.mBaseDepth + 5, new Vector3(10f, 30f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
@@ -305,28 +305,28 @@ public class StageStartDialog : DialogBase
 					normalButton.gameObject.GetComponent<JellyImageButton>().SetButtonEnable(false);
 				}
 			}
-			num += num2;
-			string picture2 = "LC_button_map2";
+			buttonY += buttonStepY;
+			string giveupPicture = "LC_button_map2";
 			if (this.mGame.mCurrentStage.WinType == Def.STAGE_WIN_CONDITION.STARGET)
 			{
-				picture2 = "LC_button_map2_starget";
+				giveupPicture = "LC_button_map2_starget";
 			}
 			else if (this.mGame.mPlayer.Data.mMugenHeart >= 3)
 			{
-				picture2 = "LC_button_map2_heartinfinite";
+				giveupPicture = "LC_button_map2_heartinfinite";
 			}
 			normalButton = Util.CreateJellyImageButton("ButtonGiveup", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(normalButton, picture2, picture2, picture2, this.mBaseDepth + 4, new Vector3(0f, num, 0f), Vector3.one);
+			Util.SetImageButtonInfo(normalButton, giveupPicture, giveupPicture, giveupPicture, this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(normalButton, this, "OnGiveupPushed", UIButtonMessage.Trigger.OnClick);
-			num += num2;
+			buttonY += buttonStepY;
 			this.mBgmButton = Util.CreateJellyImageButton("ButtonBgm", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(this.mBgmButton, "button_music_ON", "button_music_ON", "button_music_ON", this.mBaseDepth + 4, new Vector3(-140f, num, 0f), Vector3.one);
+			Util.SetImageButtonInfo(this.mBgmButton, "button_music_ON", "button_music_ON", "button_music_ON", this.mBaseDepth + 4, new Vector3(-140f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(this.mBgmButton, this, "OnBgmPushed", UIButtonMessage.Trigger.OnClick);
 			this.mSeButton = Util.CreateJellyImageButton("ButtonSe", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(this.mSeButton, "button_sound_ON", "button_sound_ON", "button_sound_ON", this.mBaseDepth + 4, new Vector3(0f, num, 0f), Vector3.one);
+			Util.SetImageButtonInfo(this.mSeButton, "button_sound_ON", "button_sound_ON", "button_sound_ON", this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(this.mSeButton, this, "OnSePushed", UIButtonMessage.Trigger.OnClick);
 			this.mComboButton = Util.CreateJellyImageButton("ButtonCombo", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(this.mComboButton, "button_gesen", "button_gesen", "button_gesen", this.mBaseDepth + 4, new Vector3(140f, num, 0f), Vector3.one);
+			Util.SetImageButtonInfo(this.mComboButton, "button_gesen", "button_gesen", "button_gesen", this.mBaseDepth + 4, new Vector3(140f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(this.mComboButton, this, "OnComboPushed", UIButtonMessage.Trigger.OnClick);
 			// Sync the toggle artwork with the current options, since the buttons were created
 			// with the ON images.
