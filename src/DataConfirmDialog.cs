@@ -91,11 +91,11 @@ public class DataConfirmDialog : DialogBase
             }
         }
         // Both buttons share this y, mirrored at x = -130 and x = +130.
-        float num = -225f;
-        UIButton component = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(component, "LC_button_yes", "LC_button_yes", "LC_button_yes", this.mBaseDepth + 4, new Vector3(-130f, num, 0f), Vector3.one);
-        Util.AddImageButtonMessage(component, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
-        UIButton component2 = Util.CreateJellyImageButton("ButtonNegative", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+        float buttonY = -225f;
+        UIButton positiveButton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(positiveButton, "LC_button_yes", "LC_button_yes", "LC_button_yes", this.mBaseDepth + 4, new Vector3(-130f, buttonY, 0f), Vector3.one);
+        Util.AddImageButtonMessage(positiveButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
+        UIButton negativeButton = Util.CreateJellyImageButton("ButtonNegative", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
         string normalSprite;
         // The negative button's art depends on the style. BACK_UP shows "no" and BACK_UP_NEWDATA
         // shows "first". Every other style falls to the default sprite.
@@ -117,13 +117,13 @@ public class DataConfirmDialog : DialogBase
                 break;
             }
         }
-        Util.SetImageButtonInfo(component2, normalSprite, normalSprite, normalSprite, this.mBaseDepth + 4, new Vector3(130f, num, 0f), Vector3.one);
-        Util.AddImageButtonMessage(component2, this, "OnNegativePushed", UIButtonMessage.Trigger.OnClick);
+        Util.SetImageButtonInfo(negativeButton, normalSprite, normalSprite, normalSprite, this.mBaseDepth + 4, new Vector3(130f, buttonY, 0f), Vector3.one);
+        Util.AddImageButtonMessage(negativeButton, this, "OnNegativePushed", UIButtonMessage.Trigger.OnClick);
     }
 
     /// <summary>
     /// Builds the sliced 500x165 board holding the title, one level row per played season, totals,
-    /// and side-game rows. Rows are laid out from the running y in num.
+    /// and side-game rows. Rows are laid out from the running y in posY.
     /// </summary>
     private void CreateBoard(GameObject parent, JALTAROImage atlas, UIFont font, string ObjName, string LocName, string Speak, Vector3 pos, int depth)
     {
@@ -136,8 +136,8 @@ public class DataConfirmDialog : DialogBase
         uILabel.overflowMethod = UILabel.Overflow.ShrinkContent;
         uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
         uILabel.SetDimensions(450, 30);
-        float num = 60f;
-        string[] array = new string[]
+        float posY = 60f;
+        string[] seasonTitleKeys = new string[]
         {
             "SeasonTitle_00",
             "SeasonTitle_01",
@@ -149,7 +149,7 @@ public class DataConfirmDialog : DialogBase
         // together.
         for (int i = 0; i <= 4; i++)
         {
-            int num2 = 0;
+            int level = 0;
             List<PlayStageParam> playStage = this.mData.PlayStage;
             // Only the first PlayStage entry with a matching Series counts. Level / 100 gives the
             // level shown, so Level 1523 shows 15. A result of 0 hides that season's row.
@@ -158,67 +158,67 @@ public class DataConfirmDialog : DialogBase
                 PlayStageParam playStageParam = playStage[j];
                 if (i == playStageParam.Series)
                 {
-                    num2 = playStageParam.Level / 100;
+                    level = playStageParam.Level / 100;
                     break;
                 }
             }
-            if (num2 != 0)
+            if (level != 0)
             {
-                string title = Localization.Get(array[i]);
-                string title2 = Localization.Get("DataCheck_LevelTitle");
+                string seasonTitle = Localization.Get(seasonTitleKeys[i]);
+                string levelTitle = Localization.Get("DataCheck_LevelTitle");
                 // Padding shrinks as the level gains digits (one digit, two digits, then three or
                 // more), so the numbers line up across rows.
-                string s = " ";
-                if (num2 < 10)
+                string padding = " ";
+                if (level < 10)
                 {
-                    s = " 　 ";
+                    padding = " 　 ";
                 }
-                else if (num2 < 100)
+                else if (level < 100)
                 {
-                    s = "　";
+                    padding = "　";
                 }
-                string format = string.Format(Localization.Get("DataCheck_LevelFormat"), num2);
-                // num is passed by ref, so the constructor can move the running y on for the next
+                string format = string.Format(Localization.Get("DataCheck_LevelFormat"), level);
+                // posY is passed by ref, so the constructor can move the running y on for the next
                 // row.
-                PlayDataLabel item = new PlayDataLabel(uISprite.gameObject, font, "Level", title, title2 + s + format, 0L, 0L, 0L, ref num, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
+                PlayDataLabel levelLabel = new PlayDataLabel(uISprite.gameObject, font, "Level", seasonTitle, levelTitle + padding + format, 0L, 0L, 0L, ref posY, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
             }
         }
         // The totals always start at this fixed y, however many season rows were drawn above.
-        num = -93f;
-        PlayDataLabel item2 = new PlayDataLabel(uISprite.gameObject, font, "Star", "DataCheck_StarTitle", "DataCheck_StarFormat", (long)this.mData.GetRankingTotalStar(), 0L, 0L, ref num, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
-        PlayDataLabel item3 = new PlayDataLabel(uISprite.gameObject, font, "Count", "DataCheck_CountTitle", "DataCheck_CountFormat", (long)this.mData.Data.PlayCount, 0L, 0L, ref num, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
+        posY = -93f;
+        PlayDataLabel starLabel = new PlayDataLabel(uISprite.gameObject, font, "Star", "DataCheck_StarTitle", "DataCheck_StarFormat", (long)this.mData.GetRankingTotalStar(), 0L, 0L, ref posY, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
+        PlayDataLabel countLabel = new PlayDataLabel(uISprite.gameObject, font, "Count", "DataCheck_CountTitle", "DataCheck_CountFormat", (long)this.mData.Data.PlayCount, 0L, 0L, ref posY, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
         // Play time is split into hours, minutes and seconds after the cast drops any fraction, so
         // 3725 gives 1 h 2 min 5 s.
-        int num3 = (int)this.mData.Data.TotalPlayTime;
-        int num4 = num3 / 3600;
-        num3 %= 3600;
-        int num5 = num3 / 60;
-        int num6 = num3 % 60;
-        PlayDataLabel item4 = new PlayDataLabel(uISprite.gameObject, font, "Time", "DataCheck_TimeTitle", "DataCheck_TimeFormat", (long)num4, (long)num5, (long)num6, ref num, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
+        int playSeconds = (int)this.mData.Data.TotalPlayTime;
+        int hours = playSeconds / 3600;
+        playSeconds %= 3600;
+        int minutes = playSeconds / 60;
+        int seconds = playSeconds % 60;
+        PlayDataLabel timeLabel = new PlayDataLabel(uISprite.gameObject, font, "Time", "DataCheck_TimeTitle", "DataCheck_TimeFormat", (long)hours, (long)minutes, (long)seconds, ref posY, 28f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 210);
         // Extra gap before the side-game rows.
-        num -= 10f;
+        posY -= 10f;
         // Stamina shown is never below ADV_FIRST_STAMINA. With no AdvSaveData, the rows show that
         // floor and 0 clears.
-        int num7 = Constants.ADV_FIRST_STAMINA;
-        int num8 = 0;
+        int stamina = Constants.ADV_FIRST_STAMINA;
+        int clearCount = 0;
         if (this.mData.AdvSaveData != null)
         {
-            if (this.mData.AdvSaveData.mLastStamina > num7)
+            if (this.mData.AdvSaveData.mLastStamina > stamina)
             {
-                num7 = this.mData.AdvSaveData.mLastStamina;
+                stamina = this.mData.AdvSaveData.mLastStamina;
             }
-            num8 = this.mData.AdvSaveData.GetStageClearCount();
+            clearCount = this.mData.AdvSaveData.GetStageClearCount();
         }
-        PlayDataLabel item5 = new PlayDataLabel(uISprite.gameObject, font, "advCoin", "DataCheck_GameCenter_00", "DataCheck_LevelFormat", (long)num7, 0L, 0L, ref num, 24f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 280);
-        PlayDataLabel item6 = new PlayDataLabel(uISprite.gameObject, font, "advPlayCount", "DataCheck_GameCenter_01", "DataCheck_LevelFormat", (long)num8, 0L, 0L, ref num, 24f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 280);
+        PlayDataLabel staminaLabel = new PlayDataLabel(uISprite.gameObject, font, "advCoin", "DataCheck_GameCenter_00", "DataCheck_LevelFormat", (long)stamina, 0L, 0L, ref posY, 24f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 280);
+        PlayDataLabel clearCountLabel = new PlayDataLabel(uISprite.gameObject, font, "advPlayCount", "DataCheck_GameCenter_01", "DataCheck_LevelFormat", (long)clearCount, 0L, 0L, ref posY, 24f, this.mBaseDepth + 2, Def.DEFAULT_MESSAGE_COLOR, 280);
         // Only BACK_UP omits the red speak line. BACK_UP_NEWDATA and HAND_OFF show it.
         if (this.mStyle != DataConfirmDialog.STYLE.BACK_UP)
         {
-            UILabel uILabel2 = Util.CreateLabel("Speak", uISprite.gameObject, font);
-            Util.SetLabelInfo(uILabel2, Speak, depth + 1, new Vector3(0f, -245f, 0f), 18, 0, 0, UIWidget.Pivot.Center);
-            uILabel2.overflowMethod = UILabel.Overflow.ShrinkContent;
-            uILabel2.color = Color.red;
-            uILabel2.SetDimensions(500, 75);
+            UILabel speakLabel = Util.CreateLabel("Speak", uISprite.gameObject, font);
+            Util.SetLabelInfo(speakLabel, Speak, depth + 1, new Vector3(0f, -245f, 0f), 18, 0, 0, UIWidget.Pivot.Center);
+            speakLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
+            speakLabel.color = Color.red;
+            speakLabel.SetDimensions(500, 75);
         }
     }
 

@@ -69,11 +69,11 @@ public class FriendListDialog : DialogBase
 		// the local copy keeps Info for RemoveFriend below.
 		FriendItem friend = this.mSelectedFriend;
 		this.mSelectedFriend = null;
-		int num = this.mFriendList.FindListIndexOf(this.mSelectedFriendGameObject);
-		this.mFriendList.RemoveListItem(num);
+		int listIndex = this.mFriendList.FindListIndexOf(this.mSelectedFriendGameObject);
+		this.mFriendList.RemoveListItem(listIndex);
 		this.mFriendList.OnScreenChanged(true);
 		DateTime dateTime = DateTime.Now;
-		int num2 = (int)DateTimeUtil.LoacalDateTimeToUnixTimeStamp(dateTime);
+		int unixTime = (int)DateTimeUtil.LoacalDateTimeToUnixTimeStamp(dateTime);
 		int series = 1;
 		int level = 0;
 		int currentLevel = this.mGame.mPlayer.CurrentLevel;
@@ -87,10 +87,10 @@ public class FriendListDialog : DialogBase
 		// Saved before the result dialog appears, so the removal persists even if the player quits
 		// while it is on screen.
 		this.mGame.Save();
-		string text = Localization.Get("Reary_DestroyAF_Desc");
+		string message = Localization.Get("Reary_DestroyAF_Desc");
 		GameObject parent = this.ParentGameObject;
 		this.mConfirmDialog = Util.CreateGameObject("ConfirmDialog", parent).AddComponent<ConfirmDialog>();
-		this.mConfirmDialog.Init(Localization.Get("Reary_DestroyAF_Title"), text, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
+		this.mConfirmDialog.Init(Localization.Get("Reary_DestroyAF_Title"), message, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
 		this.mConfirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnRemoveSuccessDialogClosed));
 		// Offset 70 places the result dialog above every widget of this dialog, which uses offsets
 		// up to +8 for list items.
@@ -108,10 +108,10 @@ public class FriendListDialog : DialogBase
 	{
 		FriendItem friend = this.mSelectedFriend;
 		this.mSelectedFriend = null;
-		string text = Localization.Get("Network_Error_Desc01") + Localization.Get("Network_ErrorTwo_Desc");
+		string message = Localization.Get("Network_Error_Desc01") + Localization.Get("Network_ErrorTwo_Desc");
 		GameObject parent = this.ParentGameObject;
 		this.mConfirmDialog = Util.CreateGameObject("ConfirmDialog", parent).AddComponent<ConfirmDialog>();
-		this.mConfirmDialog.Init(Localization.Get("Gift_Error_Title"), text, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
+		this.mConfirmDialog.Init(Localization.Get("Gift_Error_Title"), message, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
 		this.mConfirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnRemoveErrorDialogClosed));
 		this.mConfirmDialog.SetBaseDepth(this.mBaseDepth + 70);
 		this.mState.Reset(FriendListDialog.STATE.WAIT, true);
@@ -163,7 +163,7 @@ public class FriendListDialog : DialogBase
 			if (this.mGame.mFbUserMngFriend != null && this.mFriendIconCheckData.Count > 0)
 			{
 				JALTAROImage image = ResourceManager.LoadImage("ICON").Image;
-				int num = this.mBaseDepth + 5;
+				int rowDepth = this.mBaseDepth + 5;
 				for (int i = this.mFriendIconCheckData.Count - 1; i >= 0; i--)
 				{
 					FriendIconCheckData friendIconCheckData = this.mFriendIconCheckData[i];
@@ -186,38 +186,38 @@ public class FriendListDialog : DialogBase
 						if (null != icon)
 						{
 							UITexture uITexture = Util.CreateGameObject("Icon", friendIconCheckData.boardImage.gameObject).AddComponent<UITexture>();
-							uITexture.depth = num + 2;
+							uITexture.depth = rowDepth + 2;
 							uITexture.transform.localPosition = new Vector3(-194f, 3f, 0f);
 							uITexture.mainTexture = icon;
 							uITexture.SetDimensions(80, 80);
 							// Icon ids of 10000 and above index companions by offset, e.g. 10003
 							// selects companion 3. An out-of-range index falls back to companion
 							// 0. Only a negative result would still throw.
-							int index = friendIconCheckData.iconid - 10000;
-							if (index >= this.mGame.mCompanionData.Count)
+							int companionIndex = friendIconCheckData.iconid - 10000;
+							if (companionIndex >= this.mGame.mCompanionData.Count)
 							{
-								index = 0;
+								companionIndex = 0;
 							}
-							string iconName = this.mGame.mCompanionData[index].iconName;
-							UISprite uISprite = Util.CreateSprite("Icon", uITexture.gameObject, image);
-							Util.SetSpriteInfo(uISprite, iconName, num + 3, new Vector3(28f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-							uISprite.SetDimensions(50, 50);
+							string iconName = this.mGame.mCompanionData[companionIndex].iconName;
+							UISprite companionIcon = Util.CreateSprite("Icon", uITexture.gameObject, image);
+							Util.SetSpriteInfo(companionIcon, iconName, rowDepth + 3, new Vector3(28f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+							companionIcon.SetDimensions(50, 50);
 						}
 						else
 						{
 							string imageName = "icon_chara_facebook";
-							UISprite uISprite2 = Util.CreateSprite("Icon", friendIconCheckData.boardImage.gameObject, image);
-							Util.SetSpriteInfo(uISprite2, imageName, num + 2, new Vector3(-194f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-							uISprite2.SetDimensions(80, 80);
-							int index2 = friendIconCheckData.iconid - 10000;
-							if (index2 >= this.mGame.mCompanionData.Count)
+							UISprite fallbackIcon = Util.CreateSprite("Icon", friendIconCheckData.boardImage.gameObject, image);
+							Util.SetSpriteInfo(fallbackIcon, imageName, rowDepth + 2, new Vector3(-194f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+							fallbackIcon.SetDimensions(80, 80);
+							int companionIndex = friendIconCheckData.iconid - 10000;
+							if (companionIndex >= this.mGame.mCompanionData.Count)
 							{
-								index2 = 0;
+								companionIndex = 0;
 							}
-							string iconName2 = this.mGame.mCompanionData[index2].iconName;
-							UISprite uISprite3 = Util.CreateSprite("Icon", uISprite2.gameObject, image);
-							Util.SetSpriteInfo(uISprite3, iconName2, num + 3, new Vector3(28f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-							uISprite3.SetDimensions(50, 50);
+							string iconName = this.mGame.mCompanionData[companionIndex].iconName;
+							UISprite companionIcon = Util.CreateSprite("Icon", fallbackIcon.gameObject, image);
+							Util.SetSpriteInfo(companionIcon, iconName, rowDepth + 3, new Vector3(28f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+							companionIcon.SetDimensions(50, 50);
 						}
 						this.mFriendIconCheckData.RemoveAt(i);
 					}
@@ -253,18 +253,18 @@ public class FriendListDialog : DialogBase
 		UILabel uILabel = Util.CreateLabel("Desc", base.gameObject, atlasFont);
 		Util.SetLabelInfo(uILabel, text, this.mBaseDepth + 1, new Vector3(-120f, 217f, 0f), 16, 0, 0, UIWidget.Pivot.Left);
 		uILabel.color = new Color(0.54509807f, 0.38431373f, 0.18039216f, 1f);
-		List<FriendItem> list = new List<FriendItem>();
+		List<FriendItem> friendItems = new List<FriendItem>();
 		foreach (KeyValuePair<int, MyFriend> current in this.mGame.mPlayer.Friends)
 		{
-			list.Add(FriendItem.Make(current.Value));
+			friendItems.Add(FriendItem.Make(current.Value));
 		}
 		// Newest visit first. The list is built here, but rows are created only once
 		// OnOpenFinished has made mFriendList.
-		list.Sort(new Comparison<FriendItem>(this.FriendItemSort));
+		friendItems.Sort(new Comparison<FriendItem>(this.FriendItemSort));
 		this.mList.Clear();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < friendItems.Count; i++)
 		{
-			this.mList.Add(list[i]);
+			this.mList.Add(friendItems[i]);
 		}
 		text = string.Format(Localization.Get("FriendTotal"), new object[0]);
 		uILabel = Util.CreateLabel("FriendTotalDesk", base.gameObject, atlasFont);
@@ -306,7 +306,7 @@ public class FriendListDialog : DialogBase
 
 	private void SetLayout(ScreenOrientation o)
 	{
-		Vector2 vector = Util.LogScreenSize();
+		Vector2 screenSize = Util.LogScreenSize();
 		if (o == ScreenOrientation.Portrait || o == ScreenOrientation.PortraitUpsideDown)
 		{
 		}
@@ -325,13 +325,13 @@ public class FriendListDialog : DialogBase
 	/// </summary>
 	private void OnCreateItem_Friend(GameObject itemGO, int index, SMVerticalListItem item, SMVerticalListItem lastItem)
 	{
-		int num = this.mBaseDepth + 5;
+		int rowDepth = this.mBaseDepth + 5;
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = ResourceManager.LoadImage("ICON").Image;
+		JALTAROImage iconImage = ResourceManager.LoadImage("ICON").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		FriendItem friendItem = item as FriendItem;
 		string imageName = "icon_chara_facebook";
-		string imageName2 = "lv_1";
+		string levelImageName = "lv_1";
 		int companionIndex = 0;
 		// Ids below 10000 are used directly as the companion index. Ids at or above it have 10000
 		// subtracted, the same mapping the photo branches use.
@@ -351,22 +351,22 @@ public class FriendListDialog : DialogBase
 		imageName = companionData.iconName;
 		int iconLevel = friendItem.Info.Data.IconLevel;
 		// Sprite name is built from the level, e.g. IconLevel 3 gives "lv_3".
-		imageName2 = "lv_" + iconLevel;
-		int num2;
+		levelImageName = "lv_" + iconLevel;
+		int mainStage;
 		int stageNo;
-		Def.SplitStageNo(friendItem.Info.Data.Level, out num2, out stageNo);
-		string title = string.Format(Localization.Get("Stage_Data"), num2);
-		string text = friendItem.Info.Data.Name;
+		Def.SplitStageNo(friendItem.Info.Data.Level, out mainStage, out stageNo);
+		string title = string.Format(Localization.Get("Stage_Data"), mainStage);
+		string userName = friendItem.Info.Data.Name;
 		float cellWidth = this.mFriendList.mList.cellWidth;
 		float cellHeight = this.mFriendList.mList.cellHeight;
 		UISprite uISprite = Util.CreateSprite("Back", itemGO, image);
 		Util.SetSpriteInfo(uISprite, "null", this.mBaseDepth + 1, Vector3.zero, Vector3.one, false, UIWidget.Pivot.Center);
 		uISprite.width = (int)cellWidth;
 		uISprite.height = (int)cellHeight;
-		UISprite uISprite2 = Util.CreateSprite("Instruction", itemGO.gameObject, image);
-		Util.SetSpriteInfo(uISprite2, "instruction_panel2", num, new Vector3(0f, 10f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uISprite2.type = UIBasicSprite.Type.Sliced;
-		uISprite2.SetDimensions(430, 128);
+		UISprite board = Util.CreateSprite("Instruction", itemGO.gameObject, image);
+		Util.SetSpriteInfo(board, "instruction_panel2", rowDepth, new Vector3(0f, 10f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		board.type = UIBasicSprite.Type.Sliced;
+		board.SetDimensions(430, 128);
 		if (GameMain.IsFacebookIconEnable() && friendItem.Info.Data.IconID >= 10000)
 		{
 			if (this.mGame.mFbUserMngFriend != null)
@@ -381,17 +381,17 @@ public class FriendListDialog : DialogBase
 					// present, otherwise the generic social-network avatar.
 					if (null != friendItem.Info.Icon)
 					{
-						UITexture uITexture = Util.CreateGameObject("FriendIcon", uISprite2.gameObject).AddComponent<UITexture>();
-						uITexture.depth = num + 1;
-						uITexture.transform.localPosition = new Vector3(-165f, -5f, 0f);
-						uITexture.mainTexture = friendItem.Info.Icon;
-						uITexture.SetDimensions(65, 65);
+						UITexture photo = Util.CreateGameObject("FriendIcon", board.gameObject).AddComponent<UITexture>();
+						photo.depth = rowDepth + 1;
+						photo.transform.localPosition = new Vector3(-165f, -5f, 0f);
+						photo.mainTexture = friendItem.Info.Icon;
+						photo.SetDimensions(65, 65);
 					}
 					else
 					{
-						UISprite uISprite3 = Util.CreateSprite("FriendIcon", uISprite2.gameObject, image2);
-						Util.SetSpriteInfo(uISprite3, "icon_chara_facebook", num + 1, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-						uISprite3.SetDimensions(80, 80);
+						UISprite defaultIcon = Util.CreateSprite("FriendIcon", board.gameObject, iconImage);
+						Util.SetSpriteInfo(defaultIcon, "icon_chara_facebook", rowDepth + 1, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+						defaultIcon.SetDimensions(80, 80);
 					}
 					int iconIndex = friendItem.Info.Data.IconID - 10000;
 					if (iconIndex >= this.mGame.mCompanionData.Count)
@@ -399,21 +399,21 @@ public class FriendListDialog : DialogBase
 						iconIndex = 0;
 					}
 					string iconName = this.mGame.mCompanionData[iconIndex].iconName;
-					uISprite = Util.CreateSprite("Icon", uISprite2.gameObject, image2);
-					Util.SetSpriteInfo(uISprite, iconName, num + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+					uISprite = Util.CreateSprite("Icon", board.gameObject, iconImage);
+					Util.SetSpriteInfo(uISprite, iconName, rowDepth + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 					uISprite.SetDimensions(45, 45);
 					break;
 				case FBUserData.STATE.LOADING:
 				{
 					// Placeholder shown until Update sees the download finish; the entry records
 					// both the board to attach the photo to and the placeholder to destroy.
-					string imageName3 = "icon_chara_facebook02";
-					UISprite uISprite4 = Util.CreateSprite("Icon", uISprite2.gameObject, image2);
-					Util.SetSpriteInfo(uISprite4, imageName3, num + 2, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-					uISprite4.SetDimensions(80, 80);
+					string loadingImageName = "icon_chara_facebook02";
+					UISprite loadingIcon = Util.CreateSprite("Icon", board.gameObject, iconImage);
+					Util.SetSpriteInfo(loadingIcon, loadingImageName, rowDepth + 2, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+					loadingIcon.SetDimensions(80, 80);
 					FriendIconCheckData friendIconCheckData = new FriendIconCheckData();
-					friendIconCheckData.boardImage = uISprite2;
-					friendIconCheckData.loadingIcon = uISprite4;
+					friendIconCheckData.boardImage = board;
+					friendIconCheckData.loadingIcon = loadingIcon;
 					friendIconCheckData.uuid = friendItem.Info.Data.UUID;
 					friendIconCheckData.iconid = friendItem.Info.Data.IconID;
 					this.mFriendIconCheckData.Add(friendIconCheckData);
@@ -423,17 +423,17 @@ public class FriendListDialog : DialogBase
 					icon = this.mFBUserManager.GetIcon(friendItem.Info.Data.UUID);
 					if (null != icon)
 					{
-						UITexture uITexture2 = Util.CreateGameObject("FriendIcon", uISprite2.gameObject).AddComponent<UITexture>();
-						uITexture2.depth = num + 1;
-						uITexture2.transform.localPosition = new Vector3(-165f, -5f, 0f);
-						uITexture2.mainTexture = icon;
-						uITexture2.SetDimensions(65, 65);
+						UITexture photo = Util.CreateGameObject("FriendIcon", board.gameObject).AddComponent<UITexture>();
+						photo.depth = rowDepth + 1;
+						photo.transform.localPosition = new Vector3(-165f, -5f, 0f);
+						photo.mainTexture = icon;
+						photo.SetDimensions(65, 65);
 					}
 					else
 					{
-						UISprite uISprite3 = Util.CreateSprite("FriendIcon", uISprite2.gameObject, image2);
-						Util.SetSpriteInfo(uISprite3, "icon_chara_facebook", num + 1, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-						uISprite3.SetDimensions(80, 80);
+						UISprite defaultIcon = Util.CreateSprite("FriendIcon", board.gameObject, iconImage);
+						Util.SetSpriteInfo(defaultIcon, "icon_chara_facebook", rowDepth + 1, new Vector3(-165f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+						defaultIcon.SetDimensions(80, 80);
 					}
 					int iconIndex2 = friendItem.Info.Data.IconID - 10000;
 					if (iconIndex2 >= this.mGame.mCompanionData.Count)
@@ -441,8 +441,8 @@ public class FriendListDialog : DialogBase
 						iconIndex2 = 0;
 					}
 					string iconName2 = this.mGame.mCompanionData[iconIndex2].iconName;
-					uISprite = Util.CreateSprite("Icon", uISprite2.gameObject, image2);
-					Util.SetSpriteInfo(uISprite, iconName2, num + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+					uISprite = Util.CreateSprite("Icon", board.gameObject, iconImage);
+					Util.SetSpriteInfo(uISprite, iconName2, rowDepth + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 					uISprite.SetDimensions(45, 45);
 					break;
 				}
@@ -451,89 +451,89 @@ public class FriendListDialog : DialogBase
 			{
 				if (null != friendItem.Info.Icon)
 				{
-					UITexture uITexture3 = Util.CreateGameObject("FriendIcon", uISprite2.gameObject).AddComponent<UITexture>();
-					uITexture3.depth = num + 1;
-					uITexture3.transform.localPosition = new Vector3(-165f, -5f, 0f);
-					uITexture3.mainTexture = friendItem.Info.Icon;
-					uITexture3.SetDimensions(65, 65);
+					UITexture photo = Util.CreateGameObject("FriendIcon", board.gameObject).AddComponent<UITexture>();
+					photo.depth = rowDepth + 1;
+					photo.transform.localPosition = new Vector3(-165f, -5f, 0f);
+					photo.mainTexture = friendItem.Info.Icon;
+					photo.SetDimensions(65, 65);
 				}
 				else
 				{
-					uISprite = Util.CreateSprite("FriendIcon", uISprite2.gameObject, image2);
-					Util.SetSpriteInfo(uISprite, "icon_chara_facebook", num + 1, new Vector3(-165f, -5f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+					uISprite = Util.CreateSprite("FriendIcon", board.gameObject, iconImage);
+					Util.SetSpriteInfo(uISprite, "icon_chara_facebook", rowDepth + 1, new Vector3(-165f, -5f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 					uISprite.SetDimensions(65, 65);
 				}
-				int index3 = friendItem.Info.Data.IconID - 10000;
-				if (index3 >= this.mGame.mCompanionData.Count)
+				int iconIndex = friendItem.Info.Data.IconID - 10000;
+				if (iconIndex >= this.mGame.mCompanionData.Count)
 				{
-					index3 = 0;
+					iconIndex = 0;
 				}
-				string iconName3 = this.mGame.mCompanionData[index3].iconName;
-				uISprite = Util.CreateSprite("Icon", uISprite2.gameObject, image2);
-				Util.SetSpriteInfo(uISprite, iconName3, num + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+				string iconName = this.mGame.mCompanionData[iconIndex].iconName;
+				uISprite = Util.CreateSprite("Icon", board.gameObject, iconImage);
+				Util.SetSpriteInfo(uISprite, iconName, rowDepth + 3, new Vector3(-138f, 25f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 				uISprite.SetDimensions(45, 45);
 			}
 		}
 		else
 		{
-			uISprite = Util.CreateSprite("FriendIcon", uISprite2.gameObject, image2);
-			Util.SetSpriteInfo(uISprite, imageName, num + 1, new Vector3(-160f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+			uISprite = Util.CreateSprite("FriendIcon", board.gameObject, iconImage);
+			Util.SetSpriteInfo(uISprite, imageName, rowDepth + 1, new Vector3(-160f, 3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			uISprite.SetDimensions(80, 80);
-			uISprite = Util.CreateSprite("CharaLv", uISprite2.gameObject, image);
-			Util.SetSpriteInfo(uISprite, imageName2, num + 2, new Vector3(-160f, -37f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+			uISprite = Util.CreateSprite("CharaLv", board.gameObject, image);
+			Util.SetSpriteInfo(uISprite, levelImageName, rowDepth + 2, new Vector3(-160f, -37f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			if (GameMain.IsFacebookMiniIconEnable() && !string.IsNullOrEmpty(friendItem.Info.Data.Fbid))
 			{
-				string imageName4 = "icon_sns00_mini";
-				uISprite = Util.CreateSprite("FacebookIcon", uISprite2.gameObject, image2);
-				Util.SetSpriteInfo(uISprite, imageName4, num + 4, new Vector3(-136f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+				string snsImageName = "icon_sns00_mini";
+				uISprite = Util.CreateSprite("FacebookIcon", board.gameObject, iconImage);
+				Util.SetSpriteInfo(uISprite, snsImageName, rowDepth + 4, new Vector3(-136f, 28f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			}
 		}
-		uISprite = Util.CreateSprite("Line00", uISprite2.gameObject, image);
-		Util.SetSpriteInfo(uISprite, "line00", num + 1, new Vector3(53f, 17f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		uISprite = Util.CreateSprite("Line00", board.gameObject, image);
+		Util.SetSpriteInfo(uISprite, "line00", rowDepth + 1, new Vector3(53f, 17f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		uISprite.type = UIBasicSprite.Type.Sliced;
 		uISprite.SetDimensions(292, 6);
-		UILabel uILabel = Util.CreateLabel("LastLogin", uISprite2.gameObject, atlasFont);
-		Util.SetLabelInfo(uILabel, Localization.Get("LastVisit"), num + 2, new Vector3(-104f, 3f, 0f), 16, 0, 0, UIWidget.Pivot.Left);
+		UILabel uILabel = Util.CreateLabel("LastLogin", board.gameObject, atlasFont);
+		Util.SetLabelInfo(uILabel, Localization.Get("LastVisit"), rowDepth + 2, new Vector3(-104f, 3f, 0f), 16, 0, 0, UIWidget.Pivot.Left);
 		uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
 		DateTime date = DateTimeUtil.UnixTimeStampToDateTime(friendItem.Info.Data.UpdateTimeEpoch, true);
 		// Day gap is measured against mNow, fixed in Start, so every row uses the same reference
 		// time. Zero or negative shows the "today" text, 30 or more is capped at 30, and 1 to 29
 		// shows the exact count.
-		long num3 = DateTimeUtil.BetweenDays0(date, this.mNow);
-		string text2;
-		if (num3 <= 0L)
+		long daysSinceVisit = DateTimeUtil.BetweenDays0(date, this.mNow);
+		string lastVisitText;
+		if (daysSinceVisit <= 0L)
 		{
-			text2 = Localization.Get("LastVisitData02");
+			lastVisitText = Localization.Get("LastVisitData02");
 		}
-		else if (num3 >= 30L)
+		else if (daysSinceVisit >= 30L)
 		{
-			text2 = string.Format(Localization.Get("LastVisitData01"), 30);
+			lastVisitText = string.Format(Localization.Get("LastVisitData01"), 30);
 		}
 		else
 		{
-			text2 = string.Format(Localization.Get("LastVisitData00"), num3);
+			lastVisitText = string.Format(Localization.Get("LastVisitData00"), daysSinceVisit);
 		}
-		UILabel uILabel2 = Util.CreateLabel("LastLoginDays", uISprite2.gameObject, atlasFont);
+		UILabel daysLabel = Util.CreateLabel("LastLoginDays", board.gameObject, atlasFont);
 		// The day count is placed right after the "last visit" label by adding that label's width,
 		// so it follows the localized text length.
 		float x = uILabel.transform.localPosition.x + (float)uILabel.width;
 		float y = uILabel.transform.localPosition.y;
-		Util.SetLabelInfo(uILabel2, text2, num + 2, new Vector3(x, y, 0f), 16, 0, 0, UIWidget.Pivot.Left);
-		uILabel2.color = new Color(1f, 0.1f, 0.1f);
-		uILabel2.overflowMethod = UILabel.Overflow.ShrinkContent;
-		uILabel2.SetDimensions(200, 16);
-		int num4 = friendItem.Info.Data.Series;
-		int iconLevel2 = 1;
+		Util.SetLabelInfo(daysLabel, lastVisitText, rowDepth + 2, new Vector3(x, y, 0f), 16, 0, 0, UIWidget.Pivot.Left);
+		daysLabel.color = new Color(1f, 0.1f, 0.1f);
+		daysLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
+		daysLabel.SetDimensions(200, 16);
+		int series = friendItem.Info.Data.Series;
+		int stageNumber = 1;
 		List<PlayStageParam> playStage = friendItem.Info.Data.PlayStage;
 		if (playStage != null && playStage.Count != 0)
 		{
 			for (int i = 0; i < playStage.Count; i++)
 			{
-				if (playStage[i].Series == num4)
+				if (playStage[i].Series == series)
 				{
 					// Levels encode stage number times 100, e.g. 1205 gives stage 12. Without a
 					// matching series entry the value stays 1.
-					iconLevel2 = playStage[i].Level / 100;
+					stageNumber = playStage[i].Level / 100;
 					break;
 				}
 			}
@@ -542,20 +542,20 @@ public class FriendListDialog : DialogBase
 		{
 			// Friends without per-series progress fall back to series 0 and the stage taken from
 			// the single Level value.
-			num4 = 0;
-			Def.SplitStageNo(friendItem.Info.Data.Level, out num2, out stageNo);
-			iconLevel2 = num2;
+			series = 0;
+			Def.SplitStageNo(friendItem.Info.Data.Level, out mainStage, out stageNo);
+			stageNumber = mainStage;
 		}
 		SMDTools sMDTools = new SMDTools();
-		sMDTools.SMDSeries(uISprite2.gameObject, num, num4, iconLevel2, -17f, -18f);
-		uILabel = Util.CreateLabel("UserName", uISprite2.gameObject, atlasFont);
-		Util.SetLabelInfo(uILabel, text, num + 1, new Vector3(53f, 34f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+		sMDTools.SMDSeries(board.gameObject, rowDepth, series, stageNumber, -17f, -18f);
+		uILabel = Util.CreateLabel("UserName", board.gameObject, atlasFont);
+		Util.SetLabelInfo(uILabel, userName, rowDepth + 1, new Vector3(53f, 34f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
 		uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
 		uILabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		uILabel.SetDimensions(297, 26);
-		UIButton uIButton = Util.CreateJellyImageButton("RemoveButton", uISprite2.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, "LC_button_delete2", "LC_button_delete2", "LC_button_delete2", num + 1, new Vector3(142f, -32f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(uIButton, this, "OnRemovePushed", UIButtonMessage.Trigger.OnClick);
+		UIButton removeButton = Util.CreateJellyImageButton("RemoveButton", board.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(removeButton, "LC_button_delete2", "LC_button_delete2", "LC_button_delete2", rowDepth + 1, new Vector3(142f, -32f, 0f), Vector3.one);
+		Util.AddImageButtonMessage(removeButton, this, "OnRemovePushed", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public override void OnOpenFinished()

@@ -106,11 +106,11 @@ public class GetSPStampDialog : DialogBase {
           // The "stamp" part of the shared animation gets this event's stamp image swapped in
           // before a sprite is created to play it.
           foreach (SsPartRes part in ssAnime.PartList) {
-            string name1 = "icon_specialdaily_stamp0" + (object) this.mImageID;
+            string stampImageName = "icon_specialdaily_stamp0" + (object) this.mImageID;
             if ("stamp".CompareTo(part.Name) == 0) {
               Vector2[] uv;
               Vector3[] vertices;
-              this.GetTextureParts(name1, part.OriginX, part.OriginY, out uv, out vertices);
+              this.GetTextureParts(stampImageName, part.OriginX, part.OriginY, out uv, out vertices);
               part.UVs = uv;
               part.OrgVertices = vertices;
               UISsSprite uiSsSprite = Util.CreateGameObject("SPStampSSS", this.gameObject).AddComponent<UISsSprite>();
@@ -162,25 +162,25 @@ public class GetSPStampDialog : DialogBase {
             this.IsAfterComplete = true;
           } else {
             string spriteName = "LC_button_ok2";
-            UIButton imageButton1 = Util.CreateJellyImageButton("ButtonOK", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
-            Util.SetImageButtonInfo(imageButton1, spriteName, spriteName, spriteName, this.mBaseDepth + 3, new Vector3(0.0f, -227f, 0.0f), Vector3.one);
-            Util.AddImageButtonMessage(imageButton1, (MonoBehaviour) this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
+            UIButton okButton = Util.CreateJellyImageButton("ButtonOK", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
+            Util.SetImageButtonInfo(okButton, spriteName, spriteName, spriteName, this.mBaseDepth + 3, new Vector3(0.0f, -227f, 0.0f), Vector3.one);
+            Util.AddImageButtonMessage(okButton, (MonoBehaviour) this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
             // Cleared only on the button branch, so the completion branch runs once and the
             // buttons are created on a later frame.
             this.mOKEnable = false;
-            UIButton imageButton2 = Util.CreateJellyImageButton("howtoButton", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
-            Util.SetImageButtonInfo(imageButton2, "LC_button_howto150", "LC_button_howto150", "LC_button_howto150", this.mBaseDepth + 3, new Vector3(180f, -227f, 0.0f), Vector3.one);
-            Util.AddImageButtonMessage(imageButton2, (MonoBehaviour) this, "OnHowToPushed", UIButtonMessage.Trigger.OnClick);
+            UIButton howToButton = Util.CreateJellyImageButton("howtoButton", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
+            Util.SetImageButtonInfo(howToButton, "LC_button_howto150", "LC_button_howto150", "LC_button_howto150", this.mBaseDepth + 3, new Vector3(180f, -227f, 0.0f), Vector3.one);
+            Util.AddImageButtonMessage(howToButton, (MonoBehaviour) this, "OnHowToPushed", UIButtonMessage.Trigger.OnClick);
           }
         }
       } else if (this.mCount == 0 && this.mOKEnable) {
         string spriteName = "LC_button_ok2";
-        UIButton imageButton1 = Util.CreateJellyImageButton("ButtonOK", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(imageButton1, spriteName, spriteName, spriteName, this.mBaseDepth + 3, new Vector3(0.0f, -227f, 0.0f), Vector3.one);
-        Util.AddImageButtonMessage(imageButton1, (MonoBehaviour) this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
-        UIButton imageButton2 = Util.CreateJellyImageButton("howtoButton", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(imageButton2, "LC_button_howto150", "LC_button_howto150", "LC_button_howto150", this.mBaseDepth + 3, new Vector3(180f, -227f, 0.0f), Vector3.one);
-        Util.AddImageButtonMessage(imageButton2, (MonoBehaviour) this, "OnHowToPushed", UIButtonMessage.Trigger.OnClick);
+        UIButton okButton = Util.CreateJellyImageButton("ButtonOK", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(okButton, spriteName, spriteName, spriteName, this.mBaseDepth + 3, new Vector3(0.0f, -227f, 0.0f), Vector3.one);
+        Util.AddImageButtonMessage(okButton, (MonoBehaviour) this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
+        UIButton howToButton = Util.CreateJellyImageButton("howtoButton", this.gameObject, this.atlas, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(howToButton, "LC_button_howto150", "LC_button_howto150", "LC_button_howto150", this.mBaseDepth + 3, new Vector3(180f, -227f, 0.0f), Vector3.one);
+        Util.AddImageButtonMessage(howToButton, (MonoBehaviour) this, "OnHowToPushed", UIButtonMessage.Trigger.OnClick);
         this.mOKEnable = false;
       }
       this.mState.Update();
@@ -204,8 +204,8 @@ public class GetSPStampDialog : DialogBase {
     }
     this.mSPNum = this.mGame.mPlayer.GetSPDailyCount(this.mSpecialEventID);
     if (this.mGame.EventProfile.SDailyEvent != null) {
-      string str = "icon_specialdaily_stamp0" + (object) this.mImageID;
-      this.mImagename = str;
+      string imageName = "icon_specialdaily_stamp0" + (object) this.mImageID;
+      this.mImagename = imageName;
     } else
       this.mImagename = "icon_specialdaily_stamp00";
     this.gameObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.mBaseZ);
@@ -213,92 +213,92 @@ public class GetSPStampDialog : DialogBase {
     this.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, (string) null, (string) null, 0, 0);
     this.InitDialogTitle(string.Empty, (string) null, (string) null, 0, 0);
     UILabel label = Util.CreateLabel("Title", this.gameObject, font);
-    int num1 = 1;
-    int num2 = 24;
+    int cardNo = 1;
+    int stampsPerCard = 24;
     // Which card is shown depends on the count before this opening's new stamps, so a stamp that
     // finishes a card is still animated on the card it completes. Example: 24 total with 3 new
     // gives 21, card 1, and card 1's reward is granted because 24 <= 24.
-    int num3 = this.mSPNum - this.mCount;
-    if (num3 < num2) {
-      num1 = 1;
-      if (num2 <= this.mSPNum) {
+    int stampsBefore = this.mSPNum - this.mCount;
+    if (stampsBefore < stampsPerCard) {
+      cardNo = 1;
+      if (stampsPerCard <= this.mSPNum) {
         // Stamps beyond the finished card carry over and are reported to the close callback.
-        this.mAfter = this.mSPNum - num2;
+        this.mAfter = this.mSPNum - stampsPerCard;
         this.mGetAccessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[0].RewardID);
       }
-    } else if (num2 <= num3 && num3 < num2 * 2) {
-      num1 = 2;
-      if (num2 * 2 <= this.mSPNum) {
-        this.mAfter = this.mSPNum - num2 * 2;
+    } else if (stampsPerCard <= stampsBefore && stampsBefore < stampsPerCard * 2) {
+      cardNo = 2;
+      if (stampsPerCard * 2 <= this.mSPNum) {
+        this.mAfter = this.mSPNum - stampsPerCard * 2;
         this.mGetAccessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[1].RewardID);
       }
-    } else if (num2 * 2 <= num3 && num3 < num2 * 3) {
-      num1 = 3;
-      if (num2 * 3 <= this.mSPNum) {
-        this.mAfter = this.mSPNum - num2 * 3;
+    } else if (stampsPerCard * 2 <= stampsBefore && stampsBefore < stampsPerCard * 3) {
+      cardNo = 3;
+      if (stampsPerCard * 3 <= this.mSPNum) {
+        this.mAfter = this.mSPNum - stampsPerCard * 3;
         this.mGetAccessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[2].RewardID);
       }
-    } else if (num2 * 3 <= num3 && num3 < num2 * 4) {
-      num1 = 4;
-      if (num2 * 4 <= this.mSPNum) {
-        this.mAfter = this.mSPNum - num2 * 4;
+    } else if (stampsPerCard * 3 <= stampsBefore && stampsBefore < stampsPerCard * 4) {
+      cardNo = 4;
+      if (stampsPerCard * 4 <= this.mSPNum) {
+        this.mAfter = this.mSPNum - stampsPerCard * 4;
         this.mGetAccessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[3].RewardID);
       }
-    } else if (num2 * 4 <= num3) {
-      if (num2 * 5 <= this.mSPNum) {
+    } else if (stampsPerCard * 4 <= stampsBefore) {
+      if (stampsPerCard * 5 <= this.mSPNum) {
         this.mAfter = 0;
         this.mGetAccessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[4].RewardID);
       }
-      num1 = 5;
+      cardNo = 5;
       this.IsLastSheet = true;
     }
     this.mText = string.Format(Localization.Get("SDaily_DescA_" + (object) this.mSpecialEventID));
-    this.mText += "\n" + string.Format(Localization.Get("SDaily_DescB_" + (object) this.mSpecialEventID + "_" + (object) (num1 - 1)));
-    Util.SetLabelInfo(label, string.Format(Localization.Get("SDaily_Title_" + (object) this.mSpecialEventID), (object) num1), this.mBaseDepth + 135, new Vector3(41f, 289f, 0.0f), 26, 0, 0, UIWidget.Pivot.Center);
+    this.mText += "\n" + string.Format(Localization.Get("SDaily_DescB_" + (object) this.mSpecialEventID + "_" + (object) (cardNo - 1)));
+    Util.SetLabelInfo(label, string.Format(Localization.Get("SDaily_Title_" + (object) this.mSpecialEventID), (object) cardNo), this.mBaseDepth + 135, new Vector3(41f, 289f, 0.0f), 26, 0, 0, UIWidget.Pivot.Center);
     label.color = new Color(0.4392157f, 0.4313726f, 0.1764706f, 1f);
     JALTAROImage atlas = ResourceManager.LoadImage("HUD").Image;
-    UISprite uiSprite1 = Util.CreateSprite("TitleIcon", this.gameObject, atlas);
-    Util.SetSpriteInfo(uiSprite1, this.mImagename, this.mBaseDepth + 135, new Vector3(-139f, 302f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-    UISprite uiSprite2 = Util.CreateSprite("BoosterBoard", this.gameObject, this.atlas);
-    Util.SetSpriteInfo(uiSprite2, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0.0f, -4f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-    uiSprite2.SetDimensions(510, 325);
-    uiSprite2.type = UIBasicSprite.Type.Sliced;
-    GameObject gameObject1 = Util.CreateGameObject("FrameRoot", this.gameObject);
-    float num4 = -175f;
-    float num5 = 105f;
-    for (int index1 = 0; index1 < 4; ++index1) {
-      for (int index2 = 0; index2 < 6; ++index2) {
-        UISprite uiSprite3 = Util.CreateSprite("StampBack", gameObject1.gameObject, this.atlas);
-        Util.SetSpriteInfo(uiSprite3, "dailyEvent_stamppanel", this.mBaseDepth + 2, new Vector3(num4, num5, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+    UISprite titleIcon = Util.CreateSprite("TitleIcon", this.gameObject, atlas);
+    Util.SetSpriteInfo(titleIcon, this.mImagename, this.mBaseDepth + 135, new Vector3(-139f, 302f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+    UISprite board = Util.CreateSprite("BoosterBoard", this.gameObject, this.atlas);
+    Util.SetSpriteInfo(board, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0.0f, -4f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+    board.SetDimensions(510, 325);
+    board.type = UIBasicSprite.Type.Sliced;
+    GameObject frameRoot = Util.CreateGameObject("FrameRoot", this.gameObject);
+    float posX = -175f;
+    float posY = 105f;
+    for (int row = 0; row < 4; ++row) {
+      for (int column = 0; column < 6; ++column) {
+        UISprite stampBack = Util.CreateSprite("StampBack", frameRoot.gameObject, this.atlas);
+        Util.SetSpriteInfo(stampBack, "dailyEvent_stamppanel", this.mBaseDepth + 2, new Vector3(posX, posY, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
         if (this.mBackPanelRGBA == null) {
-          uiSprite3.color = new Color(0.9568628f, 0.9529412f, 0.8784314f);
+          stampBack.color = new Color(0.9568628f, 0.9529412f, 0.8784314f);
         } else {
           // RGB values are stored as 0-255 and scaled to Unity's 0-1 color range; the alpha entry
           // is not used.
-          uiSprite3.color = new Color((float) this.mBackPanelRGBA[0] / (float) byte.MaxValue, (float) this.mBackPanelRGBA[1] / (float) byte.MaxValue, (float) this.mBackPanelRGBA[2] / (float) byte.MaxValue);
+          stampBack.color = new Color((float) this.mBackPanelRGBA[0] / (float) byte.MaxValue, (float) this.mBackPanelRGBA[1] / (float) byte.MaxValue, (float) this.mBackPanelRGBA[2] / (float) byte.MaxValue);
         }
-        uiSprite3.SetDimensions(66, 66);
-        num4 += 70f;
+        stampBack.SetDimensions(66, 66);
+        posX += 70f;
       }
-      num4 = -175f;
-      num5 -= 70f;
+      posX = -175f;
+      posY -= 70f;
     }
     // Reward shown in the corner slot at (175,-105), the bottom-right cell of the grid, for the
     // card on display, whether or not it has been earned yet.
-    AccessoryData accessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[num1 - 1].RewardID);
+    AccessoryData accessoryData = this.mGame.GetAccessoryData(this.mGame.mSpecialDailyEventData[this.mSpecialEventID].RewardList[cardNo - 1].RewardID);
     if (accessoryData.AccessoryType == AccessoryData.ACCESSORY_TYPE.BOOSTER) {
       Def.BOOSTER_KIND boosterKind = Def.BOOSTER_KIND.NONE;
       int boosterLevel;
       accessoryData.GetBooster(out boosterKind, out boosterLevel);
-      BoosterData mBoosterDatum = this.mGame.mBoosterData[(int) boosterKind];
-      UISprite uiSprite3 = Util.CreateSprite("item", gameObject1.gameObject, this.atlas);
-      Util.SetSpriteInfo(uiSprite3, mBoosterDatum.iconNameOff, this.mBaseDepth + 2, new Vector3(175f, -105f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-      uiSprite3.SetDimensions(66, 66);
+      BoosterData boosterData = this.mGame.mBoosterData[(int) boosterKind];
+      UISprite rewardSprite = Util.CreateSprite("item", frameRoot.gameObject, this.atlas);
+      Util.SetSpriteInfo(rewardSprite, boosterData.iconNameOff, this.mBaseDepth + 2, new Vector3(175f, -105f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+      rewardSprite.SetDimensions(66, 66);
     } else if (accessoryData.AccessoryType == AccessoryData.ACCESSORY_TYPE.GEM) {
-      UISprite uiSprite3 = Util.CreateSprite("item", gameObject1.gameObject, this.atlas);
-      Util.SetSpriteInfo(uiSprite3, "icon_currency_jem", this.mBaseDepth + 2, new Vector3(175f, -105f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-      uiSprite3.SetDimensions(66, 66);
-      UILabel uiLabel = Util.CreateLabel("boosterNum", uiSprite3.gameObject, font);
+      UISprite rewardSprite = Util.CreateSprite("item", frameRoot.gameObject, this.atlas);
+      Util.SetSpriteInfo(rewardSprite, "icon_currency_jem", this.mBaseDepth + 2, new Vector3(175f, -105f, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+      rewardSprite.SetDimensions(66, 66);
+      UILabel uiLabel = Util.CreateLabel("boosterNum", rewardSprite.gameObject, font);
       int gotIdByNum = accessoryData.GetGotIDByNum();
       Util.SetLabelInfo(uiLabel, Localization.Get("Xtext"), this.mBaseDepth + 3, new Vector3(-15.5f, -22f, 0.0f), 20, 0, 0, UIWidget.Pivot.Center);
       uiLabel.color = new Color(0.4823529f, 0.4352941f, 0.1294118f, 1f);
@@ -310,19 +310,19 @@ public class GetSPStampDialog : DialogBase {
     this.mXleft = -175f;
     this.mYdown = 105f;
     if (this.mData != null || this.mSedondRound) {
-      int mCount = this.mCount;
+      int newStampCount = this.mCount;
       // Stamps already on the card before this opening: total minus full earlier cards minus the
       // new ones still to animate. Example: 30 total, 4 new on card 2 gives 30-24-4 = 2 pre-drawn
       // stamps; the 4 new ones are then stamped from slot 3 onward in Update.
-      int num6 = this.mSPNum - num2 * (num1 - 1) - mCount;
+      int drawnCount = this.mSPNum - stampsPerCard * (cardNo - 1) - newStampCount;
       this.mXleft = -175f;
       this.mYdown = 105f;
       this.mNumberCount = 0;
-      for (int index = 0; index < num6; ++index) {
+      for (int index = 0; index < drawnCount; ++index) {
         ++this.mNumberCount;
-        UISprite uiSprite3 = Util.CreateSprite("IconImage", gameObject1.gameObject, this.atlas);
-        Util.SetSpriteInfo(uiSprite3, this.mImagename, this.mBaseDepth + 3, new Vector3(this.mXleft, this.mYdown, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-        uiSprite3.SetDimensions(60, 60);
+        UISprite stampSprite = Util.CreateSprite("IconImage", frameRoot.gameObject, this.atlas);
+        Util.SetSpriteInfo(stampSprite, this.mImagename, this.mBaseDepth + 3, new Vector3(this.mXleft, this.mYdown, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+        stampSprite.SetDimensions(60, 60);
         this.mXleft += 70f;
         if ((double) this.mNumberCount > 5.0) {
           this.mYdown -= 70f;
@@ -340,15 +340,15 @@ public class GetSPStampDialog : DialogBase {
       this.mXleft = -175f;
       this.mYdown = 105f;
       // Without new stamps to animate, the whole card is drawn at once, capped at 24 slots.
-      int num6 = this.mSPNum - num2 * (num1 - 1);
-      if (num6 >= 24)
-        num6 = 24;
+      int drawnCount = this.mSPNum - stampsPerCard * (cardNo - 1);
+      if (drawnCount >= 24)
+        drawnCount = 24;
       this.mNumberCount = 0;
-      for (int index = 0; index < num6; ++index) {
+      for (int index = 0; index < drawnCount; ++index) {
         ++this.mNumberCount;
-        UISprite uiSprite3 = Util.CreateSprite("IconImage", gameObject1.gameObject, this.atlas);
-        Util.SetSpriteInfo(uiSprite3, this.mImagename, this.mBaseDepth + 3, new Vector3(this.mXleft, this.mYdown, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
-        uiSprite3.SetDimensions(60, 60);
+        UISprite stampSprite = Util.CreateSprite("IconImage", frameRoot.gameObject, this.atlas);
+        Util.SetSpriteInfo(stampSprite, this.mImagename, this.mBaseDepth + 3, new Vector3(this.mXleft, this.mYdown, 0.0f), Vector3.one, false, UIWidget.Pivot.Center);
+        stampSprite.SetDimensions(60, 60);
         this.mXleft += 70f;
         if ((double) this.mNumberCount > 5.0) {
           this.mYdown -= 70f;
@@ -428,12 +428,12 @@ public class GetSPStampDialog : DialogBase {
   private void GetTextureParts(string changeName, int originX, int originY, out Vector2[] uv, out Vector3[] verts) {
     Vector2 offset = this.atlas.GetOffset(changeName);
     Vector2 size = this.atlas.GetSize(changeName);
-    float num1 = offset.x;
-    float num2 = offset.y;
-    float num3 = offset.x + size.x;
-    float num4 = offset.y + size.y;
+    float uvLeft = offset.x;
+    float uvBottom = offset.y;
+    float uvRight = offset.x + size.x;
+    float uvTop = offset.y + size.y;
     // UVs run top-left, top-right, bottom-right, bottom-left, matching the vertex order below.
-    uv = new Vector2[4]{ new Vector2(num1, num4), new Vector2(num3, num4), new Vector2(num3, num2), new Vector2(num1, num2)};
+    uv = new Vector2[4]{ new Vector2(uvLeft, uvTop), new Vector2(uvRight, uvTop), new Vector2(uvRight, uvBottom), new Vector2(uvLeft, uvBottom)};
     Vector4 padding = this.atlas.GetPixelPadding(changeName);
     size = this.atlas.GetPixelSize(changeName);
     offset = new Vector2((float) originX, (float) originY);
@@ -443,18 +443,18 @@ public class GetSPStampDialog : DialogBase {
     // image the same size as the sprite drawn on the card.
     size.x -= padding.x + padding.z;
     size.y -= padding.y + padding.w;
-    float num6 = -offset.x;
+    float vertLeft = -offset.x;
     // The Y axis is flipped: the top edge sits at +originY and the bottom edge below it, as Unity
     // expects.
-    float num7 = -(size.y - offset.y);
-    float num8 = size.x - offset.x;
-    float num9 = offset.y;
-    float num10 = 0.0f;
+    float vertBottom = -(size.y - offset.y);
+    float vertRight = size.x - offset.x;
+    float vertTop = offset.y;
+    float vertZ = 0.0f;
     verts = new Vector3[4]{
-      new Vector3(num6, num9, num10),
-      new Vector3(num8, num9, num10),
-      new Vector3(num8, num7, num10),
-      new Vector3(num6, num7, num10)
+      new Vector3(vertLeft, vertTop, vertZ),
+      new Vector3(vertRight, vertTop, vertZ),
+      new Vector3(vertRight, vertBottom, vertZ),
+      new Vector3(vertLeft, vertBottom, vertZ)
     };
   }
 }

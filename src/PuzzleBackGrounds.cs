@@ -188,52 +188,52 @@ public class PuzzleBackGrounds : MonoBehaviour
 		// give 400 vertices and 600 indices.
 		int count = this.mPAs.Count;
 		float z = base.gameObject.transform.localPosition.z;
-		Vector3[] array = new Vector3[count * 4];
-		Vector2[] array2 = new Vector2[count * 4];
-		int[] array3 = new int[count * 6];
-		Color32[] array4 = new Color32[count * 4];
+		Vector3[] vertices = new Vector3[count * 4];
+		Vector2[] uvs = new Vector2[count * 4];
+		int[] triangles = new int[count * 6];
+		Color32[] colors = new Color32[count * 4];
 		for (int m = 0; m < count; m++)
 		{
-			PuzzleAttributeInfo puzzleAttributeInfo3 = this.mPAs[m];
+			PuzzleAttributeInfo tileInfo = this.mPAs[m];
 			string spriteName;
-			PuzzleBackGrounds.UV_ROTATE uV_ROTATE;
-			this.GetSpriteIndex(puzzleAttributeInfo3, out spriteName, out uV_ROTATE);
-			Vector2 defaultCoords = this.mManager.GetDefaultCoords(puzzleAttributeInfo3.pos);
+			PuzzleBackGrounds.UV_ROTATE rotate;
+			this.GetSpriteIndex(tileInfo, out spriteName, out rotate);
+			Vector2 defaultCoords = this.mManager.GetDefaultCoords(tileInfo.pos);
 			// Quads are half a unit wider and taller than the tile pitch, so neighbouring tiles
 			// overlap slightly.
-			Vector2 a = new Vector2(Def.TILE_PITCH_H, Def.TILE_PITCH_V) + new Vector2(0.5f, 0.5f);
+			Vector2 quadSize = new Vector2(Def.TILE_PITCH_H, Def.TILE_PITCH_V) + new Vector2(0.5f, 0.5f);
 			Vector4 vector4 = Vector4.zero;
-			float x = defaultCoords.x - a.x / 2f + vector4.x;
-			float y = defaultCoords.y + a.y / 2f + vector4.y;
-			float x2 = defaultCoords.x + a.x / 2f - vector4.z;
-			float y2 = defaultCoords.y - a.y / 2f - vector4.w;
-			array[m * 4] = new Vector3(x, y2, z);
-			array[m * 4 + 1] = new Vector3(x2, y2, z);
-			array[m * 4 + 2] = new Vector3(x, y, z);
-			array[m * 4 + 3] = new Vector3(x2, y, z);
+			float left = defaultCoords.x - quadSize.x / 2f + vector4.x;
+			float top = defaultCoords.y + quadSize.y / 2f + vector4.y;
+			float right = defaultCoords.x + quadSize.x / 2f - vector4.z;
+			float bottom = defaultCoords.y - quadSize.y / 2f - vector4.w;
+			vertices[m * 4] = new Vector3(left, bottom, z);
+			vertices[m * 4 + 1] = new Vector3(right, bottom, z);
+			vertices[m * 4 + 2] = new Vector3(left, top, z);
+			vertices[m * 4 + 3] = new Vector3(right, top, z);
 			// These UVs and clear colours are placeholders. A tile stays invisible until
 			// UpdateMesh writes its real atlas UVs and sets its colour to white.
-			array2[m * 4] = new Vector2(0f, 0f);
-			array2[m * 4 + 1] = new Vector2(1f, 0f);
-			array2[m * 4 + 2] = new Vector2(0f, 1f);
-			array2[m * 4 + 3] = new Vector2(1f, 1f);
+			uvs[m * 4] = new Vector2(0f, 0f);
+			uvs[m * 4 + 1] = new Vector2(1f, 0f);
+			uvs[m * 4 + 2] = new Vector2(0f, 1f);
+			uvs[m * 4 + 3] = new Vector2(1f, 1f);
 			// Vertex order is bottom-left, bottom-right, top-left, top-right, and these two
 			// triangles use that layout.
-			array3[m * 6] = m * 4 + 2;
-			array3[m * 6 + 1] = m * 4 + 1;
-			array3[m * 6 + 2] = m * 4;
-			array3[m * 6 + 3] = m * 4 + 2;
-			array3[m * 6 + 4] = m * 4 + 3;
-			array3[m * 6 + 5] = m * 4 + 1;
-			array4[m * 4] = Color.clear;
-			array4[m * 4 + 1] = Color.clear;
-			array4[m * 4 + 2] = Color.clear;
-			array4[m * 4 + 3] = Color.clear;
+			triangles[m * 6] = m * 4 + 2;
+			triangles[m * 6 + 1] = m * 4 + 1;
+			triangles[m * 6 + 2] = m * 4;
+			triangles[m * 6 + 3] = m * 4 + 2;
+			triangles[m * 6 + 4] = m * 4 + 3;
+			triangles[m * 6 + 5] = m * 4 + 1;
+			colors[m * 4] = Color.clear;
+			colors[m * 4 + 1] = Color.clear;
+			colors[m * 4 + 2] = Color.clear;
+			colors[m * 4 + 3] = Color.clear;
 		}
-		this.mMesh.vertices = array;
-		this.mMesh.uv = array2;
-		this.mMesh.triangles = array3;
-		this.mMesh.colors32 = array4;
+		this.mMesh.vertices = vertices;
+		this.mMesh.uv = uvs;
+		this.mMesh.triangles = triangles;
+		this.mMesh.colors32 = colors;
 		this.mMesh.RecalculateNormals();
 		this.mMesh.RecalculateBounds();
 		this.mInitialized = true;
@@ -248,7 +248,7 @@ public class PuzzleBackGrounds : MonoBehaviour
 	/// </summary>
 	private void GetSpriteIndex(PuzzleAttributeInfo _pa, out string spriteName, out PuzzleBackGrounds.UV_ROTATE rotate)
 	{
-		int[] array = new int[8];
+		int[] neighbourFlags = new int[8];
 		rotate = PuzzleBackGrounds.UV_ROTATE.ROTATE_0;
 		Def.TILE_KIND kind = _pa.kind;
 		if (kind == Def.TILE_KIND.EDGE)
@@ -260,35 +260,35 @@ public class PuzzleBackGrounds : MonoBehaviour
 				// read from mBackgroundInfos.
 				if (this.mManager.IsInField(new IntVector2(_pa.pos.x + Def.DIR_OFS[i].x, _pa.pos.y + Def.DIR_OFS[i].y)))
 				{
-					PuzzleAttributeInfo puzzleAttributeInfo = this.mBackgroundInfos[_pa.pos.y + Def.DIR_OFS[i].y, _pa.pos.x + Def.DIR_OFS[i].x];
-					if (puzzleAttributeInfo != null && puzzleAttributeInfo.kind == Def.TILE_KIND.NORMAL)
+					PuzzleAttributeInfo neighbour = this.mBackgroundInfos[_pa.pos.y + Def.DIR_OFS[i].y, _pa.pos.x + Def.DIR_OFS[i].x];
+					if (neighbour != null && neighbour.kind == Def.TILE_KIND.NORMAL)
 					{
-						array[i] = 1;
+						neighbourFlags[i] = 1;
 					}
 				}
 			}
 			// Only the even directions 0, 2, 4 and 6 feed the side mask. This weighting assumes
 			// DIR_OFS lists them as N, E, S, W, with the diagonals at odd indices.
-			int num = array[0] * 1 + array[2] * 2 + array[4] * 4 + array[6] * 8;
+			int sideMask = neighbourFlags[0] * 1 + neighbourFlags[2] * 2 + neighbourFlags[4] * 4 + neighbourFlags[6] * 8;
 			// Corner sprites are chosen only when no side neighbour is NORMAL, and the first
 			// diagonal checked wins. If nothing matches, the name stays EDGE_NAME[0].
-			if (num > 0)
+			if (sideMask > 0)
 			{
-				spriteName = PuzzleBackGrounds.EDGE_NAME[num];
+				spriteName = PuzzleBackGrounds.EDGE_NAME[sideMask];
 			}
-			else if (array[1] != 0)
+			else if (neighbourFlags[1] != 0)
 			{
 				spriteName = PuzzleBackGrounds.EDGE_NAME_UP_RIGHT;
 			}
-			else if (array[3] != 0)
+			else if (neighbourFlags[3] != 0)
 			{
 				spriteName = PuzzleBackGrounds.EDGE_NAME_DOWN_RIGHT;
 			}
-			else if (array[5] != 0)
+			else if (neighbourFlags[5] != 0)
 			{
 				spriteName = PuzzleBackGrounds.EDGE_NAME_DOWN_LEFT;
 			}
-			else if (array[7] != 0)
+			else if (neighbourFlags[7] != 0)
 			{
 				spriteName = PuzzleBackGrounds.EDGE_NAME_UP_LEFT;
 			}
@@ -311,16 +311,16 @@ public class PuzzleBackGrounds : MonoBehaviour
 		{
 			if (this.mManager.IsInField(new IntVector2(_pa.pos.x + Def.DIR_OFS[j].x, _pa.pos.y + Def.DIR_OFS[j].y)))
 			{
-				PuzzleAttributeInfo puzzleAttributeInfo2 = this.mBackgroundInfos[_pa.pos.y + Def.DIR_OFS[j].y, _pa.pos.x + Def.DIR_OFS[j].x];
-				if (puzzleAttributeInfo2 != null && puzzleAttributeInfo2.kind != Def.TILE_KIND.DIANA_ROUTE)
+				PuzzleAttributeInfo neighbour = this.mBackgroundInfos[_pa.pos.y + Def.DIR_OFS[j].y, _pa.pos.x + Def.DIR_OFS[j].x];
+				if (neighbour != null && neighbour.kind != Def.TILE_KIND.DIANA_ROUTE)
 				{
-					array[j] = 1;
+					neighbourFlags[j] = 1;
 				}
 			}
 		}
-		int num2 = array[0] * 1 + array[2] * 2 + array[4] * 4 + array[6] * 8;
-		spriteName = PuzzleBackGrounds.DIANA_ROUTE_NAME[num2];
-		rotate = PuzzleBackGrounds.DIANA_ROUTE_ROTATE[num2];
+		int routeMask = neighbourFlags[0] * 1 + neighbourFlags[2] * 2 + neighbourFlags[4] * 4 + neighbourFlags[6] * 8;
+		spriteName = PuzzleBackGrounds.DIANA_ROUTE_NAME[routeMask];
+		rotate = PuzzleBackGrounds.DIANA_ROUTE_ROTATE[routeMask];
 	}
 	
 	public void Init()
@@ -381,10 +381,10 @@ public class PuzzleBackGrounds : MonoBehaviour
 	private void UpdateMesh()
 	{
 		float z = base.gameObject.transform.localPosition.z;
-		JALTAROImage jaltaRoImage = this.mAtlas;
+		JALTAROImage atlas = this.mAtlas;
 		// This writes through the shared material, the instance Awake created. It is set up again
 		// on every update.
-		this.mMeshRenderer.sharedMaterial.mainTexture = jaltaRoImage.Texture;
+		this.mMeshRenderer.sharedMaterial.mainTexture = atlas.Texture;
 		this.mMeshRenderer.sharedMaterial.mainTextureOffset = new Vector2(0f, 0f);
 		this.mMeshRenderer.sharedMaterial.mainTextureScale = new Vector2(1f, 1f);
 		Vector2[] uv = this.mMesh.uv;
@@ -401,77 +401,77 @@ public class PuzzleBackGrounds : MonoBehaviour
 				bool hflipped = value.hflipped;
 				bool vflipped = value.vflipped;
 				string spriteName;
-				PuzzleBackGrounds.UV_ROTATE uV_ROTATE;
-				this.GetSpriteIndex(puzzleAttributeInfo, out spriteName, out uV_ROTATE);
-				Vector2 offset = jaltaRoImage.GetOffset(spriteName);
-				Vector2 size = jaltaRoImage.GetSize(spriteName);
-				Vector4 border = jaltaRoImage.GetBorder(spriteName);
-				float num;
-				float num2;
-				float num3;
-				float num4;
+				PuzzleBackGrounds.UV_ROTATE rotate;
+				this.GetSpriteIndex(puzzleAttributeInfo, out spriteName, out rotate);
+				Vector2 offset = atlas.GetOffset(spriteName);
+				Vector2 size = atlas.GetSize(spriteName);
+				Vector4 border = atlas.GetBorder(spriteName);
+				float u0;
+				float v0;
+				float u1;
+				float v1;
 				// Flipping swaps which texture edge each corner uses. The border insets are
-				// removed from the atlas rectangle first, so num/num2 and num3/num4 are the inset
+				// removed from the atlas rectangle first, so u0/v0 and u1/v1 are the inset
 				// UV corners.
 				if (hflipped)
 				{
 					if (vflipped)
 					{
-						num = offset.x + size.x - border.z;
-						num2 = offset.y + size.y - border.w;
-						num3 = offset.x + border.x;
-						num4 = offset.y + border.y;
+						u0 = offset.x + size.x - border.z;
+						v0 = offset.y + size.y - border.w;
+						u1 = offset.x + border.x;
+						v1 = offset.y + border.y;
 					}
 					else
 					{
-						num = offset.x + size.x - border.z;
-						num2 = offset.y + border.y;
-						num3 = offset.x + border.x;
-						num4 = offset.y + size.y - border.w;
+						u0 = offset.x + size.x - border.z;
+						v0 = offset.y + border.y;
+						u1 = offset.x + border.x;
+						v1 = offset.y + size.y - border.w;
 					}
 				}
 				else if (vflipped)
 				{
-					num = offset.x + border.x;
-					num2 = offset.y + size.y - border.w;
-					num3 = offset.x + size.x - border.z;
-					num4 = offset.y + border.y;
+					u0 = offset.x + border.x;
+					v0 = offset.y + size.y - border.w;
+					u1 = offset.x + size.x - border.z;
+					v1 = offset.y + border.y;
 				}
 				else
 				{
-					num = offset.x + border.x;
-					num2 = offset.y + border.y;
-					num3 = offset.x + size.x - border.z;
-					num4 = offset.y + size.y - border.w;
+					u0 = offset.x + border.x;
+					v0 = offset.y + border.y;
+					u1 = offset.x + size.x - border.z;
+					v1 = offset.y + size.y - border.w;
 				}
 				// The same four UV corners are reassigned to the bottom-left, bottom-right,
 				// top-left, top-right vertices to turn the sprite in 90° steps without moving
 				// vertices.
-				switch (uV_ROTATE)
+				switch (rotate)
 				{
 				case PuzzleBackGrounds.UV_ROTATE.ROTATE_90:
-					uv[key * 4] = new Vector2(num, num4);
-					uv[key * 4 + 1] = new Vector2(num, num2);
-					uv[key * 4 + 2] = new Vector2(num3, num4);
-					uv[key * 4 + 3] = new Vector2(num3, num2);
+					uv[key * 4] = new Vector2(u0, v1);
+					uv[key * 4 + 1] = new Vector2(u0, v0);
+					uv[key * 4 + 2] = new Vector2(u1, v1);
+					uv[key * 4 + 3] = new Vector2(u1, v0);
 					break;
 				case PuzzleBackGrounds.UV_ROTATE.ROTATE_180:
-					uv[key * 4] = new Vector2(num3, num4);
-					uv[key * 4 + 1] = new Vector2(num, num4);
-					uv[key * 4 + 2] = new Vector2(num3, num2);
-					uv[key * 4 + 3] = new Vector2(num, num2);
+					uv[key * 4] = new Vector2(u1, v1);
+					uv[key * 4 + 1] = new Vector2(u0, v1);
+					uv[key * 4 + 2] = new Vector2(u1, v0);
+					uv[key * 4 + 3] = new Vector2(u0, v0);
 					break;
 				case PuzzleBackGrounds.UV_ROTATE.ROTATE_270:
-					uv[key * 4] = new Vector2(num3, num2);
-					uv[key * 4 + 1] = new Vector2(num3, num4);
-					uv[key * 4 + 2] = new Vector2(num, num2);
-					uv[key * 4 + 3] = new Vector2(num, num4);
+					uv[key * 4] = new Vector2(u1, v0);
+					uv[key * 4 + 1] = new Vector2(u1, v1);
+					uv[key * 4 + 2] = new Vector2(u0, v0);
+					uv[key * 4 + 3] = new Vector2(u0, v1);
 					break;
 				default:
-					uv[key * 4] = new Vector2(num, num2);
-					uv[key * 4 + 1] = new Vector2(num3, num2);
-					uv[key * 4 + 2] = new Vector2(num, num4);
-					uv[key * 4 + 3] = new Vector2(num3, num4);
+					uv[key * 4] = new Vector2(u0, v0);
+					uv[key * 4 + 1] = new Vector2(u1, v0);
+					uv[key * 4 + 2] = new Vector2(u0, v1);
+					uv[key * 4 + 3] = new Vector2(u1, v1);
 					break;
 				}
 				// White colour makes the quad visible; InitForArray left it clear.
