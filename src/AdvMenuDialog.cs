@@ -49,89 +49,89 @@ public class AdvMenuDialog : DialogBase
 		// The buttons are laid out left to right, three per row, with 140 units between columns
 		// and 130 between rows, starting at (-150, 70). The fourth button (BGM) wraps to (-150,
 		// -60).
-		int num = 0;
-		int num2 = 0;
-		float num3 = -150f;
-		float num4 = 70f;
-		float num5 = 140f;
-		float num6 = -130f;
-		float num7 = num3 + num5 * (float)num;
-		float num8 = num4 + num6 * (float)num2;
+		int column = 0;
+		int row = 0;
+		float startX = -150f;
+		float startY = 70f;
+		float stepX = 140f;
+		float stepY = -130f;
+		float posX = startX + stepX * (float)column;
+		float posY = startY + stepY * (float)row;
 		UIButton uIButton = Util.CreateJellyImageButton("ButtonNotice", base.gameObject, image);
-		Util.SetImageButtonInfo(uIButton, "button_information", "button_information", "button_information", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, "button_information", "button_information", "button_information", mBaseDepth + 1, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnNoticePushed", UIButtonMessage.Trigger.OnClick);
 		// The column counter resets after every third button. This advances the row so each new
 		// button is placed at the next free grid cell.
-		num++;
-		if (num % 3 == 0)
+		column++;
+		if (column % 3 == 0)
 		{
-			num = 0;
-			num2++;
+			column = 0;
+			row++;
 		}
 		// When notices are hidden, the notice button still takes its grid slot so the other
 		// buttons stay where they are. Only its input is turned off.
 		if (InformationManager.Instance.Adv_Hide)
 		{
-			JellyImageButton component = uIButton.gameObject.GetComponent<JellyImageButton>();
-			if (component != null)
+			JellyImageButton jellyButton = uIButton.gameObject.GetComponent<JellyImageButton>();
+			if (jellyButton != null)
 			{
-				component.SetButtonEnable(false);
+				jellyButton.SetButtonEnable(false);
 			}
-			BoxCollider component2 = uIButton.gameObject.GetComponent<BoxCollider>();
-			if (component2 != null)
+			BoxCollider buttonCollider = uIButton.gameObject.GetComponent<BoxCollider>();
+			if (buttonCollider != null)
 			{
-				component2.enabled = false;
+				buttonCollider.enabled = false;
 			}
 		}
-		num7 = num3 + num5 * (float)num;
-		num8 = num4 + num6 * (float)num2;
+		posX = startX + stepX * (float)column;
+		posY = startY + stepY * (float)row;
 		uIButton = Util.CreateJellyImageButton("ButtonHelp", base.gameObject, image);
-		Util.SetImageButtonInfo(uIButton, "button_help", "button_help", "button_help", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, "button_help", "button_help", "button_help", mBaseDepth + 1, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnHelpPushed", UIButtonMessage.Trigger.OnClick);
-		num++;
-		if (num % 3 == 0)
+		column++;
+		if (column % 3 == 0)
 		{
-			num = 0;
-			num2++;
+			column = 0;
+			row++;
 		}
-		num7 = num3 + num5 * (float)num;
-		num8 = num4 + num6 * (float)num2;
+		posX = startX + stepX * (float)column;
+		posY = startY + stepY * (float)row;
 		uIButton = Util.CreateJellyImageButton("ButtonMap", base.gameObject, image);
-		Util.SetImageButtonInfo(uIButton, "button_exit", "button_exit", "button_exit", mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, "button_exit", "button_exit", "button_exit", mBaseDepth + 1, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnMapPushed", UIButtonMessage.Trigger.OnClick);
-		num++;
-		if (num % 3 == 0)
+		column++;
+		if (column % 3 == 0)
 		{
-			num = 0;
-			num2++;
+			column = 0;
+			row++;
 		}
-		string text = string.Empty;
-		num7 = num3 + num5 * (float)num;
-		num8 = num4 + num6 * (float)num2;
+		string bgmImageName = string.Empty;
+		posX = startX + stepX * (float)column;
+		posY = startY + stepY * (float)row;
 		// The icon is chosen from the saved option so the button shows the current audio state
 		// when it opens.
-		text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
+		bgmImageName = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
 		uIButton = Util.CreateJellyImageButton("ButtonBGM", base.gameObject, image);
-		Util.SetImageButtonInfo(uIButton, text, text, text, mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, bgmImageName, bgmImageName, bgmImageName, mBaseDepth + 1, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnBgmPushed", UIButtonMessage.Trigger.OnClick);
-		num++;
-		if (num % 3 == 0)
+		column++;
+		if (column % 3 == 0)
 		{
-			num = 0;
-			num2++;
+			column = 0;
+			row++;
 		}
-		string text2 = string.Empty;
-		num7 = num3 + num5 * (float)num;
-		num8 = num4 + num6 * (float)num2;
-		text2 = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
+		string seImageName = string.Empty;
+		posX = startX + stepX * (float)column;
+		posY = startY + stepY * (float)row;
+		seImageName = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
 		uIButton = Util.CreateJellyImageButton("ButtonSE", base.gameObject, image);
-		Util.SetImageButtonInfo(uIButton, text2, text2, text2, mBaseDepth + 1, new Vector3(num7, num8, 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, seImageName, seImageName, seImageName, mBaseDepth + 1, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnSePushed", UIButtonMessage.Trigger.OnClick);
-		num++;
-		if (num % 3 == 0)
+		column++;
+		if (column % 3 == 0)
 		{
-			num = 0;
-			num2++;
+			column = 0;
+			row++;
 		}
 		CreateCancelButton("OnCancelPushed");
 	}
@@ -202,9 +202,9 @@ public class AdvMenuDialog : DialogBase
 			mGame.ToggleBGM();
 			mOptionChanged = true;
 			mGame.PlaySe("SE_POSITIVE", -1);
-			string text = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
+			string bgmImageName = ((!mGame.mOptions.BGMEnable) ? "button_music_OFF" : "button_music_ON");
 			// The sprite is refreshed after the toggle so the icon matches the new option value.
-			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
+			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), bgmImageName, bgmImageName, bgmImageName);
 		}
 	}
 
@@ -215,8 +215,8 @@ public class AdvMenuDialog : DialogBase
 			mGame.ToggleSE();
 			mOptionChanged = true;
 			mGame.PlaySe("SE_POSITIVE", -1);
-			string text = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
-			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), text, text, text);
+			string seImageName = ((!mGame.mOptions.SEEnable) ? "button_sound_OFF" : "button_sound_ON");
+			Util.SetImageButtonGraphic(go.GetComponent<UIButton>(), seImageName, seImageName, seImageName);
 		}
 	}
 

@@ -116,79 +116,79 @@ public class AdvSortRuleDialog : DialogBase
 	public override void BuildDialog()
 	{
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = ResourceManager.LoadImage("ADVHUD").Image;
-		JALTAROImage image3 = ResourceManager.LoadImage("ADVMENUTEAM").Image;
+		JALTAROImage advHudImage = ResourceManager.LoadImage("ADVHUD").Image;
+		JALTAROImage advMenuTeamImage = ResourceManager.LoadImage("ADVMENUTEAM").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		string message = Localization.Get("AdvSortRule_Title");
 		// The frame must be created first, because the close button below is positioned from
 		// mDialogFrame's size.
 		this.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
 		this.InitDialogTitle(message, null, null, 0, 0);
-		float num = -150f;
-		float num2 = 175f;
-		float num3 = -95f;
-		float num4 = num2;
-		string btnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.LEVEL);
+		float posX = -150f;
+		float topY = 175f;
+		float stepY = -95f;
+		float posY = topY;
+		string levelBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.LEVEL);
 		// Every button uses depth mBaseDepth + 4 so it draws above the frame.
-		UIButton uIButton = Util.CreateJellyImageButton("LEVELButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey, btnKey, btnKey, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		UIButton uIButton = Util.CreateJellyImageButton("LEVELButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, levelBtnKey, levelBtnKey, levelBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		// NGUI delivers the click by method name. Renaming a handler without changing this string
 		// silently disconnects the button.
 		Util.AddImageButtonMessage(uIButton, this, "OnLEVELPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey2 = SortUtil.GetBtnKey(SortUtil.SORTKIND.HP);
-		uIButton = Util.CreateJellyImageButton("HPButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey2, btnKey2, btnKey2, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string hpBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.HP);
+		uIButton = Util.CreateJellyImageButton("HPButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, hpBtnKey, hpBtnKey, hpBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnHPPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey3 = SortUtil.GetBtnKey(SortUtil.SORTKIND.ATK);
-		uIButton = Util.CreateJellyImageButton("ATKButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey3, btnKey3, btnKey3, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string atkBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.ATK);
+		uIButton = Util.CreateJellyImageButton("ATKButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, atkBtnKey, atkBtnKey, atkBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnATKPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey4 = SortUtil.GetBtnKey(SortUtil.SORTKIND.DEF);
-		uIButton = Util.CreateJellyImageButton("DEFButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey4, btnKey4, btnKey4, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string defBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.DEF);
+		uIButton = Util.CreateJellyImageButton("DEFButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, defBtnKey, defBtnKey, defBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnDEFPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey5 = SortUtil.GetBtnKey(SortUtil.SORTKIND.SERIES);
-		uIButton = Util.CreateJellyImageButton("SERIESButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey5, btnKey5, btnKey5, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string seriesBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.SERIES);
+		uIButton = Util.CreateJellyImageButton("SERIESButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, seriesBtnKey, seriesBtnKey, seriesBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnSERIESPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
+		posY += stepY;
 		// The second column starts back at the top row.
-		num = 150f;
-		num4 = num2;
-		string btnKey6 = SortUtil.GetBtnKey(SortUtil.SORTKIND.SKILLLEVEL);
-		uIButton = Util.CreateJellyImageButton("SKILLLEVELButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey6, btnKey6, btnKey6, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posX = 150f;
+		posY = topY;
+		string skillLevelBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.SKILLLEVEL);
+		uIButton = Util.CreateJellyImageButton("SKILLLEVELButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, skillLevelBtnKey, skillLevelBtnKey, skillLevelBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnSKILLLEVELPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey7 = SortUtil.GetBtnKey(SortUtil.SORTKIND.RARE);
-		uIButton = Util.CreateJellyImageButton("RAREButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey7, btnKey7, btnKey7, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string rareBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.RARE);
+		uIButton = Util.CreateJellyImageButton("RAREButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, rareBtnKey, rareBtnKey, rareBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnRAREPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey8 = SortUtil.GetBtnKey(SortUtil.SORTKIND.NEWER);
-		uIButton = Util.CreateJellyImageButton("NEWERButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey8, btnKey8, btnKey8, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string newerBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.NEWER);
+		uIButton = Util.CreateJellyImageButton("NEWERButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, newerBtnKey, newerBtnKey, newerBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnNEWERPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey9 = SortUtil.GetBtnKey(SortUtil.SORTKIND.ELEMENT);
-		uIButton = Util.CreateJellyImageButton("ELEMENTButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey9, btnKey9, btnKey9, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string elementBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.ELEMENT);
+		uIButton = Util.CreateJellyImageButton("ELEMENTButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, elementBtnKey, elementBtnKey, elementBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnELEMENTPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string btnKey10 = SortUtil.GetBtnKey(SortUtil.SORTKIND.CHARACTER);
-		uIButton = Util.CreateJellyImageButton("CHARACTERButton", base.gameObject, image3, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, btnKey10, btnKey10, btnKey10, this.mBaseDepth + 4, new Vector3(num, num4, 0f), Vector3.one);
+		posY += stepY;
+		string characterBtnKey = SortUtil.GetBtnKey(SortUtil.SORTKIND.CHARACTER);
+		uIButton = Util.CreateJellyImageButton("CHARACTERButton", base.gameObject, advMenuTeamImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(uIButton, characterBtnKey, characterBtnKey, characterBtnKey, this.mBaseDepth + 4, new Vector3(posX, posY, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uIButton, this, "OnCHARACTERPushed", UIButtonMessage.Trigger.OnClick);
-		num4 += num3;
-		string text = "button_return";
-		uIButton = Util.CreateJellyImageButton("CLOSEButton", base.gameObject, image2, Util.BUTTON_TYPE.NORMAL);
+		posY += stepY;
+		string closeImageName = "button_return";
+		uIButton = Util.CreateJellyImageButton("CLOSEButton", base.gameObject, advHudImage, Util.BUTTON_TYPE.NORMAL);
 		// This places the close button in the frame's top-right corner, inset 21 horizontally and
 		// 20 vertically from the edges. For example, a 600-wide frame puts it at x = 279.
-		Util.SetImageButtonInfo(uIButton, text, text, text, this.mBaseDepth + 4, new Vector3((float)(this.mDialogFrame.width / 2 - 21), (float)(this.mDialogFrame.height / 2 - 20), 0f), Vector3.one);
+		Util.SetImageButtonInfo(uIButton, closeImageName, closeImageName, closeImageName, this.mBaseDepth + 4, new Vector3((float)(this.mDialogFrame.width / 2 - 21), (float)(this.mDialogFrame.height / 2 - 20), 0f), Vector3.one);
 		// The close button reuses the back-key path, so it reports CANCEL just as the hardware
 		// back key does.
 		Util.AddImageButtonMessage(uIButton, this, "OnBackKeyPress", UIButtonMessage.Trigger.OnClick);

@@ -236,8 +236,8 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else
 				{
-					Server.ErrorCode mUserAuthErrorCode = GameMain.mUserAuthErrorCode;
-					if (mUserAuthErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
+					Server.ErrorCode authErrorCode = GameMain.mUserAuthErrorCode;
+					if (authErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
 					{
 						// A retry re-enters NETWORK_00, so it repeats the login step from the start.
 						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY, (int)BuyBoosterDialog.STATE.NETWORK_00, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), null);
@@ -371,8 +371,8 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else
 				{
-					Server.ErrorCode mBuyItemErrorCode = GameMain.mBuyItemErrorCode;
-					switch (mBuyItemErrorCode)
+					Server.ErrorCode buyItemErrorCode = GameMain.mBuyItemErrorCode;
+					switch (buyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
 						// A retry resends the buy request itself, with ConnectRetryFlg set to true
@@ -518,18 +518,18 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else
 				{
-					Server.ErrorCode mBuyItemErrorCode = GameMain.mBuyItemErrorCode;
-					switch (mBuyItemErrorCode)
+					Server.ErrorCode buyItemErrorCode = GameMain.mBuyItemErrorCode;
+					switch (buyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
 						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					case Server.ErrorCode.DUPLICATE_DATA:
 						{
-							ConfirmDialog confirmDialog2 = Util.CreateGameObject("DuplicateDataErrorDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
-							confirmDialog2.Init(Localization.Get("Network_Error_Title"), Localization.Get("Network_Error_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
-							confirmDialog2.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnDuplicateDataErrorDialogClosed));
-							this.mWatchClosedDialog = confirmDialog2;
+							ConfirmDialog confirmDialog = Util.CreateGameObject("DuplicateDataErrorDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
+							confirmDialog.Init(Localization.Get("Network_Error_Title"), Localization.Get("Network_Error_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
+							confirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnDuplicateDataErrorDialogClosed));
+							this.mWatchClosedDialog = confirmDialog;
 							break;
 						}
 					default:
@@ -584,18 +584,18 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else
 				{
-					Server.ErrorCode mBuyItemErrorCode = GameMain.mBuyItemErrorCode;
-					switch (mBuyItemErrorCode)
+					Server.ErrorCode buyItemErrorCode = GameMain.mBuyItemErrorCode;
+					switch (buyItemErrorCode)
 					{
 					case Server.ErrorCode.MAINTENANCE_MODE:
 						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)BuyBoosterDialog.STATE.NETWORK_02, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 						break;
 					case Server.ErrorCode.DUPLICATE_DATA:
 						{
-							ConfirmDialog confirmDialog3 = Util.CreateGameObject("DuplicateDataErrorDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
-							confirmDialog3.Init(Localization.Get("Network_Error_Title"), Localization.Get("Network_Error_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
-							confirmDialog3.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnDuplicateDataErrorDialogClosed));
-							this.mWatchClosedDialog = confirmDialog3;
+							ConfirmDialog confirmDialog = Util.CreateGameObject("DuplicateDataErrorDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
+							confirmDialog.Init(Localization.Get("Network_Error_Title"), Localization.Get("Network_Error_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
+							confirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnDuplicateDataErrorDialogClosed));
+							this.mWatchClosedDialog = confirmDialog;
 							break;
 						}
 					default:
@@ -620,15 +620,15 @@ public class BuyBoosterDialog : DialogBase
 		{
 			if (GameMain.mAdvGetAllItemCheckDone)
 			{
-				bool mAdvGetAllItemSucceed = GameMain.mAdvGetAllItemSucceed;
-				if (mAdvGetAllItemSucceed)
+				bool getAllItemSucceed = GameMain.mAdvGetAllItemSucceed;
+				if (getAllItemSucceed)
 				{
 					this.mState.Change(STATE.NETWORK_02_3);
 				}
 				else
 				{
-					Server.ErrorCode mAdvGetAllItemErrorCode = GameMain.mAdvGetAllItemErrorCode;
-					if (mAdvGetAllItemErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
+					Server.ErrorCode getAllItemErrorCode = GameMain.mAdvGetAllItemErrorCode;
+					if (getAllItemErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
 					{
 						this.mWatchClosedDialog = this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.RETRY_COUNT, (int)BuyBoosterDialog.STATE.NETWORK_02_2_5, new GameMain.OnConnectRetry(this.OnConnectErrorBuyItemRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorBuyItemAbandon));
 					}
@@ -751,28 +751,28 @@ public class BuyBoosterDialog : DialogBase
 			return;
 		}
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = this.mResShopImage.Image;
-		JALTAROImage image3 = ResourceManager.LoadImage("DIALOG_BASE").Image;
+		JALTAROImage shopImage = this.mResShopImage.Image;
+		JALTAROImage dialogBaseImage = ResourceManager.LoadImage("DIALOG_BASE").Image;
 		UIFont atlasFont = GameMain.LoadFont();
-		int num = (int)this.mBoosterKind;
-		bool flag = Def.MugenHeartIdToKindData.ContainsKey(this.mItemData.Index);
+		int boosterKind = (int)this.mBoosterKind;
+		bool isMugenHeart = Def.MugenHeartIdToKindData.ContainsKey(this.mItemData.Index);
 		string text = string.Format(Localization.Get(this.mItemData.Name), new object[0]);
 		// A single-item sale or an unlimited heart uses the item's own frame and title art. Other
 		// items use the standard titled frame.
-		if (this.mItemData.SaleNum == 1 || flag)
+		if (this.mItemData.SaleNum == 1 || isMugenHeart)
 		{
 			base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, "DIALOG_BASE", this.mItemData.DialogSpriteBack, 0, 0);
-			this.mTitleBoard = Util.CreateSprite("TitleBoard", base.gameObject, image3);
+			this.mTitleBoard = Util.CreateSprite("TitleBoard", base.gameObject, dialogBaseImage);
 			Util.SetSpriteInfo(this.mTitleBoard, this.mItemData.DialogSpriteTitle, this.mBaseDepth + 7, new Vector3(0f, 280f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 			this.mTitleBoard.type = UIBasicSprite.Type.Sliced;
 			this.mTitleBoard.SetDimensions(442, 85);
-			UILabel uILabel = Util.CreateLabel("Title", this.mTitleBoard.gameObject, atlasFont);
-			Util.SetLabelInfo(uILabel, string.Empty, this.mBaseDepth + 8, new Vector3(0f, -2f, 0f), 38, 0, 0, UIWidget.Pivot.Center);
-			Util.SetLabelText(uILabel, text);
-			uILabel.color = Color.white;
-			uILabel.overflowMethod = UILabel.Overflow.ShrinkContent;
-			uILabel.SetDimensions(370, 38);
-			uILabel.effectStyle = UILabel.Effect.Shadow;
+			UILabel titleLabel = Util.CreateLabel("Title", this.mTitleBoard.gameObject, atlasFont);
+			Util.SetLabelInfo(titleLabel, string.Empty, this.mBaseDepth + 8, new Vector3(0f, -2f, 0f), 38, 0, 0, UIWidget.Pivot.Center);
+			Util.SetLabelText(titleLabel, text);
+			titleLabel.color = Color.white;
+			titleLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
+			titleLabel.SetDimensions(370, 38);
+			titleLabel.effectStyle = UILabel.Effect.Shadow;
 			this.MainBoard = Util.CreateSprite("MainBoard", base.gameObject, image);
 			Util.SetSpriteInfo(this.MainBoard, "instruction_panel13", this.mBaseDepth + 2, new Vector3(0f, 105f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 			// A two-item bundle gets a narrower board, 436 wide instead of 510.
@@ -795,59 +795,59 @@ public class BuyBoosterDialog : DialogBase
 			this.MainBoard.SetDimensions(510, 210);
 			this.MainBoard.type = UIBasicSprite.Type.Sliced;
 		}
-		UISprite uISprite = Util.CreateSprite("Accessory9Top", this.MainBoard.gameObject, image);
-		Util.SetSpriteInfo(uISprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, 113f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-		uISprite = Util.CreateSprite("Accessory9Down", this.MainBoard.gameObject, image);
-		Util.SetSpriteInfo(uISprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, -113f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-		uISprite.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
-		UISprite uISprite2 = Util.CreateSprite("BoosterBoardDown", base.gameObject, image);
-		Util.SetSpriteInfo(uISprite2, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, -101f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-		uISprite2.SetDimensions(510, 143);
-		uISprite2.type = UIBasicSprite.Type.Sliced;
+		UISprite accessorySprite = Util.CreateSprite("Accessory9Top", this.MainBoard.gameObject, image);
+		Util.SetSpriteInfo(accessorySprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, 113f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+		accessorySprite = Util.CreateSprite("Accessory9Down", this.MainBoard.gameObject, image);
+		Util.SetSpriteInfo(accessorySprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, -113f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+		accessorySprite.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
+		UISprite lowerBoard = Util.CreateSprite("BoosterBoardDown", base.gameObject, image);
+		Util.SetSpriteInfo(lowerBoard, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, -101f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+		lowerBoard.SetDimensions(510, 143);
+		lowerBoard.type = UIBasicSprite.Type.Sliced;
 		if (!this.mItemData.IsSetBundle)
 		{
-			int num2 = 0;
+			int shopItemLimit = 0;
 			for (int i = 0; i < this.mGame.SegmentProfile.ShopItemList.Count; i++)
 			{
 				int shopItemID = this.mGame.SegmentProfile.ShopItemList[i].ShopItemID;
 				// This lookup stops at the first matching entry, while the sale lookups below keep
 				// the last match.
-				bool flag2 = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[i].ShopCount == this.mTargetShopCount.Value;
-				if (shopItemID.CompareTo(this.mItemData.Index) == 0 && flag2)
+				bool isTargetCount = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[i].ShopCount == this.mTargetShopCount.Value;
+				if (shopItemID.CompareTo(this.mItemData.Index) == 0 && isTargetCount)
 				{
-					num2 = this.mGame.SegmentProfile.ShopItemList[i].ShopItemLimit;
+					shopItemLimit = this.mGame.SegmentProfile.ShopItemList[i].ShopItemLimit;
 					break;
 				}
 			}
 			if (this.mItemData.SaleNum == 0)
 			{
-				string text2 = Localization.Get(this.mItemData.Desc);
-				if (flag)
+				string description = Localization.Get(this.mItemData.Desc);
+				if (isMugenHeart)
 				{
-					int num3 = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
+					int limitSeconds = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
 					// The time value is integer-divided by 60 before formatting, for example 90
 					// gives 1.
-					text2 = string.Format(text2, num3 / 60);
+					description = string.Format(description, limitSeconds / 60);
 				}
 				// With a purchase limit the description moves up to make room for the red
 				// remaining-count line below it.
-				if (num2 > 0)
+				if (shopItemLimit > 0)
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 5;
-					string text3 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), num2);
-					uILabel2 = Util.CreateLabel("LimitDesc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text3, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					string limitText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), shopItemLimit);
+					uILabel2 = Util.CreateLabel("LimitDesc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, limitText, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					uILabel2.fontSize = 20;
 					uILabel2.color = Color.red;
 				}
 				else
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, -2f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, -2f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 10;
@@ -855,16 +855,16 @@ public class BuyBoosterDialog : DialogBase
 					uILabel2.SetDimensions(500, 130);
 				}
 			}
-			UISprite uISprite3 = Util.CreateSprite("BoosterBoardIn", this.MainBoard.gameObject, image);
-			Util.SetSpriteInfo(uISprite3, "instruction_panel14", this.mBaseDepth + 3, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-			uISprite3.SetDimensions(495, 195);
-			uISprite3.type = UIBasicSprite.Type.Sliced;
+			UISprite innerBoard = Util.CreateSprite("BoosterBoardIn", this.MainBoard.gameObject, image);
+			Util.SetSpriteInfo(innerBoard, "instruction_panel14", this.mBaseDepth + 3, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+			innerBoard.SetDimensions(495, 195);
+			innerBoard.type = UIBasicSprite.Type.Sliced;
 			string text4 = this.mItemData.IconName;
-			if (flag)
+			if (isMugenHeart)
 			{
-				UISprite uISprite4 = Util.CreateSprite("BoosterIcon", this.MainBoard.gameObject, image2);
-				Util.SetSpriteInfo(uISprite4, text4, this.mBaseDepth + 3, new Vector3(0f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-				uISprite4.SetDimensions(145, 145);
+				UISprite boosterIcon = Util.CreateSprite("BoosterIcon", this.MainBoard.gameObject, shopImage);
+				Util.SetSpriteInfo(boosterIcon, text4, this.mBaseDepth + 3, new Vector3(0f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+				boosterIcon.SetDimensions(145, 145);
 				if (this.mItemData.SaleNum == 0)
 				{
 					this.mUISsAnime = Util.CreateGameObject("SHINE", this.MainBoard.gameObject).AddComponent<UISsSprite>();
@@ -877,9 +877,9 @@ public class BuyBoosterDialog : DialogBase
 			}
 			else
 			{
-				UISprite uISprite4 = Util.CreateSprite("BoosterIcon", this.MainBoard.gameObject, image2);
-				Util.SetSpriteInfo(uISprite4, text4, this.mBaseDepth + 3, new Vector3(-80f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-				uISprite4.SetDimensions(145, 145);
+				UISprite boosterIcon = Util.CreateSprite("BoosterIcon", this.MainBoard.gameObject, shopImage);
+				Util.SetSpriteInfo(boosterIcon, text4, this.mBaseDepth + 3, new Vector3(-80f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+				boosterIcon.SetDimensions(145, 145);
 				text4 = Localization.Get("Xtext");
 				UILabel uILabel2 = Util.CreateLabel("NumDesc", this.MainBoard.gameObject, atlasFont);
 				Util.SetLabelInfo(uILabel2, text4, this.mBaseDepth + 3, new Vector3(25f, -6f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
@@ -903,51 +903,51 @@ public class BuyBoosterDialog : DialogBase
 			{
 				for (int j = 0; j < this.mGame.SegmentProfile.ShopItemList.Count; j++)
 				{
-					int shopItemID2 = this.mGame.SegmentProfile.ShopItemList[j].ShopItemID;
-					bool flag3 = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[j].ShopCount == this.mTargetShopCount.Value;
-					if (shopItemID2.CompareTo(this.mItemData.Index) == 0 && flag3)
+					int shopItemID = this.mGame.SegmentProfile.ShopItemList[j].ShopItemID;
+					bool isTargetCount = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[j].ShopCount == this.mTargetShopCount.Value;
+					if (shopItemID.CompareTo(this.mItemData.Index) == 0 && isTargetCount)
 					{
 						this.mStartTime = this.mGame.SegmentProfile.ShopItemList[j].StartTime;
 						this.mEndTime = this.mGame.SegmentProfile.ShopItemList[j].EndTime;
-						num2 = this.mGame.SegmentProfile.ShopItemList[j].ShopItemLimit;
+						shopItemLimit = this.mGame.SegmentProfile.ShopItemList[j].ShopItemLimit;
 					}
 				}
 				// An end time of 0 means no deadline, so no end-time banner is shown.
 				if (this.mEndTime != 0.0)
 				{
-					bool usa = true;
-					DateTime dateTime = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, usa);
-					string text5 = "00";
+					bool toLocal = true;
+					DateTime endDateTime = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, toLocal);
+					string minuteText = "00";
 					// A zero minute is shown as "00", but other minutes are not padded, for
 					// example 5 shows as "5".
-					if (dateTime.Minute != 0)
+					if (endDateTime.Minute != 0)
 					{
-						text5 = string.Empty + dateTime.Minute;
+						minuteText = string.Empty + endDateTime.Minute;
 					}
-					string text6 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
+					string deadlineText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
 					{
-						dateTime.Month,
-						dateTime.Day,
-						dateTime.Hour,
-						text5
+						endDateTime.Month,
+						endDateTime.Day,
+						endDateTime.Hour,
+						minuteText
 					});
-					UISprite uISprite5 = Util.CreateSprite("MessageFrameTitle", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite5, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite5.type = UIBasicSprite.Type.Sliced;
-					uISprite5.SetDimensions(452, 40);
-					UILabel uILabel3 = Util.CreateLabel("RedDesc", uISprite5.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel3, text6, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+					UISprite deadlineFrame = Util.CreateSprite("MessageFrameTitle", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(deadlineFrame, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					deadlineFrame.type = UIBasicSprite.Type.Sliced;
+					deadlineFrame.SetDimensions(452, 40);
+					UILabel uILabel3 = Util.CreateLabel("RedDesc", deadlineFrame.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel3, deadlineText, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
 					uILabel3.color = Color.red;
 				}
 				if (!string.IsNullOrEmpty(this.mItemData.SupplementKey))
 				{
-					UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite6.type = UIBasicSprite.Type.Sliced;
-					uISprite6.SetDimensions(368, 48);
-					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
+					UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					gemFrame.type = UIBasicSprite.Type.Sliced;
+					gemFrame.SetDimensions(368, 48);
+					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
 					Util.SetLabelInfo(uILabel3, Localization.Get(this.mItemData.SupplementKey), this.mBaseDepth + 4, new Vector3(0f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
@@ -956,93 +956,93 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else if (this.mItemData.GemDefaultAmount > this.mItemData.GemAmount)
 				{
-					UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite6.type = UIBasicSprite.Type.Sliced;
-					uISprite6.SetDimensions(368, 48);
-					string text7 = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
-					string text8 = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
-					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel3, text7, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+					UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					gemFrame.type = UIBasicSprite.Type.Sliced;
+					gemFrame.SetDimensions(368, 48);
+					string normalPriceText = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
+					string normalPriceGemText = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
+					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel3, normalPriceText, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
 					uILabel3.color = Color.white;
-					UISprite uISprite7 = Util.CreateSprite("Gem", uISprite6.gameObject, image);
-					Util.SetSpriteInfo(uISprite7, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uILabel3 = Util.CreateLabel("WhiteDescRight", uISprite6.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel3, text8, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+					UISprite gemIcon = Util.CreateSprite("Gem", gemFrame.gameObject, image);
+					Util.SetSpriteInfo(gemIcon, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					uILabel3 = Util.CreateLabel("WhiteDescRight", gemFrame.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel3, normalPriceGemText, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
 					uILabel3.color = Color.white;
-					UISprite uISprite8 = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
-					Util.SetSpriteInfo(uISprite8, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					UISprite uISprite9 = Util.CreateSprite("MessageFrameTitle", uISprite6.gameObject, image);
+					UISprite strikeLine = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
+					Util.SetSpriteInfo(strikeLine, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					UISprite uISprite9 = Util.CreateSprite("MessageFrameTitle", gemFrame.gameObject, image);
 					Util.SetSpriteInfo(uISprite9, "instruction_accessory13", this.mBaseDepth + 4, new Vector3(153f, 6f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 				}
 			}
 			if (this.mItemData.SaleNum == 1)
 			{
-				num2 = 0;
+				shopItemLimit = 0;
 				for (int k = 0; k < this.mGame.SegmentProfile.ShopItemList.Count; k++)
 				{
-					int shopItemID3 = this.mGame.SegmentProfile.ShopItemList[k].ShopItemID;
-					bool flag4 = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[k].ShopCount == this.mTargetShopCount.Value;
-					if (shopItemID3.CompareTo(this.mItemData.Index) == 0 && flag4)
+					int shopItemID = this.mGame.SegmentProfile.ShopItemList[k].ShopItemID;
+					bool isTargetCount = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[k].ShopCount == this.mTargetShopCount.Value;
+					if (shopItemID.CompareTo(this.mItemData.Index) == 0 && isTargetCount)
 					{
 						this.mStartTime = this.mGame.SegmentProfile.ShopItemList[k].StartTime;
 						this.mEndTime = this.mGame.SegmentProfile.ShopItemList[k].EndTime;
-						num2 = this.mGame.SegmentProfile.ShopItemList[k].ShopItemLimit;
+						shopItemLimit = this.mGame.SegmentProfile.ShopItemList[k].ShopItemLimit;
 					}
 				}
-				bool usa2 = true;
-				DateTime dateTime2 = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, usa2);
-				string text2 = Localization.Get(this.mItemData.Desc);
-				if (flag)
+				bool toLocal = true;
+				DateTime endDateTime = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, toLocal);
+				string description = Localization.Get(this.mItemData.Desc);
+				if (isMugenHeart)
 				{
-					int num4 = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
-					text2 = string.Format(text2, num4 / 60);
+					int limitSeconds = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
+					description = string.Format(description, limitSeconds / 60);
 				}
-				if (num2 > 0)
+				if (shopItemLimit > 0)
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 5;
-					string text9 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), num2);
-					uILabel2 = Util.CreateLabel("LimitDesc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text9, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					string limitText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), shopItemLimit);
+					uILabel2 = Util.CreateLabel("LimitDesc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, limitText, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					uILabel2.fontSize = 20;
 					uILabel2.color = Color.red;
 				}
 				else
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, -5f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, -5f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 10;
 				}
 				if (this.mEndTime != 0.0)
 				{
-					string text10 = "00";
-					if (dateTime2.Minute != 0)
+					string minuteText = "00";
+					if (endDateTime.Minute != 0)
 					{
-						text10 = string.Empty + dateTime2.Minute;
+						minuteText = string.Empty + endDateTime.Minute;
 					}
-					string text11 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
+					string deadlineText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
 					{
-						dateTime2.Month,
-						dateTime2.Day,
-						dateTime2.Hour,
-						text10
+						endDateTime.Month,
+						endDateTime.Day,
+						endDateTime.Hour,
+						minuteText
 					});
-					UISprite uISprite10 = Util.CreateSprite("MessageFrameTitle", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite10, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite10.type = UIBasicSprite.Type.Sliced;
-					uISprite10.SetDimensions(452, 40);
-					UILabel uILabel3 = Util.CreateLabel("RedDesc", uISprite10.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel3, text11, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+					UISprite deadlineFrame = Util.CreateSprite("MessageFrameTitle", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(deadlineFrame, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					deadlineFrame.type = UIBasicSprite.Type.Sliced;
+					deadlineFrame.SetDimensions(452, 40);
+					UILabel uILabel3 = Util.CreateLabel("RedDesc", deadlineFrame.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel3, deadlineText, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
 					uILabel3.color = Color.red;
@@ -1050,11 +1050,11 @@ public class BuyBoosterDialog : DialogBase
 				this.CreateSaleBanner(this.MainBoard.gameObject);
 				if (!string.IsNullOrEmpty(this.mItemData.SupplementKey))
 				{
-					UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite6.type = UIBasicSprite.Type.Sliced;
-					uISprite6.SetDimensions(368, 48);
-					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
+					UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					gemFrame.type = UIBasicSprite.Type.Sliced;
+					gemFrame.SetDimensions(368, 48);
+					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
 					Util.SetLabelInfo(uILabel3, Localization.Get(this.mItemData.SupplementKey), this.mBaseDepth + 4, new Vector3(0f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
@@ -1063,64 +1063,64 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else if (this.mItemData.GemDefaultAmount > this.mItemData.GemAmount)
 				{
-					if (flag)
+					if (isMugenHeart)
 					{
-						UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-						Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite6.type = UIBasicSprite.Type.Sliced;
-						uISprite6.SetDimensions(368, 48);
-						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
+						UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+						Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						gemFrame.type = UIBasicSprite.Type.Sliced;
+						gemFrame.SetDimensions(368, 48);
+						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
 						Util.SetLabelInfo(uILabel3, Localization.Get("ShopItemDesc_Normal_Price02"), this.mBaseDepth + 4, new Vector3(-136f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
 						uILabel3.overflowMethod = UILabel.Overflow.ShrinkContent;
 						uILabel3.SetDimensions(76, 28);
-						UISprite uISprite11 = Util.CreateSprite("Gem", uISprite6.gameObject, image);
-						Util.SetSpriteInfo(uISprite11, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(-85f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uILabel3 = Util.CreateLabel("WhiteDescGem", uISprite6.gameObject, atlasFont);
+						UISprite gemIcon = Util.CreateSprite("Gem", gemFrame.gameObject, image);
+						Util.SetSpriteInfo(gemIcon, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(-85f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						uILabel3 = Util.CreateLabel("WhiteDescGem", gemFrame.gameObject, atlasFont);
 						Util.SetLabelInfo(uILabel3, string.Empty + this.mItemData.GemDefaultAmount, this.mBaseDepth + 4, new Vector3(-40f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite12 = Util.CreateSprite("Correctionline", uILabel3.gameObject, image);
-						Util.SetSpriteInfo(uISprite12, "line_cancellation2", this.mBaseDepth + 5, new Vector3(2f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite12.width = 60;
+						UISprite strikeLine = Util.CreateSprite("Correctionline", uILabel3.gameObject, image);
+						Util.SetSpriteInfo(strikeLine, "line_cancellation2", this.mBaseDepth + 5, new Vector3(2f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						strikeLine.width = 60;
 						// The discount percent is truncated. For example, 60 of 100 gives 40, and
 						// 75 of 90 gives 100 − 83 = 17.
-						int num5 = 100 - (int)((float)this.mItemData.GemAmount / (float)this.mItemData.GemDefaultAmount * 100f);
-						string text12 = string.Format(Localization.Get("ShopItemDesc_Normal_Price_OFF"), num5);
-						uILabel3 = Util.CreateLabel("WhiteDescRight", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text12, this.mBaseDepth + 4, new Vector3(65f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						int discountPercent = 100 - (int)((float)this.mItemData.GemAmount / (float)this.mItemData.GemDefaultAmount * 100f);
+						string discountText = string.Format(Localization.Get("ShopItemDesc_Normal_Price_OFF"), discountPercent);
+						uILabel3 = Util.CreateLabel("WhiteDescRight", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, discountText, this.mBaseDepth + 4, new Vector3(65f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 16;
 						uILabel3.color = Color.yellow;
-						UISprite uISprite13 = Util.CreateSprite("MessageFrameTitle", uISprite6.gameObject, image);
+						UISprite uISprite13 = Util.CreateSprite("MessageFrameTitle", gemFrame.gameObject, image);
 						Util.SetSpriteInfo(uISprite13, "instruction_accessory13", this.mBaseDepth + 4, new Vector3(153f, 6f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 					}
 					else
 					{
-						UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-						Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite6.type = UIBasicSprite.Type.Sliced;
-						uISprite6.SetDimensions(368, 48);
-						string text13 = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
-						string text11 = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
-						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text13, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+						Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						gemFrame.type = UIBasicSprite.Type.Sliced;
+						gemFrame.SetDimensions(368, 48);
+						string normalPriceText = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
+						string normalPriceGemText = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
+						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, normalPriceText, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite14 = Util.CreateSprite("Gem", uISprite6.gameObject, image);
-						Util.SetSpriteInfo(uISprite14, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uILabel3 = Util.CreateLabel("WhiteDescRight", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text11, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						UISprite gemIcon = Util.CreateSprite("Gem", gemFrame.gameObject, image);
+						Util.SetSpriteInfo(gemIcon, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						uILabel3 = Util.CreateLabel("WhiteDescRight", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, normalPriceGemText, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite15 = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
-						Util.SetSpriteInfo(uISprite15, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						UISprite uISprite16 = Util.CreateSprite("MessageFrameTitle", uISprite6.gameObject, image);
+						UISprite strikeLine = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
+						Util.SetSpriteInfo(strikeLine, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						UISprite uISprite16 = Util.CreateSprite("MessageFrameTitle", gemFrame.gameObject, image);
 						Util.SetSpriteInfo(uISprite16, "instruction_accessory13", this.mBaseDepth + 4, new Vector3(153f, 6f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 					}
 				}
@@ -1128,77 +1128,77 @@ public class BuyBoosterDialog : DialogBase
 		}
 		else
 		{
-			string text2 = Localization.Get(this.mItemData.Desc);
-			if (flag)
+			string description = Localization.Get(this.mItemData.Desc);
+			if (isMugenHeart)
 			{
-				int num6 = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
-				text2 = string.Format(text2, num6 / 60);
+				int limitSeconds = Def.MugenHeartLimitTimeData[Def.MugenHeartIdToKindData[this.mItemData.Index]];
+				description = string.Format(description, limitSeconds / 60);
 			}
 			if (this.mItemData.SaleNum == 1)
 			{
 				for (int l = 0; l < this.mGame.SegmentProfile.ShopItemList.Count; l++)
 				{
-					int shopItemID4 = this.mGame.SegmentProfile.ShopItemList[l].ShopItemID;
-					bool flag5 = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[l].ShopCount == this.mTargetShopCount.Value;
-					if (shopItemID4.CompareTo(this.mItemData.Index) == 0 && flag5)
+					int shopItemID = this.mGame.SegmentProfile.ShopItemList[l].ShopItemID;
+					bool isTargetCount = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[l].ShopCount == this.mTargetShopCount.Value;
+					if (shopItemID.CompareTo(this.mItemData.Index) == 0 && isTargetCount)
 					{
 						this.mStartTime = this.mGame.SegmentProfile.ShopItemList[l].StartTime;
 						this.mEndTime = this.mGame.SegmentProfile.ShopItemList[l].EndTime;
 					}
 				}
-				bool usa3 = true;
-				DateTime dateTime3 = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, usa3);
+				bool toLocal = true;
+				DateTime endDateTime = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, toLocal);
 				if (this.mEndTime != 0.0)
 				{
-					string text14 = "00";
-					if (dateTime3.Minute != 0)
+					string minuteText = "00";
+					if (endDateTime.Minute != 0)
 					{
-						text14 = string.Empty + dateTime3.Minute;
+						minuteText = string.Empty + endDateTime.Minute;
 					}
-					string text15 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
+					string deadlineText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Head"), new object[]
 					{
-						dateTime3.Month,
-						dateTime3.Day,
-						dateTime3.Hour,
-						text14
+						endDateTime.Month,
+						endDateTime.Day,
+						endDateTime.Hour,
+						minuteText
 					});
-					UISprite uISprite17 = Util.CreateSprite("MessageFrameTitle", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite17, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite17.type = UIBasicSprite.Type.Sliced;
-					uISprite17.SetDimensions(452, 40);
-					UILabel uILabel4 = Util.CreateLabel("RedDesc", uISprite17.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel4, text15, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+					UISprite deadlineFrame = Util.CreateSprite("MessageFrameTitle", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(deadlineFrame, "instruction_accessory11", this.mBaseDepth + 3, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					deadlineFrame.type = UIBasicSprite.Type.Sliced;
+					deadlineFrame.SetDimensions(452, 40);
+					UILabel uILabel4 = Util.CreateLabel("RedDesc", deadlineFrame.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel4, deadlineText, this.mBaseDepth + 4, new Vector3(0f, 0f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel4);
 					uILabel4.fontSize = 22;
 					uILabel4.color = Color.red;
 				}
-				int num7 = 0;
+				int shopItemLimit = 0;
 				for (int m = 0; m < this.mGame.SegmentProfile.ShopItemList.Count; m++)
 				{
-					int shopItemID5 = this.mGame.SegmentProfile.ShopItemList[m].ShopItemID;
-					bool flag6 = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[m].ShopCount == this.mTargetShopCount.Value;
-					if (shopItemID5.CompareTo(this.mItemData.Index) == 0 && flag6)
+					int shopItemID = this.mGame.SegmentProfile.ShopItemList[m].ShopItemID;
+					bool isTargetCount = !this.mTargetShopCount.HasValue || this.mGame.SegmentProfile.ShopItemList[m].ShopCount == this.mTargetShopCount.Value;
+					if (shopItemID.CompareTo(this.mItemData.Index) == 0 && isTargetCount)
 					{
-						num7 = this.mGame.SegmentProfile.ShopItemList[m].ShopItemLimit;
+						shopItemLimit = this.mGame.SegmentProfile.ShopItemList[m].ShopItemLimit;
 					}
 				}
-				if (num7 > 0)
+				if (shopItemLimit > 0)
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, 9f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 5;
-					string text16 = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), num7);
-					uILabel2 = Util.CreateLabel("LimitDesc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text16, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					string limitText = string.Format(Localization.Get("ShopItemDesc_Store_SET_Rem"), shopItemLimit);
+					uILabel2 = Util.CreateLabel("LimitDesc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, limitText, this.mBaseDepth + 3, new Vector3(0f, -34f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					uILabel2.fontSize = 20;
 					uILabel2.color = Color.red;
 				}
 				else
 				{
-					UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-					Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, -5f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+					UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+					Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, -5f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel2);
 					uILabel2.fontSize = 24;
 					uILabel2.spacingY = 10;
@@ -1206,11 +1206,11 @@ public class BuyBoosterDialog : DialogBase
 				this.CreateSaleBanner(this.MainBoard.gameObject);
 				if (!string.IsNullOrEmpty(this.mItemData.SupplementKey))
 				{
-					UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-					Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-					uISprite6.type = UIBasicSprite.Type.Sliced;
-					uISprite6.SetDimensions(368, 48);
-					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
+					UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+					Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+					gemFrame.type = UIBasicSprite.Type.Sliced;
+					gemFrame.SetDimensions(368, 48);
+					UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
 					Util.SetLabelInfo(uILabel3, Localization.Get(this.mItemData.SupplementKey), this.mBaseDepth + 4, new Vector3(0f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 					DialogBase.SetDialogLabelEffect2(uILabel3);
 					uILabel3.fontSize = 22;
@@ -1219,72 +1219,72 @@ public class BuyBoosterDialog : DialogBase
 				}
 				else if (this.mItemData.GemDefaultAmount > this.mItemData.GemAmount)
 				{
-					if (flag)
+					if (isMugenHeart)
 					{
-						UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-						Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite6.type = UIBasicSprite.Type.Sliced;
-						uISprite6.SetDimensions(368, 48);
-						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
+						UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+						Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						gemFrame.type = UIBasicSprite.Type.Sliced;
+						gemFrame.SetDimensions(368, 48);
+						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
 						Util.SetLabelInfo(uILabel3, Localization.Get("ShopItemDesc_Normal_Price02"), this.mBaseDepth + 4, new Vector3(-136f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
 						uILabel3.overflowMethod = UILabel.Overflow.ShrinkContent;
 						uILabel3.SetDimensions(76, 28);
-						UISprite uISprite18 = Util.CreateSprite("Gem", uISprite6.gameObject, image);
-						Util.SetSpriteInfo(uISprite18, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(-85f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uILabel3 = Util.CreateLabel("WhiteDescGem", uISprite6.gameObject, atlasFont);
+						UISprite gemIcon = Util.CreateSprite("Gem", gemFrame.gameObject, image);
+						Util.SetSpriteInfo(gemIcon, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(-85f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						uILabel3 = Util.CreateLabel("WhiteDescGem", gemFrame.gameObject, atlasFont);
 						Util.SetLabelInfo(uILabel3, string.Empty + this.mItemData.GemDefaultAmount, this.mBaseDepth + 4, new Vector3(-40f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite19 = Util.CreateSprite("Correctionline", uILabel3.gameObject, image);
-						Util.SetSpriteInfo(uISprite19, "line_cancellation2", this.mBaseDepth + 5, new Vector3(2f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite19.width = 60;
+						UISprite strikeLine = Util.CreateSprite("Correctionline", uILabel3.gameObject, image);
+						Util.SetSpriteInfo(strikeLine, "line_cancellation2", this.mBaseDepth + 5, new Vector3(2f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						strikeLine.width = 60;
 						// Same truncated discount as the single-item layout. For example, 75 of 90
 						// shows 17.
-						int num8 = 100 - (int)((float)this.mItemData.GemAmount / (float)this.mItemData.GemDefaultAmount * 100f);
-						string text17 = string.Format(Localization.Get("ShopItemDesc_Normal_Price_OFF"), num8);
-						uILabel3 = Util.CreateLabel("WhiteDescRight", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text17, this.mBaseDepth + 4, new Vector3(65f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						int discountPercent = 100 - (int)((float)this.mItemData.GemAmount / (float)this.mItemData.GemDefaultAmount * 100f);
+						string discountText = string.Format(Localization.Get("ShopItemDesc_Normal_Price_OFF"), discountPercent);
+						uILabel3 = Util.CreateLabel("WhiteDescRight", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, discountText, this.mBaseDepth + 4, new Vector3(65f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 16;
 						uILabel3.color = Color.yellow;
-						UISprite uISprite20 = Util.CreateSprite("MessageFrameTitle", uISprite6.gameObject, image);
+						UISprite uISprite20 = Util.CreateSprite("MessageFrameTitle", gemFrame.gameObject, image);
 						Util.SetSpriteInfo(uISprite20, "instruction_accessory13", this.mBaseDepth + 4, new Vector3(153f, 6f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 					}
 					else if (this.mItemData.ItemDetail.GROWUP == 0)
 					{
-						UISprite uISprite6 = Util.CreateSprite("BotFrameGem", uISprite2.gameObject, image);
-						Util.SetSpriteInfo(uISprite6, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite6.type = UIBasicSprite.Type.Sliced;
-						uISprite6.SetDimensions(368, 48);
-						string text18 = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
-						string text11 = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
-						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text18, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						UISprite gemFrame = Util.CreateSprite("BotFrameGem", lowerBoard.gameObject, image);
+						Util.SetSpriteInfo(gemFrame, "instruction_accessory12", this.mBaseDepth + 3, new Vector3(0f, -71f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						gemFrame.type = UIBasicSprite.Type.Sliced;
+						gemFrame.SetDimensions(368, 48);
+						string normalPriceText = string.Format(Localization.Get("ShopItemDesc_Normal_Price"), new object[0]);
+						string normalPriceGemText = string.Format(Localization.Get("ShopItemDesc_Normal_Price_Gem"), this.mItemData.GemDefaultAmount);
+						UILabel uILabel3 = Util.CreateLabel("WhiteDescLeft", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, normalPriceText, this.mBaseDepth + 4, new Vector3(-84f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite21 = Util.CreateSprite("Gem", uISprite6.gameObject, image);
-						Util.SetSpriteInfo(uISprite21, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uILabel3 = Util.CreateLabel("WhiteDescRight", uISprite6.gameObject, atlasFont);
-						Util.SetLabelInfo(uILabel3, text11, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
+						UISprite gemIcon = Util.CreateSprite("Gem", gemFrame.gameObject, image);
+						Util.SetSpriteInfo(gemIcon, "icon_currency_jemMini", this.mBaseDepth + 4, new Vector3(18f, 6.5f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						uILabel3 = Util.CreateLabel("WhiteDescRight", gemFrame.gameObject, atlasFont);
+						Util.SetLabelInfo(uILabel3, normalPriceGemText, this.mBaseDepth + 4, new Vector3(82f, 4f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(uILabel3);
 						uILabel3.fontSize = 22;
 						uILabel3.color = Color.white;
-						UISprite uISprite22 = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
-						Util.SetSpriteInfo(uISprite22, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						UISprite uISprite23 = Util.CreateSprite("MessageFrameTitle", uISprite6.gameObject, image);
+						UISprite strikeLine = Util.CreateSprite("MessageFrameTitle", uILabel3.gameObject, image);
+						Util.SetSpriteInfo(strikeLine, "line_cancellation2", this.mBaseDepth + 5, new Vector3(0f, 2f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						UISprite uISprite23 = Util.CreateSprite("MessageFrameTitle", gemFrame.gameObject, image);
 						Util.SetSpriteInfo(uISprite23, "instruction_accessory13", this.mBaseDepth + 4, new Vector3(153f, 6f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 					}
 				}
 			}
 			else
 			{
-				UILabel uILabel2 = Util.CreateLabel("Desc", uISprite2.gameObject, atlasFont);
-				Util.SetLabelInfo(uILabel2, text2, this.mBaseDepth + 3, new Vector3(0f, -2f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+				UILabel uILabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+				Util.SetLabelInfo(uILabel2, description, this.mBaseDepth + 3, new Vector3(0f, -2f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 				DialogBase.SetDialogLabelEffect2(uILabel2);
 				uILabel2.fontSize = 26;
 				uILabel2.spacingY = 10;
@@ -1293,80 +1293,80 @@ public class BuyBoosterDialog : DialogBase
 			// Item tiles are drawn only when no banner image will replace them.
 			if (!this.mItemData.DialogShowBanner && (shopLimitedTime == null || string.IsNullOrEmpty(shopLimitedTime.SaleDialogBannerURL)))
 			{
-				int num9 = 0;
+				int tileIndex = 0;
 				using (Dictionary<ShopItemDetail.ItemKind, int>.Enumerator enumerator = this.mItemData.ItemDetail.BundleItems.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						KeyValuePair<ShopItemDetail.ItemKind, int> current = enumerator.Current;
+						KeyValuePair<ShopItemDetail.ItemKind, int> bundleItem = enumerator.Current;
 						Vector3 vector = new Vector3(0f, 0f, 0f);
 						Vector3 localPosition = new Vector3(0f, 0f, 0f);
 						// Tiles go in a two-column grid: x = −126 + 252·col and y = 51 − 102·row.
 						// With four items they sit at (−126,51), (126,51), (−126,−51) and
 						// (126,−51).
-						int num10 = num9 / 2;
-						float num11 = (float)(num9 % 2);
+						int row = tileIndex / 2;
+						float column = (float)(tileIndex % 2);
 						// Two items stack in the centre column: (0,51) and then (0,−51).
 						if (this.mItemData.ItemDetail.BundleItems.Count == 2)
 						{
-							num11 = 0.5f;
-							if (num9 == 1)
+							column = 0.5f;
+							if (tileIndex == 1)
 							{
-								num10 = 1;
+								row = 1;
 							}
 						}
 						// The third of three items is centred under the first two, at (0,−51).
-						if (this.mItemData.ItemDetail.BundleItems.Count == 3 && num9 == 2)
+						if (this.mItemData.ItemDetail.BundleItems.Count == 3 && tileIndex == 2)
 						{
-							num11 = 0.5f;
+							column = 0.5f;
 						}
-						UISprite uISprite24 = Util.CreateSprite("BoosterBoardIn", this.MainBoard.gameObject, image);
-						Util.SetSpriteInfo(uISprite24, "instruction_panel14", this.mBaseDepth + 3, new Vector3(-126f + 252f * num11, (float)(51 - 102 * num10), 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-						uISprite24.SetDimensions(250, 100);
-						uISprite24.type = UIBasicSprite.Type.Sliced;
-						string name = string.Empty;
+						UISprite itemTile = Util.CreateSprite("BoosterBoardIn", this.MainBoard.gameObject, image);
+						Util.SetSpriteInfo(itemTile, "instruction_panel14", this.mBaseDepth + 3, new Vector3(-126f + 252f * column, (float)(51 - 102 * row), 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						itemTile.SetDimensions(250, 100);
+						itemTile.type = UIBasicSprite.Type.Sliced;
+						string iconName = string.Empty;
 						// The bundle item kind is used directly as an index into mBoosterData.
-						BoosterData boosterData = this.mGame.mBoosterData[(int)current.Key];
-						name = boosterData.iconBuy;
-						UISprite itemIcon = Util.CreateSprite("ItemIcon", uISprite24.gameObject, image);
-						Util.SetSpriteInfo(itemIcon, name, this.mBaseDepth + 3, new Vector3(-63f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+						BoosterData boosterData = this.mGame.mBoosterData[(int)bundleItem.Key];
+						iconName = boosterData.iconBuy;
+						UISprite itemIcon = Util.CreateSprite("ItemIcon", itemTile.gameObject, image);
+						Util.SetSpriteInfo(itemIcon, iconName, this.mBaseDepth + 3, new Vector3(-63f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
 						itemIcon.SetDimensions(92, 92);
 						text = Localization.Get("Xtext");
-						UILabel numLabel = Util.CreateLabel("NumDesc", uISprite24.gameObject, atlasFont);
+						UILabel numLabel = Util.CreateLabel("NumDesc", itemTile.gameObject, atlasFont);
 						Util.SetLabelInfo(numLabel, text, this.mBaseDepth + 3, new Vector3(5f, -5.4f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
 						DialogBase.SetDialogLabelEffect2(numLabel);
 						numLabel.fontSize = 45;
 						numLabel.color = new Color(0.7372549f, 0.7176471f, 0.08235294f, 1f);
-						NumberImageString numberImageString = Util.CreateGameObject("NumDefault", uISprite24.gameObject).AddComponent<NumberImageString>();
-						numberImageString.Init(2, current.Value, this.mBaseDepth + 3, 0.75f, UIWidget.Pivot.Center, false, image, false, Res.BuyNumImageString);
+						NumberImageString numberImageString = Util.CreateGameObject("NumDefault", itemTile.gameObject).AddComponent<NumberImageString>();
+						numberImageString.Init(2, bundleItem.Value, this.mBaseDepth + 3, 0.75f, UIWidget.Pivot.Center, false, image, false, Res.BuyNumImageString);
 						numberImageString.SetKerning(-5f);
 						numberImageString.transform.localPosition = new Vector3(67f, 0f, 0f);
 						numberImageString.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
-						num9++;
+						tileIndex++;
 					}
 				}
 			}
 		}
-		GameObject gameObject = null;
+		GameObject buyButtonObject = null;
 		// An unlimited heart cannot be bought while one is active. A gray sprite without a click
 		// handler replaces the button but still shows the price.
-		if (flag && this.mGame.mPlayer.Data.mMugenHeart != Player.MUGENHEART_STATUS.NONE)
+		if (isMugenHeart && this.mGame.mPlayer.Data.mMugenHeart != Player.MUGENHEART_STATUS.NONE)
 		{
-			UISprite uISprite5 = Util.CreateSprite("NoBuyButton", base.gameObject, image);
-			Util.SetSpriteInfo(uISprite5, "LC_button_buy", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
-			uISprite5.color = Color.gray;
-			gameObject = uISprite5.gameObject;
+			UISprite noBuyButton = Util.CreateSprite("NoBuyButton", base.gameObject, image);
+			Util.SetSpriteInfo(noBuyButton, "LC_button_buy", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one, false, UIWidget.Pivot.Center, null);
+			noBuyButton.color = Color.gray;
+			buyButtonObject = noBuyButton.gameObject;
 		}
 		else
 		{
-			UIButton uIButton = Util.CreateJellyImageButton("BuyButton", base.gameObject, image, UIButtonType.NORMAL);
-			Util.SetImageButtonInfo(uIButton, "LC_button_buy", "LC_button_buy", "LC_button_buy", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one);
-			Util.AddImageButtonMessage(uIButton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
-			gameObject = uIButton.gameObject;
+			UIButton buyButton = Util.CreateJellyImageButton("BuyButton", base.gameObject, image, UIButtonType.NORMAL);
+			Util.SetImageButtonInfo(buyButton, "LC_button_buy", "LC_button_buy", "LC_button_buy", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one);
+			Util.AddImageButtonMessage(buyButton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
+			buyButtonObject = buyButton.gameObject;
 		}
-		if (gameObject != null)
+		if (buyButtonObject != null)
 		{
-			this.mLabel = Util.CreateLabel("Price", gameObject, atlasFont);
+			this.mLabel = Util.CreateLabel("Price", buyButtonObject, atlasFont);
 			Util.SetLabelInfo(this.mLabel, string.Concat(this.mItemData.GemAmount), this.mBaseDepth + 4, new Vector3(61f, -5f, 0f), 30, 0, 0, UIWidget.Pivot.Center);
 			DialogBase.SetDialogLabelEffect2(this.mLabel);
 			// Red price means short of gems. Pressing buy then offers a top-up instead of a
@@ -1507,10 +1507,10 @@ public class BuyBoosterDialog : DialogBase
 		// mEndTime of 0 means no end time.
 		if (this.mCheckEndSaleTime)
 		{
-			bool usa = true;
-			DateTime a = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, usa);
-			DateTime d = DateTimeUtil.Now();
-			if (this.mEndTime != 0.0 && a < d)
+			bool toLocal = true;
+			DateTime saleEndTime = DateTimeUtil.UnixTimeStampToDateTime(this.mEndTime, toLocal);
+			DateTime now = DateTimeUtil.Now();
+			if (this.mEndTime != 0.0 && saleEndTime < now)
 			{
 				ConfirmDialog confirmDialog = Util.CreateGameObject("ConfirmDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
 				confirmDialog.Init(Localization.Get("ShopItemTitle_BuySale_Timeout"), Localization.Get("ShopItemDesc_BuySale_Timeout"), ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSEBUTTON, true, true);
@@ -1536,9 +1536,9 @@ public class BuyBoosterDialog : DialogBase
 		}
 		else
 		{
-			ConfirmDialog confirmDialog2 = Util.CreateGameObject("ConfirmDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
-			confirmDialog2.Init(Localization.Get("NoMoreSD_Title"), Localization.Get("NoMoreSD_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.YES_NO, true, true);
-			confirmDialog2.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnConfirmClosed));
+			ConfirmDialog confirmDialog = Util.CreateGameObject("ConfirmDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
+			confirmDialog.Init(Localization.Get("NoMoreSD_Title"), Localization.Get("NoMoreSD_Desc"), ConfirmDialog.CONFIRM_DIALOG_STYLE.YES_NO, true, true);
+			confirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnConfirmClosed));
 			this.mState.Change(BuyBoosterDialog.STATE.WAIT);
 		}
 	}
@@ -1664,17 +1664,17 @@ public class BuyBoosterDialog : DialogBase
 		string spriteName = this.mSaleBannerList[0];
 		if ((this.mItemData != null) && (this.mGame.mSegmentProfile != null))
 		{
-			ShopLimitedTime limit_item = this.mGame.mSegmentProfile.GetShopLimitedTime(this.mItemData.Index);
+			ShopLimitedTime limitItem = this.mGame.mSegmentProfile.GetShopLimitedTime(this.mItemData.Index);
 			// The ID is only upper-bounded here. Out-of-range high values fall back to the first
 			// banner sprite.
-			if ((limit_item != null) && (limit_item.SaleBannerID < mSaleBannerList.Length))
+			if ((limitItem != null) && (limitItem.SaleBannerID < mSaleBannerList.Length))
 			{
-				spriteName = this.mSaleBannerList[limit_item.SaleBannerID];
+				spriteName = this.mSaleBannerList[limitItem.SaleBannerID];
 			}
 		}
-		UISprite uISprite = Util.CreateSprite("Banner", a_root, image);
-		Util.SetSpriteInfo(uISprite, spriteName, this.mBaseDepth + 5, new UnityEngine.Vector3(180f, 108f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
-		this.mUISsAnime = Util.CreateGameObject("SHINE", uISprite.gameObject).AddComponent<UISsSprite>();
+		UISprite saleBanner = Util.CreateSprite("Banner", a_root, image);
+		Util.SetSpriteInfo(saleBanner, spriteName, this.mBaseDepth + 5, new UnityEngine.Vector3(180f, 108f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
+		this.mUISsAnime = Util.CreateGameObject("SHINE", saleBanner.gameObject).AddComponent<UISsSprite>();
 		this.mUISsAnime.Animation = ResourceManager.LoadSsAnimation("EFFECT_SHINE_ON_LABEL").SsAnime;
 		this.mUISsAnime.depth = this.mBaseDepth + 10;
 		this.mUISsAnime.Play();

@@ -72,45 +72,45 @@ public class ConfirmImageDialog : DialogBase
 		this.mBoardSprite.SetDimensions(510, 104);
 		this.mBoardSprite.type = UIBasicSprite.Type.Sliced;
 		UIButton uIButton;
-		float num = 0f;
-		float num2 = -280f;
-		float num3 = 0f;
-		// These are per-size offsets for the top label (num), the button row (num2) and the bottom
-		// label (num3). A size not listed keeps both labels at y=0 and the buttons at -280. Only
+		float topLabelY = 0f;
+		float buttonY = -280f;
+		float bottomLabelY = 0f;
+		// These are per-size offsets for the top label (topLabelY), the button row (buttonY) and the bottom
+		// label (bottomLabelY). A size not listed keeps both labels at y=0 and the buttons at -280. Only
 		// MEDIUM moves the bottom label off centre.
 		switch (this.mDialogSize)
 		{
 		case DialogBase.DIALOG_SIZE.SMALL:
-			num = -10f;
-			num2 = -130f;
+			topLabelY = -10f;
+			buttonY = -130f;
 			break;
 		case DialogBase.DIALOG_SIZE.MEDIUM:
-			num = 90f;
-			num3 = -55f;
-			num2 = -117f;
+			topLabelY = 90f;
+			bottomLabelY = -55f;
+			buttonY = -117f;
 			break;
 		case DialogBase.DIALOG_SIZE.LARGE:
-			num = -180f;
-			num2 = -205f;
+			topLabelY = -180f;
+			buttonY = -205f;
 			break;
 		}
 		this.LabelTop = Util.CreateLabel("Desc", base.gameObject, atlasFont);
-		Util.SetLabelInfo(this.LabelTop, this.mDescriptionA, this.mBaseDepth + 4, new Vector3(0f, num, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelInfo(this.LabelTop, this.mDescriptionA, this.mBaseDepth + 4, new Vector3(0f, topLabelY, 0f), 26, 0, 0, UIWidget.Pivot.Center);
 		DialogBase.SetDialogLabelEffect(this.LabelTop);
 		this.LabelTop.SetDimensions(this.mDialogFrame.width - 30, this.mDialogFrame.height - 50);
 		this.LabelTop.overflowMethod = UILabel.Overflow.ResizeHeight;
 		this.LabelTop.spacingY = this.mSpecing;
 		// The icon may come from a different atlas than the frame. SetAtlasImage changes the atlas
 		// key and must be called before BuildDialog to have an effect.
-		JALTAROImage image2 = ResourceManager.LoadImage(this.mImageAtlasKey).Image;
+		JALTAROImage iconAtlasImage = ResourceManager.LoadImage(this.mImageAtlasKey).Image;
 		// The icon is parented to the board and placed at y=1 relative to it, so styles that move
 		// the board carry the icon with it.
-		this.mImagesprite = Util.CreateSprite("IconImage", this.mBoardSprite.gameObject, image2);
+		this.mImagesprite = Util.CreateSprite("IconImage", this.mBoardSprite.gameObject, iconAtlasImage);
 		Util.SetSpriteInfo(this.mImagesprite, this.mImage, this.mBaseDepth + 4, new Vector3(0f, 1f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		if (!this.mDescBoff)
 		{
 			this.LabelBot = Util.CreateLabel("Desc", base.gameObject, atlasFont);
-			Util.SetLabelInfo(this.LabelBot, this.mDescriptionB, this.mBaseDepth + 4, new Vector3(0f, num3, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+			Util.SetLabelInfo(this.LabelBot, this.mDescriptionB, this.mBaseDepth + 4, new Vector3(0f, bottomLabelY, 0f), 26, 0, 0, UIWidget.Pivot.Center);
 			DialogBase.SetDialogLabelEffect(this.LabelBot);
 			this.LabelBot.SetDimensions(this.mDialogFrame.width - 30, this.mDialogFrame.height - 50);
 			this.LabelBot.overflowMethod = UILabel.Overflow.ResizeHeight;
@@ -129,20 +129,20 @@ public class ConfirmImageDialog : DialogBase
 			{
 				imageName = "LC_button_close";
 			}
-			Util.SetImageButtonInfo(uIButton, imageName, imageName, imageName, this.mBaseDepth + 4, new Vector3(0f, num2, 0f), Vector3.one);
+			Util.SetImageButtonInfo(uIButton, imageName, imageName, imageName, this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(uIButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
 			break;
 		}
 		case ConfirmImageDialog.CONFIRM_IMAGE_DIALOG_STYLE.TROPHY:
 		{
 			uIButton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			string imageName2 = "LC_button_yes";
+			string imageName = "LC_button_yes";
 			this.mBoardSprite.transform.localPosition = new Vector3(0f, 70f, 0f);
 			this.LabelTop.transform.localPosition = new Vector3(0f, -16f, 0f);
 			// Only set up when mDescBoff is false. ConsumeInit sets that flag, so pairing it with
 			// TROPHY leaves LabelBot null and this line throws.
 			this.LabelBot.transform.localPosition = new Vector3(0f, -55f, 0f);
-			Util.SetImageButtonInfo(uIButton, imageName2, imageName2, imageName2, this.mBaseDepth + 4, new Vector3(0f, num2, 0f), Vector3.one);
+			Util.SetImageButtonInfo(uIButton, imageName, imageName, imageName, this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(uIButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
 			break;
 		}
@@ -153,16 +153,16 @@ public class ConfirmImageDialog : DialogBase
 			this.LabelTop.overflowMethod = UILabel.Overflow.ShrinkContent;
 			this.LabelTop.SetDimensions(510, 215);
 			uIButton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			string imageName3 = "LC_button_close";
+			string imageName = "LC_button_close";
 			this.mBoardSprite.transform.localPosition = new Vector3(0f, 145f, 0f);
 			this.LabelTop.transform.localPosition = new Vector3(0f, -47f, 0f);
 			// The sub-panel is a child of LabelTop, so it moves with the label's new position. Its
 			// depth (base+2) sits below the label text (base+4).
-			UISprite uISprite = Util.CreateSprite("BoardSubSprite", this.LabelTop.gameObject, image);
-			Util.SetSpriteInfo(uISprite, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-			uISprite.SetDimensions(510, 220);
-			uISprite.type = UIBasicSprite.Type.Sliced;
-			Util.SetImageButtonInfo(uIButton, imageName3, imageName3, imageName3, this.mBaseDepth + 4, new Vector3(0f, num2, 0f), Vector3.one);
+			UISprite subPanel = Util.CreateSprite("BoardSubSprite", this.LabelTop.gameObject, image);
+			Util.SetSpriteInfo(subPanel, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+			subPanel.SetDimensions(510, 220);
+			subPanel.type = UIBasicSprite.Type.Sliced;
+			Util.SetImageButtonInfo(uIButton, imageName, imageName, imageName, this.mBaseDepth + 4, new Vector3(0f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(uIButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
 			break;
 		}
@@ -171,10 +171,10 @@ public class ConfirmImageDialog : DialogBase
 		default:
 		{
 			uIButton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(uIButton, "LC_button_yes", "LC_button_yes", "LC_button_yes", this.mBaseDepth + 4, new Vector3(-130f, num2, 0f), Vector3.one);
+			Util.SetImageButtonInfo(uIButton, "LC_button_yes", "LC_button_yes", "LC_button_yes", this.mBaseDepth + 4, new Vector3(-130f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(uIButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
 			uIButton = Util.CreateJellyImageButton("ButtonNegative", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(uIButton, "LC_button_no", "LC_button_no", "LC_button_no", this.mBaseDepth + 4, new Vector3(130f, num2, 0f), Vector3.one);
+			Util.SetImageButtonInfo(uIButton, "LC_button_no", "LC_button_no", "LC_button_no", this.mBaseDepth + 4, new Vector3(130f, buttonY, 0f), Vector3.one);
 			Util.AddImageButtonMessage(uIButton, this, "OnNegativePushed", UIButtonMessage.Trigger.OnClick);
 			break;
 		}

@@ -96,15 +96,15 @@ public partial class GameStateAdvMenuParent : GameState
 		}
 		else
 		{
-			DateTime lastEventInfoDisplayTime2 = DateTime.Now;
-			if (lastEventInfoDisplayTime2.Hour >= 24 - Def.RENOTIFICATION)
+			DateTime lastEventInfoDisplayTime = DateTime.Now;
+			if (lastEventInfoDisplayTime.Hour >= 24 - Def.RENOTIFICATION)
 			{
 				// Millisecond 1 makes a plain dismissal after the renotify hour differ from the
 				// checked stamp. The equality test in NoticeStartCheck then fails, and the
 				// first-boot rule still applies.
-				lastEventInfoDisplayTime2 = new DateTime(lastEventInfoDisplayTime2.Year, lastEventInfoDisplayTime2.Month, lastEventInfoDisplayTime2.Day, 24 - Def.RENOTIFICATION, 0, 0, 1);
+				lastEventInfoDisplayTime = new DateTime(lastEventInfoDisplayTime.Year, lastEventInfoDisplayTime.Month, lastEventInfoDisplayTime.Day, 24 - Def.RENOTIFICATION, 0, 0, 1);
 			}
-			mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime = lastEventInfoDisplayTime2;
+			mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime = lastEventInfoDisplayTime;
 		}
 		// The dialog is cleared before the state changes, so a later page-moved callback does not
 		// refer to a closed dialog.
@@ -186,12 +186,12 @@ public partial class GameStateAdvMenuParent : GameState
 		}
 		else
 		{
-			DateTime lastEventInfoDisplayTime2 = DateTime.Now;
-			if (lastEventInfoDisplayTime2.Hour >= 24 - Def.RENOTIFICATION)
+			DateTime lastEventInfoDisplayTime = DateTime.Now;
+			if (lastEventInfoDisplayTime.Hour >= 24 - Def.RENOTIFICATION)
 			{
-				lastEventInfoDisplayTime2 = new DateTime(lastEventInfoDisplayTime2.Year, lastEventInfoDisplayTime2.Month, lastEventInfoDisplayTime2.Day, 24 - Def.RENOTIFICATION, 0, 0, 1);
+				lastEventInfoDisplayTime = new DateTime(lastEventInfoDisplayTime.Year, lastEventInfoDisplayTime.Month, lastEventInfoDisplayTime.Day, 24 - Def.RENOTIFICATION, 0, 0, 1);
 			}
-			mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime = lastEventInfoDisplayTime2;
+			mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime = lastEventInfoDisplayTime;
 		}
 		mNoticeDialog = null;
 		mGame.SaveAdvData();
@@ -279,11 +279,11 @@ public partial class GameStateAdvMenuParent : GameState
 
 	private bool NoticeStartCheck()
 	{
-		int adv_Count = InformationManager.Instance.Adv_Count;
-		string[] aDV_URL = InformationManager.Instance.Adv_URL;
+		int advCount = InformationManager.Instance.Adv_Count;
+		string[] advUrls = InformationManager.Instance.Adv_URL;
 		// A zero count or an empty URL list skips the notice entirely. OpenNoticeDialog reads
 		// Adv_URL[0].
-		if (adv_Count == 0 || aDV_URL.Length < 1)
+		if (advCount == 0 || advUrls.Length < 1)
 		{
 			return false;
 		}
@@ -292,25 +292,25 @@ public partial class GameStateAdvMenuParent : GameState
 		bool advNoticeFirstBootFlg = mGame.AdvNoticeFirstBootFlg;
 		mGame.AdvNoticeFirstBootFlg = false;
 		DateTime lastEventInfoDisplayTime;
-		if (mGame.mPlayer.AdvSaveData.LastEventInfoID == adv_Count)
+		if (mGame.mPlayer.AdvSaveData.LastEventInfoID == advCount)
 		{
 			lastEventInfoDisplayTime = mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime;
-			DateTime dateTime = new DateTime(lastEventInfoDisplayTime.Year, lastEventInfoDisplayTime.Month, lastEventInfoDisplayTime.Day, 24 - Def.RENOTIFICATION, 0, 0, 0);
+			DateTime checkedStamp = new DateTime(lastEventInfoDisplayTime.Year, lastEventInfoDisplayTime.Month, lastEventInfoDisplayTime.Day, 24 - Def.RENOTIFICATION, 0, 0, 0);
 			// The hour window is applied only when the box was ticked or this is not the first
 			// boot. On the first boot after an unticked dismissal, the notice shows again even
 			// within the window.
-			if (mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime == dateTime || !advNoticeFirstBootFlg)
+			if (mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime == checkedStamp || !advNoticeFirstBootFlg)
 			{
 				// Fewer than Def.RENOTIFICATION whole hours since the stamp means the notice is
 				// still suppressed.
-				long num = DateTimeUtil.BetweenHours(mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime, DateTime.Now);
-				if (num < Def.RENOTIFICATION)
+				long hoursSinceShown = DateTimeUtil.BetweenHours(mGame.mPlayer.AdvSaveData.LastEventInfoDisplayTime, DateTime.Now);
+				if (hoursSinceShown < Def.RENOTIFICATION)
 				{
 					return false;
 				}
 			}
 		}
-		else if (mGame.mPlayer.AdvSaveData.LastEventInfoID > adv_Count)
+		else if (mGame.mPlayer.AdvSaveData.LastEventInfoID > advCount)
 		{
 			return false;
 		}
@@ -325,8 +325,8 @@ public partial class GameStateAdvMenuParent : GameState
 	{
 		mGame.PlaySe("SE_POSITIVE", -1);
 		mState.Reset(STATE.HELP, true);
-		GameObject gameObject = Util.CreateGameObject("HelpDialog", mRoot);
-		mWebViewDialog = gameObject.AddComponent<WebViewDialog>();
+		GameObject helpDialogObject = Util.CreateGameObject("HelpDialog", mRoot);
+		mWebViewDialog = helpDialogObject.AddComponent<WebViewDialog>();
 		mWebViewDialog.Title = Localization.Get("Help_Title");
 		mWebViewDialog.SetClosedCallback(OnHelpDialogClosed);
 		mWebViewDialog.SetPageMovedCallback(OnHelpDialogPageMoved);
@@ -570,40 +570,40 @@ public partial class GameStateAdvMenuParent : GameState
 
 	protected virtual void CreateTopBarInner(GameObject _parent, int baseDepth)
 	{
-		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = ResourceManager.LoadImage("ADVHUD").Image;
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+		JALTAROImage advHudImage = ResourceManager.LoadImage("ADVHUD").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		mStatusParentGO = Util.CreateGameObject("StatusParent", _parent);
 		mStatusParentGO.transform.localPosition = new Vector3(0f, -80f, 0f);
 		if (Util.IsWideScreen())
 		{
 			// The short-to-long side ratio is used, so the result does not depend on orientation.
-			float num = ((Screen.width > Screen.height) ? ((float)Screen.height / (float)Screen.width) : ((float)Screen.width / (float)Screen.height));
-			float num2 = 0.5625f;
-			float num3 = 0.46170518f;
-			float num4 = 0.06f;
+			float shortToLongRatio = ((Screen.width > Screen.height) ? ((float)Screen.height / (float)Screen.width) : ((float)Screen.width / (float)Screen.height));
+			float normalRatio = 0.5625f;
+			float widestRatio = 0.46170518f;
+			float maxShrink = 0.06f;
 			// This scales linearly from 1.0 at a ratio of 0.5625 down to 0.94 at 0.4617. For
 			// example, a ratio of 0.5118, halfway between, gives 0.97. Ratios below 0.4617 shrink
 			// the bar further.
-			float num5 = 1f - (num2 - num) / (num2 - num3) * num4;
-			mStatusParentGO.transform.SetLocalScale(num5);
+			float barScale = 1f - (normalRatio - shortToLongRatio) / (normalRatio - widestRatio) * maxShrink;
+			mStatusParentGO.transform.SetLocalScale(barScale);
 		}
 		float y = 0f;
-		UISprite uISprite = Util.CreateSprite("Stamina", mStatusParentGO, image2);
-		Util.SetSpriteInfo(uISprite, "adv_menu_label_normal", baseDepth, new Vector3(-194f, y, 0f), Vector3.one);
-		uISprite.type = UIBasicSprite.Type.Sliced;
-		uISprite.SetDimensions(240, 37);
-		mStaminaBaseGO = uISprite.gameObject;
-		UISprite spriteData = Util.CreateSprite("StaminaIcon", uISprite.gameObject, image2);
-		Util.SetSpriteInfo(spriteData, "adv_menu_icon_medal", baseDepth + 1, new Vector3((float)(-uISprite.width) / 2f + 20f, 0f, 0f), Vector3.one);
-		UILabel labelData = Util.CreateLabel("StaminaNum", uISprite.gameObject, atlasFont);
+		UISprite staminaBase = Util.CreateSprite("Stamina", mStatusParentGO, advHudImage);
+		Util.SetSpriteInfo(staminaBase, "adv_menu_label_normal", baseDepth, new Vector3(-194f, y, 0f), Vector3.one);
+		staminaBase.type = UIBasicSprite.Type.Sliced;
+		staminaBase.SetDimensions(240, 37);
+		mStaminaBaseGO = staminaBase.gameObject;
+		UISprite spriteData = Util.CreateSprite("StaminaIcon", staminaBase.gameObject, advHudImage);
+		Util.SetSpriteInfo(spriteData, "adv_menu_icon_medal", baseDepth + 1, new Vector3((float)(-staminaBase.width) / 2f + 20f, 0f, 0f), Vector3.one);
+		UILabel labelData = Util.CreateLabel("StaminaNum", staminaBase.gameObject, atlasFont);
 		// The text is built from the current values. UpdateStaminaInfo keeps it updated
 		// afterwards.
-		Util.SetLabelInfo(labelData, (string)(string.Empty + mGame.mPlayer.AdvStamina + "/" + mGame.mPlayer.AdvMaxStamina), baseDepth + 2, new Vector3((float)(-uISprite.width) / 2f + 140f, 0f, 0f), 20, 0, 0, UIWidget.Pivot.Right);
+		Util.SetLabelInfo(labelData, (string)(string.Empty + mGame.mPlayer.AdvStamina + "/" + mGame.mPlayer.AdvMaxStamina), baseDepth + 2, new Vector3((float)(-staminaBase.width) / 2f + 140f, 0f, 0f), 20, 0, 0, UIWidget.Pivot.Right);
 		labelData.color = Def.DEFAULT_ADV_MESSAGE_COLOR;
 		UILabel staminaNumLabel = labelData;
-		spriteData = Util.CreateSprite("StaminaTimeBase", mStaminaBaseGO, image2);
-		Util.SetSpriteInfo(spriteData, "adv_menu_label_time", baseDepth + 3, new Vector3((float)uISprite.width / 2f - 60f, -15f, 0f), Vector3.one);
+		spriteData = Util.CreateSprite("StaminaTimeBase", mStaminaBaseGO, advHudImage);
+		Util.SetSpriteInfo(spriteData, "adv_menu_label_time", baseDepth + 3, new Vector3((float)staminaBase.width / 2f - 60f, -15f, 0f), Vector3.one);
 		spriteData.type = UIBasicSprite.Type.Sliced;
 		spriteData.SetDimensions(70, 32);
 		labelData = Util.CreateLabel("StaminaTime", spriteData.gameObject, atlasFont);
@@ -612,54 +612,54 @@ public partial class GameStateAdvMenuParent : GameState
 		labelData.color = Def.DEFAULT_MAP_GEM_COLOR;
 		labelData.SetDimensions(spriteData.width - 5, spriteData.height);
 		StartCoroutine(UpdateStaminaInfo(staminaNumLabel, labelData));
-		mStaminaPlusButton = Util.CreateJellyImageButton("StaminaPlus", uISprite.gameObject, image2);
-		Util.SetImageButtonInfo(mStaminaPlusButton, "button_plus", "button_plus", "button_plus", baseDepth + 3, new Vector3((float)uISprite.width / 2f, 0f, 0f), Vector3.one);
+		mStaminaPlusButton = Util.CreateJellyImageButton("StaminaPlus", staminaBase.gameObject, advHudImage);
+		Util.SetImageButtonInfo(mStaminaPlusButton, "button_plus", "button_plus", "button_plus", baseDepth + 3, new Vector3((float)staminaBase.width / 2f, 0f, 0f), Vector3.one);
 		Util.AddImageButtonMessage(mStaminaPlusButton, this, "OnStaminaPushed", UIButtonMessage.Trigger.OnClick);
-		BoxCollider component = mStaminaPlusButton.GetComponent<BoxCollider>();
-		if (component != null)
+		BoxCollider plusButtonCollider = mStaminaPlusButton.GetComponent<BoxCollider>();
+		if (plusButtonCollider != null)
 		{
 			// The plus button's collider is shifted left and widened to 200, so tapping over the
 			// counter also triggers the button.
-			component.center = new Vector3(-75f, 0f, 0f);
-			component.size = new Vector3(200f, 50f, 1f);
-			component.enabled = true;
+			plusButtonCollider.center = new Vector3(-75f, 0f, 0f);
+			plusButtonCollider.size = new Vector3(200f, 50f, 1f);
+			plusButtonCollider.enabled = true;
 		}
 		// Buttons in buttonList can be handled together elsewhere in the menu.
 		buttonList.Add(mStaminaPlusButton);
 		StartCoroutine(UpdateStaminaPlusButton(mStaminaPlusButton));
-		UISprite uISprite2 = Util.CreateSprite("Gem", mStatusParentGO, image2);
-		Util.SetSpriteInfo(uISprite2, "adv_menu_label_normal", baseDepth, new Vector3(31f, y, 0f), Vector3.one);
-		uISprite2.type = UIBasicSprite.Type.Sliced;
-		uISprite2.SetDimensions(150, 37);
-		mGemBaseGO = uISprite2.gameObject;
-		spriteData = Util.CreateSprite("GemIcon", uISprite2.gameObject, image);
-		Util.SetSpriteInfo(spriteData, "icon_currency_jemMini", baseDepth + 1, new Vector3((float)(-uISprite2.width) / 2f + 20f, 0f, 0f), Vector3.one);
-		labelData = Util.CreateLabel("SDNum", uISprite2.gameObject, atlasFont);
+		UISprite gemBase = Util.CreateSprite("Gem", mStatusParentGO, advHudImage);
+		Util.SetSpriteInfo(gemBase, "adv_menu_label_normal", baseDepth, new Vector3(31f, y, 0f), Vector3.one);
+		gemBase.type = UIBasicSprite.Type.Sliced;
+		gemBase.SetDimensions(150, 37);
+		mGemBaseGO = gemBase.gameObject;
+		spriteData = Util.CreateSprite("GemIcon", gemBase.gameObject, hudImage);
+		Util.SetSpriteInfo(spriteData, "icon_currency_jemMini", baseDepth + 1, new Vector3((float)(-gemBase.width) / 2f + 20f, 0f, 0f), Vector3.one);
+		labelData = Util.CreateLabel("SDNum", gemBase.gameObject, atlasFont);
 		// The gem count label is refreshed by UpdateGemNum after this initial value.
-		Util.SetLabelInfo(labelData, string.Empty + mGame.mPlayer.Dollar, baseDepth + 1, new Vector3((float)uISprite2.width / 2f - 30f, 0f, 0f), 21, 0, 0, UIWidget.Pivot.Right);
+		Util.SetLabelInfo(labelData, string.Empty + mGame.mPlayer.Dollar, baseDepth + 1, new Vector3((float)gemBase.width / 2f - 30f, 0f, 0f), 21, 0, 0, UIWidget.Pivot.Right);
 		labelData.color = Def.DEFAULT_ADV_MESSAGE_COLOR;
 		StartCoroutine(UpdateGemNum(labelData));
-		mGemPlusButton = Util.CreateJellyImageButton("GemPlus", uISprite2.gameObject, image2);
-		Util.SetImageButtonInfo(mGemPlusButton, "button_plus", "button_plus", "button_plus", baseDepth + 3, new Vector3((float)uISprite2.width / 2f, 0f, 0f), Vector3.one);
+		mGemPlusButton = Util.CreateJellyImageButton("GemPlus", gemBase.gameObject, advHudImage);
+		Util.SetImageButtonInfo(mGemPlusButton, "button_plus", "button_plus", "button_plus", baseDepth + 3, new Vector3((float)gemBase.width / 2f, 0f, 0f), Vector3.one);
 		Util.AddImageButtonMessage(mGemPlusButton, this, "OnSDPushed", UIButtonMessage.Trigger.OnClick);
-		component = mGemPlusButton.GetComponent<BoxCollider>();
-		if (component != null)
+		plusButtonCollider = mGemPlusButton.GetComponent<BoxCollider>();
+		if (plusButtonCollider != null)
 		{
-			component.center = new Vector3(-75f, 0f, 0f);
-			component.size = new Vector3(200f, 50f, 1f);
-			component.enabled = true;
+			plusButtonCollider.center = new Vector3(-75f, 0f, 0f);
+			plusButtonCollider.size = new Vector3(200f, 50f, 1f);
+			plusButtonCollider.enabled = true;
 		}
 		buttonList.Add(mGemPlusButton);
 		StartCoroutine(UpdateGemPlusButton(mGemPlusButton));
-		UISprite uISprite3 = Util.CreateSprite("ChargeXP", mStatusParentGO, image2);
-		Util.SetSpriteInfo(uISprite3, "adv_menu_label_normal", baseDepth, new Vector3(225f, y, 0f), Vector3.one);
-		uISprite3.type = UIBasicSprite.Type.Sliced;
-		uISprite3.SetDimensions(180, 37);
-		mChargeXPBaseGO = uISprite3.gameObject;
-		spriteData = Util.CreateSprite("ChargeXPIcon", uISprite3.gameObject, image2);
-		Util.SetSpriteInfo(spriteData, "LC_menu_icon_xp", baseDepth + 1, new Vector3((float)(-uISprite3.width) / 2f + 30f, 0f, 0f), Vector3.one);
-		labelData = Util.CreateLabel("ChargeXPNum", uISprite3.gameObject, atlasFont);
-		Util.SetLabelInfo(labelData, string.Empty + mGame.mPlayer.AdvSaveData.mChargeExp, baseDepth + 2, new Vector3((float)uISprite3.width / 2f - 13f, 0f, 0f), 20, 0, 0, UIWidget.Pivot.Right);
+		UISprite chargeXPBase = Util.CreateSprite("ChargeXP", mStatusParentGO, advHudImage);
+		Util.SetSpriteInfo(chargeXPBase, "adv_menu_label_normal", baseDepth, new Vector3(225f, y, 0f), Vector3.one);
+		chargeXPBase.type = UIBasicSprite.Type.Sliced;
+		chargeXPBase.SetDimensions(180, 37);
+		mChargeXPBaseGO = chargeXPBase.gameObject;
+		spriteData = Util.CreateSprite("ChargeXPIcon", chargeXPBase.gameObject, advHudImage);
+		Util.SetSpriteInfo(spriteData, "LC_menu_icon_xp", baseDepth + 1, new Vector3((float)(-chargeXPBase.width) / 2f + 30f, 0f, 0f), Vector3.one);
+		labelData = Util.CreateLabel("ChargeXPNum", chargeXPBase.gameObject, atlasFont);
+		Util.SetLabelInfo(labelData, string.Empty + mGame.mPlayer.AdvSaveData.mChargeExp, baseDepth + 2, new Vector3((float)chargeXPBase.width / 2f - 13f, 0f, 0f), 20, 0, 0, UIWidget.Pivot.Right);
 		labelData.color = Def.DEFAULT_ADV_MESSAGE_COLOR;
 		StartCoroutine(UpdateChargeXPNum(labelData));
 	}

@@ -120,26 +120,26 @@ public class PurchaseDialog : DialogBase
 		string text = Localization.Get("Purchase_Title");
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
 		base.InitDialogTitle(text, null, null, 0, 0);
-		UIButton uibutton = Util.CreateJellyImageButton("Display", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uibutton, "instruction_panel7", "instruction_panel7", "instruction_panel7", this.mBaseDepth + 5, Vector3.zero, Vector3.one);
-		Util.AddImageButtonMessage(uibutton, this, "OnPushedDisplay", UIButtonMessage.Trigger.OnClick);
-		uibutton.transform.localPosition = new Vector3(0f, -238f);
-		UISprite component = uibutton.GetComponent<UISprite>();
-		if (component != null)
+		UIButton rulesButton = Util.CreateJellyImageButton("Display", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(rulesButton, "instruction_panel7", "instruction_panel7", "instruction_panel7", this.mBaseDepth + 5, Vector3.zero, Vector3.one);
+		Util.AddImageButtonMessage(rulesButton, this, "OnPushedDisplay", UIButtonMessage.Trigger.OnClick);
+		rulesButton.transform.localPosition = new Vector3(0f, -238f);
+		UISprite buttonSprite = rulesButton.GetComponent<UISprite>();
+		if (buttonSprite != null)
 		{
-			component.SetDimensions(280, 48);
-			component.type = UIBasicSprite.Type.Sliced;
+			buttonSprite.SetDimensions(280, 48);
+			buttonSprite.type = UIBasicSprite.Type.Sliced;
 		}
-		BoxCollider component2 = uibutton.GetComponent<BoxCollider>();
-		if (component2 != null)
+		BoxCollider buttonCollider = rulesButton.GetComponent<BoxCollider>();
+		if (buttonCollider != null)
 		{
-			component2.center = new Vector3(0f, 0f, 0f);
-			component2.size = new Vector3(280f, 48f, 1f);
+			buttonCollider.center = new Vector3(0f, 0f, 0f);
+			buttonCollider.size = new Vector3(280f, 48f, 1f);
 		}
-		UILabel uilabel = Util.CreateLabel("Label", uibutton.gameObject, atlasFont);
+		UILabel rulesLabel = Util.CreateLabel("Label", rulesButton.gameObject, atlasFont);
 		text = Util.MakeLText("Rules_Title01", new object[0]);
-		Util.SetLabelInfo(uilabel, text, this.mBaseDepth + 6, new Vector3(0f, -1f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
-		uilabel.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
+		Util.SetLabelInfo(rulesLabel, text, this.mBaseDepth + 6, new Vector3(0f, -1f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+		rulesLabel.color = new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue);
 		base.CreateCancelButton("OnCancelPushed");
 	}
 
@@ -196,11 +196,11 @@ public class PurchaseDialog : DialogBase
 		{
 			return;
 		}
-		string[] array = go.name.Split(new char[]
+		string[] nameParts = go.name.Split(new char[]
 		{
 			'@'
 		});
-		PItem item = PurchaseManager.instance.GetItem(array[1]);
+		PItem item = PurchaseManager.instance.GetItem(nameParts[1]);
 		this.mGame.PlaySe("SE_POSITIVE", -1, 1f, 0f);
 		this.selectPItem = item;
 		this.purchasing = true;
@@ -281,8 +281,8 @@ public class PurchaseDialog : DialogBase
 				}
 				else
 				{
-					Server.ErrorCode mUserAuthErrorCode = GameMain.mUserAuthErrorCode;
-					if (mUserAuthErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
+					Server.ErrorCode authErrorCode = GameMain.mUserAuthErrorCode;
+					if (authErrorCode != Server.ErrorCode.MAINTENANCE_MODE)
 					{
 						this.CreateErrorMessage(Localization.Get("Purchase_NetworkErrorTitle"), Localization.Get("Purchase_NetworkErrorDesc"), PurchaseDialog.STATE.CLOSE);
 					}
@@ -468,10 +468,10 @@ public class PurchaseDialog : DialogBase
 		case PurchaseDialog.STATE.RESTORE_TRANSACTIONS:
 			if (this.mState.IsChanged())
 			{
-				PurchaseLog.PLog lastOnePLog2 = PurchaseManager.LogData.GetLastOnePLog();
+				PurchaseLog.PLog lastOnePLog = PurchaseManager.LogData.GetLastOnePLog();
 				// Marks the server credit as a recovery rather than a new purchase.
 				GameMain.mBuyGemPlace = ServerIAP.BuyGemPlace.TRANSACTION;
-				this.mGame.Network_BuyGem(PurchaseManager.instance.GetItemIdx(lastOnePLog2.itemID), lastOnePLog2.receipt, lastOnePLog2.signature);
+				this.mGame.Network_BuyGem(PurchaseManager.instance.GetItemIdx(lastOnePLog.itemID), lastOnePLog.receipt, lastOnePLog.signature);
 				this.mGame.StartConnecting();
 			}
 			else if (GameMain.mBuyGemCheckDone)
@@ -529,10 +529,10 @@ public class PurchaseDialog : DialogBase
 						// or TIER_SELECT.
 						if (GameMain.mChargeCheckAgeType == 1 || GameMain.mChargeCheckAgeType == 2)
 						{
-							string ltext = Localization.Get("Purchase_ParentConfirmDesc") + "\n[FF0000]" + Localization.Get("AgeConfimation_Desc03") + "[-]";
+							string parentConfirmDesc = Localization.Get("Purchase_ParentConfirmDesc") + "\n[FF0000]" + Localization.Get("AgeConfimation_Desc03") + "[-]";
 							GameObject obj = Util.CreateGameObject("ConfirmDialog", base.transform.parent.gameObject);
 							ConfirmDialog confirmDialog = obj.AddComponent<ConfirmDialog>();
-							confirmDialog.Init(Localization.Get("Purchase_ParentConfirmTitle"), ltext, ConfirmDialog.CONFIRM_DIALOG_STYLE.IMAGE_CHOICE, DialogBase.DIALOG_SIZE.MEDIUM, "LC_button_purchase", "LC_button_disagree", true);
+							confirmDialog.Init(Localization.Get("Purchase_ParentConfirmTitle"), parentConfirmDesc, ConfirmDialog.CONFIRM_DIALOG_STYLE.IMAGE_CHOICE, DialogBase.DIALOG_SIZE.MEDIUM, "LC_button_purchase", "LC_button_disagree", true);
 							confirmDialog.SetClosedCallback(delegate(ConfirmDialog.SELECT_ITEM i)
 							{
 								if (i == ConfirmDialog.SELECT_ITEM.YES)
@@ -695,10 +695,10 @@ public class PurchaseDialog : DialogBase
 				string itemID = tierData.ItemID;
 				double cost = tierData.Cost;
 				// Payments are reported as quantity 1 at the tier's full cost.
-				int num = 1;
-				double state = cost;
-				SingletonMonoBehaviour<Marketing>.Instance.PartytrackSendPayment(itemID, num, currencyCode, state);
-				SingletonMonoBehaviour<Marketing>.Instance.AdjustSendPayment(itemNo, currencyCode, state);
+				int quantity = 1;
+				double price = cost;
+				SingletonMonoBehaviour<Marketing>.Instance.PartytrackSendPayment(itemID, quantity, currencyCode, price);
+				SingletonMonoBehaviour<Marketing>.Instance.AdjustSendPayment(itemNo, currencyCode, price);
 			}
 			break;
 		case PurchaseDialog.STATE.CLOSE:
@@ -722,11 +722,11 @@ public class PurchaseDialog : DialogBase
 		// runs again.
 		if (this.mTierSelectList != null && this.mTierSelectList.IsContentsCreated && this.mCenterGameobject != null && this.mCenterScrollCount < 2)
 		{
-			float num2 = 25f;
-			this.mCenterGameobject.transform.localPosition -= new Vector3(0f, -num2, 0f);
+			float centerShiftY = 25f;
+			this.mCenterGameobject.transform.localPosition -= new Vector3(0f, -centerShiftY, 0f);
 			this.mTierSelectList.CenterOn(this.mCenterGameobject);
 			this.mCenterScrollCount++;
-			this.mCenterGameobject.transform.localPosition -= new Vector3(0f, num2, 0f);
+			this.mCenterGameobject.transform.localPosition -= new Vector3(0f, centerShiftY, 0f);
 		}
 		else if (this.mCenterScrollCount == 2)
 		{
@@ -786,7 +786,7 @@ public class PurchaseDialog : DialogBase
 	protected void CreateList(SMVerticalListInfo aListInfo, float aPosX, float aPosY, int aCenterIndex)
 	{
 		this.mTierList.Clear();
-		List<TierSelectListItem> list = new List<TierSelectListItem>();
+		List<TierSelectListItem> saleItems = new List<TierSelectListItem>();
 		for (int i = 0; i < PurchaseManager.instance.mPItems.Count; i++)
 		{
 			if (this.mGoogleSkuInfoDict.ContainsKey(PurchaseManager.instance.mPItems[i].itemID))
@@ -802,14 +802,14 @@ public class PurchaseDialog : DialogBase
 					tierSelectListItem.name = tierSelectListItem.googleSkuInfo.title;
 					tierSelectListItem.amount = PurchaseManager.instance.mPItems[i].amount.ToString();
 					tierSelectListItem.mCampaignSaleEntry = iAPSale;
-					list.Add(tierSelectListItem);
+					saleItems.Add(tierSelectListItem);
 				}
 			}
 		}
-		list.Sort(new Comparison<TierSelectListItem>(TierSelectListItem.CompareByShowId));
-		for (int j = 0; j < list.Count; j++)
+		saleItems.Sort(new Comparison<TierSelectListItem>(TierSelectListItem.CompareByShowId));
+		for (int j = 0; j < saleItems.Count; j++)
 		{
-			this.mTierList.Add(list[j]);
+			this.mTierList.Add(saleItems[j]);
 		}
 		this.mTierSelectList = SMVerticalList.Make(base.gameObject, this, aListInfo, this.mTierList, aPosX, aPosY, this.mBaseDepth + 1, true, UIScrollView.Movement.Vertical, false, false, UIWidget.Pivot.Top);
 		this.mTierSelectList.OnCreateItem = new SMVerticalList.OnCreateItemDelegate(this.OnCreateItem_Tier);
@@ -849,7 +849,7 @@ public class PurchaseDialog : DialogBase
 		}
 		uisprite = Util.CreateSprite("Gem", itemGO, this.mAtlasMailBox);
 		Util.SetSpriteInfo(uisprite, iconKey, this.mBaseDepth + 2, new Vector3(-192f, 0f, 0f), new Vector3(1.1f, 1.1f, 1f), false, UIWidget.Pivot.Center);
-		string text = string.Empty;
+		string saleBadgeSprite = string.Empty;
 		// Sale image numbers 1, 2 and 3 each pick a badge sprite. Any other value shows no badge.
 		int imageNo = tierSelectListItem.mCampaignSaleEntry.ImageNo;
 		if (imageNo != 1)
@@ -858,22 +858,22 @@ public class PurchaseDialog : DialogBase
 			{
 				if (imageNo == 3)
 				{
-					text = "LC_sale_mini01";
+					saleBadgeSprite = "LC_sale_mini01";
 				}
 			}
 			else
 			{
-				text = "LC_sale_mini00";
+				saleBadgeSprite = "LC_sale_mini00";
 			}
 		}
 		else
 		{
-			text = "LC_instruction_accessory00";
+			saleBadgeSprite = "LC_instruction_accessory00";
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(saleBadgeSprite))
 		{
 			uisprite = Util.CreateSprite("GoodItem", itemGO, image.Image);
-			Util.SetSpriteInfo(uisprite, text, this.mBaseDepth + 2, new Vector3(-89f, -3f, 0f), new Vector3(1.1f, 1.1f, 1f), false, UIWidget.Pivot.Center);
+			Util.SetSpriteInfo(uisprite, saleBadgeSprite, this.mBaseDepth + 2, new Vector3(-89f, -3f, 0f), new Vector3(1.1f, 1.1f, 1f), false, UIWidget.Pivot.Center);
 		}
 		uisprite = Util.CreateSprite("CostBack", itemGO, image.Image);
 		Util.SetSpriteInfo(uisprite, "buy_panel", this.mBaseDepth + 2, new Vector3(24f, -31f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
@@ -883,9 +883,9 @@ public class PurchaseDialog : DialogBase
 		UILabel uilabel = Util.CreateLabel("Price", uisprite.gameObject, atlasFont);
 		Util.SetLabelInfo(uilabel, tierSelectListItem.price, this.mBaseDepth + 4, new Vector3(50f, -1f, 0f), 22, 0, 0, UIWidget.Pivot.Right);
 		uilabel.color = Def.DEFAULT_MESSAGE_COLOR;
-		string text2 = tierSelectListItem.mCampaignSaleEntry.Text;
+		string saleText = tierSelectListItem.mCampaignSaleEntry.Text;
 		uilabel = Util.CreateLabel("Gem_Gain", itemGO.gameObject, atlasFont);
-		Util.SetLabelInfo(uilabel, text2, this.mBaseDepth + 4, new Vector3(-32f, -2f, 0f), 20, 0, 0, UIWidget.Pivot.Left);
+		Util.SetLabelInfo(uilabel, saleText, this.mBaseDepth + 4, new Vector3(-32f, -2f, 0f), 20, 0, 0, UIWidget.Pivot.Left);
 		uilabel.color = new Color32(242, 55, 117, byte.MaxValue);
 		uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		uilabel.SetDimensions(160, 20);
@@ -896,21 +896,21 @@ public class PurchaseDialog : DialogBase
 		uisprite.height = 6;
 		// Only the text before the first '(' is shown, e.g. "100 Gems (Game)" gives "100 Gems ". A
 		// title without '(' is shown whole.
-		string[] array = tierSelectListItem.name.Split(new char[]
+		string[] nameParts = tierSelectListItem.name.Split(new char[]
 		{
 			'('
 		});
 		uilabel = Util.CreateLabel("Name", itemGO, atlasFont);
-		Util.SetLabelInfo(uilabel, array[0], this.mBaseDepth + 4, new Vector3(-120f, 30f, 0f), 24, 0, 0, UIWidget.Pivot.Left);
+		Util.SetLabelInfo(uilabel, nameParts[0], this.mBaseDepth + 4, new Vector3(-120f, 30f, 0f), 24, 0, 0, UIWidget.Pivot.Left);
 		uilabel.color = Def.DEFAULT_MESSAGE_COLOR;
 		uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		uilabel.SetDimensions(300, 24);
 		uilabel = Util.CreateLabel("Amount", itemGO, atlasFont);
 		Util.SetLabelInfo(uilabel, Localization.Get("Xtext") + tierSelectListItem.amount, this.mBaseDepth + 4, new Vector3(-129f, -32f, 0f), 24, 0, 0, UIWidget.Pivot.Left);
 		uilabel.color = Def.DEFAULT_MESSAGE_COLOR;
-		UIButton uibutton = Util.CreateJellyImageButton("BuyButton@" + tierSelectListItem.pItem.ItemID, itemGO, image.Image, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uibutton, "LC_button_buy3", "LC_button_buy3", "LC_button_buy3", this.mBaseDepth + 3, new Vector3(180f, -26f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(uibutton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
+		UIButton buyButton = Util.CreateJellyImageButton("BuyButton@" + tierSelectListItem.pItem.ItemID, itemGO, image.Image, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(buyButton, "LC_button_buy3", "LC_button_buy3", "LC_button_buy3", this.mBaseDepth + 3, new Vector3(180f, -26f, 0f), Vector3.one);
+		Util.AddImageButtonMessage(buyButton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public virtual void OnBeforeCreate_Tier()
@@ -1066,11 +1066,11 @@ public class PurchaseDialog : DialogBase
 		this.isConnnection = false;
 		this.isSucess = true;
 		this.successItemID = new string[_plist.Count];
-		int num = 0;
+		int itemIndex = 0;
 		foreach (PItem pitem in _plist)
 		{
-			this.successItemID[num] = pitem.itemID;
-			num++;
+			this.successItemID[itemIndex] = pitem.itemID;
+			itemIndex++;
 		}
 	}
 

@@ -220,9 +220,9 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 
 	private bool GetTutorialGashaOpen()
 	{
-		foreach (GameStateAdvMenuParent.GashaImageInfo value in mParentState.mGashaImageInfoDir.Values)
+		foreach (GameStateAdvMenuParent.GashaImageInfo imageInfo in mParentState.mGashaImageInfoDir.Values)
 		{
-			if (mGame.mAdvGashaInfoDict.ContainsKey(value.mIndex) && mGame.mAdvGashaInfoDict[value.mIndex].category == "tutorial")
+			if (mGame.mAdvGashaInfoDict.ContainsKey(imageInfo.mIndex) && mGame.mAdvGashaInfoDict[imageInfo.mIndex].category == "tutorial")
 			{
 				return true;
 			}
@@ -306,38 +306,38 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 				if (mScrollWindow.scrollbarEnable)
 				{
 					mScrollWindow.sbGo.transform.localPosition = new Vector3(264f, 0f, 0f);
-					UIScrollBar component = mScrollWindow.sbGo.GetComponent<UIScrollBar>();
-					component.foregroundWidget.height = 770;
-					component.backgroundWidget.height = 770;
-					component.value = 0f;
+					UIScrollBar scrollBar = mScrollWindow.sbGo.GetComponent<UIScrollBar>();
+					scrollBar.foregroundWidget.height = 770;
+					scrollBar.backgroundWidget.height = 770;
+					scrollBar.value = 0f;
 				}
 				mScrollWindow.RootGo.transform.localPosition = new Vector3(0f, 0f, 0f);
-				UIPanel component2 = mScrollWindow.ScrollWindowRoot.GetComponent<UIPanel>();
-				component2.baseClipRegion = new Vector4(0f, 0f, 640f, 770f);
+				UIPanel clipPanel = mScrollWindow.ScrollWindowRoot.GetComponent<UIPanel>();
+				clipPanel.baseClipRegion = new Vector4(0f, 0f, 640f, 770f);
 				if (mScrollWindow.mFirstButtonCP)
 				{
 					// With a campaign button first, the clip region and the content are shifted by
 					// the same amount in opposite directions. That keeps the clipped view aligned
 					// while leaving room above the first button.
-					component2.clipOffset = new Vector2(0f, 34.5f);
+					clipPanel.clipOffset = new Vector2(0f, 34.5f);
 					mScrollWindow.ScrollWindowRoot.transform.localPosition = new Vector3(0f, -34.5f, 0f);
 				}
 				else
 				{
-					component2.clipOffset = new Vector2(0f, 10f);
+					clipPanel.clipOffset = new Vector2(0f, 10f);
 					mScrollWindow.ScrollWindowRoot.transform.localPosition = new Vector3(0f, -10f, 0f);
 				}
 				if (mScrollWindow.ScrollWindowRoot != null)
 				{
-					UIScrollView component3 = mScrollWindow.ScrollWindowRoot.GetComponent<UIScrollView>();
-					if (component3 != null && component3.verticalScrollBar != null)
+					UIScrollView scrollView = mScrollWindow.ScrollWindowRoot.GetComponent<UIScrollView>();
+					if (scrollView != null && scrollView.verticalScrollBar != null)
 					{
-						component3.verticalScrollBar.foregroundWidget.height = 770;
-						component3.verticalScrollBar.backgroundWidget.height = 770;
+						scrollView.verticalScrollBar.foregroundWidget.height = 770;
+						scrollView.verticalScrollBar.backgroundWidget.height = 770;
 						// Setting the value to 1 and then to 0 forces a change notification, so
 						// the scroll view repositions even when the value was already 0.
-						component3.verticalScrollBar.value = 1f;
-						component3.verticalScrollBar.value = 0f;
+						scrollView.verticalScrollBar.value = 1f;
+						scrollView.verticalScrollBar.value = 0f;
 					}
 				}
 			}
@@ -346,47 +346,47 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 		{
 			// The landscape window height is 55% of the logical screen height, clamped to
 			// 350..550. For example, 720 gives 396 and 1200 is clamped to 550.
-			int num = (int)(Util.LogScreenSize().y * 0.55f);
-			if (num > 550)
+			int windowHeight = (int)(Util.LogScreenSize().y * 0.55f);
+			if (windowHeight > 550)
 			{
-				num = 550;
+				windowHeight = 550;
 			}
-			else if (num < 350)
+			else if (windowHeight < 350)
 			{
-				num = 350;
+				windowHeight = 350;
 			}
 			if (mScrollWindow != null)
 			{
 				if (mScrollWindow.scrollbarEnable)
 				{
 					mScrollWindow.sbGo.transform.localPosition = new Vector3(264f, 0f, 0f);
-					UIScrollBar component4 = mScrollWindow.sbGo.GetComponent<UIScrollBar>();
-					component4.foregroundWidget.height = num;
-					component4.backgroundWidget.height = num;
-					component4.value = 0f;
+					UIScrollBar scrollBar = mScrollWindow.sbGo.GetComponent<UIScrollBar>();
+					scrollBar.foregroundWidget.height = windowHeight;
+					scrollBar.backgroundWidget.height = windowHeight;
+					scrollBar.value = 0f;
 				}
 				mScrollWindow.RootGo.transform.localPosition = new Vector3(0f, 0f, 0f);
-				UIPanel component5 = mScrollWindow.ScrollWindowRoot.GetComponent<UIPanel>();
-				component5.baseClipRegion = new Vector4(0f, 0f, 640f, num);
+				UIPanel clipPanel = mScrollWindow.ScrollWindowRoot.GetComponent<UIPanel>();
+				clipPanel.baseClipRegion = new Vector4(0f, 0f, 640f, windowHeight);
 				if (mScrollWindow.mFirstButtonCP)
 				{
-					component5.clipOffset = new Vector2(0f, 44.5f);
+					clipPanel.clipOffset = new Vector2(0f, 44.5f);
 					mScrollWindow.ScrollWindowRoot.transform.localPosition = new Vector3(0f, -44.5f, 0f);
 				}
 				else
 				{
-					component5.clipOffset = new Vector2(0f, 10f);
+					clipPanel.clipOffset = new Vector2(0f, 10f);
 					mScrollWindow.ScrollWindowRoot.transform.localPosition = new Vector3(0f, -10f, 0f);
 				}
 				if (mScrollWindow.ScrollWindowRoot != null)
 				{
-					UIScrollView component6 = mScrollWindow.ScrollWindowRoot.GetComponent<UIScrollView>();
-					if (component6 != null && component6.verticalScrollBar != null)
+					UIScrollView scrollView = mScrollWindow.ScrollWindowRoot.GetComponent<UIScrollView>();
+					if (scrollView != null && scrollView.verticalScrollBar != null)
 					{
-						component6.verticalScrollBar.foregroundWidget.height = num;
-						component6.verticalScrollBar.backgroundWidget.height = num;
-						component6.verticalScrollBar.value = 1f;
-						component6.verticalScrollBar.value = 0f;
+						scrollView.verticalScrollBar.foregroundWidget.height = windowHeight;
+						scrollView.verticalScrollBar.backgroundWidget.height = windowHeight;
+						scrollView.verticalScrollBar.value = 1f;
+						scrollView.verticalScrollBar.value = 0f;
 					}
 				}
 			}
@@ -424,73 +424,73 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 		// finger has exactly one target.
 		if (GetTutorialGashaOpen())
 		{
-			foreach (GameStateAdvMenuParent.GashaImageInfo value in mParentState.mGashaImageInfoDir.Values)
+			foreach (GameStateAdvMenuParent.GashaImageInfo imageInfo in mParentState.mGashaImageInfoDir.Values)
 			{
-				if (mGame.mAdvGashaInfoDict.ContainsKey(value.mIndex) && mGame.mAdvGashaInfoDict[value.mIndex].category == "tutorial")
+				if (mGame.mAdvGashaInfoDict.ContainsKey(imageInfo.mIndex) && mGame.mAdvGashaInfoDict[imageInfo.mIndex].category == "tutorial")
 				{
-					mScrollWindow.AddMenuButton(value.mIndex, value.mBanner, 0, null, null);
+					mScrollWindow.AddMenuButton(imageInfo.mIndex, imageInfo.mBanner, 0, null, null);
 					break;
 				}
 			}
 			return;
 		}
-		List<int> list = new List<int>();
-		foreach (GameStateAdvMenuParent.GashaImageInfo value2 in mParentState.mGashaImageInfoDir.Values)
+		List<int> sortKeys = new List<int>();
+		foreach (GameStateAdvMenuParent.GashaImageInfo imageInfo in mParentState.mGashaImageInfoDir.Values)
 		{
 			// This assumes every entry in the image directory has a matching info record; the
 			// lookup throws if one does not.
-			list.Add(mGame.mAdvGashaInfoDict[value2.mIndex].manifest.sort);
+			sortKeys.Add(mGame.mAdvGashaInfoDict[imageInfo.mIndex].manifest.sort);
 		}
-		list.Sort();
-		list.Reverse();
-		JALTAROImage image = ResourceManager.LoadImage("ADVGASYAHUD").Image;
-		JALTAROImage image2 = ResourceManager.LoadImage("HUD").Image;
-		List<int> list2 = new List<int>();
+		sortKeys.Sort();
+		sortKeys.Reverse();
+		JALTAROImage gashaHudImage = ResourceManager.LoadImage("ADVGASYAHUD").Image;
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+		List<int> addedIds = new List<int>();
 		// Walks the sort keys from highest to lowest and takes one not-yet-added draw per key.
 		// When several draws share a key, each pass adds the next unused one. A draw whose id is
 		// missing from the image directory still ends that pass without a button.
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < sortKeys.Count; i++)
 		{
-			foreach (AdvGashaInfo value3 in mGame.mAdvGashaInfoDict.Values)
+			foreach (AdvGashaInfo gashaInfo in mGame.mAdvGashaInfoDict.Values)
 			{
 				// Only the first matching draw that has not been placed is used, so equal sort
 				// values keep the dictionary's enumeration order.
-				if (value3.manifest.sort != list[i])
+				if (gashaInfo.manifest.sort != sortKeys[i])
 				{
 					continue;
 				}
-				bool flag = false;
-				for (int j = 0; j < list2.Count; j++)
+				bool alreadyAdded = false;
+				for (int j = 0; j < addedIds.Count; j++)
 				{
-					if (value3.id == list2[j])
+					if (gashaInfo.id == addedIds[j])
 					{
-						flag = true;
+						alreadyAdded = true;
 						break;
 					}
 				}
-				if (flag)
+				if (alreadyAdded)
 				{
 					continue;
 				}
-				if (mParentState.mGashaImageInfoDir.ContainsKey(value3.id))
+				if (mParentState.mGashaImageInfoDir.ContainsKey(gashaInfo.id))
 				{
-					GameStateAdvMenuParent.GashaImageInfo gashaImageInfo = mParentState.mGashaImageInfoDir[value3.id];
+					GameStateAdvMenuParent.GashaImageInfo gashaImageInfo = mParentState.mGashaImageInfoDir[gashaInfo.id];
 					// Draws with a sort value of 10 or less get no campaign-date caption, and they
 					// use the ADVGASYAHUD atlas instead of HUD.
-					if (value3.manifest.sort <= 10)
+					if (gashaInfo.manifest.sort <= 10)
 					{
-						mScrollWindow.AddMenuButton(gashaImageInfo.mIndex, gashaImageInfo.mBanner, value3.manifest.cpid, image, null);
+						mScrollWindow.AddMenuButton(gashaImageInfo.mIndex, gashaImageInfo.mBanner, gashaInfo.manifest.cpid, gashaHudImage, null);
 					}
 					else
 					{
-						DateTime dateTime = DateTimeUtil.UnixTimeStampToDateTime(value3.starttime, true);
-						DateTime dateTime2 = DateTimeUtil.UnixTimeStampToDateTime(value3.endtime, true);
+						DateTime startDate = DateTimeUtil.UnixTimeStampToDateTime(gashaInfo.starttime, true);
+						DateTime endDate = DateTimeUtil.UnixTimeStampToDateTime(gashaInfo.endtime, true);
 						// The caption takes, in order, start month and day, then end month, day,
 						// hour and minute, converted from Unix timestamps.
-						string mes = new StringBuilder().AppendFormat(Localization.Get("Banner_Schedule"), dateTime.Month, dateTime.Day, dateTime2.Month, dateTime2.Day, dateTime2.Hour, dateTime2.Minute).ToString();
-						mScrollWindow.AddMenuButton(gashaImageInfo.mIndex, gashaImageInfo.mBanner, value3.manifest.cpid, image2, mes);
+						string mes = new StringBuilder().AppendFormat(Localization.Get("Banner_Schedule"), startDate.Month, startDate.Day, endDate.Month, endDate.Day, endDate.Hour, endDate.Minute).ToString();
+						mScrollWindow.AddMenuButton(gashaImageInfo.mIndex, gashaImageInfo.mBanner, gashaInfo.manifest.cpid, hudImage, mes);
 					}
-					list2.Add(value3.id);
+					addedIds.Add(gashaInfo.id);
 				}
 				break;
 			}
@@ -522,15 +522,15 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 		mBGParentGo.transform.localPosition = new Vector3(0f, -0f, 0f);
 		if (Util.IsWideScreen())
 		{
-			float num = ((Screen.width > Screen.height) ? ((float)Screen.height / (float)Screen.width) : ((float)Screen.width / (float)Screen.height));
-			float num2 = 9f / 16f;
-			float num3 = 0.4617052f;
-			float num4 = 1f / 4f;
+			float shortToLongRatio = ((Screen.width > Screen.height) ? ((float)Screen.height / (float)Screen.width) : ((float)Screen.width / (float)Screen.height));
+			float normalRatio = 9f / 16f;
+			float widestRatio = 0.4617052f;
+			float maxBoost = 1f / 4f;
 			// Scales the background up to fill extra-wide screens. The short-to-long side ratio is
 			// compared to 9/16 and 0.4617052, with the gap mapped onto a 0.25 boost. At ratio
 			// 0.5625 the scale is 1.0, and at 0.4617052 it is 1.25.
-			float num5 = (num2 - num) / (num2 - num3) * num4 + 1f;
-			mBGParentGo.transform.SetLocalScale(num5, num5, 1f);
+			float bgScale = (normalRatio - shortToLongRatio) / (normalRatio - widestRatio) * maxBoost + 1f;
+			mBGParentGo.transform.SetLocalScale(bgScale, bgScale, 1f);
 		}
 		PSEffect.Make(null, mBGParentGo, PSEffect.KIND.GACHABACK00, new Vector3(0f, 0f, -4f), Vector3.zero, Vector3.one);
 		mBGSimpleSprite = Util.CreateSimpleSprite("bg", mBGParentGo, atlas, _bgsprite, UIWidget.Pivot.Center, Vector3.forward, new Vector3(1.34f, 1.34f, 1f));
