@@ -41,6 +41,17 @@ public class ShopTests : IDisposable
 		RunUntil(() => GameMain.mSegmentProfileCheckDone);
 	}
 
+	// the server's sales and the store, with the birthday that lets the player buy
+	private void StartStore(int a_freeGem)
+	{
+		StartServer(a_freeGem);
+		mGame.InitPurchase();
+		RunUntil(() => PurchaseManager.instance.IsInitialized);
+		PurchaseManager.LogData = new PurchaseLog();
+		Assert.True(mGame.Network_SetBirthday("19850307"));
+		RunUntil(() => GameMain.mSetBirthdayCheckDone);
+	}
+
 	// The shipped sale item of 30 gems holding 3 wave bombs; the server sells it with 2 left to buy for one day.
 	private BuyBoosterDialog OpenBuyBooster(out GameObject go, List<BuyBoosterDialog.SELECT_ITEM> closed)
 	{
@@ -98,12 +109,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void BuyBoosterWithTooFewGemsOffersTheGemShopWhichEndsUnpaid()
 	{
-		StartServer(10);
-		mGame.InitPurchase();
-		RunUntil(() => PurchaseManager.instance.IsInitialized);
-		PurchaseManager.LogData = new PurchaseLog();
-		Assert.True(mGame.Network_SetBirthday("19850307"));
-		RunUntil(() => GameMain.mSetBirthdayCheckDone);
+		StartStore(10);
 		List<BuyBoosterDialog.SELECT_ITEM> closed = new List<BuyBoosterDialog.SELECT_ITEM>();
 		GameObject go;
 		BuyBoosterDialog dialog = OpenBuyBooster(out go, closed);
@@ -165,12 +171,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void GemShopWithTwoPacksBuys()
 	{
-		StartServer(10);
-		mGame.InitPurchase();
-		RunUntil(() => PurchaseManager.instance.IsInitialized);
-		PurchaseManager.LogData = new PurchaseLog();
-		Assert.True(mGame.Network_SetBirthday("19850307"));
-		RunUntil(() => GameMain.mSetBirthdayCheckDone);
+		StartStore(10);
 		// the server stand-in sells four packs (three once the last one's week is over): only the first two stay on sale
 		mGame.SegmentProfile.IAPSaleList.RemoveRange(2, mGame.SegmentProfile.IAPSaleList.Count - 2);
 		PurchaseDialog shop = PurchaseDialog.CreatePurchaseDialog(mGame.mAnchor.gameObject);
