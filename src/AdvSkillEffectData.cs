@@ -13,18 +13,18 @@ public class AdvSkillEffectData : DataFixedSkill_SkillEffect
 
 		for (int i = 0; i <= 3; ++i)
 		{
-			Dictionary<AdvSkillAnimeData.SkillNoteType, string> dictionary = SkillNote[i];
-			List<AdvSkillAnimeData.SkillNoteType> list = new List<AdvSkillAnimeData.SkillNoteType>(dictionary.Keys);
-			list.Sort((AdvSkillAnimeData.SkillNoteType a, AdvSkillAnimeData.SkillNoteType b) => (int)a - (int)b);
-			int num = 0;
-			for (int j = 0; j < list.Count; j++)
+			Dictionary<AdvSkillAnimeData.SkillNoteType, string> notes = SkillNote[i];
+			List<AdvSkillAnimeData.SkillNoteType> noteTypes = new List<AdvSkillAnimeData.SkillNoteType>(notes.Keys);
+			noteTypes.Sort((AdvSkillAnimeData.SkillNoteType a, AdvSkillAnimeData.SkillNoteType b) => (int)a - (int)b);
+			int animeCount = 0;
+			for (int j = 0; j < noteTypes.Count; j++)
 			{
-				AdvSkillAnimeData.SkillNoteType skillNoteType = list[j];
+				AdvSkillAnimeData.SkillNoteType skillNoteType = noteTypes[j];
 				switch (skillNoteType)
 				{
 				case AdvSkillAnimeData.SkillNoteType.AN:
 					// A non-numeric AN value throws.
-					num = int.Parse(dictionary[skillNoteType]);
+					animeCount = int.Parse(notes[skillNoteType]);
 					break;
 				}
 			}
@@ -33,10 +33,10 @@ public class AdvSkillEffectData : DataFixedSkill_SkillEffect
 			SkillAnimeNames[i] = new List<string>();
 			if (outList.Count == 1)
 			{
-				if (num > 1)
+				if (animeCount > 1)
 				{
 					// A single name with count 3, e.g. "hit", becomes hit_0, hit_1, hit_2.
-					for (int j = 0; j < num; j++)
+					for (int j = 0; j < animeCount; j++)
 					{
 						SkillAnimeNames[i].Add(outList[0] + "_" + j);
 					}
@@ -53,7 +53,7 @@ public class AdvSkillEffectData : DataFixedSkill_SkillEffect
 					SkillAnimeNames[i].Add(outList[j]);
 				}
 			}
-			ColorParseByAnimeCount(SkillColorStrings[i], num, out SkillColors[i]);
+			ColorParseByAnimeCount(SkillColorStrings[i], animeCount, out SkillColors[i]);
 		}
 	}
 
@@ -66,24 +66,24 @@ public class AdvSkillEffectData : DataFixedSkill_SkillEffect
 			a_color.Add(Color.white);
 			return;
 		}
-		string[] array = a_str.Split(new char[1]
+		string[] colorEntries = a_str.Split(new char[1]
 		{
 			':'
 		});
-		if (array.Length > 0)
+		if (colorEntries.Length > 0)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < colorEntries.Length; i++)
 			{
-				string text = array[i];
-				string[] array2 = text.Split(new char[1]
+				string colorEntry = colorEntries[i];
+				string[] parts = colorEntry.Split(new char[1]
 				{
 					'_'
 				});
-				if (array2.Length == 1)
+				if (parts.Length == 1)
 				{
-					if (Enum.IsDefined(typeof(AdvSkillAnimeData.AnimeColorKey), array2[0]))
+					if (Enum.IsDefined(typeof(AdvSkillAnimeData.AnimeColorKey), parts[0]))
 					{
-						AdvSkillAnimeData.AnimeColorKey animeColorKey = (AdvSkillAnimeData.AnimeColorKey)Enum.Parse(typeof(AdvSkillAnimeData.AnimeColorKey), array2[0]);
+						AdvSkillAnimeData.AnimeColorKey animeColorKey = (AdvSkillAnimeData.AnimeColorKey)Enum.Parse(typeof(AdvSkillAnimeData.AnimeColorKey), parts[0]);
 						// A named set is used only if its length equals the frame count. Otherwise
 						// there is one white per frame, and unknown names add nothing.
 						if (a_animeCount == AdvSkillAnimeData.AnimeColorDict[animeColorKey].Length)
@@ -104,7 +104,7 @@ public class AdvSkillEffectData : DataFixedSkill_SkillEffect
 				{
 					// Needs at least three '_' parts, else this throws; "255_128_0" gives (1,
 					// 0.502, 0). Any fourth part is ignored.
-					a_color.Add(new Color(float.Parse(array2[0]) / 255f, float.Parse(array2[1]) / 255f, float.Parse(array2[2]) / 255f));
+					a_color.Add(new Color(float.Parse(parts[0]) / 255f, float.Parse(parts[1]) / 255f, float.Parse(parts[2]) / 255f));
 				}
 			}
 		}

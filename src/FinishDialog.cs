@@ -97,38 +97,38 @@ public class FinishDialog : DialogBase
 
     public override void BuildDialog()
     {
-        string text;
+        string title;
         if (mGame.IsDailyChallengePuzzle)
         {
-            text = Localization.Get("LevelInfo_Level") + mGame.SelectedDailyChallengeStageNo;
+            title = Localization.Get("LevelInfo_Level") + mGame.SelectedDailyChallengeStageNo;
             if (mGame.mDebugDailyChallengeVisibleBaseStage)
             {
                 // baseStageNo 表示
-                text += "[sup](" + mGame.mCurrentStage.Series + mGame.mCurrentStage.DisplayStageNumber + ")[/sup]";
+                title += "[sup](" + mGame.mCurrentStage.Series + mGame.mCurrentStage.DisplayStageNumber + ")[/sup]";
             }
         }
         else if (mGame.mEventMode)
         {
-            text = this.mGame.mEventName + this.mGame.mCurrentStage.DisplayStageNumber;
+            title = this.mGame.mEventName + this.mGame.mCurrentStage.DisplayStageNumber;
         }
         else
         {
-            text = Localization.Get("LevelInfo_Level") + this.mGame.mCurrentStage.DisplayStageNumber;
+            title = Localization.Get("LevelInfo_Level") + this.mGame.mCurrentStage.DisplayStageNumber;
         }
         this.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
-        this.InitDialogTitle(text, null, null, 0, 0);
+        this.InitDialogTitle(title, null, null, 0, 0);
 
         JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
         JALTAROImage atlas = ResourceManager.LoadImage("PUZZLE_CONTINUE_HUD").Image;
         UIFont font = GameMain.LoadFont();
         UISprite sprite = Util.CreateSprite("Character", base.gameObject, atlas);
         Util.SetSpriteInfo(sprite, "chara_miss", this.mBaseDepth + 4, new UnityEngine.Vector3(-160f, 100f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
-        UILabel uILabel = Util.CreateLabel("Desc", base.gameObject, font);
-        Util.SetLabelInfo(uILabel, Localization.Get("Finish_Desc"), this.mBaseDepth + 3, new UnityEngine.Vector3(100f, 170f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
-        uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
-        UILabel uILabel2 = Util.CreateLabel("Desc", base.gameObject, font);
-        Util.SetLabelInfo(uILabel2, Localization.Get("Score"), this.mBaseDepth + 3, new UnityEngine.Vector3(100f, 100f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
-        uILabel2.color = Def.DEFAULT_MESSAGE_COLOR;
+        UILabel descLabel = Util.CreateLabel("Desc", base.gameObject, font);
+        Util.SetLabelInfo(descLabel, Localization.Get("Finish_Desc"), this.mBaseDepth + 3, new UnityEngine.Vector3(100f, 170f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
+        descLabel.color = Def.DEFAULT_MESSAGE_COLOR;
+        UILabel scoreLabel = Util.CreateLabel("Desc", base.gameObject, font);
+        Util.SetLabelInfo(scoreLabel, Localization.Get("Score"), this.mBaseDepth + 3, new UnityEngine.Vector3(100f, 100f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
+        scoreLabel.color = Def.DEFAULT_MESSAGE_COLOR;
         string[] fontKeys = new string[]
 		{
 			"num_buy_big0",
@@ -146,30 +146,30 @@ public class FinishDialog : DialogBase
         numberImageString.Init(7, this.mManager.mScore, this.mBaseDepth + 3, 0.5f, UIWidget.Pivot.Center, false, image, false, fontKeys);
         numberImageString.transform.localPosition = new Vector3(100f, 60f, 0f);
         numberImageString.SetPitch(70f);
-        UIButton uIButton = Util.CreateJellyImageButton("ButtonRetry", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(uIButton, "LC_button_retry", "LC_button_retry", "LC_button_retry", this.mBaseDepth + 4, new UnityEngine.Vector3(-115f, -224f, 0f), UnityEngine.Vector3.one);
-        Util.AddImageButtonMessage(uIButton, this, "OnRetryPushed", UIButtonMessage.Trigger.OnClick);
-        bool flag = false;
+        UIButton retryButton = Util.CreateJellyImageButton("ButtonRetry", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(retryButton, "LC_button_retry", "LC_button_retry", "LC_button_retry", this.mBaseDepth + 4, new UnityEngine.Vector3(-115f, -224f, 0f), UnityEngine.Vector3.one);
+        Util.AddImageButtonMessage(retryButton, this, "OnRetryPushed", UIButtonMessage.Trigger.OnClick);
+        bool isExpired = false;
         if (Def.IsEventSeries(this.mGame.mCurrentStage.Series))
         {
-            flag = this.mGame.IsSeasonEventExpired(this.mGame.mCurrentStage.EventID);
+            isExpired = this.mGame.IsSeasonEventExpired(this.mGame.mCurrentStage.EventID);
         }
         // For an expired event stage the retry button is disabled and OnRetryPushed rejects clicks
         // from it.
-        if (flag)
+        if (isExpired)
         {
-            UILabel uILabel3 = Util.CreateLabel("ExpiredText", base.gameObject, font);
-            Util.SetLabelInfo(uILabel3, Localization.Get("EventExpired_Title"), this.mBaseDepth + 5, new UnityEngine.Vector3(-110f, -191f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
-            uILabel3.color = Color.red;
-            uILabel3.effectStyle = UILabel.Effect.Outline8;
-            uILabel3.effectColor = Color.white;
-            uILabel3.effectDistance = new UnityEngine.Vector2(2f, 2f);
-            JellyImageButton component = uIButton.gameObject.GetComponent<JellyImageButton>();
-            component.SetButtonEnable(false);
+            UILabel expiredLabel = Util.CreateLabel("ExpiredText", base.gameObject, font);
+            Util.SetLabelInfo(expiredLabel, Localization.Get("EventExpired_Title"), this.mBaseDepth + 5, new UnityEngine.Vector3(-110f, -191f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+            expiredLabel.color = Color.red;
+            expiredLabel.effectStyle = UILabel.Effect.Outline8;
+            expiredLabel.effectColor = Color.white;
+            expiredLabel.effectDistance = new UnityEngine.Vector2(2f, 2f);
+            JellyImageButton jellyButton = retryButton.gameObject.GetComponent<JellyImageButton>();
+            jellyButton.SetButtonEnable(false);
         }
-        UIButton uIButton2 = Util.CreateJellyImageButton("ButtonNo", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(uIButton2, "LC_button_map", "LC_button_map", "LC_button_map", this.mBaseDepth + 4, new UnityEngine.Vector3(115f, -224f, 0f), UnityEngine.Vector3.one);
-        Util.AddImageButtonMessage(uIButton2, this, "OnNoPushed", UIButtonMessage.Trigger.OnClick);
+        UIButton mapButton = Util.CreateJellyImageButton("ButtonNo", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(mapButton, "LC_button_map", "LC_button_map", "LC_button_map", this.mBaseDepth + 4, new UnityEngine.Vector3(115f, -224f, 0f), UnityEngine.Vector3.one);
+        Util.AddImageButtonMessage(mapButton, this, "OnNoPushed", UIButtonMessage.Trigger.OnClick);
 
         if (this.mGame.GameProfile.EnableFriendHelp && this.mGame.mTutorialManager.IsInitialTutorialCompleted())
         {
@@ -177,11 +177,11 @@ public class FinishDialog : DialogBase
             int clearedStageNo;
             int clearedStageSubNo;
             Def.SplitStageNo(this.mGame.mCurrentStage.StageNumber, out clearedStageNo, out clearedStageSubNo);
-            bool flag2;
+            bool hasClearData;
             PlayerClearData playerClearData;
             // Friend help is withheld for sub-stages, SM_EV stages and stages that already have
             // clear data.
-            if (clearedStageSubNo != 0 || mGame.mCurrentStage.Series == Def.SERIES.SM_EV || (flag2 = this.mGame.mPlayer.GetStageClearData(this.mGame.mCurrentStage.Series, this.mGame.mCurrentStage.StageNumber, out playerClearData)))
+            if (clearedStageSubNo != 0 || mGame.mCurrentStage.Series == Def.SERIES.SM_EV || (hasClearData = this.mGame.mPlayer.GetStageClearData(this.mGame.mCurrentStage.Series, this.mGame.mCurrentStage.StageNumber, out playerClearData)))
             {
                 mFriendHelpflg = false;
             }
@@ -205,53 +205,53 @@ public class FinishDialog : DialogBase
         }
 
 
-        List<Def.BOOSTER_KIND> list = new List<Def.BOOSTER_KIND>();
+        List<Def.BOOSTER_KIND> boosterKinds = new List<Def.BOOSTER_KIND>();
         Def.TILE_KIND[] normaKindArray = this.mGame.mCurrentStage.GetNormaKindArray();
         Def.BOOSTER_KIND kind = Def.BOOSTER_KIND.WAVE_BOMB;
         switch (this.mGame.mCurrentStage.WinType)
         {
             case Def.STAGE_WIN_CONDITION.SCORE:
-                list.Add(Def.BOOSTER_KIND.WAVE_BOMB);
-                list.Add(Def.BOOSTER_KIND.RAINBOW);
-                list.Add(Def.BOOSTER_KIND.ADD_SCORE);
+                boosterKinds.Add(Def.BOOSTER_KIND.WAVE_BOMB);
+                boosterKinds.Add(Def.BOOSTER_KIND.RAINBOW);
+                boosterKinds.Add(Def.BOOSTER_KIND.ADD_SCORE);
                 break;
             case Def.STAGE_WIN_CONDITION.EATEN:
-                list.Add(Def.BOOSTER_KIND.RAINBOW);
-                list.Add(Def.BOOSTER_KIND.COLOR_CRUSH);
+                boosterKinds.Add(Def.BOOSTER_KIND.RAINBOW);
+                boosterKinds.Add(Def.BOOSTER_KIND.COLOR_CRUSH);
                 break;
             case Def.STAGE_WIN_CONDITION.CLEAN:
-                list.Add(Def.BOOSTER_KIND.TAP_BOMB2);
-                list.Add(Def.BOOSTER_KIND.SELECT_ONE);
+                boosterKinds.Add(Def.BOOSTER_KIND.TAP_BOMB2);
+                boosterKinds.Add(Def.BOOSTER_KIND.SELECT_ONE);
                 break;
             case Def.STAGE_WIN_CONDITION.COLLECT:
-                list.Add(Def.BOOSTER_KIND.SELECT_ONE);
-                list.Add(Def.BOOSTER_KIND.SELECT_COLLECT);
+                boosterKinds.Add(Def.BOOSTER_KIND.SELECT_ONE);
+                boosterKinds.Add(Def.BOOSTER_KIND.SELECT_COLLECT);
                 break;
             case Def.STAGE_WIN_CONDITION.DEFEAT:
-                list.Add(Def.BOOSTER_KIND.SKILL_CHARGE);
-                list.Add(Def.BOOSTER_KIND.COLOR_CRUSH);
+                boosterKinds.Add(Def.BOOSTER_KIND.SKILL_CHARGE);
+                boosterKinds.Add(Def.BOOSTER_KIND.COLOR_CRUSH);
                 break;
             case Def.STAGE_WIN_CONDITION.ENEMY:
-                list.Add(Def.BOOSTER_KIND.TAP_BOMB2);
-                list.Add(Def.BOOSTER_KIND.BLOCK_CRUSH);
+                boosterKinds.Add(Def.BOOSTER_KIND.TAP_BOMB2);
+                boosterKinds.Add(Def.BOOSTER_KIND.BLOCK_CRUSH);
                 break;
             case Def.STAGE_WIN_CONDITION.FIND:
-                list.Add(Def.BOOSTER_KIND.RAINBOW);
-                list.Add(Def.BOOSTER_KIND.SELECT_ONE);
+                boosterKinds.Add(Def.BOOSTER_KIND.RAINBOW);
+                boosterKinds.Add(Def.BOOSTER_KIND.SELECT_ONE);
                 break;
             case Def.STAGE_WIN_CONDITION.GROWUP:
-                list.Add(Def.BOOSTER_KIND.TAP_BOMB2);
-                list.Add(Def.BOOSTER_KIND.BLOCK_CRUSH);
+                boosterKinds.Add(Def.BOOSTER_KIND.TAP_BOMB2);
+                boosterKinds.Add(Def.BOOSTER_KIND.BLOCK_CRUSH);
                 break;
             case Def.STAGE_WIN_CONDITION.PAIR:
-                list.Add(Def.BOOSTER_KIND.SELECT_ONE);
-                list.Add(Def.BOOSTER_KIND.PAIR_MAKER);
+                boosterKinds.Add(Def.BOOSTER_KIND.SELECT_ONE);
+                boosterKinds.Add(Def.BOOSTER_KIND.PAIR_MAKER);
                 break;
         }
         // Win types not listed leave the list empty and the tip falls back to WAVE_BOMB.
-        if (list.Count > 0)
+        if (boosterKinds.Count > 0)
         {
-            kind = list[UnityEngine.Random.Range(0, list.Count)];
+            kind = boosterKinds[UnityEngine.Random.Range(0, boosterKinds.Count)];
         }
         sprite = Util.CreateSprite("BoosterInfo", base.gameObject, image);
         Util.SetSpriteInfo(sprite, "instruction_panel15", this.mBaseDepth + 4, new UnityEngine.Vector3(0f, -100f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
@@ -286,20 +286,20 @@ public class FinishDialog : DialogBase
             Util.SetSpriteInfo(sprite, "instruction_panel2", this.mBaseDepth + 4, new Vector3(104f, 40f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
             sprite.type = UIBasicSprite.Type.Sliced;
             sprite.SetDimensions(300, 85);
-            GameObject gameObject = sprite.gameObject;
-            sprite = Util.CreateSprite("Icon", gameObject, image);
+            GameObject mugenHeartRoot = sprite.gameObject;
+            sprite = Util.CreateSprite("Icon", mugenHeartRoot, image);
             Util.SetSpriteInfo(sprite, "icon_heartinfinite", this.mBaseDepth + 5, new Vector3(-74f, -1f, 0f), UnityEngine.Vector3.one, false, UIWidget.Pivot.Center);
-            uILabel4 = Util.CreateLabel("Desc", gameObject, font);
+            uILabel4 = Util.CreateLabel("Desc", mugenHeartRoot, font);
             Util.SetLabelInfo(uILabel4, Localization.Get("LimitTimer_Title"), this.mBaseDepth + 5, new Vector3(45f, 25f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
             uILabel4.color = Def.DEFAULT_MESSAGE_COLOR;
             uILabel4.fontSize = 20;
-            UILabel label = Util.CreateLabel("Time", gameObject, font);
+            UILabel label = Util.CreateLabel("Time", mugenHeartRoot, font);
             Util.SetLabelInfo(label, "0:00", this.mBaseDepth + 5, new Vector3(45f, -10f, 0f), 22, 0, 0, UIWidget.Pivot.Center);
             label.color = Color.red;
             label.fontSize = 45;
             base.StartCoroutine(this.UpdateMugenHeartFinishInfo(label));
-            uILabel.transform.localPosition = new Vector3(100f, 190f, 0f);
-            uILabel2.transform.localPosition = new Vector3(100f, 150f, 0f);
+            descLabel.transform.localPosition = new Vector3(100f, 190f, 0f);
+            scoreLabel.transform.localPosition = new Vector3(100f, 150f, 0f);
             numberImageString.transform.localPosition = new Vector3(100f, 112f, 0f);
         }
     }
@@ -351,8 +351,8 @@ public class FinishDialog : DialogBase
             else
             {
                 this.mConfirmDialog = Util.CreateGameObject("ConfirmDialog", base.transform.parent.gameObject).AddComponent<ConfirmDialog>();
-                string text = string.Format(Localization.Get("FriendHelp_Error00_Desc"), new object[0]);
-                this.mConfirmDialog.Init(Localization.Get("FriendHelp_Error00_Title"), text, ConfirmDialog.CONFIRM_DIALOG_STYLE.OK_ONLY, true, true);
+                string message = string.Format(Localization.Get("FriendHelp_Error00_Desc"), new object[0]);
+                this.mConfirmDialog.Init(Localization.Get("FriendHelp_Error00_Title"), message, ConfirmDialog.CONFIRM_DIALOG_STYLE.OK_ONLY, true, true);
                 this.mConfirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnConfirmClosed));
                 this.mConfirmDialog.SetBaseDepth(70);
             }
@@ -376,8 +376,8 @@ public class FinishDialog : DialogBase
         {
 
             mConfirmDialog = Util.CreateGameObject("FriendHelpNGDialog", ParentGameObject).AddComponent<ConfirmDialog>();
-            string text = Localization.Get("Network_Error_Desc01") + Localization.Get("Network_ErrorTwo_Desc");
-            mConfirmDialog.Init(Localization.Get("FriendHelp_Error00_Title"), text, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
+            string message = Localization.Get("Network_Error_Desc01") + Localization.Get("Network_ErrorTwo_Desc");
+            mConfirmDialog.Init(Localization.Get("FriendHelp_Error00_Title"), message, ConfirmDialog.CONFIRM_DIALOG_STYLE.CLOSE_ONLY, true, true);
 
             mConfirmDialog.SetClosedCallback(new ConfirmDialog.OnDialogClosed(this.OnFriendHelpErrorDialogClosed));
 

@@ -144,66 +144,66 @@ public class ReLotteryDialog : DialogBase
 	public override void BuildDialog()
 	{
 		base.gameObject.transform.localPosition = new Vector3(0f, 0f, this.mBaseZ);
-		JALTAROImage atlas = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage atlas2 = ResourceManager.LoadImage("EVENTBINGO").Image;
+		JALTAROImage hudAtlas = ResourceManager.LoadImage("HUD").Image;
+		JALTAROImage bingoAtlas = ResourceManager.LoadImage("EVENTBINGO").Image;
 		UIFont font = GameMain.LoadFont();
 		// The default icon offset of -7 applies to heart and ticket; the infinite heart icon sits
 		// centred at 0.
-		Vector3 pos = new Vector3(-7f, 13f, 0f);
-		string text = Localization.Get("BINGO_ReLot_Title");
-		string text2 = Localization.Get("BINGO_ReLot_Desc00_A") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
-		string text3 = "icon_heart";
-		string text4 = Localization.Get("BINGO_ReLot_Desc03_A");
+		Vector3 iconPos = new Vector3(-7f, 13f, 0f);
+		string title = Localization.Get("BINGO_ReLot_Title");
+		string desc = Localization.Get("BINGO_ReLot_Desc00_A") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
+		string iconName = "icon_heart";
+		string countText = Localization.Get("BINGO_ReLot_Desc03_A");
 		if (this.mCreateMode == ReLotteryDialog.MODE.MUGEN_HEART)
 		{
-			text2 = Localization.Get("BINGO_ReLot_Desc00_C") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
-			text3 = "icon_heartinfinite";
-			pos = new Vector3(0f, 13f, 0f);
+			desc = Localization.Get("BINGO_ReLot_Desc00_C") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
+			iconName = "icon_heartinfinite";
+			iconPos = new Vector3(0f, 13f, 0f);
 		}
 		else if (this.mCreateMode == ReLotteryDialog.MODE.TICKET)
 		{
-			text2 = Localization.Get("BINGO_ReLot_Desc00_B") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
-			text3 = "icon_event_ticket00";
-			text4 = Localization.Get("BINGO_ReLot_Desc03_B");
+			desc = Localization.Get("BINGO_ReLot_Desc00_B") + "\n" + Localization.Get("BINGO_ReLot_Desc01");
+			iconName = "icon_event_ticket00";
+			countText = Localization.Get("BINGO_ReLot_Desc03_B");
 		}
 		// The description for the chosen mode holds a {0} slot for the item count, e.g. 3 gives
 		// that count in the text.
-		text4 = string.Format(text4, this.mItemCount);
+		countText = string.Format(countText, this.mItemCount);
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, null, null, 0, 0);
-		base.InitDialogTitle(text, null, null, 0, 0);
+		base.InitDialogTitle(title, null, null, 0, 0);
 		UILabel uilabel = Util.CreateLabel("Text", base.gameObject, font);
-		Util.SetLabelInfo(uilabel, text2, this.mBaseDepth + 2, new Vector3(0f, 180f, 0f), 25, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelInfo(uilabel, desc, this.mBaseDepth + 2, new Vector3(0f, 180f, 0f), 25, 0, 0, UIWidget.Pivot.Center);
 		Util.SetLabelColor(uilabel, Def.DEFAULT_MESSAGE_COLOR);
 		uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
 		uilabel.SetDimensions(530, 80);
 		uilabel.spacingY = 8;
-		UISprite uisprite = Util.CreateSprite("Neko", base.gameObject, atlas2);
+		UISprite uisprite = Util.CreateSprite("Neko", base.gameObject, bingoAtlas);
 		Util.SetSpriteInfo(uisprite, this.mNekoImg, this.mBaseDepth + 3, new Vector3(-119f, -10f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite = Util.CreateSprite("Fukidashi", base.gameObject, atlas2);
+		uisprite = Util.CreateSprite("Fukidashi", base.gameObject, bingoAtlas);
 		Util.SetSpriteInfo(uisprite, "chara_bng02", this.mBaseDepth + 3, new Vector3(115f, 75f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		// Infinite hearts have no remaining count, so the count labels and mNankoLabel exist only
 		// in the other modes.
 		if (this.mCreateMode != ReLotteryDialog.MODE.MUGEN_HEART)
 		{
 			int fontSize = 28;
-			Vector3 pos2 = new Vector3(4f, 78f, 0f);
+			Vector3 labelPos = new Vector3(4f, 78f, 0f);
 			uilabel = Util.CreateLabel("Ato", base.gameObject, font);
-			Util.SetLabelInfo(uilabel, Localization.Get("BINGO_ReLot_Desc02"), this.mBaseDepth + 4, pos2, fontSize, 0, 0, UIWidget.Pivot.Left);
+			Util.SetLabelInfo(uilabel, Localization.Get("BINGO_ReLot_Desc02"), this.mBaseDepth + 4, labelPos, fontSize, 0, 0, UIWidget.Pivot.Left);
 			Util.SetLabelColor(uilabel, Def.DEFAULT_MESSAGE_COLOR);
-			pos2 = new Vector3(160f, 78f, 0f);
+			labelPos = new Vector3(160f, 78f, 0f);
 			uilabel = Util.CreateLabel("Nanko", base.gameObject, font);
-			Util.SetLabelInfo(uilabel, text4, this.mBaseDepth + 4, pos2, 28, 0, 0, UIWidget.Pivot.Left);
+			Util.SetLabelInfo(uilabel, countText, this.mBaseDepth + 4, labelPos, 28, 0, 0, UIWidget.Pivot.Left);
 			Util.SetLabelColor(uilabel, Def.DEFAULT_MESSAGE_COLOR);
 			this.mNankoLabel = uilabel;
 		}
-		// Parented to the last sprite created, the speech bubble, so pos is relative to the
+		// Parented to the last sprite created, the speech bubble, so iconPos is relative to the
 		// bubble.
-		uisprite = Util.CreateSprite("Item", uisprite.gameObject, atlas);
-		Util.SetSpriteInfo(uisprite, text3, this.mBaseDepth + 4, pos, Vector3.one, false, UIWidget.Pivot.Center);
-		UIButton uibutton = Util.CreateJellyImageButton("ButtonOK", base.gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
+		uisprite = Util.CreateSprite("Item", uisprite.gameObject, hudAtlas);
+		Util.SetSpriteInfo(uisprite, iconName, this.mBaseDepth + 4, iconPos, Vector3.one, false, UIWidget.Pivot.Center);
+		UIButton uibutton = Util.CreateJellyImageButton("ButtonOK", base.gameObject, hudAtlas, Util.BUTTON_TYPE.NORMAL);
 		Util.SetImageButtonInfo(uibutton, "LC_button_yes", "LC_button_yes", "LC_button_yes", this.mBaseDepth + 3, new Vector3(-130f, -190f, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uibutton, this, "OnOKPushed", UIButtonMessage.Trigger.OnClick);
-		uibutton = Util.CreateJellyImageButton("ButtonNG", base.gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
+		uibutton = Util.CreateJellyImageButton("ButtonNG", base.gameObject, hudAtlas, Util.BUTTON_TYPE.NORMAL);
 		Util.SetImageButtonInfo(uibutton, "LC_button_no", "LC_button_no", "LC_button_no", this.mBaseDepth + 3, new Vector3(130f, -190f, 0f), Vector3.one);
 		Util.AddImageButtonMessage(uibutton, this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
 	}
@@ -287,11 +287,11 @@ public class ReLotteryDialog : DialogBase
 	{
 		if (this.mDialogMode == ReLotteryDialog.MODE.HEART_LESS && this.mNankoLabel != null && i == BuyHeartDialog.SELECT_ITEM.PURCHASE)
 		{
-			string text = Localization.Get("BINGO_ReLot_Desc03_A");
+			string countText = Localization.Get("BINGO_ReLot_Desc03_A");
 			int itemCount = this.mGame.mPlayer.GetItemCount(Def.ITEM_CATEGORY.CONSUME, 1);
 			itemCount += this.mGame.mPlayer.GetItemCount(Def.ITEM_CATEGORY.CONSUME, 2);
-			text = string.Format(text, itemCount);
-			this.mNankoLabel.text = text;
+			countText = string.Format(countText, itemCount);
+			this.mNankoLabel.text = countText;
 			this.mDialogMode = ReLotteryDialog.MODE.HEART;
 		}
 		// Any result of the purchase dialog, including cancel, returns control to the buttons.

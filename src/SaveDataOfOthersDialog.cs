@@ -27,24 +27,24 @@ public class SaveDataOfOthersDialog : DialogBase
 		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		string title = Localization.Get("Debug_SaveDataOfOthers_Success_Title");
-		string text = "LC_button_close";
+		string buttonImageName = "LC_button_close";
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.MEDIUM, null, null, 0, 0);
 		base.InitDialogTitle(title, null, null, 0, 0);
 		UILabel uILabel = Util.CreateLabel("uuid", base.gameObject, atlasFont);
-		string text2 = string.Format("UUID : " + this.mPlayerData.UUID, new object[0]);
-		Util.SetLabelInfo(uILabel, text2, this.mBaseDepth + 3, new Vector3(0f, 80f, 0f), 35, 0, 0, UIWidget.Pivot.Center);
+		string labelText = string.Format("UUID : " + this.mPlayerData.UUID, new object[0]);
+		Util.SetLabelInfo(uILabel, labelText, this.mBaseDepth + 3, new Vector3(0f, 80f, 0f), 35, 0, 0, UIWidget.Pivot.Center);
 		uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
 		uILabel = Util.CreateLabel("searchid", base.gameObject, atlasFont);
 		// A null SearchID is written out explicitly so it can be told apart from an empty one.
 		if (this.mPlayerData.SearchID == null)
 		{
-			text2 = "SearchID : null";
+			labelText = "SearchID : null";
 		}
 		else
 		{
-			text2 = string.Format("SearchID : " + this.mPlayerData.SearchID, new object[0]);
+			labelText = string.Format("SearchID : " + this.mPlayerData.SearchID, new object[0]);
 		}
-		Util.SetLabelInfo(uILabel, text2, this.mBaseDepth + 3, new Vector3(-24f, 30f, 0f), 35, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelInfo(uILabel, labelText, this.mBaseDepth + 3, new Vector3(-24f, 30f, 0f), 35, 0, 0, UIWidget.Pivot.Center);
 		uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
 		uILabel = Util.CreateLabel("desc", base.gameObject, atlasFont);
 		Util.SetLabelInfo(uILabel, Localization.Get("Debug_SaveDataOfOthers_Success_Desc"), this.mBaseDepth + 3, new Vector3(0f, -30f, 0f), 25, 0, 0, UIWidget.Pivot.Center);
@@ -57,9 +57,9 @@ public class SaveDataOfOthersDialog : DialogBase
 			Util.SetLabelInfo(uILabel, Localization.Get("Debug_OfOther_CX_NotFound"), this.mBaseDepth + 3, new Vector3(0f, -45f, 0f), 25, 0, 0, UIWidget.Pivot.Center);
 			uILabel.color = Color.red;
 		}
-		UIButton uIButton = Util.CreateJellyImageButton("Button", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, text, text, text, this.mBaseDepth + 3, new Vector3(0f, -117f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(uIButton, this, "OnCancelPushed", UIButtonMessage.Trigger.OnClick);
+		UIButton closeButton = Util.CreateJellyImageButton("Button", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(closeButton, buttonImageName, buttonImageName, buttonImageName, this.mBaseDepth + 3, new Vector3(0f, -117f, 0f), Vector3.one);
+		Util.AddImageButtonMessage(closeButton, this, "OnCancelPushed", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void Init(Player p)
@@ -80,8 +80,8 @@ public class SaveDataOfOthersDialog : DialogBase
 		{
 			return;
 		}
-		string in_id = "SE_POSITIVE";
-		this.mGame.PlaySe(in_id, -1, 1f, 0f);
+		string seName = "SE_POSITIVE";
+		this.mGame.PlaySe(seName, -1, 1f, 0f);
 		base.Close();
 	}
 

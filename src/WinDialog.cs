@@ -204,11 +204,11 @@ public class WinDialog : DialogBase
                     if (this.mGame.mSegmentProfile.ChanceList != null)
                     {
                         bool isEnable = false;
-                        DateTime dateTime = DateTimeUtil.Now();
+                        DateTime now = DateTimeUtil.Now();
                         for (int j = 0; j < this.mGame.mSegmentProfile.ChanceList.Count; j++)
                         {
                             ChanceCommInfo common = this.mGame.SegmentProfile.ChanceList[j].Common;
-                            if (dateTime < common.StartTime || common.EndTime < dateTime)
+                            if (now < common.StartTime || common.EndTime < now)
                             {
                                 continue;
                             }
@@ -400,8 +400,8 @@ public class WinDialog : DialogBase
                 case AccessoryData.ACCESSORY_TYPE.BOOSTER:
                 {
                     Def.BOOSTER_KIND boosterKind;
-                    int num;
-                    data.GetBooster(out boosterKind, out num);
+                    int boosterCount;
+                    data.GetBooster(out boosterKind, out boosterCount);
                     // Indexes the booster table by the enum value, so every booster kind must have
                     // an entry at that position.
                     BoosterData boosterData = this.mGame.mBoosterData[(int)boosterKind];
@@ -525,10 +525,10 @@ public class WinDialog : DialogBase
             title = Localization.Get("LevelInfo_Level") + this.mGame.SelectedDailyChallengeStageNo;
             if (this.mGame.mDebugDailyChallengeVisibleBaseStage)
             {
-                string str = title;
+                string baseTitle = title;
                 title = string.Concat(new object[]
                 {
-                    str,
+                    baseTitle,
                     "[sup](",
                     this.mGame.mCurrentStage.Series,
                     this.mGame.mCurrentStage.DisplayStageNumber,
@@ -633,9 +633,9 @@ public class WinDialog : DialogBase
             {
                 posY = 90f;
             }
-            UILabel uILabel = Util.CreateLabel("Desc", base.gameObject, atlasFont);
-            Util.SetLabelInfo(uILabel, Localization.Get("Score"), this.mBaseDepth + 3, new Vector3(90f, posY, 0f), 30, 0, 0, UIWidget.Pivot.Center);
-            uILabel.color = Def.DEFAULT_MESSAGE_COLOR;
+            UILabel scoreLabel = Util.CreateLabel("Desc", base.gameObject, atlasFont);
+            Util.SetLabelInfo(scoreLabel, Localization.Get("Score"), this.mBaseDepth + 3, new Vector3(90f, posY, 0f), 30, 0, 0, UIWidget.Pivot.Center);
+            scoreLabel.color = Def.DEFAULT_MESSAGE_COLOR;
             string[] numberNames = new string[]
             {
                 "num_buy_big0",
@@ -685,12 +685,12 @@ public class WinDialog : DialogBase
                 }
                 if (isExpired)
                 {
-                    UILabel uILabel2 = Util.CreateLabel("ExpiredText", base.gameObject, atlasFont);
-                    Util.SetLabelInfo(uILabel2, Localization.Get("EventExpired_Title"), this.mBaseDepth + 5, new Vector3(-115f, -190f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
-                    uILabel2.color = Color.red;
-                    uILabel2.effectStyle = UILabel.Effect.Outline8;
-                    uILabel2.effectColor = Color.white;
-                    uILabel2.effectDistance = new Vector2(2f, 2f);
+                    UILabel expiredLabel = Util.CreateLabel("ExpiredText", base.gameObject, atlasFont);
+                    Util.SetLabelInfo(expiredLabel, Localization.Get("EventExpired_Title"), this.mBaseDepth + 5, new Vector3(-115f, -190f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
+                    expiredLabel.color = Color.red;
+                    expiredLabel.effectStyle = UILabel.Effect.Outline8;
+                    expiredLabel.effectColor = Color.white;
+                    expiredLabel.effectDistance = new Vector2(2f, 2f);
                     // An expired event disables replay, and the label explains why.
                     uIButton.gameObject.GetComponent<JellyImageButton>().SetButtonEnable(false);
                 }
@@ -723,9 +723,9 @@ public class WinDialog : DialogBase
         }
         else
         {
-            UIButton uIButton = Util.CreateJellyImageButton("ButtonNext", base.gameObject, resHud.Image, Util.BUTTON_TYPE.NORMAL);
-            Util.SetImageButtonInfo(uIButton, "LC_button_next", "LC_button_next", "LC_button_next", this.mBaseDepth + 4, new Vector3(0f, -160f), Vector3.one);
-            Util.AddImageButtonMessage(uIButton, this, "OnNextPushed", UIButtonMessage.Trigger.OnClick);
+            UIButton nextButton = Util.CreateJellyImageButton("ButtonNext", base.gameObject, resHud.Image, Util.BUTTON_TYPE.NORMAL);
+            Util.SetImageButtonInfo(nextButton, "LC_button_next", "LC_button_next", "LC_button_next", this.mBaseDepth + 4, new Vector3(0f, -160f), Vector3.one);
+            Util.AddImageButtonMessage(nextButton, this, "OnNextPushed", UIButtonMessage.Trigger.OnClick);
         }
         // Spreads the items evenly over a 400-unit band centred on zero. With 3 items the pitch is
         // 100 and the x positions are -100, 0 and 100; with 1 item it sits at 0.
@@ -746,9 +746,9 @@ public class WinDialog : DialogBase
         this.mBoxSearchIndex = 0;
         if (isDailyChallengePuzzle)
         {
-            UILabel uILabel = Util.CreateLabel("NoStarsLabel", base.gameObject, atlasFont);
-            Util.SetLabelInfo(uILabel, Localization.Get("NoStars"), this.mBaseDepth + 4, new Vector3(91f, -70f), 19, 0, 0, UIWidget.Pivot.Center);
-            Util.SetLabelColor(uILabel, new Color32(255, 65, 110, 255));
+            UILabel noStarsLabel = Util.CreateLabel("NoStarsLabel", base.gameObject, atlasFont);
+            Util.SetLabelInfo(noStarsLabel, Localization.Get("NoStars"), this.mBaseDepth + 4, new Vector3(91f, -70f), 19, 0, 0, UIWidget.Pivot.Center);
+            Util.SetLabelColor(noStarsLabel, new Color32(255, 65, 110, 255));
             uISprite2 = Util.CreateSprite("StageClear", base.gameObject, resPuzzleHud.Image);
             Util.SetSpriteInfo(uISprite2, "daily_puzzle_clear00", this.mBaseDepth + 4, new Vector3(90f, 85f), Vector3.one, false, UIWidget.Pivot.Center);
         }
@@ -943,11 +943,11 @@ public class WinDialog : DialogBase
     {
         if (this.mCamera != null)
         {
-            Vector2 vector = UIChildAnchor.CalculateLocalPos(this.mGame.mRoot.manualHeight, this.mGame.mRoot.manualWidth, UIAnchor.Side.TopLeft, Util.ScreenOrientation);
+            Vector2 anchorPos = UIChildAnchor.CalculateLocalPos(this.mGame.mRoot.manualHeight, this.mGame.mRoot.manualWidth, UIAnchor.Side.TopLeft, Util.ScreenOrientation);
             // The anchor position is given in root units; dividing by the dialog's scale converts
             // it into this dialog's local space.
-            vector /= this.mJelly.GetDefaultScale();
-            this.mCamera.gameObject.transform.localPosition = new Vector3(vector.x + 70f, vector.y - 70f);
+            anchorPos /= this.mJelly.GetDefaultScale();
+            this.mCamera.gameObject.transform.localPosition = new Vector3(anchorPos.x + 70f, anchorPos.y - 70f);
         }
     }
 
@@ -1032,10 +1032,10 @@ public class WinDialog : DialogBase
         yield return null;
         // save image
         byte[] screenshot = tex.EncodeToPNG();
-        using (JALTAROBinaryWriter _data = new JALTAROFileBinaryWriter(path, Encoding.UTF8, false, true))
+        using (JALTAROBinaryWriter writer = new JALTAROFileBinaryWriter(path, Encoding.UTF8, false, true))
         {
-            _data.WriteRaw(screenshot, 0, screenshot.Length);
-            _data.Flush();
+            writer.WriteRaw(screenshot, 0, screenshot.Length);
+            writer.Flush();
         }
         yield break;
     }
