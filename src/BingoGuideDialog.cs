@@ -83,60 +83,60 @@ public class BingoGuideDialog : DialogBase
 	public override void BuildDialog()
 	{
 		base.gameObject.transform.localPosition = new Vector3(0f, 0f, this.mBaseZ);
-		JALTAROImage atlasFont = ResourceManager.LoadImage("HUD").Image;
-		UIFont atlasFont2 = GameMain.LoadFont();
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+		UIFont font = GameMain.LoadFont();
 		SMEventPageData currentEventPageData = GameMain.GetCurrentEventPageData();
 		// Step pictures come from the current event's map atlas rather than the HUD atlas, so they
 		// change with the event.
-		JALTAROImage atlasFont3 = ResourceManager.LoadImage(currentEventPageData.EventSetting.MapAtlasKey).Image;
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		JALTAROImage eventMapImage = ResourceManager.LoadImage(currentEventPageData.EventSetting.MapAtlasKey).Image;
+		string title = string.Empty;
+		string description = string.Empty;
+		string imageName = string.Empty;
 		// Only 0 to 5 are mapped; any other value leaves title, description and image name empty,
 		// which selects the text-only layout below.
 		switch (this.mGuideNum)
 		{
 		case 0:
-			text = Localization.Get("BINGO_Guide00_Title");
-			text2 = Localization.Get("BINGO_Guide00_Desc");
-			text3 = "LC_label_howto04";
+			title = Localization.Get("BINGO_Guide00_Title");
+			description = Localization.Get("BINGO_Guide00_Desc");
+			imageName = "LC_label_howto04";
 			break;
 		case 1:
-			text = Localization.Get("BINGO_Guide01_Title");
-			text2 = Localization.Get("BINGO_Guide01_Desc");
-			text3 = "LC_label_howto05";
+			title = Localization.Get("BINGO_Guide01_Title");
+			description = Localization.Get("BINGO_Guide01_Desc");
+			imageName = "LC_label_howto05";
 			break;
 		case 2:
-			text = Localization.Get("BINGO_Guide02_Title");
-			text2 = Localization.Get("BINGO_Guide02_Desc");
-			text3 = "LC_label_howto03";
+			title = Localization.Get("BINGO_Guide02_Title");
+			description = Localization.Get("BINGO_Guide02_Desc");
+			imageName = "LC_label_howto03";
 			break;
 		case 3:
-			text = Localization.Get("BINGO_Guide03_Title");
-			text2 = Localization.Get("BINGO_Guide03_Desc");
-			text3 = "LC_label_howto00";
+			title = Localization.Get("BINGO_Guide03_Title");
+			description = Localization.Get("BINGO_Guide03_Desc");
+			imageName = "LC_label_howto00";
 			break;
 		case 4:
-			text = Localization.Get("BINGO_Guide04_Title");
-			text2 = Localization.Get("BINGO_Guide04_Desc");
-			text3 = "LC_label_howto01";
+			title = Localization.Get("BINGO_Guide04_Title");
+			description = Localization.Get("BINGO_Guide04_Desc");
+			imageName = "LC_label_howto01";
 			break;
 		case 5:
-			text = Localization.Get("BINGO_Guide05_Title");
-			text2 = Localization.Get("BINGO_Guide05_Desc");
-			text3 = "LC_label_howto03";
+			title = Localization.Get("BINGO_Guide05_Title");
+			description = Localization.Get("BINGO_Guide05_Desc");
+			imageName = "LC_label_howto03";
 			break;
 		}
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.MEDIUM, null, null, 0, 0);
-		base.InitDialogTitle(text, null, null, 0, 0);
+		base.InitDialogTitle(title, null, null, 0, 0);
 		// With a picture, the text sits lower, at a smaller size, and shrinks to fit a 500 by 100
 		// box beneath the image.
-		if (text3 != string.Empty)
+		if (imageName != string.Empty)
 		{
-			UISprite sprite = Util.CreateSprite("Img", base.gameObject, atlasFont3);
-			Util.SetSpriteInfo(sprite, text3, this.mBaseDepth + 2, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-			UILabel label = Util.CreateLabel("Text", base.gameObject, atlasFont2);
-			Util.SetLabelInfo(label, text2, this.mBaseDepth + 2, new Vector3(0f, -44f, 0f), 24, 0, 0, UIWidget.Pivot.Center);
+			UISprite sprite = Util.CreateSprite("Img", base.gameObject, eventMapImage);
+			Util.SetSpriteInfo(sprite, imageName, this.mBaseDepth + 2, new Vector3(0f, 67f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+			UILabel label = Util.CreateLabel("Text", base.gameObject, font);
+			Util.SetLabelInfo(label, description, this.mBaseDepth + 2, new Vector3(0f, -44f, 0f), 24, 0, 0, UIWidget.Pivot.Center);
 			Util.SetLabelColor(label, Def.DEFAULT_MESSAGE_COLOR);
 			label.overflowMethod = UILabel.Overflow.ShrinkContent;
 			label.SetDimensions(500, 100);
@@ -144,13 +144,13 @@ public class BingoGuideDialog : DialogBase
 		}
 		else
 		{
-			UILabel label2 = Util.CreateLabel("Text", base.gameObject, atlasFont2);
-			Util.SetLabelInfo(label2, text2, this.mBaseDepth + 2, new Vector3(0f, 20f, 0f), 27, 0, 0, UIWidget.Pivot.Center);
+			UILabel label2 = Util.CreateLabel("Text", base.gameObject, font);
+			Util.SetLabelInfo(label2, description, this.mBaseDepth + 2, new Vector3(0f, 20f, 0f), 27, 0, 0, UIWidget.Pivot.Center);
 			Util.SetLabelColor(label2, Def.DEFAULT_MESSAGE_COLOR);
 		}
-		UIButton uIButton = Util.CreateJellyImageButton("ButtonOK", base.gameObject, atlasFont, Util.BUTTON_TYPE.NORMAL);
-		Util.SetImageButtonInfo(uIButton, "LC_button_ok2", "LC_button_ok2", "LC_button_ok2", this.mBaseDepth + 3, new Vector3(0f, -131f, 0f), Vector3.one);
-		Util.AddImageButtonMessage(uIButton, this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
+		UIButton okButton = Util.CreateJellyImageButton("ButtonOK", base.gameObject, hudImage, Util.BUTTON_TYPE.NORMAL);
+		Util.SetImageButtonInfo(okButton, "LC_button_ok2", "LC_button_ok2", "LC_button_ok2", this.mBaseDepth + 3, new Vector3(0f, -131f, 0f), Vector3.one);
+		Util.AddImageButtonMessage(okButton, this, "OnClosePushed", UIButtonMessage.Trigger.OnClick);
 	}
 
 	public void OnClosePushed()

@@ -87,8 +87,8 @@ public class FacebookInductionDialog : DialogBase
         // Luxury places the button at -510 so the friends image at -340 fits between the
         // description lines and the button.
         this.CreateFacebookButton(new Vector3(0f, -510f, 0f));
-        UISprite uISprite = Util.CreateSprite("FriendsImage", base.gameObject, atlas);
-        Util.SetSpriteInfo(uISprite, "313", this.mBaseDepth + 1, new Vector3(0f, -340f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+        UISprite friendsSprite = Util.CreateSprite("FriendsImage", base.gameObject, atlas);
+        Util.SetSpriteInfo(friendsSprite, "313", this.mBaseDepth + 1, new Vector3(0f, -340f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
     }
 
     /// <summary>
@@ -97,39 +97,39 @@ public class FacebookInductionDialog : DialogBase
     private void CreateFacebookDesc(Vector3 pos, float pitch = 45f)
     {
         UnityEngine.Vector3 localPosition = pos;
-        UILabel uILabel = Util.CreateLabel("Desc", base.gameObject, font);
-        Util.SetLabelInfo(uILabel, Localization.Get("FacebookLogin_Desc1"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
-        DialogBase.SetDialogLabelEffect(uILabel);
+        UILabel descLabel1 = Util.CreateLabel("Desc", base.gameObject, font);
+        Util.SetLabelInfo(descLabel1, Localization.Get("FacebookLogin_Desc1"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
+        DialogBase.SetDialogLabelEffect(descLabel1);
         // ShrinkContent inside a fixed 480x35 box keeps long localized text from pushing into the
         // next line.
-        uILabel.overflowMethod = UILabel.Overflow.ShrinkContent;
-        uILabel.SetDimensions(480, 35);
+        descLabel1.overflowMethod = UILabel.Overflow.ShrinkContent;
+        descLabel1.SetDimensions(480, 35);
         localPosition.y -= pitch;
-        UILabel uILabel2 = Util.CreateLabel("Desc", base.gameObject, font);
-        Util.SetLabelInfo(uILabel2, Localization.Get("FacebookLogin_Desc2"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
-        DialogBase.SetDialogLabelEffect(uILabel2);
-        uILabel2.overflowMethod = UILabel.Overflow.ShrinkContent;
-        uILabel2.SetDimensions(480, 35);
+        UILabel descLabel2 = Util.CreateLabel("Desc", base.gameObject, font);
+        Util.SetLabelInfo(descLabel2, Localization.Get("FacebookLogin_Desc2"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
+        DialogBase.SetDialogLabelEffect(descLabel2);
+        descLabel2.overflowMethod = UILabel.Overflow.ShrinkContent;
+        descLabel2.SetDimensions(480, 35);
         localPosition.y -= pitch;
-        UILabel uILabel3 = Util.CreateLabel("Desc", base.gameObject, font);
-        Util.SetLabelInfo(uILabel3, Localization.Get("FacebookLogin_Desc3"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
-        DialogBase.SetDialogLabelEffect(uILabel3);
-        uILabel3.overflowMethod = UILabel.Overflow.ShrinkContent;
-        uILabel3.SetDimensions(480, 35);
+        UILabel descLabel3 = Util.CreateLabel("Desc", base.gameObject, font);
+        Util.SetLabelInfo(descLabel3, Localization.Get("FacebookLogin_Desc3"), this.mBaseDepth + 3, localPosition, 22, 0, 0, UIWidget.Pivot.Center);
+        DialogBase.SetDialogLabelEffect(descLabel3);
+        descLabel3.overflowMethod = UILabel.Overflow.ShrinkContent;
+        descLabel3.SetDimensions(480, 35);
     }
 
     private void CreateFacebookButton(Vector3 pos)
     {
         JALTAROImage atlas = ResourceManager.LoadImage("HUD").Image;
-        UIButton uIButton = Util.CreateJellyImageButton("FacebookButton", base.gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
-        Util.SetImageButtonInfo(uIButton, "146", "146", "146", this.mBaseDepth + 3, pos, Vector3.one);
-        JellyImageButton component = uIButton.gameObject.GetComponent<JellyImageButton>();
-        Util.AddImageButtonMessage(uIButton, this, "OnFacebookButtonPushed", UIButtonMessage.Trigger.OnClick);
-        UILabel uILabel = Util.CreateLabel("FacebookName", uIButton.gameObject, font);
-        string text = Localization.Get("Scrounge_Desc");
-        Util.SetLabelInfo(uILabel, text, this.mBaseDepth + 4, new Vector3(20f, 0f, 0f), 24, 0, 0, UIWidget.Pivot.Center);
-        uILabel.overflowMethod = UILabel.Overflow.ShrinkContent;
-        uILabel.SetDimensions(155, 50);
+        UIButton facebookButton = Util.CreateJellyImageButton("FacebookButton", base.gameObject, atlas, Util.BUTTON_TYPE.NORMAL);
+        Util.SetImageButtonInfo(facebookButton, "146", "146", "146", this.mBaseDepth + 3, pos, Vector3.one);
+        JellyImageButton jellyButton = facebookButton.gameObject.GetComponent<JellyImageButton>();
+        Util.AddImageButtonMessage(facebookButton, this, "OnFacebookButtonPushed", UIButtonMessage.Trigger.OnClick);
+        UILabel buttonLabel = Util.CreateLabel("FacebookName", facebookButton.gameObject, font);
+        string buttonText = Localization.Get("Scrounge_Desc");
+        Util.SetLabelInfo(buttonLabel, buttonText, this.mBaseDepth + 4, new Vector3(20f, 0f, 0f), 24, 0, 0, UIWidget.Pivot.Center);
+        buttonLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
+        buttonLabel.SetDimensions(155, 50);
     }
 
 

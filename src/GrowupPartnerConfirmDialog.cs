@@ -136,8 +136,8 @@ public class GrowupPartnerConfirmDialog : DialogBase
                 // next frame.
                 if (nowLevel == 900)
                 {
-                    JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-                    mGrowUpbutton = Util.CreateJellyImageButton("ButtonPlay", mConfirmSelectGO.gameObject, image);
+                    JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+                    mGrowUpbutton = Util.CreateJellyImageButton("ButtonPlay", mConfirmSelectGO.gameObject, hudImage);
                     Util.SetImageButtonInfo(mGrowUpbutton, "LC_button_growth", "LC_button_growth", "LC_button_growth", mBaseDepth + 3, new Vector3(0, -129, 0), Vector3.one);
                     Util.AddImageButtonMessage(mGrowUpbutton, this, "OnOKPushed", UIButtonMessage.Trigger.OnClick);
 
@@ -181,7 +181,7 @@ public class GrowupPartnerConfirmDialog : DialogBase
 
         // Atlas 
         atlas = ResourceManager.LoadImage("HUD").Image;
-        JALTAROImage image1 = ResourceManager.LoadImage("ICON").Image;
+        JALTAROImage iconImage = ResourceManager.LoadImage("ICON").Image;
 
         // フォント
         UIFont font = GameMain.LoadFont();
@@ -199,8 +199,8 @@ public class GrowupPartnerConfirmDialog : DialogBase
         label.fontSize = 38;
 
         JALTAROImage HUDImage = ResourceManager.LoadImage("HUD").Image;
-        UISprite ic = Util.CreateSprite("IconLVUP", mTitleBoard.gameObject, HUDImage);
-        Util.SetSpriteInfo(ic, "icon_level", mBaseDepth + 1, new Vector3(-148, 1, 0), Vector3.one, false);
+        UISprite levelUpIcon = Util.CreateSprite("IconLVUP", mTitleBoard.gameObject, HUDImage);
+        Util.SetSpriteInfo(levelUpIcon, "icon_level", mBaseDepth + 1, new Vector3(-148, 1, 0), Vector3.one, false);
 
 
         //Partner
@@ -216,7 +216,7 @@ public class GrowupPartnerConfirmDialog : DialogBase
         label.fontSize = 30;
         label.color = Def.DEFAULT_MESSAGE_COLOR;
 
-        mSelectedPartner = Util.CreateSprite("SelectedPartner", this.gameObject, image1);
+        mSelectedPartner = Util.CreateSprite("SelectedPartner", this.gameObject, iconImage);
 
         // Reads the level through SelectedPartnerNo, whereas BuildResource uses
         // mCompanionData.index; these match only when the two numbers agree.
@@ -226,13 +226,13 @@ public class GrowupPartnerConfirmDialog : DialogBase
         mSelectedPartnerAfterLvl = Util.CreateSprite("SelectedPartnerAfterLvl", mSelectedPartner.gameObject, atlas);
         //Lvl switch
 
-        UISprite lvl1 = Util.CreateSprite("Lvlleft", mConfirmSelectGO.gameObject, atlas);
+        UISprite currentLevelSprite = Util.CreateSprite("Lvlleft", mConfirmSelectGO.gameObject, atlas);
         // The left sprite shows the current level, built by name. For example, level 2 gives
         // "lv_2_2".
         string spriteName = "lv_" + level + "_2";
-        Util.SetSpriteInfo(lvl1, spriteName, mBaseDepth + 1, new Vector3(-79, -28, 0), Vector3.one, false);
+        Util.SetSpriteInfo(currentLevelSprite, spriteName, mBaseDepth + 1, new Vector3(-79, -28, 0), Vector3.one, false);
 
-        UISprite lvl2 = Util.CreateSprite("Lvlright", mConfirmSelectGO.gameObject, atlas);
+        UISprite nextLevelSprite = Util.CreateSprite("Lvlright", mConfirmSelectGO.gameObject, atlas);
         // When the next level reaches maxLevel, the "max" sprite table is used. Both tables are
         // indexed at level + 1, so each needs an entry for every level up to maxLevel.
         if (level + 1 < mCompanionData.maxLevel)
@@ -242,11 +242,11 @@ public class GrowupPartnerConfirmDialog : DialogBase
         else {
             spriteName = Def.CharacterViewLevelMaxImageTbl[level + 1];
         }
-        Util.SetSpriteInfo(lvl2, spriteName, mBaseDepth + 1, new Vector3(79, -28, 0), Vector3.one, false);
+        Util.SetSpriteInfo(nextLevelSprite, spriteName, mBaseDepth + 1, new Vector3(79, -28, 0), Vector3.one, false);
 
-        UISprite lvl3 = Util.CreateSprite("Lvlmid_arrow", mConfirmSelectGO.gameObject, atlas);
+        UISprite arrowSprite = Util.CreateSprite("Lvlmid_arrow", mConfirmSelectGO.gameObject, atlas);
         spriteName = "arrow2";
-        Util.SetSpriteInfo(lvl3, spriteName, mBaseDepth + 1, new Vector3(0, -28, 0), Vector3.one, false);
+        Util.SetSpriteInfo(arrowSprite, spriteName, mBaseDepth + 1, new Vector3(0, -28, 0), Vector3.one, false);
         // Description key for the next level. For example, level 2 gives "PartnerDesc_Common3". A
         // companion whose motionType is not 0 and whose level is 3 gets "PartnerDesc_Common4_02"
         // instead.

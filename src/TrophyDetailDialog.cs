@@ -79,79 +79,79 @@ public class TrophyDetailDialog : DialogBase
 
 	public override void BuildDialog()
 	{
-		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-		JALTAROImage image2 = this.mResShopImage.Image;
-		JALTAROImage biimage = ResourceManager.LoadImage("TROPHY").Image;
-		JALTAROImage image3 = ResourceManager.LoadImage("DIALOG_BASE").Image;
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+		JALTAROImage shopImage = this.mResShopImage.Image;
+		JALTAROImage trophyImage = ResourceManager.LoadImage("TROPHY").Image;
+		JALTAROImage dialogBaseImage = ResourceManager.LoadImage("DIALOG_BASE").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		// An empty argument array means the localized name is passed through string.Format
 		// unchanged, except that any braces in it are treated as format items.
-		string text = string.Format(Localization.Get(this.mItemData.data.Name), new object[0]);
+		string itemName = string.Format(Localization.Get(this.mItemData.data.Name), new object[0]);
 		base.InitDialogFrame(DialogBase.DIALOG_SIZE.LARGE, "DIALOG_BASE", "instruction_panel11", 0, 0);
-		this.mTitleBoard = Util.CreateSprite("TitleBoard", base.gameObject, image3);
+		this.mTitleBoard = Util.CreateSprite("TitleBoard", base.gameObject, dialogBaseImage);
 		Util.SetSpriteInfo(this.mTitleBoard, "popup_panel_title3", this.mBaseDepth + 7, new Vector3(0f, 280f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		this.mTitleBoard.type = UIBasicSprite.Type.Sliced;
 		this.mTitleBoard.SetDimensions(442, 85);
-		UILabel uilabel = Util.CreateLabel("Title", this.mTitleBoard.gameObject, atlasFont);
-		Util.SetLabelInfo(uilabel, string.Empty, this.mBaseDepth + 8, new Vector3(0f, -2f, 0f), 38, 0, 0, UIWidget.Pivot.Center);
-		Util.SetLabelText(uilabel, text);
-		uilabel.color = new Color(1f, 1f, 1f, 1f);
-		uilabel.overflowMethod = UILabel.Overflow.ShrinkContent;
-		uilabel.SetDimensions(370, 38);
-		uilabel.effectStyle = UILabel.Effect.Shadow;
-		UISprite uisprite = Util.CreateSprite("MainBoard", base.gameObject, image);
-		Util.SetSpriteInfo(uisprite, "instruction_panel13", this.mBaseDepth + 2, new Vector3(0f, 105f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite.SetDimensions(510, 210);
-		uisprite.type = UIBasicSprite.Type.Sliced;
-		UISprite uisprite2;
-		uisprite2 = Util.CreateSprite("Accessory9Top", uisprite.gameObject, image);
-		Util.SetSpriteInfo(uisprite2, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, 113f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite2 = Util.CreateSprite("Accessory9Down", uisprite.gameObject, image);
-		Util.SetSpriteInfo(uisprite2, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, -113f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite2.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
-		UISprite uisprite3 = Util.CreateSprite("BoosterBoardDown", base.gameObject, image);
-		Util.SetSpriteInfo(uisprite3, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, -106f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite3.SetDimensions(510, 155);
-		uisprite3.type = UIBasicSprite.Type.Sliced;
-		string text2 = Localization.Get(this.mItemData.data.Desc);
-		UILabel uilabel2 = Util.CreateLabel("Desc", uisprite3.gameObject, atlasFont);
-		Util.SetLabelInfo(uilabel2, text2, this.mBaseDepth + 3, new Vector3(0f, -7f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
+		UILabel titleLabel = Util.CreateLabel("Title", this.mTitleBoard.gameObject, atlasFont);
+		Util.SetLabelInfo(titleLabel, string.Empty, this.mBaseDepth + 8, new Vector3(0f, -2f, 0f), 38, 0, 0, UIWidget.Pivot.Center);
+		Util.SetLabelText(titleLabel, itemName);
+		titleLabel.color = new Color(1f, 1f, 1f, 1f);
+		titleLabel.overflowMethod = UILabel.Overflow.ShrinkContent;
+		titleLabel.SetDimensions(370, 38);
+		titleLabel.effectStyle = UILabel.Effect.Shadow;
+		UISprite mainBoard = Util.CreateSprite("MainBoard", base.gameObject, hudImage);
+		Util.SetSpriteInfo(mainBoard, "instruction_panel13", this.mBaseDepth + 2, new Vector3(0f, 105f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		mainBoard.SetDimensions(510, 210);
+		mainBoard.type = UIBasicSprite.Type.Sliced;
+		UISprite accessorySprite;
+		accessorySprite = Util.CreateSprite("Accessory9Top", mainBoard.gameObject, hudImage);
+		Util.SetSpriteInfo(accessorySprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, 113f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		accessorySprite = Util.CreateSprite("Accessory9Down", mainBoard.gameObject, hudImage);
+		Util.SetSpriteInfo(accessorySprite, "instruction_accessory09", this.mBaseDepth + 3, new Vector3(0f, -113f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		accessorySprite.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
+		UISprite lowerBoard = Util.CreateSprite("BoosterBoardDown", base.gameObject, hudImage);
+		Util.SetSpriteInfo(lowerBoard, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, -106f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		lowerBoard.SetDimensions(510, 155);
+		lowerBoard.type = UIBasicSprite.Type.Sliced;
+		string description = Localization.Get(this.mItemData.data.Desc);
+		UILabel uilabel2 = Util.CreateLabel("Desc", lowerBoard.gameObject, atlasFont);
+		Util.SetLabelInfo(uilabel2, description, this.mBaseDepth + 3, new Vector3(0f, -7f, 0f), 31, 0, 0, UIWidget.Pivot.Center);
 		DialogBase.SetDialogLabelEffect2(uilabel2);
 		uilabel2.fontSize = 26;
 		uilabel2.spacingY = 10;
 		uilabel2.overflowMethod = UILabel.Overflow.ShrinkContent;
 		uilabel2.SetDimensions(490, 140);
-		UISprite uisprite4 = Util.CreateSprite("BoosterBoardIn", uisprite.gameObject, image);
-		Util.SetSpriteInfo(uisprite4, "instruction_panel14", this.mBaseDepth + 3, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite4.SetDimensions(495, 195);
-		uisprite4.type = UIBasicSprite.Type.Sliced;
+		UISprite innerBoard = Util.CreateSprite("BoosterBoardIn", mainBoard.gameObject, hudImage);
+		Util.SetSpriteInfo(innerBoard, "instruction_panel14", this.mBaseDepth + 3, new Vector3(0f, 0f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		innerBoard.SetDimensions(495, 195);
+		innerBoard.type = UIBasicSprite.Type.Sliced;
 		string iconName = this.mItemData.data.IconName;
-		// num ends as the value of the last bundle entry. For example, bundles {A:1, B:3} give num
-		// 3, and no bundles keep the default of 1.
-		int num = 1;
-		foreach (KeyValuePair<TrophyItemDetail.ItemKind, int> keyValuePair in this.mItemData.data.ItemDetail.BundleItems)
+		// bundleCount ends as the value of the last bundle entry. For example, bundles {A:1, B:3}
+		// give bundleCount 3, and no bundles keep the default of 1.
+		int bundleCount = 1;
+		foreach (KeyValuePair<TrophyItemDetail.ItemKind, int> bundleItem in this.mItemData.data.ItemDetail.BundleItems)
 		{
 			// Each entry with a count other than 1 draws its number at the same position, so with
 			// several such entries the later ones overlap.
-			if (keyValuePair.Value != 1)
+			if (bundleItem.Value != 1)
 			{
-				NumberImageString numberImageString = Util.CreateGameObject("NumDefault", uisprite.gameObject).AddComponent<NumberImageString>();
-				numberImageString.Init(1, keyValuePair.Value, this.mBaseDepth + 3, 1f, UIWidget.Pivot.Center, false, image, false, Res.BuyNumImageString);
+				NumberImageString numberImageString = Util.CreateGameObject("NumDefault", mainBoard.gameObject).AddComponent<NumberImageString>();
+				numberImageString.Init(1, bundleItem.Value, this.mBaseDepth + 3, 1f, UIWidget.Pivot.Center, false, hudImage, false, Res.BuyNumImageString);
 				numberImageString.transform.localPosition = new Vector3(98f, 0f, 0f);
 			}
-			num = keyValuePair.Value;
+			bundleCount = bundleItem.Value;
 		}
 		UISprite uisprite5;
-		UIButton uibutton;
+		UIButton buyButton;
 		// A count above 1 moves the icon left to make room for the localized multiply sign and the
 		// number.
-		if (num != 1)
+		if (bundleCount != 1)
 		{
-			uisprite5 = Util.CreateSprite("BoosterIcon", uisprite.gameObject, image2);
+			uisprite5 = Util.CreateSprite("BoosterIcon", mainBoard.gameObject, shopImage);
 			Util.SetSpriteInfo(uisprite5, iconName, this.mBaseDepth + 3, new Vector3(-80f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			uisprite5.SetDimensions(145, 145);
 			iconName = Localization.Get("Xtext");
-			uilabel2 = Util.CreateLabel("NumDesc", uisprite.gameObject, atlasFont);
+			uilabel2 = Util.CreateLabel("NumDesc", mainBoard.gameObject, atlasFont);
 			Util.SetLabelInfo(uilabel2, iconName, this.mBaseDepth + 3, new Vector3(25f, -6f, 0f), 26, 0, 0, UIWidget.Pivot.Center);
 			DialogBase.SetDialogLabelEffect2(uilabel2);
 			uilabel2.fontSize = 56;
@@ -159,22 +159,22 @@ public class TrophyDetailDialog : DialogBase
 		}
 		else
 		{
-			uisprite5 = Util.CreateSprite("BoosterIcon", uisprite.gameObject, image2);
+			uisprite5 = Util.CreateSprite("BoosterIcon", mainBoard.gameObject, shopImage);
 			Util.SetSpriteInfo(uisprite5, iconName, this.mBaseDepth + 3, new Vector3(0f, -3f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			uisprite5.SetDimensions(145, 145);
 		}
 		// Limit zero or below shows a plain sold-out sprite, so there is no button and no handler.
 		if (this.mItemData.limit <= 0)
 		{
-			uisprite5 = Util.CreateSprite("BuyButton", base.gameObject, biimage);
+			uisprite5 = Util.CreateSprite("BuyButton", base.gameObject, trophyImage);
 			Util.SetSpriteInfo(uisprite5, "LC_soldout", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 		}
 		else if (this.mItemData.data.UseTrophy <= this.mGame.mPlayer.GetTrophy())
 		{
-			uibutton = Util.CreateJellyImageButton("BuyButton", base.gameObject, biimage, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(uibutton, "LC_button_exchange", "LC_button_exchange", "LC_button_exchange", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one);
-			Util.AddImageButtonMessage(uibutton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
-			this.mLabel = Util.CreateLabel("Price", uibutton.gameObject, atlasFont);
+			buyButton = Util.CreateJellyImageButton("BuyButton", base.gameObject, trophyImage, Util.BUTTON_TYPE.NORMAL);
+			Util.SetImageButtonInfo(buyButton, "LC_button_exchange", "LC_button_exchange", "LC_button_exchange", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one);
+			Util.AddImageButtonMessage(buyButton, this, "OnBuyPushed", UIButtonMessage.Trigger.OnClick);
+			this.mLabel = Util.CreateLabel("Price", buyButton.gameObject, atlasFont);
 			Util.SetLabelInfo(this.mLabel, string.Empty + this.mItemData.data.UseTrophy, this.mBaseDepth + 4, new Vector3(46f, -2f, 0f), 30, 0, 0, UIWidget.Pivot.Center);
 			DialogBase.SetDialogLabelEffect2(this.mLabel);
 			this.mLabel.color = Def.DEFAULT_MESSAGE_COLOR;
@@ -184,7 +184,7 @@ public class TrophyDetailDialog : DialogBase
 		{
 			// When the player cannot afford the item, a gray sprite replaces the button so no
 			// click handler exists, and the price is shown in dark red.
-			uisprite5 = Util.CreateSprite("BuyButton", base.gameObject, biimage);
+			uisprite5 = Util.CreateSprite("BuyButton", base.gameObject, trophyImage);
 			Util.SetSpriteInfo(uisprite5, "LC_button_exchange", this.mBaseDepth + 3, new Vector3(0f, -233f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
 			uisprite5.color = Color.gray;
 			this.mLabel = Util.CreateLabel("Price", uisprite5.gameObject, atlasFont);

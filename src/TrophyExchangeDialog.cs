@@ -37,34 +37,34 @@ public class TrophyExchangeDialog : DialogBase
 		// flag.
 		if (this.mOKEnable && this.mCounter > 1f)
 		{
-			JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
-			UIButton uibutton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, image, Util.BUTTON_TYPE.NORMAL);
-			Util.SetImageButtonInfo(uibutton, "LC_button_ok2", "LC_button_ok2", "LC_button_ok2", this.mBaseDepth + 4, new Vector3(0f, -113f, 0f), Vector3.one);
-			Util.AddImageButtonMessage(uibutton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
+			JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
+			UIButton okButton = Util.CreateJellyImageButton("ButtonPositive", base.gameObject, hudImage, Util.BUTTON_TYPE.NORMAL);
+			Util.SetImageButtonInfo(okButton, "LC_button_ok2", "LC_button_ok2", "LC_button_ok2", this.mBaseDepth + 4, new Vector3(0f, -113f, 0f), Vector3.one);
+			Util.AddImageButtonMessage(okButton, this, "OnPositivePushed", UIButtonMessage.Trigger.OnClick);
 			this.mOKEnable = false;
 		}
 	}
 
 	public override void BuildDialog()
 	{
-		JALTAROImage image = ResourceManager.LoadImage("HUD").Image;
+		JALTAROImage hudImage = ResourceManager.LoadImage("HUD").Image;
 		UIFont atlasFont = GameMain.LoadFont();
 		string text = Localization.Get("GetAccessory_Item_Title");
 		this.InitDialogFrame(DialogBase.DIALOG_SIZE.MEDIUM, null, null, 0, 0);
 		this.InitDialogTitle(text, null, null, 0, 0);
-		UISprite uisprite = Util.CreateSprite("BoosterBoard", base.gameObject, image);
-		Util.SetSpriteInfo(uisprite, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, 63f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		uisprite.SetDimensions(510, 104);
-		uisprite.type = UIBasicSprite.Type.Sliced;
+		UISprite boosterBoard = Util.CreateSprite("BoosterBoard", base.gameObject, hudImage);
+		Util.SetSpriteInfo(boosterBoard, "instruction_panel2", this.mBaseDepth + 2, new Vector3(0f, 63f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		boosterBoard.SetDimensions(510, 104);
+		boosterBoard.type = UIBasicSprite.Type.Sliced;
 		string spriteName = string.Empty;
-		int num = 0;
+		int bundleCount = 0;
 		// Only the last entry's count is kept, so a bundle is expected to hold a single item kind.
 		using (Dictionary<TrophyItemDetail.ItemKind, int>.Enumerator enumerator = this.mItemData.data.ItemDetail.BundleItems.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<TrophyItemDetail.ItemKind, int> keyValuePair = enumerator.Current;
-				num = keyValuePair.Value;
+				KeyValuePair<TrophyItemDetail.ItemKind, int> bundleItem = enumerator.Current;
+				bundleCount = bundleItem.Value;
 			}
 		}
 		// Category 1 takes icon and name from booster data indexed by ItemId; other categories use
@@ -74,23 +74,23 @@ public class TrophyExchangeDialog : DialogBase
 			BoosterData boosterData = this.mGame.mBoosterData[this.mItemData.data.ItemId];
 			spriteName = boosterData.iconBuy;
 			text = string.Format(Localization.Get(boosterData.name), new object[0]);
-			text = string.Format(Localization.Get("GetAccessory_Item_DescA"), text, num);
+			text = string.Format(Localization.Get("GetAccessory_Item_DescA"), text, bundleCount);
 		}
 		else
 		{
 			spriteName = this.mItemData.data.IconName;
 			text = string.Format(Localization.Get(this.mItemData.data.Name), new object[0]);
-			text = string.Format(Localization.Get("GetAccessory_Item_DescA"), text, num);
+			text = string.Format(Localization.Get("GetAccessory_Item_DescA"), text, bundleCount);
 		}
-		UISprite uisprite2 = Util.CreateSprite("IconImage", uisprite.gameObject, image);
-		Util.SetSpriteInfo(uisprite2, spriteName, this.mBaseDepth + 2, new Vector3(0f, 1f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
-		UILabel uilabel = Util.CreateLabel("Desc", base.gameObject, atlasFont);
-		Util.SetLabelInfo(uilabel, text, this.mBaseDepth + 4, new Vector3(0f, -36f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
-		DialogBase.SetDialogLabelEffect2(uilabel);
+		UISprite iconSprite = Util.CreateSprite("IconImage", boosterBoard.gameObject, hudImage);
+		Util.SetSpriteInfo(iconSprite, spriteName, this.mBaseDepth + 2, new Vector3(0f, 1f, 0f), Vector3.one, false, UIWidget.Pivot.Center);
+		UILabel descLabel = Util.CreateLabel("Desc", base.gameObject, atlasFont);
+		Util.SetLabelInfo(descLabel, text, this.mBaseDepth + 4, new Vector3(0f, -36f, 0f), 28, 0, 0, UIWidget.Pivot.Center);
+		DialogBase.SetDialogLabelEffect2(descLabel);
 		// Width is fixed to the frame and height grows with the text.
-		uilabel.SetDimensions(this.mDialogFrame.width - 30, this.mDialogFrame.height - 50);
-		uilabel.overflowMethod = UILabel.Overflow.ResizeHeight;
-		uilabel.spacingY = 6;
+		descLabel.SetDimensions(this.mDialogFrame.width - 30, this.mDialogFrame.height - 50);
+		descLabel.overflowMethod = UILabel.Overflow.ResizeHeight;
+		descLabel.spacingY = 6;
 	}
 
 	public void Init(int trophyGetNum)
