@@ -798,7 +798,6 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 		{
 			level = savedLevel,
 			experience = 0,
-
 			skillLevel = savedSkillLevel,
 			skillExp = 0
 		};
@@ -1311,7 +1310,6 @@ public class AdvCharacter : ICloneable, IComparable<AdvCharacter>
 	{
 		int gaugeDropTotal = this.skillData.GaugeCount - this.skillData.GaugeCountMax;
 		float gaugeDropPerLevel = (this.MaxSkillLevel == 1) ? 0f : (float)(gaugeDropTotal / (this.MaxSkillLevel - 1));
-
 		return this.skillData.GaugeCount - (int)gaugeDropPerLevel * _level;
 	}
 

@@ -1528,7 +1528,6 @@ public class BuyBoosterDialog : DialogBase
 			// (OnGemUseConfirmClosed casts it to STATE), so a maintenance check always runs
 			// right before the buy request.
 			gemUseConfirmDialog.Init(this.mPrice, (int)BuyBoosterDialog.STATE.MAINTENANCE_CHECK_START02, true);
-
 			gemUseConfirmDialog.SetClosedCallback(new GemUseConfirmDialog.OnDialogClosed(this.OnGemUseConfirmClosed));
 			// Reset rather than Change, so no transition is pending when the confirm dialog
 			// answers.

@@ -56,7 +56,6 @@ public static class JsonExtension
 	public static void LoadFromJsonFile(this SMStageDataImpl data, string path, int reqVersion)
 	{
 		// StreamReader throws if the file is missing, and LoadFromJson rethrows a parse error.
-
 		using( StreamReader reader = new StreamReader(path) )
 		{
 			string json = reader.ReadToEnd();

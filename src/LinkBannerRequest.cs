@@ -483,7 +483,6 @@ public class LinkBannerRequest
     {
         // Only a download is cancelled; the request goes back to GET_BANNER, so the download
         // starts again once Resume allows downloads.
-
         if( mState == STATE.WAIT_DL_BANNER )
         {
             if( CancelDownloadBanner() == true )

@@ -315,7 +315,6 @@ public class PlayerEventData : SMJsonData, System.ICloneable {
         EventNoticeFlag.Clear();
         ShowDemoIDList.Clear();
         LabyrinthData = null;
-
         int clearDataCount = data.ReadInt();
         for(int i=0; i<clearDataCount; i++){
             short key = data.ReadShort();

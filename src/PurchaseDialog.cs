@@ -290,7 +290,6 @@ public class PurchaseDialog : DialogBase
 					{
 						// The state passed here comes back through OnConnectErrorAuthRetry, so a
 						// retry re-runs authentication.
-
 						this.mGame.CreateConnectErrorDialog(ConnectCommonErrorDialog.STYLE.MAINTENANCE_CLOSE, (int)PurchaseDialog.STATE.AUTH_CHECK, new GameMain.OnConnectRetry(this.OnConnectErrorAuthRetry), new GameMain.OnConnectAbandon(this.OnConnectErrorAuthAbandon));
 						this.mState.Change(PurchaseDialog.STATE.WAIT);
 					}
@@ -827,7 +826,6 @@ public class PurchaseDialog : DialogBase
 		TierSelectListItem tierSelectListItem = (TierSelectListItem)item;
 		// Centering needs this object. With fewer rows than mCenterIndex + 1 it stays null and
 		// Update skips centering.
-
 		if (index == this.mCenterIndex)
 		{
 			this.mCenterGameobject = itemGO;

@@ -1019,7 +1019,6 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager> {
 						{
 							var go = Resources.Load<Texture2D>(texPath);
 							resLive2DAnimation.Textures[j] = (go != null) ? GameObject.Instantiate(go) as Texture2D : null;
-
 						}
 						else
 						{

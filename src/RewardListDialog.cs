@@ -635,7 +635,6 @@ public class RewardListDialog : DialogBase
 							AdvIconInstance instance = AdvIconInstance.Make(fn_item_go, "Icon", advCharacterData, new Vector3(0, -10), mBaseDepth + 3, true);
 							instance.transform.localScale = new Vector3(icon_scale, icon_scale);
 						}
-
 					}
 
 					if (advReward.CanReceive == false)

@@ -1671,7 +1671,6 @@ public class SMMapSsData
 			int cnt = a_data.ReadInt();
 
             // Here the key holds the final order already. No StageNum offset is added.
-
             float num = float.Parse(animkey, System.Globalization.CultureInfo.InvariantCulture);
 			string[] nameSplit = key.Split('_');
             switch (nameSplit[0])

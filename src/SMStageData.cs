@@ -69,7 +69,6 @@ public class SMStageData
 					// A broken file is passed over like a missing one.
 					continue;
 				}
-
 				data = impl;
 				cache[p] = data;
 			}

@@ -339,7 +339,6 @@ public class SMVerticalVariableList : MonoBehaviour
                             {
                                 // LoadBannerAsync decrements this counter once for each banner it
                                 // places or finds failed.
-
                                 mLoadingBannerCount = setting.BannerList.Count;
 
                                 // The listener is attached only once for each request object,

@@ -263,7 +263,6 @@ public class TrophyAlreadyPartnerDialog : DialogBase
 		{
 			this.mTexture.mainTexture = this.mL2DRender.RenderTexture;
 		}
-
 		this.mTexture.SetDimensions(500, 500);
 		this.mTexture.transform.localPosition = new Vector3(0f, 66f, -50f);
 		this.mTexture.depth = this.mBaseDepth + 10;
