@@ -69,14 +69,12 @@ public sealed class DailyChallengeSheet : ScriptableObject
         if (mItems == null)
         {
             mItems = new DailyChallengeStage[0];
-            mCache = null;
         }
         if (id >= mItems.Length)
         {
             // The array grows to id + 1 and leaves null gaps: length 2 and id 4 give length 5 with
             // slots 2 and 3 empty.
             Array.Resize(ref mItems, id + 1);
-            mCache = null;
         }
         mItems[id] = item;
         mCache = null;

@@ -273,10 +273,7 @@ public class GetPartnerDialog : DialogBase
 			titleFrame.type = UIBasicSprite.Type.Sliced;
 			titleFrame.SetDimensions(499, 42);
 			
-			if (mCompanionData == null)
-			{
-			}
-			else if (mLvOpenFlg == false)
+			if (mCompanionData != null && mLvOpenFlg == false)
 			{
 				label = Util.CreateLabel("SkillName", titleFrame.gameObject, font);
 				
@@ -296,7 +293,7 @@ public class GetPartnerDialog : DialogBase
 				label.SetDimensions(494, 80);
 				label.spacingY = 7;
 			}
-			else
+			else if (mCompanionData != null)
 			{
 				label = Util.CreateLabel("charaName", titleFrame.gameObject, font);
 				tmpStr = string.Format(Localization.Get(mCompanionData.name));
