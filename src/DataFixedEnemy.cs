@@ -116,8 +116,8 @@ public class DataFixedEnemy
 		}
 	}
 
-    public DataFixedChara Clone()
+    public DataFixedEnemy Clone()
     {
-        return (DataFixedChara)this.MemberwiseClone();
+        return (DataFixedEnemy)this.MemberwiseClone();
     }
 }

@@ -62,6 +62,7 @@ public class AdvDataTests
 		enemy.LvMaxParams[0] = lvMaxHp;
 		enemy.PostProcessLoading();
 		Assert.Equal(expectedAtMaxLevel, enemy.GetMaxHp(enemy.MaxLevel));
+		Assert.Equal(lvMaxHp, ((DataFixedEnemy)enemy).Clone().LvMaxParams[0]);
 	}
 
 	// A skill's values run from Params at skill level 1 to LvMaxParams at the SkillMaxLevel that
