@@ -294,9 +294,9 @@ public class LabyrinthRetryDialog : ConfirmImageDialog
 					}
 				}
 				Resource = ResourceManager.LoadImageAsync(mKey);
-				// mInit is set only when the async load finishes at once; otherwise IsDone returns
-				// true straight away while the load is still running.
-				if (Resource.LoadState == ResourceInstance.LOADSTATE.DONE)
+				// A load this call started marks the atlas as owned, so IsDone waits for it and
+				// UnLoad releases it.
+				if (Resource.LoadState == ResourceInstance.LOADSTATE.NONE)
 				{
 					mInit = true;
 					mForceNotUnload = not_unload;

@@ -117,6 +117,8 @@ public class LabyrinthBingoTests
 		dialog.SetClosedCallback(i => got.Add(i));
 		EngineHost.RunFrames(60);
 		Assert.Equal("25", FindAny(dialog.gameObject, "Label").GetComponent<UILabel>().text);
+		// the labyrinth atlas, not loaded before, was waited for
+		Assert.NotNull(FindAny(dialog.gameObject, "Image").GetComponent<UISprite>().atlas);
 		UICamera.Tap(FindAny(dialog.gameObject, "ButtonPositive"));
 		EngineHost.RunFrames(60);
 		Assert.Equal(new List<ConfirmImageDialog.SELECT_ITEM> { ConfirmImageDialog.SELECT_ITEM.POSITIVE }, got);
