@@ -448,7 +448,7 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 		List<int> addedIds = new List<int>();
 		// Walks the sort keys from highest to lowest and takes one not-yet-added draw per key.
 		// When several draws share a key, each pass adds the next unused one. A draw whose id is
-		// missing from the image directory still ends that pass without a button.
+		// missing from the image directory is passed over.
 		for (int i = 0; i < sortKeys.Count; i++)
 		{
 			foreach (AdvGashaInfo gashaInfo in mGame.mAdvGashaInfoDict.Values)
@@ -491,8 +491,8 @@ public class SubGameStateAdvGachaMenu : AdvSubGameState
 						mScrollWindow.AddMenuButton(gashaImageInfo.mIndex, gashaImageInfo.mBanner, gashaInfo.manifest.cpid, hudImage, mes);
 					}
 					addedIds.Add(gashaInfo.id);
+					break;
 				}
-				break;
 			}
 		}
 	}

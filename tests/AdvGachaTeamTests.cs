@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -112,6 +115,24 @@ public class AdvGachaTeamTests : IDisposable
 		Assert.Equal(20, user.FreeGem);
 		Assert.Equal(3, game.mPlayer.AdvSaveData.CharacterDictionary.Count);
 		Assert.Equal(2, game.mPlayer.AdvSaveData.CharacterDictionary[2].skillLevel);
+	}
+
+	// A gacha with no banner that shares gacha 1's sort value and comes before it in the server's list
+	// does not keep gacha 1's banner out of the gacha menu.
+	[Fact]
+	public void GachaWithoutABannerLeavesTheBannerOfItsSortValueListed()
+	{
+		JsonNode data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json")));
+		data["Gasha"].AsArray().Insert(0, JsonNode.Parse("{ \"id\": 3, \"category\": \"normal\", \"price\": 50, \"Characters\": [2], \"manifest\": { \"sort\": 5 } }"));
+		string dataFile = Path.Combine(mDir, "GameServerData.json");
+		File.WriteAllText(dataFile, data.ToJsonString());
+		mServer = StartServer(new GameServer { DataFile = dataFile });
+		GameStateAdvMenuParent menu = Menu();
+
+		UICamera.Tap(GameObject.Find("GasyaButton"));
+		RunUntil(() => menu.mState.GetStatus() == GameStateAdvMenuParent.STATE.GACHA_MENU_MAIN);
+		Assert.Equal(new[] { 3, 1 }, new List<int>(GameMain.Instance.mAdvGashaInfoDict.Keys).ToArray());
+		Assert.NotNull(GameObject.Find("MenuButton1"));
 	}
 
 	// With fewer gems than the price the draw shows the gem shortage message; its No goes back to the

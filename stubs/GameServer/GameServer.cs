@@ -61,6 +61,8 @@ public class GameServer
 
 	// the users' state is kept in this file between runs (none when null)
 	public string SaveFile;
+	// the data file (GameServerData.json beside the server when null)
+	public string DataFile;
 
 	public Dictionary<int, User> Users = new Dictionary<int, User>();
 	// the data file, and the other players it lists (everyone's friends)
@@ -79,7 +81,7 @@ public class GameServer
 	{
 		BaseUrl = "http://127.0.0.1:" + port + "/";
 		// {BaseUrl} in the data file is this server
-		mData = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData.json")).Replace("{BaseUrl}", BaseUrl)).RootElement;
+		mData = JsonDocument.Parse(File.ReadAllText(DataFile ?? Path.Combine(AppContext.BaseDirectory, "GameServerData.json")).Replace("{BaseUrl}", BaseUrl)).RootElement;
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		foreach (JsonElement p in List(mData, "Players"))
 		{
